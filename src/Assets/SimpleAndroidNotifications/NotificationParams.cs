@@ -1,0 +1,23 @@
+using System;
+using UnityEngine;
+
+namespace Assets.SimpleAndroidNotifications
+{
+	public class NotificationParams
+	{
+		/// <summary>
+		/// Sound, vibration and light stay on unless a caller turns them off.
+		/// </summary>
+		public int Id;
+		public TimeSpan Delay;
+		public string Title;
+		public string Message;
+		public string Ticker;
+		public NotificationIcon SmallIcon;
+		public Color SmallIconColor;
+		public string LargeIcon;
+		public bool Sound = true;
+		public bool Vibrate = true;
+		public bool Light = true;
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class KartTrigger : MonoBehaviour
+{
+	KartGulgorController controller;
+	public bool hasEntered;
+	// Use this for initialization
+	void Awake ()
+	{
+		controller = GetComponentInParent<KartGulgorController> ();
+	}
+
+	private void OnTriggerEnter2D(Collider2D col)
+	{
+		// Entry is ignored while the controller is resetting.
+		if (col.name.Equals ("Player_Gulgor") && !controller.resetTrigger) {
+			hasEntered = true;
+		}
+	}
+	private void OnTriggerExit2D(Collider2D col)
+	{
+		// Any collider leaving clears the flag, not only the player.
+		hasEntered = false;
+	}
+}
