@@ -62,7 +62,7 @@ public class Enemy : MonoBehaviour
 
     public enum EnemyType
     {
-        PATROLLING,
+        WALKING,
         STATIONARY
     }
     public enum EnemyStatus

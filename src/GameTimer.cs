@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 
 public class GameTimer : MonoBehaviour {
 

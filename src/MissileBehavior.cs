@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Advertisements;
 
 /// <summary>
 /// Pooled missile that, once grounded, stops damaging and slides toward the player until close

@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 using UnityEngine.SocialPlatforms;
 
 [System.Serializable]

@@ -115,7 +115,7 @@ public class PlayerAttacks : MonoBehaviour
                     // arrives while a condition above blocks it.
                     buttonPressed = false;
 
-                    if (player.attackstate == Player.PlayerAttackState.ENERGY)
+                    if (player.attackstate == Player.PlayerAttackState.RANGE)
                     {
                         if (player.energyEye == Player.EnergyEye.NORMAL)
                         {
@@ -195,7 +195,7 @@ public class PlayerAttacks : MonoBehaviour
                                 break;
                         }
                     }
-                    else if (player.attackstate == Player.PlayerAttackState.ENERGY && player.Energy > 0)
+                    else if (player.attackstate == Player.PlayerAttackState.RANGE && player.Energy > 0)
                     {
                         switch (player.energyEye)
                         {
@@ -242,7 +242,7 @@ public class PlayerAttacks : MonoBehaviour
                 if (changer.skillActivate && !pMovement.isGrounded)
                 {
                     //Gulgor will create a flying platform to leave for the player to land on if the player performs aerial attack
-                    if ((UnlockableSkill.allUnlockableSkills["slimeBeamAerialLaser"].IsComplete && player.attackstate == Player.PlayerAttackState.ENERGY) ||
+                    if ((UnlockableSkill.allUnlockableSkills["slimeBeamAerialLaser"].IsComplete && player.attackstate == Player.PlayerAttackState.RANGE) ||
                         (UnlockableSkill.allUnlockableSkills["axeAerialMeleePod"].IsComplete && player.attackstate == Player.PlayerAttackState.MELEE))
                     {
                         // Activated, never deactivated, in this class.

@@ -32,7 +32,7 @@ public class SwitchingImage : MonoBehaviour
             lastWeaponChanged = DateTime.Now;
             weaponText.color = Color.white;
         }
-        else if (player.attackstate == Player.PlayerAttackState.RANGED &&
+        else if (player.attackstate == Player.PlayerAttackState.RANGE &&
             weaponText.text != "RANGED")
         {
             weaponText.text = "RANGED";
