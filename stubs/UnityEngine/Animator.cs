@@ -31,6 +31,8 @@ namespace UnityEngine
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
+            // Without a time given, playing the current state lets it go on.
+            if (stateName == state && float.IsNegativeInfinity(normalizedTime)) return;
             var info = Info();
             if (state != "") foreach (var b in behaviours.ToArray()) b.OnStateExit(this, info, 0);
             state = stateName;
