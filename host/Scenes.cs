@@ -84,6 +84,8 @@ public static class Scenes
         buttons.movepoint = menuCamera.movePoint;
         buttons.pointA = gulgor.points[0];
         buttons.login = Child(canvas, "Login");
+        canvas.AddComponent<ButtonPanelController>().buttonPanel = buttons.mainmenuPanel;
+        canvas.AddComponent<MainMenuButtonDisabler>().mainMenuButtons = buttons.mainbuttons;
     }
 
     static GameObject Child(GameObject parent, string name)

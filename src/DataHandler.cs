@@ -3,7 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Holds the audio settings and copies them into the shared user-data object every frame.
+/// Holds the audio settings, loaded from and stored to PlayerPrefs, and copies them into the shared
+/// user-data object every frame.
 /// </summary>
 public class DataHandler : MonoBehaviour
 {
@@ -28,15 +29,18 @@ public class DataHandler : MonoBehaviour
     private void Awake()
     {
         userDataHandler = GameObject.FindGameObjectWithTag("UserDataHandler").GetComponent<UserDataHandler>();
+        storedBGMvolume = VolumeChecker(BGMvolume, storedBGMvolume);
+        storedSFXvolume = VolumeChecker(SFXvolume, storedSFXvolume);
+        storedBGMmuteValue = MuteChecker(BGMmute, 0) == 1;
+        storedSFXmuteValue = MuteChecker(SFXmute, 0) == 1;
     }
 
     // Use this for initialization
     void Start()
     {
+        numberOfNewGame = userDataHandler.numberOfNewGame;
         if (skipButton != null)
         {
-            // numberOfNewGame is never assigned in this class, so it stays 0 and the skip button
-            // is always shown.
             if (numberOfNewGame.Equals(1))
             {
                 skipButton.SetActive(false);
@@ -57,6 +61,14 @@ public class DataHandler : MonoBehaviour
         userDataHandler.bgmVolume = storedBGMvolume;
         userDataHandler.sfxMute = storedSFXmuteValue;
         userDataHandler.bgmMute = storedBGMmuteValue;
+    }
+
+    void OnDestroy()
+    {
+        PlayerPrefs.SetFloat(BGMvolume, storedBGMvolume);
+        PlayerPrefs.SetFloat(SFXvolume, storedSFXvolume);
+        PlayerPrefs.SetInt(BGMmute, storedBGMmuteValue ? 1 : 0);
+        PlayerPrefs.SetInt(SFXmute, storedSFXmuteValue ? 1 : 0);
     }
 
     /// <summary>
