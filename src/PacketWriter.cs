@@ -99,9 +99,8 @@ public class PacketWriter
 
     public void Write(string value)
     {
-        // The prefix is the UTF-16 character count, not the byte count, so they differ for
-        // non-ASCII text: "é" counts 1 but encodes as 2 bytes.
-        writer.Write((uint)value.Length);
+        // The prefix is the UTF-8 byte count, as Utils.ReadCustomString reads it.
+        writer.Write((uint)Encoding.UTF8.GetByteCount(value));
         writer.Write(Encoding.UTF8.GetBytes(value));
     }
 }
