@@ -185,6 +185,7 @@ public class Step12_Online : GameTest, IDisposable
         public Button achievements;
         public Enemy[] enemies;
         public ContextChanger context;
+        public RatKingBehavior ratKing;
     }
 
     Online BuildLevel(int kills, bool platformAnswers = true)
@@ -211,6 +212,11 @@ public class Step12_Online : GameTest, IDisposable
             data.AddComponent<GameDataHandler>();
             o.enemies = new[] { "Rat", "Bat", "Frog" }.Select(n => { var e = Make(n).AddComponent<Enemy>(); e.health = 5; return e; }).ToArray();
             Make("EnemyCounter").AddComponent<EnemyCounter>().totalNumberOfEnemies = 10;
+            Make("Player_Gulgor");
+            var rat = Make("RatKing");
+            rat.AddComponent<Animator>();
+            o.ratKing = rat.AddComponent<RatKingBehavior>();
+            o.ratKing.maxHealth = o.ratKing.currentHealth = 50;
 
             var ui = Make("Canvas_InGameUI");
             o.context = ui.AddComponent<ContextChanger>();
@@ -242,6 +248,13 @@ public class Step12_Online : GameTest, IDisposable
         Host.Frame();
         Assert.Equal(100d, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
 
+        o.ratKing.animator.SetBool("started", true);
+        IHealth boss = o.ratKing;
+        boss.CurrentHealth -= 30;
+        Assert.False(Social.progress.ContainsKey("ACHIEVEMENT_ID_RAT_KING"));
+        boss.CurrentHealth -= 30;
+        Assert.Equal(100d, Social.progress["ACHIEVEMENT_ID_RAT_KING"]);
+
         o.context.ReturnToMainMenu(true);
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "scene_ending", 5f));
         Assert.Equal(new[] { ("LEADERBOARD_ID_PLACEHOLDER", 123456L) }, Social.scores);
@@ -263,6 +276,8 @@ public class Step12_Online : GameTest, IDisposable
         Assert.False(o.achievements.interactable);
 
         o.enemies[0].health = 0;
+        o.ratKing.animator.SetBool("started", true);
+        ((IHealth)o.ratKing).CurrentHealth -= 60;
         Host.Frame();
         o.context.ReturnToMainMenu(true);
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "scene_ending", 5f));
