@@ -1,5 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using System.IO;
 
 
 /// <summary>
@@ -36,7 +38,34 @@ public class DataButton : MonoBehaviour {
 
     void Start()
     {
-        // Only the empty label is set here; a filled slot keeps whatever text it already shows.
+        // A slot is filled from the save on disk that was written for its index.
+        DirectoryInfo savedGames = new DirectoryInfo( Application.persistentDataPath + "/SavedGames" );
+        if ( dataPath.Equals( string.Empty ) && savedGames.Exists )
+        {
+            foreach ( FileInfo info in savedGames.GetFiles( "SaveGame*.json" ) )
+            {
+                Data data = JsonUtility.FromJson<Data>( FileReader.LoadTextFromPersistentData( info.FullName ) );
+                if ( data.btnIndex == buttonIndex )
+                {
+                    dataPath = info.FullName;
+                    invPath = data.inventory_path;
+                    currentMapNumber = data.currentMapNumber;
+                    completedGame = data.gameCompleted;
+
+                    text.text = data.timestamp;
+                    Text playedTime = GetComponentsInChildren<Text>( )[1];
+                    if ( !completedGame )
+                    {
+                        playedTime.text = "[" + data.playedDays + "d:" + data.playedHours + "h:" + data.playedMinutes + "m:" + data.playedSeconds + "s]";
+                    }
+                    else
+                    {
+                        playedTime.text = "COMPLETED";
+                    }
+                }
+            }
+        }
+
         if ( dataPath.Equals( string.Empty ) )
         {
             text.text = "Empty Slot";
@@ -65,9 +94,18 @@ public class DataButton : MonoBehaviour {
         gameDataHandler.SaveButton( myButton );
     }
 
+    /// <summary>
+    /// A filled slot loads its save and its map through the loading screen.
+    /// </summary>
     public void Load ()
     {
-        // Only raises a flag; loading itself happens wherever isPressed is read.
         isPressed = true;
+
+        if ( !dataPath.Equals( string.Empty ) )
+        {
+            PlayerPrefs.SetString( "dataPath", dataPath );
+            PlayerPrefs.SetInt( "SceneToLoad", currentMapNumber );
+            SceneManager.LoadScene( "scene_loadingScreen" );
+        }
     }
 }

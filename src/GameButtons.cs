@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
+using System.IO;
 
 /// <summary>
 /// Runs the main menu: title fades, option and exit panels, and fade-outs into each scene through
@@ -327,8 +328,14 @@ public class GameButtons : MonoBehaviour
             yield return null;
         }
 
-        // No SceneToLoad is written, so the loading screen reuses whatever value is already
-        // stored.
+        // Continues from the autosave, on the map it was written in; without one the stored
+        // SceneToLoad is reused.
+        string path = Application.persistentDataPath + "/SavedGames/autosave_data.json";
+        if (File.Exists(path))
+        {
+            PlayerPrefs.SetString("dataPath", path);
+            PlayerPrefs.SetInt("SceneToLoad", JsonUtility.FromJson<Data>(FileReader.LoadTextFromPersistentData(path)).currentMapNumber);
+        }
         SceneManager.LoadScene("scene_loadingScreen");
     }
 }

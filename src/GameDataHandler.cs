@@ -256,8 +256,14 @@ public class GameDataHandler : MonoBehaviour
 
         buttonText.text = gameData.data.timestamp;
 
-        // Unlike a slot save, this always shows the play time, even in the ending part.
-        playedTime.text = "[" + gameData.data.playedDays + "d:" + gameData.data.playedHours + "h:" + gameData.data.playedMinutes + "m:" + gameData.data.playedSeconds + "s]";
+        if ( !endingPart )
+        {
+            playedTime.text = "[" + gameData.data.playedDays + "d:" + gameData.data.playedHours + "h:" + gameData.data.playedMinutes + "m:" + gameData.data.playedSeconds + "s]";
+        }
+        else
+        {
+            playedTime.text = "COMPLETED";
+        }
         if(endingPart)
         {
             gameData.data.gameCompleted = true;
@@ -297,13 +303,12 @@ public class GameDataHandler : MonoBehaviour
         dataPath = Application.persistentDataPath + "/" + subDirectory;
         inventoryPath = Application.persistentDataPath + "/" + subInventoryDirectory;
 
-        // These checks use relative paths, not the persistent-data paths built above.
-        if (File.Exists(subDirectory) && File.Exists(subInventoryDirectory))
+        if (File.Exists(dataPath) && File.Exists(inventoryPath))
         {
-            File.Delete(subDirectory);
-            File.Delete(subInventoryDirectory);
+            File.Delete(dataPath);
+            File.Delete(inventoryPath);
         }
-        else if (!File.Exists(subDirectory) && !File.Exists(subInventoryDirectory))
+        if (!File.Exists(dataPath) && !File.Exists(inventoryPath))
         {
             gameData.itemData.item_picked_up = new string[0];
             gameData.itemData.not_spawnable = new string[0];

@@ -1,0 +1,315 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class Step04_Saves : GameTest
+{
+    // ---- helpers: the objects the save scripts look up, wired as a scene holds them ----
+
+    /// <summary>The object tagged GameDataHandler: GameData and GameDataHandler, the "game saved" label,
+    /// the overwrite dialog.</summary>
+    static GameDataHandler Handler(int mapNumber, bool inMainMenu = false)
+    {
+        var go = Make("GameDataHandler");
+        go.tag = "GameDataHandler";
+        go.AddComponent<GameData>().inMainMenu = inMainMenu;
+        var handler = go.AddComponent<GameDataHandler>();
+        handler.currentMapNumber = mapNumber;
+        handler.gameSaved = Make("GameSaved", go).AddComponent<Text>();
+        handler.gameSaved.gameObject.AddComponent<Animator>();
+        handler.overwriteConfirmation = Make("OverwriteConfirmation", go);
+        handler.overwriteConfirmation.SetActive(false);
+        return handler;
+    }
+
+    /// <summary>A slot button: Button, DataButton and two Text children (timestamp, play time).</summary>
+    static DataButton Slot(int index, GameDataHandler handler, bool saving)
+    {
+        var go = Make("Slot" + index);
+        var button = go.AddComponent<Button>();
+        var slot = go.AddComponent<DataButton>();
+        slot.buttonIndex = index;
+        slot.dataPath = "";
+        slot.invPath = "";
+        slot.overwriteConfirmation = handler == null ? null : handler.overwriteConfirmation;
+        Make("Timestamp", go).AddComponent<Text>();
+        Make("PlayTime", go).AddComponent<Text>();
+        if (saving) button.onClick.AddListener(slot.Saved);
+        else button.onClick.AddListener(slot.Load);
+        return slot;
+    }
+
+    static string Label(DataButton slot, int i) { return slot.GetComponentsInChildren<Text>()[i].text; }
+
+    string Saved(string name) { return Path.Combine(DataPath, "SavedGames", name); }
+    string Bulk(string name) { return Path.Combine(DataPath, "Bulk", name); }
+
+    static Data ReadData(string path) { return JsonUtility.FromJson<Data>(FileReader.LoadTextFromPersistentData(path)); }
+    static ItemData ReadItems(string path) { return JsonUtility.FromJson<ItemData>(FileReader.LoadTextFromPersistentData(path)); }
+
+    /// <summary>A play session on map `map` that saves into slot `index` and records a picked-up item.</summary>
+    void SaveInSession(int map, int index, float health)
+    {
+        GameDataHandler handler = null;
+        DataButton slot = null;
+        Host.Build(() => { handler = Handler(map); slot = Slot(index, handler, true); });
+        Host.RunFrames(2);
+        var gameData = handler.GetComponent<GameData>();
+        gameData.data.player_health = health;
+        gameData.itemToBeProcessed.Add("crate_7");
+        slot.GetComponent<Button>().onClick.Invoke();
+        Assert.Empty(Host.Errors);
+    }
+
+    /// <summary>A restart of the game: the world is emptied, files and PlayerPrefs stay.</summary>
+    void Restart() { Host.Reset(DataPath); }
+
+    /// <summary>Build list: 0 main menu (slots), 1 loading screen, 2 a level.</summary>
+    static void RegisterScenes(Action menu)
+    {
+        Host.AddScene("scene_mainMenu", menu);
+        Host.AddScene("scene_loadingScreen", () =>
+        {
+            var loading = Make("LoadingScreen").AddComponent<LoadingScript>();
+            loading.image = Make("LoadingBar").AddComponent<Image>();
+            loading.loadingBackground = loading.gameObject.AddComponent<Image>();
+            loading.spriteToUse = new[] { new Sprite(), new Sprite(), new Sprite() };
+        });
+        Host.AddScene("scene_level", () => Handler(2));
+    }
+
+    static GameData LevelData()
+    {
+        return GameObject.FindGameObjectWithTag("GameDataHandler").GetComponent<GameData>();
+    }
+
+    static GameObject Player(Vector3 at)
+    {
+        var player = Make("Player_Gulgor");
+        player.AddComponent<Rigidbody2D>().gravityScale = 0f;
+        player.AddComponent<BoxCollider2D>();
+        player.transform.position = at;
+        return player;
+    }
+
+    static GameObject TriggerBox(string name)
+    {
+        var go = Make(name);
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        return go;
+    }
+
+    // ---- jobs ----
+
+    [Fact]
+    public void J02_SaveToSlot()
+    {
+        GameDataHandler handler = null;
+        DataButton slot = null;
+        GameObject player = null;
+        Host.Build(() =>
+        {
+            handler = Handler(4);
+            slot = Slot(1, handler, true);
+            TriggerBox("SaveStation").AddComponent<DisketteHitBoxBehavior>().saveBtn = slot.GetComponent<Button>();
+            player = Player(new Vector3(10, 0, 0));
+        });
+        Host.RunFrames(2);
+        Assert.Equal("Empty Slot", Label(slot, 0));
+
+        // An entry in the station's first five seconds is ignored.
+        player.transform.position = Vector3.zero;
+        Host.RunFrames(2);
+        Assert.False(File.Exists(Saved("SaveGame0.json")));
+        player.transform.position = new Vector3(10, 0, 0);
+        Host.RunFrames(2);
+
+        Thread.Sleep(5100);
+        handler.GetComponent<GameData>().itemToBeProcessed.Add("crate_7");
+        player.transform.position = Vector3.zero;
+        Host.RunFrames(2);
+        Assert.Empty(Host.Errors);
+
+        var data = ReadData(Saved("SaveGame0.json"));
+        Assert.Equal(1, data.btnIndex);
+        Assert.Equal(4, data.currentMapNumber);
+        Assert.True(data.saveFromLab);
+        Assert.Equal(Bulk("SaveGame_Objects0.json"), data.inventory_path);
+        Assert.Equal(new[] { "crate_7" }, ReadItems(data.inventory_path).item_picked_up);
+        Assert.Equal(100f, data.player_health);
+        Assert.Equal(data.timestamp, Label(slot, 0));
+        Assert.Equal("[0d:0h:0m:0s]", Label(slot, 1));
+        Assert.Equal(Saved("SaveGame0.json"), slot.dataPath);
+        Assert.Equal(1, PlayerPrefs.GetInt("countOfSaves"));
+        Assert.True(handler.gameSaved.GetComponent<Animator>().GetBool("play"));
+        Assert.False(handler.GetComponent<GameData>().data.saveFromLab);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void J03_OverwriteSlot()
+    {
+        SaveInSession(4, 1, 60f);
+        Restart();
+
+        GameDataHandler handler = null;
+        DataButton slot = null;
+        Host.Build(() => { handler = Handler(4); slot = Slot(1, handler, true); });
+        Host.RunFrames(2);
+        Assert.Equal(Saved("SaveGame0.json"), slot.dataPath);
+
+        // A filled slot opens the dialog and is locked while it is open.
+        slot.GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(1);
+        Assert.True(handler.overwriteConfirmation.activeSelf);
+        Assert.False(slot.GetComponent<Button>().interactable);
+        Assert.False(File.Exists(Saved("SaveGame1.json")));
+
+        handler.GetComponent<GameData>().data.player_health = 30f;
+        handler.OverwriteButton();
+
+        Assert.False(File.Exists(Saved("SaveGame0.json")));
+        Assert.False(File.Exists(Bulk("SaveGame_Objects0.json")));
+        var data = ReadData(Saved("SaveGame1.json"));
+        Assert.Equal(30f, data.player_health);
+        Assert.Equal(1, data.btnIndex);
+        Assert.Equal(Bulk("SaveGame_Objects1.json"), data.inventory_path);
+        Assert.Equal(Saved("SaveGame1.json"), slot.dataPath);
+        Assert.Equal(data.timestamp, Label(slot, 0));
+        Assert.Equal(2, PlayerPrefs.GetInt("countOfSaves"));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void J04_AutoSave()
+    {
+        GameDataHandler handler = null;
+        GameObject player = null;
+        Host.Build(() =>
+        {
+            handler = Handler(4);
+            TriggerBox("AutoSavePoint").AddComponent<AutoSaveTrigger>();
+            player = Player(new Vector3(10, 0, 0));
+        });
+        Host.RunFrames(2);
+        handler.GetComponent<GameData>().data.player_health = 70f;
+        player.transform.position = Vector3.zero;
+        Host.RunFrames(2);
+
+        var data = ReadData(Saved("autosave_data.json"));
+        Assert.Equal(70f, data.player_health);
+        Assert.Equal(0, data.btnIndex);
+        Assert.Equal(4, data.currentMapNumber);
+        Assert.Equal(Saved("autosave_data.json"), data.path);
+        Assert.Equal(Bulk("autosave_item.json"), data.inventory_path);
+        Assert.Empty(ReadItems(data.inventory_path).item_picked_up);
+        // An autosave leaves the slot counter alone.
+        Assert.Equal(0, PlayerPrefs.GetInt("countOfSaves"));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void J05_LoadSlot()
+    {
+        SaveInSession(2, 1, 42f);
+        Restart();
+
+        DataButton empty = null, filled = null;
+        RegisterScenes(() =>
+        {
+            Handler(0, inMainMenu: true);
+            empty = Slot(0, null, false);
+            filled = Slot(1, null, false);
+        });
+        Host.LoadFirstScene();
+        Host.RunFrames(1);
+        Assert.Equal("Empty Slot", Label(empty, 0));
+        Assert.Equal(ReadData(Saved("SaveGame0.json")).timestamp, Label(filled, 0));
+        Assert.StartsWith("[0d:0h:0m:", Label(filled, 1));
+        Assert.Equal(2, filled.currentMapNumber);
+
+        // An empty slot loads nothing; the filled one opens its map with its save.
+        empty.GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
+        Assert.Equal("scene_mainMenu", SceneManager.GetActiveScene().name);
+        filled.GetComponent<Button>().onClick.Invoke();
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "scene_level", 5f));
+
+        var gameData = LevelData();
+        Assert.False(gameData.loadInResource);
+        Assert.Equal(42f, gameData.data.player_health);
+        Assert.Equal(new[] { "crate_7" }, gameData.itemToBeProcessed);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void J06_SaveMigration()
+    {
+        // A save from before inventory files: no inventory_path, an empty Bulk folder.
+        Directory.CreateDirectory(Path.Combine(DataPath, "SavedGames"));
+        Directory.CreateDirectory(Path.Combine(DataPath, "Bulk"));
+        var old = JsonUtility.FromJson<Data>(FileReader.LoadTextFromResource("Default/data.json"));
+        old.path = DataPath + "/SavedGames/SaveGame3.json";
+        old.inventory_path = "";
+        old.btnIndex = 2;
+        old.player_health = 25f;
+        File.WriteAllBytes(old.path, Encryption.Encrypt(JsonUtility.ToJson(old)));
+
+        Host.Build(() => Make("DataUpdater").AddComponent<DataUpdater>());
+
+        var data = ReadData(Saved("SaveGame3.json"));
+        Assert.Equal(DataPath + "/Bulk/SaveGame3_Objects.json", data.inventory_path);
+        Assert.Equal(25f, data.player_health);
+        var items = ReadItems(data.inventory_path);
+        Assert.Empty(items.item_picked_up);
+        Assert.Empty(items.not_spawnable);
+
+        // The migrated save loads.
+        PlayerPrefs.SetString("dataPath", old.path);
+        GameDataHandler handler = null;
+        Host.Build(() => handler = Handler(4));
+        Assert.False(handler.GetComponent<GameData>().loadInResource);
+        Assert.Equal(25f, handler.GetComponent<GameData>().data.player_health);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void J07_PlayTime()
+    {
+        // A save played for 23h 59m 59s, loaded and played on for a second.
+        Directory.CreateDirectory(Path.Combine(DataPath, "SavedGames"));
+        Directory.CreateDirectory(Path.Combine(DataPath, "Bulk"));
+        var old = JsonUtility.FromJson<Data>(FileReader.LoadTextFromResource("Default/data.json"));
+        old.path = Saved("SaveGame9.json");
+        old.inventory_path = Bulk("SaveGame_Objects9.json");
+        old.playedHours = 23; old.playedMinutes = 59; old.playedSeconds = 59;
+        File.WriteAllBytes(old.path, Encryption.Encrypt(JsonUtility.ToJson(old)));
+        File.WriteAllBytes(old.inventory_path, Encryption.Encrypt(FileReader.LoadTextFromResource("Default/inventory.json")));
+        PlayerPrefs.SetString("dataPath", old.path);
+
+        GameDataHandler handler = null;
+        DataButton slot = null;
+        Host.Build(() =>
+        {
+            handler = Handler(4);
+            slot = Slot(2, handler, true);
+            Make("GameTimer").AddComponent<GameTimer>();
+        });
+        Host.RunFrames(2);
+        Thread.Sleep(1100);
+        slot.GetComponent<Button>().onClick.Invoke();
+
+        var data = ReadData(Saved("SaveGame0.json"));
+        Assert.Equal(1, data.playedDays);
+        Assert.Equal(0, data.playedHours);
+        Assert.Equal(0, data.playedMinutes);
+        Assert.InRange(data.playedTotalMilliseconds, 86400000.0, 86405000.0);
+        Assert.StartsWith("[1d:0h:0m:", Label(slot, 1));
+        Assert.Empty(Host.Errors);
+    }
+}
