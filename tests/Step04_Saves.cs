@@ -69,10 +69,10 @@ public class Step04_Saves : GameTest
     /// <summary>A restart of the game: the world is emptied, files and PlayerPrefs stay.</summary>
     void Restart() { Host.Reset(DataPath); }
 
-    /// <summary>Build list: 0 main menu (slots), 1 loading screen, 2 a level.</summary>
-    static void RegisterScenes(Action menu)
+    /// <summary>Build list: 0 main menu (or a first level), 1 loading screen, 2 a level.</summary>
+    static void RegisterScenes(Action first)
     {
-        Host.AddScene("scene_mainMenu", menu);
+        Host.AddScene(first == null ? "scene_level0" : "scene_mainMenu", first ?? (() => Handler(0)));
         Host.AddScene("scene_loadingScreen", () =>
         {
             var loading = Make("LoadingScreen").AddComponent<LoadingScript>();
@@ -217,6 +217,8 @@ public class Step04_Saves : GameTest
     public void J05_LoadSlot()
     {
         SaveInSession(2, 1, 42f);
+        // The autosave (index 0) is no slot's save.
+        LevelData().GetComponent<GameDataHandler>().AutoSave();
         Restart();
 
         DataButton empty = null, filled = null;
@@ -310,6 +312,145 @@ public class Step04_Saves : GameTest
         Assert.Equal(0, data.playedMinutes);
         Assert.InRange(data.playedTotalMilliseconds, 86400000.0, 86405000.0);
         Assert.StartsWith("[1d:0h:0m:", Label(slot, 1));
+        Assert.Empty(Host.Errors);
+    }
+
+    // ---- rules the jobs rest on ----
+
+    [Fact]
+    public void AutoSave_ReplacesTheLastOne_WithPersistentDataAsWorkingFolder()
+    {
+        // With the working folder at persistent data the relative checks found the old pair,
+        // deleted it and wrote no new one.
+        string cwd = Environment.CurrentDirectory;
+        try
+        {
+            Environment.CurrentDirectory = DataPath;
+            GameDataHandler handler = null;
+            Host.Build(() => handler = Handler(4));
+            handler.AutoSave();
+            handler.GetComponent<GameData>().data.player_health = 15f;
+            handler.AutoSave();
+
+            Assert.Equal(15f, ReadData(Saved("autosave_data.json")).player_health);
+            Assert.True(File.Exists(Bulk("autosave_item.json")));
+        }
+        finally { Environment.CurrentDirectory = cwd; }
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void SaveInTheEnding_IsLabelledCompleted_NowAndAfterARestart(bool overwrite)
+    {
+        if (overwrite) { SaveInSession(4, 1, 50f); Restart(); }
+        GameDataHandler handler = null;
+        DataButton slot = null;
+        Host.Build(() => { handler = Handler(4); slot = Slot(1, handler, true); });
+        handler.endingPart = true;
+        Host.RunFrames(2);
+        slot.GetComponent<Button>().onClick.Invoke();
+        if (overwrite) handler.OverwriteButton();
+
+        Assert.Equal("COMPLETED", Label(slot, 1));
+        Assert.True(ReadData(slot.dataPath).gameCompleted);
+
+        Restart();
+        Host.Build(() => slot = Slot(1, Handler(0, inMainMenu: true), false));
+        Host.RunFrames(1);
+        Assert.True(slot.completedGame);
+        Assert.Equal("COMPLETED", Label(slot, 1));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Theory]
+    [InlineData("removed save")]
+    [InlineData("no saves folder")]
+    [InlineData("main menu")]
+    public void GameData_FallsBackToTheDefaults(string situation)
+    {
+        SaveInSession(4, 1, 42f);
+        string path = Saved("SaveGame0.json");
+        PlayerPrefs.SetString("dataPath", path);
+        if (situation == "removed save") File.Delete(path);
+        if (situation == "no saves folder") Directory.Delete(Path.Combine(DataPath, "SavedGames"), true);
+        Restart();
+
+        GameDataHandler handler = null;
+        Host.Build(() => handler = Handler(4, inMainMenu: situation == "main menu"));
+        var gameData = handler.GetComponent<GameData>();
+
+        Assert.True(gameData.loadInResource);
+        Assert.Equal("", PlayerPrefs.GetString("dataPath"));
+        Assert.Equal(100f, gameData.data.player_health);
+        Assert.Equal(3, gameData.data.player_numberOfLives);
+        Assert.Empty(gameData.itemToBeProcessed);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void Continue_OpensTheAutosavedMapWithTheAutosave()
+    {
+        GameDataHandler handler = null;
+        Host.Build(() => handler = Handler(6));
+        handler.GetComponent<GameData>().data.player_health = 33f;
+        handler.AutoSave();
+        Restart();
+
+        Scenes.Register();
+        Host.SceneLoaded += scene => { if (scene.name == "scene_level2") Host.Build(() => Handler(6)); };
+        Host.LoadFirstScene();
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu, 10f));
+        UnityEngine.Object.FindObjectsOfType<GameButtons>().Single().ContinueFromLastSave();
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 6, 10f));
+
+        Assert.False(LevelData().loadInResource);
+        Assert.Equal(33f, LevelData().data.player_health);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void Restart_ReloadsTheSceneFromTheAutosave()
+    {
+        RegisterScenes(null);
+        Host.LoadFirstScene();
+        Host.Build(() =>
+        {
+            var changer = Make("PauseMenu").AddComponent<ContextChanger>();
+            changer.toFade = changer.gameObject.AddComponent<CanvasGroup>();
+            changer.fadeSpeed = 2f;
+            changer.gameAudioSources = new AudioSource[0];
+        });
+        Host.RunFrames(1);
+        LevelData().data.player_health = 80f;
+        LevelData().GetComponent<GameDataHandler>().AutoSave();
+        LevelData().data.player_health = 5f;
+
+        UnityEngine.Object.FindObjectsOfType<ContextChanger>().Single().Restart();
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ContextChanger>().Length == 0, 5f));
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "scene_level0", 5f));
+
+        Assert.False(LevelData().loadInResource);
+        Assert.Equal(80f, LevelData().data.player_health);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void FirstLaunch_DataUpdaterThenASlotSave()
+    {
+        GameDataHandler handler = null;
+        DataButton slot = null;
+        Host.Build(() =>
+        {
+            Make("DataUpdater").AddComponent<DataUpdater>();
+            handler = Handler(4);
+            slot = Slot(1, handler, true);
+        });
+        Host.RunFrames(2);
+        slot.GetComponent<Button>().onClick.Invoke();
+
+        Assert.Equal(1, ReadData(Saved("SaveGame0.json")).btnIndex);
+        Assert.Equal(1, PlayerPrefs.GetInt("countOfSaves"));
         Assert.Empty(Host.Errors);
     }
 }

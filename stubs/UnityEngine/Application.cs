@@ -46,6 +46,8 @@ namespace UnityEngine
         static void Set(string key, string value)
         {
             Values[key] = value;
+            // The engine keeps PlayerPrefs apart from persistent data, so a deleted folder does not stop them.
+            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
         }
 
