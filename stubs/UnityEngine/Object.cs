@@ -132,6 +132,7 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;
+            Cloner.FillSerializedDefaults(c);
             components.Add(c);
             Host.Refresh(this, false);
             return c;
@@ -319,6 +320,18 @@ namespace UnityEngine
                 }
             }
             return fieldCache[type] = list.ToArray();
+        }
+
+        /// <summary>As the engine's serializer: a serialized string, array or list is never null.</summary>
+        internal static void FillSerializedDefaults(Component c)
+        {
+            foreach (var f in SerializedFields(c.GetType()))
+            {
+                if (f.GetValue(c) != null) continue;
+                if (f.FieldType == typeof(string)) f.SetValue(c, "");
+                else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+            }
         }
 
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
