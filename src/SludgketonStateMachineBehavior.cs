@@ -32,14 +32,14 @@ public class SludgketonStateMachineBehavior : StateMachineBehaviour {
         // Faces the player only in the first 5% of each loop. Rotation is 0 when the player is to
         // the left and 180 when to the right.
         if (normalizedTime < .05f) {
-            transform.rotation = Quaternion.Euler(transform.rotation.x, gulgorTransform.position.x < transform.position.x ? 0 : 180, transform.rotation.y);
+            transform.rotation = Quaternion.Euler(transform.eulerAngles.x, gulgorTransform.position.x < transform.position.x ? 0 : 180, transform.eulerAngles.z);
         }
         float gulgorSludgDist = Mathf.Abs(gulgorTransform.position.x - transform.position.x);
         if (currentStateInfo.IsName("Sludgketon_Idle") || currentStateInfo.IsName("Sludgketon_Float")) {
             // While idle or floating, the current height becomes the rest height that the stomp
             // returns to.
             originalY = transform.position.y;
-            transform.rotation = Quaternion.Euler(transform.rotation.x, gulgorTransform.position.x < transform.position.x ? 0 : 180, transform.rotation.y);
+            transform.rotation = Quaternion.Euler(transform.eulerAngles.x, gulgorTransform.position.x < transform.position.x ? 0 : 180, transform.eulerAngles.z);
             if (currentStateInfo.IsName("Sludgketon_Float")) {
                 // Floats toward the player at 3 units per second.
                 transform.position = new Vector3(transform.position.x + ((gulgorTransform.position.x < transform.position.x ? -1 : 1) * 3.0f * Time.deltaTime), transform.position.y, transform.position.z);
@@ -57,7 +57,7 @@ public class SludgketonStateMachineBehavior : StateMachineBehaviour {
         } else if (currentStateInfo.IsName("Sludgketon_Stomp")) {
             // Tracks the player until two thirds of the way through the stomp.
             if (normalizedTime <= .6666f) {
-                transform.rotation = Quaternion.Euler(transform.rotation.x, gulgorTransform.position.x < transform.position.x ? 0 : 180, transform.rotation.y);
+                transform.rotation = Quaternion.Euler(transform.eulerAngles.x, gulgorTransform.position.x < transform.position.x ? 0 : 180, transform.eulerAngles.z);
             }
             // Between 0.64 and 0.69 the boss snaps onto the player's x.
             if (normalizedTime >= .64f && normalizedTime <= .69f) {

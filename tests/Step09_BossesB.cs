@@ -1,0 +1,235 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class Step09_BossesB : GameTest
+{
+    // The player as the boss scripts look it up: "Player_Gulgor", tagged Player, a body for
+    // trigger messages, and an inert Player component (its own update is another step's job).
+    internal static GameObject Gulgor(float x, float y = 0)
+    {
+        var g = Make("Player_Gulgor");
+        g.tag = "Player";
+        g.transform.position = new Vector3(x, y, 0);
+        g.AddComponent<BoxCollider2D>();
+        g.AddComponent<Rigidbody2D>().isKinematic = true;
+        g.AddComponent<Player>().enabled = false;
+        return g;
+    }
+
+    // Gulgor's melee hit box placed on a target: the game's HitBox turns the damage into an
+    // IHealth write on its trigger enter.
+    internal static HitBox Strike(GameObject target, float damage)
+    {
+        var h = Make("HitBox");
+        h.transform.position = target.transform.position;
+        h.AddComponent<BoxCollider2D>().isTrigger = true;
+        h.AddComponent<Rigidbody2D>().isKinematic = true;
+        var box = h.AddComponent<HitBox>();
+        box.hitBoxType = HitBox.HitBoxType.PLAYER;
+        box.damage = () => damage;
+        Host.RunFrames(1);
+        return box;
+    }
+
+    internal static void Settings()
+    {
+        var u = Make("UserDataHandler");
+        u.tag = "UserDataHandler";
+        u.AddComponent<UserDataHandler>();
+        var d = Make("DataHandler");
+        d.tag = "DataHandler";
+        d.AddComponent<DataHandler>().storedSFXvolume = 0.5f;
+    }
+
+    internal static GameObject Trigger(string name, float x, float y = 0)
+    {
+        var go = Make(name);
+        go.transform.position = new Vector3(x, y, 0);
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        return go;
+    }
+
+    internal static GameObject Sludgketon(float x, out SludgketonBehavior boss)
+    {
+        var go = Make("Sludgketon");
+        go.tag = "hostile";
+        go.transform.position = new Vector3(x, 0, 0);
+        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<Animator>();
+        boss = go.AddComponent<SludgketonBehavior>();
+        boss.maxHealth = boss.currentHealth = 100;
+        boss.earthquakeSound = Make("Earthquake");
+        boss.earthquakeSound.AddComponent<AudioSource>();
+        boss.barImages = new Image[0];
+        return go;
+    }
+
+    [Fact]
+    public void J28_Sludgketon()
+    {
+        GameObject gulgor = null, sludg = null, phage = null, inPipe = null;
+        SludgketonBehavior boss = null;
+        EntryToSludgketonBehavior[] pipes = null;
+        VirusPuzzleBehavior[] rings = null;
+        VirusPuzzleRecepteeBehavior[] receptees = null;
+        GameObject[] receptors = null;
+        Transform solved = null;
+        Host.Build(() =>
+        {
+            Settings();
+            Make("LevelCamera").transform.position = new Vector3(0, 3, -10);
+            Make("ButtonCamera").AddComponent<Camera>();
+            Make("GameFader").AddComponent<Image>().gameObject.AddComponent<ScreenFader>();
+            gulgor = Gulgor(-20);
+            var target = Make("PipeStart").transform;
+            target.position = new Vector3(-20, 0, 0);
+            inPipe = Trigger("InPipe", -20);
+            inPipe.AddComponent<InPipe>();
+            solved = Make("PipeSolved").transform;
+            solved.position = new Vector3(60, 0, 0);
+            pipes = new[] { 2, 3, 5, 7, 11 }.Select((n, i) =>
+            {
+                var p = Trigger("Pipe" + n, i * 10).AddComponent<EntryToSludgketonBehavior>();
+                p.numberRepresentation = n;
+                p.target = target;
+                p.targetSolved = solved;
+                return p;
+            }).ToArray();
+
+            sludg = Sludgketon(70, out boss);
+            phage = Make("Phage");
+            phage.AddComponent<Animator>();
+            var ph = phage.AddComponent<VirusPuzzlePhage>();
+            ph.sludgeketonAnimator = sludg.GetComponent<Animator>();
+            rings = new VirusPuzzleBehavior[3];
+            receptees = new VirusPuzzleRecepteeBehavior[3];
+            receptors = new GameObject[3];
+            for (int i = 0; i < 3; i++)
+            {
+                var ring = Make("Ring" + i);
+                ring.AddComponent<RectTransform>().position = new Vector3(400 + i * 100, 300, 0);
+                rings[i] = ring.AddComponent<VirusPuzzleBehavior>();
+                Make("Dragger" + i, ring).AddComponent<VirusPuzzleCellDraggerBehavior>().cell = rings[i];
+                var colour = (VirusPuzzleReceptorBehavior.ReceptorColor)i;
+                var e = Trigger("Receptee" + i, 200 + i * 5, 50);
+                e.AddComponent<Rigidbody2D>().isKinematic = true;
+                receptees[i] = e.AddComponent<VirusPuzzleRecepteeBehavior>();
+                receptees[i].receptorColor = colour;
+                receptors[i] = Trigger("Receptor" + i, 200 + i * 5, 80);
+                receptors[i].AddComponent<VirusPuzzleReceptorBehavior>().receptorColor = colour;
+            }
+            ph.receptees = receptees;
+            ph.circles = rings;
+        });
+        Host.RunFrames(2);
+
+        // The lead-in: falling out of the pipe mouth, then into the pipes 2, 3, 5, 7, 11.
+        foreach (var pipe in pipes)
+        {
+            gulgor.transform.position = new Vector3(-30, 0, 0);
+            Host.RunFrames(1);
+            Assert.Equal(Player.PlayerStates.FALLING, gulgor.GetComponent<Player>().pstate);
+            gulgor.transform.position = pipe.transform.position;
+            Host.RunFrames(1);
+            if (pipe.numberRepresentation != 11)
+            {
+                Host.RunSeconds(2.1f);
+                Assert.Equal(-20f, gulgor.transform.position.x, 3);
+            }
+        }
+        Assert.Equal(solved.position, gulgor.transform.position);
+
+        // The fight: an animation event starts it, and the float state drifts toward the player.
+        var animator = sludg.GetComponent<Animator>();
+        animator.AddBehaviour<SludgketonStateMachineBehavior>();
+        boss.SetStart();
+        animator.Play("Sludgketon_Float");
+        Host.RunFrames(30);
+        Assert.InRange(sludg.transform.position.x, 68.3f, 68.7f);
+        Assert.Equal(0f, sludg.transform.eulerAngles.y, 3);
+
+        Strike(sludg, 10);
+        Assert.Equal(90f, boss.CurrentHealth);
+
+        // The virus puzzle: receptors dragged onto their receptees and each ring stopped by a drag.
+        for (int i = 0; i < 3; i++) receptors[i].transform.position = receptees[i].transform.position;
+        Host.RunFrames(1);
+        Assert.Equal(0, animator.GetInteger("puzzlesSolved"));
+        foreach (var ring in rings)
+        {
+            var dragger = ring.GetComponentInChildren<VirusPuzzleCellDraggerBehavior>();
+            var c = (Vector2)Object.FindObjectsOfType<Camera>().First().WorldToScreenPoint(ring.transform.position);
+            dragger.OnBeginDrag(new PointerEventData { position = c + new Vector2(50, 0) });
+            dragger.OnDrag(new PointerEventData { position = c + new Vector2(0, 50) });
+        }
+        Host.RunFrames(3);
+        Assert.Equal(1, animator.GetInteger("puzzlesSolved"));
+        Assert.True(phage.GetComponent<Animator>().GetBool("attached"));
+
+        // Death at zero, with the achievement.
+        Social.SetSignedIn(true);
+        Strike(sludg, 1000);
+        Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Sludgketon_Death"));
+        Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
+        Assert.Empty(Host.Errors);
+    }
+}
+
+public class Step09_BossesB_Rules : GameTest
+{
+    // Facing the player is a turn about y only: the boss must not lean about z or x.
+    [Theory]
+    [InlineData("Sludgketon_Float")]
+    [InlineData("Sludgketon_Stomp")]
+    public void Sludgketon_FacingKeepsUpright(string state)
+    {
+        GameObject sludg = null;
+        Host.Build(() =>
+        {
+            Step09_BossesB.Settings();
+            Make("LevelCamera");
+            Step09_BossesB.Gulgor(20);
+            sludg = Step09_BossesB.Sludgketon(0, out _);
+        });
+        var animator = sludg.GetComponent<Animator>();
+        animator.AddBehaviour<SludgketonStateMachineBehavior>();
+        animator.SetStateLength(state, 10f);
+        animator.Play(state);
+        Host.RunFrames(20);
+        var e = sludg.transform.eulerAngles;
+        Assert.Equal(180f, e.y, 2);
+        Assert.Equal(0f, e.z, 2);
+        Assert.Equal(0f, e.x, 2);
+    }
+
+    // Each revive restores half the previous restore; a double revive doubles the pool and
+    // restores it in full, recolouring the bar.
+    [Fact]
+    public void Sludgketon_Revives()
+    {
+        SludgketonBehavior boss = null;
+        Image bar = null;
+        Host.Build(() =>
+        {
+            Step09_BossesB.Settings();
+            Make("LevelCamera");
+            Step09_BossesB.Sludgketon(0, out boss);
+            bar = Make("Bar").AddComponent<Image>();
+            boss.barImages = new[] { bar };
+        });
+        Host.RunFrames(1);
+        boss.Revive();
+        Assert.Equal(50f, boss.CurrentHealth);
+        boss.Revive();
+        Assert.Equal(25f, boss.CurrentHealth);
+        boss.DoubleRevive();
+        Assert.Equal(200f, boss.CurrentHealth);
+        Assert.Equal(200f, boss.MaxHealth);
+        Assert.Equal(Color.red, bar.color);
+        boss.Revive();
+        Assert.Equal(100f, boss.CurrentHealth);
+    }
+}
