@@ -31,7 +31,7 @@ public class SquidBodyStateMachineBehavior : StateMachineBehaviour
         if (currentStateInfo.IsName("SquidBody_Idle") || currentStateInfo.IsName("SquidBody_Submerge") || currentStateInfo.IsName("SquidBody_Submerged"))
         {
             // The squid faces the player by turning 0 or 180 degrees around y.
-            transform.rotation = Quaternion.Euler(transform.rotation.x, gulgorTransform.position.x < transform.position.x ? 0 : 180, transform.rotation.y);
+            transform.rotation = Quaternion.Euler(transform.eulerAngles.x, gulgorTransform.position.x < transform.position.x ? 0 : 180, transform.eulerAngles.z);
 
             if (distance > 4)
             {

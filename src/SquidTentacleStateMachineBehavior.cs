@@ -32,7 +32,7 @@ public class SquidTentacleStateMachineBehavior : StateMachineBehaviour
 
         if (currentStateInfo.IsName("SquidTentacle" + squidTentacleBehavior.tentacleMode.ToString() + "_Walk") || currentStateInfo.IsName("SquidTentacle" + squidTentacleBehavior.tentacleMode.ToString() + "_Idle"))
         {
-            transform.rotation = Quaternion.Euler(transform.rotation.x, gulgorTransform.position.x < transform.position.x ? 0 : 180, transform.rotation.y);
+            transform.rotation = Quaternion.Euler(transform.eulerAngles.x, gulgorTransform.position.x < transform.position.x ? 0 : 180, transform.eulerAngles.z);
 
             // The tentacle walks only when farther than 4 units from the player, at 3 units per
             // second.
@@ -66,11 +66,11 @@ public class SquidTentacleStateMachineBehavior : StateMachineBehaviour
             // The impale aims during the first 10% of the animation and slides from 20% onward.
             if (moveRate < 0.1f)
             {
-                transform.rotation = Quaternion.Euler(transform.rotation.x, gulgorTransform.position.x < transform.position.x ? 0 : 180, transform.rotation.y);
+                transform.rotation = Quaternion.Euler(transform.eulerAngles.x, gulgorTransform.position.x < transform.position.x ? 0 : 180, transform.eulerAngles.z);
             }
             else if (moveRate > 0.2f)
             {
-                transform.position = new Vector3(transform.position.x + (transform.rotation.z == 0 ? -3 : 3) * Time.deltaTime, transform.position.y, transform.position.z);
+                transform.position = new Vector3(transform.position.x + (transform.rotation.y == 0 ? -3 : 3) * Time.deltaTime, transform.position.y, transform.position.z);
             }
         }
         else if (currentStateInfo.IsName("SquidTentacleAxe_Shredder"))

@@ -176,33 +176,152 @@ public class Step09_BossesB : GameTest
         Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
         Assert.Empty(Host.Errors);
     }
+
+    internal static GameObject Squid(float x, out SquidBodyBehavior body)
+    {
+        var go = Make("SquidBody");
+        go.tag = "hostile";
+        go.transform.position = new Vector3(x, 0, 0);
+        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<Animator>();
+        body = go.AddComponent<SquidBodyBehavior>();
+        body.maxHealth = body.currentHealth = 100;
+        body.leftlimit = Make("SquidLeftLimit").transform;
+        body.leftlimit.position = new Vector3(x - 30, 0, 0);
+        body.rightLimit = Make("SquidRightLimit").transform;
+        body.rightLimit.position = new Vector3(x + 30, 0, 0);
+        body.squidTentacles = new SquidTentacleBehavior[4];
+        body.tentacleLocations = new Transform[4];
+        for (int i = 0; i < 4; i++)
+        {
+            body.tentacleLocations[i] = Make("TentacleLocation" + i, go).transform;
+            body.tentacleLocations[i].localPosition = new Vector3(i * 2 - 3, 0, 0);
+            var t = Make("Tentacle" + i);
+            t.tag = "hostile";
+            t.transform.position = new Vector3(x, -5, 0);
+            t.AddComponent<BoxCollider2D>();
+            t.AddComponent<Animator>();
+            body.squidTentacles[i] = t.AddComponent<SquidTentacleBehavior>();
+            body.squidTentacles[i].tentacleMode = (SquidTentacleBehavior.SquidTentacleMode)i;
+            body.squidTentacles[i].maxHealth = body.squidTentacles[i].currentHealth = 50;
+        }
+        return go;
+    }
+
+    [Fact]
+    public void J29_Squid()
+    {
+        GameObject squid = null, spawner = null;
+        SquidBodyBehavior body = null;
+        Host.Build(() =>
+        {
+            Gulgor(20);
+            squid = Squid(0, out body);
+            var bullet = Make("SquidBullet");
+            bullet.SetActive(false);
+            bullet.AddComponent<BoxCollider2D>().isTrigger = true;
+            bullet.AddComponent<Rigidbody2D>().gravityScale = 0;
+            bullet.AddComponent<PooledClone>();
+            bullet.AddComponent<BulletBehavior>().projectileOwner = BulletBehavior.ProjectileOwner.Enemy;
+            spawner = Make("BulletSpawner", squid);
+            spawner.AddComponent<ClonePooler>().original = bullet.GetComponent<PooledClone>();
+            spawner.AddComponent<SquidBulletSpawnerBehavior>();
+        });
+        squid.GetComponent<Animator>().AddBehaviour<SquidBodyStateMachineBehavior>();
+        foreach (var t in body.squidTentacles) t.GetComponent<Animator>().AddBehaviour<SquidTentacleStateMachineBehavior>();
+        squid.GetComponent<Animator>().Play("SquidBody_Idle");
+        Host.RunFrames(30);
+
+        // The body closes in on the player and faces it; the tentacles keep to their places under
+        // it, and the one holding the attack slot attacks.
+        Assert.InRange(squid.transform.position.x, 1.3f, 1.7f);
+        Assert.Equal(180f, squid.transform.eulerAngles.y, 2);
+        var axe = body.squidTentacles[0];
+        Assert.True(axe.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("SquidTentacleAxe_Idle"));
+        Assert.InRange(axe.transform.position.x - body.tentacleLocations[0].position.x, -0.1f, 0.1f);
+        Assert.True(axe.GetComponent<Animator>().GetBool("double"));
+        Assert.False(body.squidTentacles[1].GetComponent<Animator>().GetBool("normal"));
+
+        // The bullet spawner fires along its facing.
+        spawner.GetComponent<SquidBulletSpawnerBehavior>().ReleaseBullet();
+        var shots = Object.FindObjectsOfType<BulletBehavior>().Where(b => b.origin == spawner).ToList();
+        Assert.NotEmpty(shots);
+        Assert.All(shots, b => Assert.Equal(-20f, b.GetComponent<Rigidbody2D>().velocity.x, 3));
+
+        Strike(axe.gameObject, 10);
+        Assert.Equal(40f, axe.CurrentHealth);
+        Strike(squid, 10);
+        Assert.Equal(90f, body.CurrentHealth);
+
+        Strike(squid, 1000);
+        Host.RunFrames(1);
+        Assert.True(squid.GetComponent<Animator>().GetBool("dead"));
+        Assert.Empty(Host.Errors);
+    }
 }
 
 public class Step09_BossesB_Rules : GameTest
 {
+    static GameObject Tentacle(float x)
+    {
+        var t = Make("Tentacle");
+        t.transform.position = new Vector3(x, 0, 0);
+        t.AddComponent<Animator>();
+        t.AddComponent<SquidTentacleBehavior>().currentHealth = 50;
+        return t;
+    }
+
     // Facing the player is a turn about y only: the boss must not lean about z or x.
     [Theory]
     [InlineData("Sludgketon_Float")]
     [InlineData("Sludgketon_Stomp")]
-    public void Sludgketon_FacingKeepsUpright(string state)
+    [InlineData("SquidBody_Idle")]
+    [InlineData("SquidTentacleAxe_Idle")]
+    [InlineData("SquidTentacleAxe_Impale")]
+    public void Boss_FacingKeepsUpright(string state)
     {
-        GameObject sludg = null;
+        GameObject boss = null;
         Host.Build(() =>
         {
             Step09_BossesB.Settings();
             Make("LevelCamera");
             Step09_BossesB.Gulgor(20);
-            sludg = Step09_BossesB.Sludgketon(0, out _);
+            boss = state.StartsWith("Sludgketon") ? Step09_BossesB.Sludgketon(0, out _)
+                : state.StartsWith("SquidBody") ? Step09_BossesB.Squid(0, out _) : Tentacle(0);
         });
-        var animator = sludg.GetComponent<Animator>();
-        animator.AddBehaviour<SludgketonStateMachineBehavior>();
+        var animator = boss.GetComponent<Animator>();
+        if (state.StartsWith("Sludgketon")) animator.AddBehaviour<SludgketonStateMachineBehavior>();
+        else if (state.StartsWith("SquidBody")) animator.AddBehaviour<SquidBodyStateMachineBehavior>();
+        else animator.AddBehaviour<SquidTentacleStateMachineBehavior>();
         animator.SetStateLength(state, 10f);
+        Host.RunFrames(1);
         animator.Play(state);
         Host.RunFrames(20);
-        var e = sludg.transform.eulerAngles;
+        var e = boss.transform.eulerAngles;
         Assert.Equal(180f, e.y, 2);
         Assert.Equal(0f, e.z, 2);
         Assert.Equal(0f, e.x, 2);
+    }
+
+    // The impale aims at the player, then slides the way it faces.
+    [Theory]
+    [InlineData(20f)]
+    [InlineData(-20f)]
+    public void SquidTentacle_ImpaleSlidesTowardPlayer(float playerX)
+    {
+        GameObject tentacle = null;
+        Host.Build(() =>
+        {
+            Step09_BossesB.Gulgor(playerX);
+            tentacle = Tentacle(0);
+        });
+        var animator = tentacle.GetComponent<Animator>();
+        animator.AddBehaviour<SquidTentacleStateMachineBehavior>();
+        Host.RunFrames(1);
+        animator.Play("SquidTentacleAxe_Impale");
+        Host.RunFrames(60);
+        Assert.Equal(Mathf.Sign(playerX), Mathf.Sign(tentacle.transform.position.x));
+        Assert.InRange(Mathf.Abs(tentacle.transform.position.x), 2.2f, 2.6f);
     }
 
     // Each revive restores half the previous restore; a double revive doubles the pool and
