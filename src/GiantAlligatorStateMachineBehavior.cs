@@ -36,11 +36,11 @@ public class GiantAlligatorStateMachineBehavior : StateMachineBehaviour {
             animStateInfo.IsName("GiantAlligator_Idle 4")) {
             // Yaw 0 when the player is to the left, 180 when to the right; since Translate works
             // in local space, Vector3.left then always points toward the player.
-            transform.rotation = Quaternion.Euler(transform.rotation.x, gulgorPlayer.transform.position.x < transform.position.x ? 0 : 180, transform.rotation.y);
+            transform.rotation = Quaternion.Euler(transform.eulerAngles.x, gulgorPlayer.transform.position.x < transform.position.x ? 0 : 180, transform.eulerAngles.z);
         } else if (animStateInfo.IsName("GiantAlligator_Run 1") ||
                 animStateInfo.IsName("GiantAlligator_Run 0") ||
                 animStateInfo.IsName("GiantAlligator_Dive")) {
-            transform.rotation = Quaternion.Euler(transform.rotation.x, gulgorPlayer.transform.position.x < transform.position.x ? 0 : 180, transform.rotation.y);
+            transform.rotation = Quaternion.Euler(transform.eulerAngles.x, gulgorPlayer.transform.position.x < transform.position.x ? 0 : 180, transform.eulerAngles.z);
             // The chase stops within 2 units of the player so the boss does not sit on top of
             // them; the spin below has no such limit.
             if (Mathf.Abs(transform.position.x - gulgorTransform.position.x) > 2f) {
@@ -48,7 +48,7 @@ public class GiantAlligatorStateMachineBehavior : StateMachineBehaviour {
             }
             EarthTremble();
         } else if (animStateInfo.IsName("GiantAlligator_Spin")) {
-            transform.rotation = Quaternion.Euler(transform.rotation.x, gulgorPlayer.transform.position.x < transform.position.x ? 0 : 180, transform.rotation.y);
+            transform.rotation = Quaternion.Euler(transform.eulerAngles.x, gulgorPlayer.transform.position.x < transform.position.x ? 0 : 180, transform.eulerAngles.z);
             transform.Translate(Vector3.left * Time.deltaTime * 8f);
             EarthTremble();
         }

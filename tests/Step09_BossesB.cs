@@ -258,6 +258,76 @@ public class Step09_BossesB : GameTest
         Assert.True(squid.GetComponent<Animator>().GetBool("dead"));
         Assert.Empty(Host.Errors);
     }
+
+    internal static GameObject Alligator(float x, out GiantAlligatorBehavior gator)
+    {
+        var go = Make("GiantAlligator");
+        go.tag = "hostile";
+        go.transform.position = new Vector3(x, 0, 0);
+        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<Animator>();
+        gator = go.AddComponent<GiantAlligatorBehavior>();
+        gator.maxHealth = gator.health = 100;
+        gator.slimeEmitter = Make("SlimeEmitter");
+        gator.slimeEmitter.SetActive(false);
+        var coin = Make("Coin");
+        coin.SetActive(false);
+        coin.AddComponent<PooledClone>();
+        gator.coinPooler = Make("CoinPooler").AddComponent<ClonePooler>();
+        gator.coinPooler.original = coin.GetComponent<PooledClone>();
+        return go;
+    }
+
+    [Fact]
+    public void J30_GiantAlligator()
+    {
+        GameObject gator = null;
+        GiantAlligatorBehavior boss = null;
+        Transform cam = null;
+        Host.Build(() =>
+        {
+            Gulgor(20);
+            cam = Make("LevelCamera").transform;
+            cam.position = new Vector3(0, 3, -10);
+            gator = Alligator(0, out boss);
+        });
+        Host.RunFrames(1);
+        var animator = gator.GetComponent<Animator>();
+        animator.AddBehaviour<GiantAlligatorStateMachineBehavior>();
+
+        // Hits before the fight starts count for nothing.
+        Strike(gator, 10);
+        Assert.Equal(100f, boss.CurrentHealth);
+
+        // The run chases the player at 10 units a second and shakes the camera.
+        boss.StartFight();
+        animator.Play("GiantAlligator_Run 0");
+        Host.RunFrames(30);
+        Assert.InRange(gator.transform.position.x, 4.8f, 5.2f);
+        Assert.Equal(0f, gator.transform.position.y, 3);
+        Assert.InRange(cam.position.y, 3f, 3.2f);
+        animator.Play("GiantAlligator_Idle 0");
+        Assert.Equal(3f, cam.position.y, 3);
+
+        boss.StartCoinShower();
+        Host.RunFrames(5);
+        Assert.Equal(12, Object.FindObjectsOfType<PooledClone>().Count(c => c.name == "Coin(Clone)"));
+
+        Strike(gator, 10);
+        Assert.Equal(90f, boss.CurrentHealth);
+        Strike(gator, 1000);
+        Host.RunFrames(1);
+        Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("GiantAlligator_Death"));
+
+        // The death animation releases the slime, with the achievement.
+        Social.SetSignedIn(true);
+        boss.ReleaseSlime();
+        Host.RunFrames(1);
+        var slime = Object.FindObjectsOfType<Transform>().Single(t => t.name == "SlimeEmitter(Clone)");
+        Assert.Equal(gator.transform.position + Vector3.up, slime.position);
+        Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
+        Assert.Empty(Host.Errors);
+    }
 }
 
 public class Step09_BossesB_Rules : GameTest
@@ -276,6 +346,8 @@ public class Step09_BossesB_Rules : GameTest
     [InlineData("Sludgketon_Float")]
     [InlineData("Sludgketon_Stomp")]
     [InlineData("SquidBody_Idle")]
+    [InlineData("GiantAlligator_Idle 0")]
+    [InlineData("GiantAlligator_Spin")]
     [InlineData("SquidTentacleAxe_Idle")]
     [InlineData("SquidTentacleAxe_Impale")]
     public void Boss_FacingKeepsUpright(string state)
@@ -287,11 +359,13 @@ public class Step09_BossesB_Rules : GameTest
             Make("LevelCamera");
             Step09_BossesB.Gulgor(20);
             boss = state.StartsWith("Sludgketon") ? Step09_BossesB.Sludgketon(0, out _)
-                : state.StartsWith("SquidBody") ? Step09_BossesB.Squid(0, out _) : Tentacle(0);
+                : state.StartsWith("SquidBody") ? Step09_BossesB.Squid(0, out _)
+                : state.StartsWith("GiantAlligator") ? Step09_BossesB.Alligator(0, out _) : Tentacle(0);
         });
         var animator = boss.GetComponent<Animator>();
         if (state.StartsWith("Sludgketon")) animator.AddBehaviour<SludgketonStateMachineBehavior>();
         else if (state.StartsWith("SquidBody")) animator.AddBehaviour<SquidBodyStateMachineBehavior>();
+        else if (state.StartsWith("GiantAlligator")) animator.AddBehaviour<GiantAlligatorStateMachineBehavior>();
         else animator.AddBehaviour<SquidTentacleStateMachineBehavior>();
         animator.SetStateLength(state, 10f);
         Host.RunFrames(1);
