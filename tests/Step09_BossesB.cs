@@ -243,10 +243,12 @@ public class Step09_BossesB : GameTest
         Assert.False(body.squidTentacles[1].GetComponent<Animator>().GetBool("normal"));
 
         // The bullet spawner fires along its facing.
+        var flying = Object.FindObjectsOfType<BulletBehavior>().Where(b => b.gameObject.activeSelf).ToList();
         spawner.GetComponent<SquidBulletSpawnerBehavior>().ReleaseBullet();
-        var shots = Object.FindObjectsOfType<BulletBehavior>().Where(b => b.origin == spawner).ToList();
-        Assert.NotEmpty(shots);
-        Assert.All(shots, b => Assert.Equal(-20f, b.GetComponent<Rigidbody2D>().velocity.x, 3));
+        var shot = Object.FindObjectsOfType<BulletBehavior>().Single(b => b.gameObject.activeSelf && !flying.Contains(b));
+        Assert.Equal(spawner, shot.origin);
+        Assert.Equal(-20f, shot.GetComponent<Rigidbody2D>().velocity.x, 3);
+        Assert.Equal(0f, shot.GetComponent<Rigidbody2D>().velocity.y, 3);
 
         Strike(axe.gameObject, 10);
         Assert.Equal(40f, axe.CurrentHealth);
