@@ -330,6 +330,83 @@ public class Step09_BossesB : GameTest
         Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
         Assert.Empty(Host.Errors);
     }
+
+    // An enemy shot as the bosses pool it.
+    internal static PooledClone EnemyBullet(string name)
+    {
+        var bullet = Make(name);
+        bullet.SetActive(false);
+        bullet.AddComponent<BoxCollider2D>().isTrigger = true;
+        bullet.AddComponent<Rigidbody2D>().gravityScale = 0;
+        bullet.AddComponent<BulletBehavior>().projectileOwner = BulletBehavior.ProjectileOwner.Enemy;
+        return bullet.AddComponent<PooledClone>();
+    }
+
+    [Fact]
+    public void J31_Amoeba()
+    {
+        GameObject amoeba = null, talk = null;
+        AmoebaBossBehavior boss = null;
+        AmoebaSounds sounds = null;
+        Host.Build(() =>
+        {
+            Gulgor(20);
+            talk = Make("AmoebaConversation");
+            amoeba = Make("Amoeba");
+            amoeba.tag = "hostile";
+            amoeba.AddComponent<BoxCollider2D>();
+            amoeba.AddComponent<Animator>();
+            amoeba.AddComponent<AudioSource>();
+            sounds = amoeba.AddComponent<AmoebaSounds>();
+            sounds.amoebaSounds = new[] { new AudioClip("idle", 2), new AudioClip("tusok", 1), new AudioClip("fire", 1) };
+            amoeba.AddComponent<ClonePooler>().original = EnemyBullet("Slime");
+            boss = amoeba.AddComponent<AmoebaBossBehavior>();
+            boss.maxHealth = boss.health = 100;
+            boss.amoebaConversation = talk;
+            boss.bulletSpawnPoints = Enumerable.Range(0, 8).Select(i => Make("SpawnPoint" + i, amoeba).transform).ToArray();
+            boss.slimeEmitter = Make("SlimeEmitter");
+            boss.slimeEmitter.AddComponent<ParticleSystem>();
+            boss.slimeEmitter.SetActive(false);
+        });
+        Host.RunFrames(1);
+
+        // No harm while it talks.
+        Strike(amoeba, 10);
+        Assert.Equal(100f, boss.CurrentHealth);
+        talk.SetActive(false);
+
+        // The bullet rain opens with a spiral: a shot every 0.1 s, each turned 10 degrees on.
+        sounds.IdleSound();
+        sounds.OpenFire();
+        Assert.True(amoeba.GetComponent<AudioSource>().isPlaying);
+        var shots = new System.Collections.Generic.List<Rigidbody2D>();
+        for (int f = 0; f < 15; f++)
+        {
+            var before = Object.FindObjectsOfType<BulletBehavior>().ToList();
+            if (f == 0) boss.StartBulletRain();
+            else Host.RunFrames(1);
+            shots.AddRange(Object.FindObjectsOfType<BulletBehavior>().Where(b => !before.Contains(b)).Select(b => b.GetComponent<Rigidbody2D>()));
+        }
+        Assert.Equal(3, shots.Count);
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.Equal(Mathf.Cos(i * 10 * Mathf.Deg2Rad), shots[i].velocity.x, 3);
+            Assert.Equal(Mathf.Sin(i * 10 * Mathf.Deg2Rad), shots[i].velocity.y, 3);
+        }
+
+        Strike(amoeba, 10);
+        Assert.Equal(90f, boss.CurrentHealth);
+        Social.SetSignedIn(true);
+        Strike(amoeba, 1000);
+        Assert.True(amoeba.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Amoeba_Death"));
+        Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
+        boss.ReleaseSlime();
+        Host.RunFrames(1);
+        var slime = Object.FindObjectsOfType<ParticleSystem>().Single();
+        Assert.Equal(100, slime.maxParticles);
+        Assert.Equal(amoeba.transform.position, slime.transform.position);
+        Assert.Empty(Host.Errors);
+    }
 }
 
 public class Step09_BossesB_Rules : GameTest
