@@ -407,6 +407,73 @@ public class Step09_BossesB : GameTest
         Assert.Equal(amoeba.transform.position, slime.transform.position);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void J32_PlantBoss()
+    {
+        GameObject plant = null, env = null;
+        PlantBossBehavior boss = null;
+        Animator wall = null;
+        Animator[] vines = null;
+        Host.Build(() =>
+        {
+            Gulgor(20);
+            plant = Make("PlantBoss");
+            plant.tag = "hostile";
+            plant.transform.position = new Vector3(0, 1, 0);
+            plant.AddComponent<BoxCollider2D>();
+            plant.AddComponent<Animator>();
+            plant.AddComponent<AudioSource>();
+            plant.AddComponent<PlantBossSoundMain>().mainBoss = new[] { new AudioClip("idle", 2), new AudioClip("death", 2) };
+            boss = plant.AddComponent<PlantBossBehavior>();
+            boss.maxHealth = boss.health = 100;
+            wall = Make("Wall").AddComponent<Animator>();
+            boss.wall = wall;
+            vines = Enumerable.Range(0, 3).Select(i => Make("Vine" + i).AddComponent<Animator>()).ToArray();
+            boss.attacks = vines;
+            env = Make("PlantEnvironment");
+            env.AddComponent<AudioSource>();
+            env.AddComponent<PlantBossSoundEnvironment>().plantSounds = new[] { new AudioClip("smash", 1), new AudioClip("stab", 1) };
+            boss.slimeEmitter = Make("SlimeEmitter");
+            boss.slimeEmitter.SetActive(false);
+        });
+        Host.RunFrames(1);
+
+        // Before the start: no harm and no attacks.
+        Strike(plant, 10);
+        boss.TriggerAttack(1);
+        Assert.Equal(100f, boss.CurrentHealth);
+        Assert.False(vines[1].GetBool("whip"));
+
+        // The start raises the wall; the animation events then send the vines in with their sounds.
+        boss.SetStartedToTrue();
+        Assert.True(wall.GetBool("raise"));
+        plant.GetComponent<PlantBossSoundMain>().IdleSound();
+        boss.TriggerAttack(1);
+        boss.TriggerAttack(2);
+        env.GetComponent<PlantBossSoundEnvironment>().StabSound();
+        Assert.True(vines[1].GetBool("whip"));
+        Assert.True(vines[2].GetBool("stab"));
+        Assert.Equal("idle", plant.GetComponent<AudioSource>().clip.name);
+        Assert.Equal("stab", env.GetComponent<AudioSource>().oneShots.Single().name);
+
+        Strike(plant, 10);
+        Assert.Equal(90f, boss.CurrentHealth);
+        Strike(plant, 1000);
+        Assert.True(plant.GetComponent<Animator>().GetBool("death"));
+
+        // The death animation lowers the wall and releases the slime, with the achievement.
+        Social.SetSignedIn(true);
+        boss.PlayDeath();
+        boss.ReleaseSlime();
+        Host.RunFrames(1);
+        Assert.True(wall.GetBool("lower"));
+        Assert.False(plant.activeSelf);
+        var slime = Object.FindObjectsOfType<Transform>().Single(t => t.name == "SlimeEmitter(Clone)");
+        Assert.Equal(new Vector3(0, 3, 0), slime.position);
+        Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLANT_BOSS"]);
+        Assert.Empty(Host.Errors);
+    }
 }
 
 public class Step09_BossesB_Rules : GameTest
