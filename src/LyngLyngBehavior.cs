@@ -82,7 +82,7 @@ public class LyngLyngBehavior : MonoBehaviour, IHealth {
         {
             // Death only triggers when the flight path is within 0.05 of such a point, so a boss
             // at zero health keeps flying until it reaches one.
-            if(time < 0.05 || time > 0.95)
+            if(time < 0.05 || time > 0.45)
             {
                 // This runs every frame while the condition holds, so the progress can be reported
                 // more than once; it is skipped for users who are not signed in.

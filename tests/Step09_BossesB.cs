@@ -474,6 +474,128 @@ public class Step09_BossesB : GameTest
         Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLANT_BOSS"]);
         Assert.Empty(Host.Errors);
     }
+
+    static GameObject Inactive(string name)
+    {
+        var o = Make(name);
+        o.SetActive(false);
+        return o;
+    }
+
+    internal static GameObject LyngLyng(out LyngLyngBehavior boss)
+    {
+        var go = Make("LyngLyng");
+        go.tag = "hostile";
+        go.transform.position = new Vector3(0, -8, 0);
+        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<AudioSource>();
+        var animator = go.AddComponent<Animator>();
+        go.AddComponent<LyngLyngSounds>().lynglyngSounds = Enumerable.Range(0, 6).Select(i => new AudioClip("lyng" + i, 1)).ToArray();
+        Make("center", go).transform.localPosition = new Vector3(0, 1, 0);
+        boss = go.AddComponent<LyngLyngBehavior>();
+        boss.maxHealth = boss.health = 100;
+        boss.animator = animator;
+        boss.flightPath = Make("FlightPath").AddComponent<Animator>();
+        var spot = Make("FocusSpot");
+        spot.transform.localScale = new Vector3(9.5f, 9.5f, 1);
+        boss.LyngLyngFocusSpot = spot.AddComponent<LyngLyngFocusSpotLightBehavior>();
+        boss.LyngLyngFocusSpot.targetTransform = Make("Stage").transform;
+        boss.lynglyngfocusTotalBlackAnimator = Make("TotalBlack").AddComponent<Animator>();
+        boss.lyngLyngFansAnimator = Make("Fans").AddComponent<Animator>();
+        boss.lightShow = Inactive("LightShow");
+        boss.dialog3 = Inactive("Dialog3");
+        boss.slimeEmitter = Inactive("SlimeEmitter");
+        boss.dummyBridge = Make("DummyBridge");
+        boss.originalLimit = Make("OriginalLimit");
+        boss.newLimit = Inactive("NewLimit");
+        boss.bridge = Trigger("CockroachBridge", 50);
+        boss.bridge.GetComponent<Collider2D>().enabled = false;
+        var ride = boss.bridge.AddComponent<CockroachTrigger>();
+        ride.timer = 0.5f;
+        ride.stageAnimator = Make("PlatformStage").AddComponent<Animator>();
+        ride.wallForDown = Make("WallForDown");
+        ride.wallForUp = Inactive("WallForUp");
+        return go;
+    }
+
+    [Fact]
+    public void J33_LadyLyngLyng()
+    {
+        GameObject lyng = null, gulgor = null;
+        LyngLyngBehavior boss = null;
+        Host.Build(() =>
+        {
+            gulgor = Gulgor(20, -9);
+            gulgor.AddComponent<Animator>();
+            lyng = LyngLyng(out boss);
+        });
+        Host.RunFrames(1);
+        // While she is there, the real bridge and the new limit replace the dummy and the old limit.
+        Assert.False(boss.dummyBridge.activeSelf);
+        Assert.False(boss.originalLimit.activeSelf);
+        Assert.True(boss.newLimit.activeSelf);
+        Strike(lyng, 10);
+        Assert.Equal(100f, boss.CurrentHealth);
+
+        // The intro: the spotlight moves onto her and grows, she jumps down and the fight starts.
+        boss.LadyLyngLyngJump();
+        Assert.True(Host.RunUntil(() => boss.animator.GetBool("started"), 10f));
+        var audio = lyng.GetComponent<AudioSource>();
+        Assert.Equal(new[] { "lyng0", "lyng1" }, audio.oneShots.Select(c => c.name));
+        Assert.True(boss.lynglyngfocusTotalBlackAnimator.GetCurrentAnimatorStateInfo(0).IsName("LynglyngFocusSpotToTransparent"));
+        Assert.True(boss.animator.GetBool("Jump"));
+        Assert.True(boss.lightShow.activeSelf);
+        Assert.True(boss.dialog3.activeSelf);
+        Assert.True(boss.flightPath.GetBool("flying"));
+        Assert.True(lyng.transform.position.y <= -9f);
+        Host.RunFrames(1);
+        Assert.Equal(lyng.transform.Find("center").position, boss.LyngLyngFocusSpot.transform.position);
+
+        // Her states set the flight speed.
+        boss.animator.AddBehaviour<LyngLyngStateMachineBehavior>();
+        boss.animator.Play("LyngLyng_Erratic");
+        Host.RunFrames(1);
+        Assert.Equal(1f, boss.flightPath.speed);
+        boss.FanAttack();
+        Assert.True(boss.lyngLyngFansAnimator.GetBool("attack"));
+
+        Strike(lyng, 10);
+        Assert.Equal(90f, boss.CurrentHealth);
+
+        // At zero she dies as the flight path reaches its turn, with the achievement.
+        Social.SetSignedIn(true);
+        boss.animator.Play("LyngLyng_Hurt");
+        boss.flightPath.Play("LyngLyng_Flight", 0, 0.3f);
+        Strike(lyng, 1000);
+        Assert.False(boss.animator.GetBool("dead"));
+        boss.flightPath.Play("LyngLyng_Flight", 0, 0.52f);
+        Host.RunFrames(1);
+        Assert.True(boss.animator.GetBool("dead"));
+        Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
+        boss.ReleaseSlime();
+        Host.RunFrames(1);
+        Assert.False(boss.lightShow.activeSelf);
+        Assert.False(boss.lyngLyngFansAnimator.gameObject.activeSelf);
+        Assert.Equal(lyng.transform.position + Vector3.up * 2, Object.FindObjectsOfType<Transform>().Single(t => t.name == "SlimeEmitter(Clone)").position);
+
+        // The cockroach bridge: reactivated, it carries the player down once.
+        boss.ReactivateBridge();
+        var ride = boss.bridge.GetComponent<CockroachTrigger>();
+        gulgor.transform.position = boss.bridge.transform.position;
+        Host.RunFrames(1);
+        Assert.Equal(boss.bridge.transform, gulgor.transform.parent);
+        Assert.False(boss.bridge.GetComponent<Collider2D>().enabled);
+        Host.RunSeconds(0.6f);
+        var player = gulgor.GetComponent<Player>();
+        Assert.Equal(Player.PlayerStates.TRANSITIONING, player.pstate);
+        Assert.True(gulgor.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("gulgor_idle_transition"));
+        Assert.True(ride.stageAnimator.GetBool("play"));
+        ride.stageAnimator.Play("anim_platformForFightEnabled");
+        Host.RunSeconds(1f);
+        Assert.Equal(Player.PlayerStates.DONETRANSITIONING, player.pstate);
+        Assert.Null(gulgor.transform.parent);
+        Assert.Empty(Host.Errors);
+    }
 }
 
 public class Step09_BossesB_Rules : GameTest
@@ -570,5 +692,25 @@ public class Step09_BossesB_Rules : GameTest
         Assert.Equal(Color.red, bar.color);
         boss.Revive();
         Assert.Equal(100f, boss.CurrentHealth);
+    }
+
+    // Death waits for the flight path to come within 0.05 of a turn, at 0 or 0.5 of its loop.
+    [Theory]
+    [InlineData(0.02f, true)]
+    [InlineData(0.47f, true)]
+    [InlineData(0.25f, false)]
+    public void LyngLyng_DiesOnlyAtATurn(float flightTime, bool dies)
+    {
+        LyngLyngBehavior boss = null;
+        Host.Build(() =>
+        {
+            Step09_BossesB.Gulgor(20);
+            Step09_BossesB.LyngLyng(out boss);
+        });
+        boss.flightPath.speed = 0;
+        boss.flightPath.Play("LyngLyng_Flight", 0, flightTime);
+        boss.health = 0;
+        Host.RunFrames(2);
+        Assert.Equal(dies, boss.animator.GetBool("dead"));
     }
 }
