@@ -67,10 +67,51 @@ public class Step09_BossesB : GameTest
         return go;
     }
 
+    // The virus puzzle: three spinning rings with their drag handles (a "ButtonCamera" must
+    // exist), three receptees with their receptors placed apart, and the phage counting on the
+    // boss's animator.
+    internal static GameObject Puzzle(Animator sludgAnimator, out VirusPuzzleBehavior[] rings,
+        out VirusPuzzleRecepteeBehavior[] receptees, out GameObject[] receptors)
+    {
+        var phage = Make("Phage");
+        phage.AddComponent<Animator>();
+        var ph = phage.AddComponent<VirusPuzzlePhage>();
+        ph.sludgeketonAnimator = sludgAnimator;
+        rings = new VirusPuzzleBehavior[3];
+        receptees = new VirusPuzzleRecepteeBehavior[3];
+        receptors = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            var ring = Make("Ring" + i);
+            ring.AddComponent<RectTransform>().position = new Vector3(400 + i * 100, 300, 0);
+            rings[i] = ring.AddComponent<VirusPuzzleBehavior>();
+            Make("Dragger" + i, ring).AddComponent<VirusPuzzleCellDraggerBehavior>().cell = rings[i];
+            var colour = (VirusPuzzleReceptorBehavior.ReceptorColor)i;
+            var e = Trigger("Receptee" + i, 200 + i * 5, 50);
+            e.AddComponent<Rigidbody2D>().isKinematic = true;
+            receptees[i] = e.AddComponent<VirusPuzzleRecepteeBehavior>();
+            receptees[i].receptorColor = colour;
+            receptors[i] = Trigger("Receptor" + i, 200 + i * 5, 80);
+            receptors[i].AddComponent<VirusPuzzleReceptorBehavior>().receptorColor = colour;
+        }
+        ph.receptees = receptees;
+        ph.circles = rings;
+        return phage;
+    }
+
+    // A quarter-turn drag on a ring's handle, as the event system sends it.
+    internal static void StopByDrag(VirusPuzzleBehavior ring)
+    {
+        var dragger = ring.GetComponentInChildren<VirusPuzzleCellDraggerBehavior>();
+        var c = (Vector2)GameObject.Find("ButtonCamera").GetComponent<Camera>().WorldToScreenPoint(ring.transform.position);
+        dragger.OnBeginDrag(new PointerEventData { position = c + new Vector2(50, 0) });
+        dragger.OnDrag(new PointerEventData { position = c + new Vector2(0, 50) });
+    }
+
     [Fact]
     public void J28_Sludgketon()
     {
-        GameObject gulgor = null, sludg = null, phage = null, inPipe = null;
+        GameObject gulgor = null, sludg = null, phage = null;
         SludgketonBehavior boss = null;
         EntryToSludgketonBehavior[] pipes = null;
         VirusPuzzleBehavior[] rings = null;
@@ -86,8 +127,7 @@ public class Step09_BossesB : GameTest
             gulgor = Gulgor(-20);
             var target = Make("PipeStart").transform;
             target.position = new Vector3(-20, 0, 0);
-            inPipe = Trigger("InPipe", -20);
-            inPipe.AddComponent<InPipe>();
+            Trigger("InPipe", -20).AddComponent<InPipe>();
             solved = Make("PipeSolved").transform;
             solved.position = new Vector3(60, 0, 0);
             pipes = new[] { 2, 3, 5, 7, 11 }.Select((n, i) =>
@@ -100,29 +140,7 @@ public class Step09_BossesB : GameTest
             }).ToArray();
 
             sludg = Sludgketon(70, out boss);
-            phage = Make("Phage");
-            phage.AddComponent<Animator>();
-            var ph = phage.AddComponent<VirusPuzzlePhage>();
-            ph.sludgeketonAnimator = sludg.GetComponent<Animator>();
-            rings = new VirusPuzzleBehavior[3];
-            receptees = new VirusPuzzleRecepteeBehavior[3];
-            receptors = new GameObject[3];
-            for (int i = 0; i < 3; i++)
-            {
-                var ring = Make("Ring" + i);
-                ring.AddComponent<RectTransform>().position = new Vector3(400 + i * 100, 300, 0);
-                rings[i] = ring.AddComponent<VirusPuzzleBehavior>();
-                Make("Dragger" + i, ring).AddComponent<VirusPuzzleCellDraggerBehavior>().cell = rings[i];
-                var colour = (VirusPuzzleReceptorBehavior.ReceptorColor)i;
-                var e = Trigger("Receptee" + i, 200 + i * 5, 50);
-                e.AddComponent<Rigidbody2D>().isKinematic = true;
-                receptees[i] = e.AddComponent<VirusPuzzleRecepteeBehavior>();
-                receptees[i].receptorColor = colour;
-                receptors[i] = Trigger("Receptor" + i, 200 + i * 5, 80);
-                receptors[i].AddComponent<VirusPuzzleReceptorBehavior>().receptorColor = colour;
-            }
-            ph.receptees = receptees;
-            ph.circles = rings;
+            phage = Puzzle(sludg.GetComponent<Animator>(), out rings, out receptees, out receptors);
         });
         Host.RunFrames(2);
 
@@ -158,13 +176,7 @@ public class Step09_BossesB : GameTest
         for (int i = 0; i < 3; i++) receptors[i].transform.position = receptees[i].transform.position;
         Host.RunFrames(1);
         Assert.Equal(0, animator.GetInteger("puzzlesSolved"));
-        foreach (var ring in rings)
-        {
-            var dragger = ring.GetComponentInChildren<VirusPuzzleCellDraggerBehavior>();
-            var c = (Vector2)Object.FindObjectsOfType<Camera>().First().WorldToScreenPoint(ring.transform.position);
-            dragger.OnBeginDrag(new PointerEventData { position = c + new Vector2(50, 0) });
-            dragger.OnDrag(new PointerEventData { position = c + new Vector2(0, 50) });
-        }
+        foreach (var ring in rings) StopByDrag(ring);
         Host.RunFrames(3);
         Assert.Equal(1, animator.GetInteger("puzzlesSolved"));
         Assert.True(phage.GetComponent<Animator>().GetBool("attached"));
@@ -712,5 +724,31 @@ public class Step09_BossesB_Rules : GameTest
         boss.health = 0;
         Host.RunFrames(2);
         Assert.Equal(dies, boss.animator.GetBool("dead"));
+    }
+
+    // The phage counts a puzzle once, and only with every receptee matched and every ring stopped.
+    [Theory]
+    [InlineData("solved", 1)]
+    [InlineData("wrong colour", 0)]
+    [InlineData("ring spinning", 0)]
+    public void VirusPuzzle_CountedOnceWhenComplete(string setup, int counted)
+    {
+        Animator sludg = null;
+        VirusPuzzleBehavior[] rings = null;
+        VirusPuzzleRecepteeBehavior[] receptees = null;
+        GameObject[] receptors = null;
+        Host.Build(() =>
+        {
+            Make("ButtonCamera").AddComponent<Camera>();
+            sludg = Make("Sludgketon").AddComponent<Animator>();
+            Step09_BossesB.Puzzle(sludg, out rings, out receptees, out receptors);
+        });
+        Host.RunFrames(1);
+        if (setup == "wrong colour") receptors[0].GetComponent<VirusPuzzleReceptorBehavior>().receptorColor = VirusPuzzleReceptorBehavior.ReceptorColor.Blue;
+        for (int i = 0; i < 3; i++) receptors[i].transform.position = receptees[i].transform.position;
+        foreach (var ring in rings.Skip(setup == "ring spinning" ? 1 : 0)) Step09_BossesB.StopByDrag(ring);
+        if (setup == "ring spinning") rings[0].rotation = 50;
+        Host.RunFrames(10);
+        Assert.Equal(counted, sludg.GetInteger("puzzlesSolved"));
     }
 }
