@@ -53,7 +53,8 @@ public class CutSceneHandler : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        numberOfNewGame = userDataHandler.numberOfNewGame;
+        // The intro opens every new game, so each one is counted here.
+        numberOfNewGame = ++userDataHandler.numberOfNewGame;
 
         skip = false;
 
