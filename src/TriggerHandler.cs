@@ -37,9 +37,7 @@ public class TriggerHandler : MonoBehaviour
         {
             if (!doneWithThis)
             {
-                // currentTrigger equals Length here, one past the last index, so this access
-                // throws.
-                textHandlerAvailable[currentTrigger].gameObject.SetActive(true);
+                // Past the last dialog there is no handler left to enable.
                 doneWithThis = true;
             }
             

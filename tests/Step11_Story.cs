@@ -22,6 +22,7 @@ public class Step11_Story : GameTest
         File.WriteAllBytes(data.inventory_path, Encryption.Encrypt(JsonUtility.ToJson(items)));
         File.WriteAllBytes(root + "/SavedGames/SaveGame0.json", Encryption.Encrypt(JsonUtility.ToJson(data)));
         PlayerPrefs.SetString("dataPath", root + "/SavedGames/SaveGame0.json");
+        PlayerPrefs.SetInt("countOfSaves", 1);
     }
 
     static void WriteUserData(int numberOfNewGame)
@@ -305,5 +306,312 @@ public class Step11_Story : GameTest
         Host.RunSeconds(3.5f);
         Assert.Equal(2, Object.FindObjectsOfType<UserDataHandler>().Single().numberOfNewGame);
         Assert.True(handler.skipText.activeSelf);
+    }
+
+    // ---- J43 tutorial ----
+
+    /// <summary>A tutorial text handler inside its dialog canvas; when its text is done it hands play back to the HUD.</summary>
+    static GameObject TutorialText(Canvas canvas, string lines, TriggerHandler triggers, GameObject hud)
+    {
+        var go = Make(canvas.name + "Text", canvas.gameObject);
+        var left = Make("LeftArea", go);
+        Make("Text", left).AddComponent<Text>();
+        var right = Make("RightArea", go);
+        Make("Text", right).AddComponent<Text>();
+        var speakers = go.AddComponent<SpeakerChooser>();
+        speakers.leftAnim = Make("LeftPortrait", go).AddComponent<Animator>();
+        speakers.rightAnim = Make("RightPortrait", go).AddComponent<Animator>();
+        var import = go.AddComponent<TextImport>();
+        import.textFile = new TextAsset(lines);
+        import.leftArea = left;
+        import.rightArea = right;
+        var context = go.AddComponent<ContextChanger>();
+        context.widgetsToHide = new CanvasRenderer[0];
+        context.canvasesToHide = new[] { canvas };
+        context.widgetsToShow = new[] { hud.GetComponent<CanvasRenderer>() ?? hud.AddComponent<CanvasRenderer>() };
+        context.canvasesToShow = new Canvas[0];
+        go.AddComponent<PostDialogUnpauser>().handler = triggers;
+        return go;
+    }
+
+    [Fact]
+    public void J43_Tutorial()
+    {
+        WriteSave();
+        Player player = null;
+        TriggerHandler triggers = null;
+        TutorialPlayerController gate = null;
+        GameObject hud = null, inputs = null, jump = null, note = null, wall = null, glow = null;
+        Canvas intro = null, jumpCanvas = null;
+        ConversationProcessor cp = null;
+        Host.Build(() =>
+        {
+            MakeUserData();
+            MakeGameData();
+            player = MakePlayer(new Vector3(-10, 0, 0));
+            hud = Make("HUD");
+            inputs = Make("Canvas_PlayerInputs");
+            Make("GameTutorial").AddComponent<GameTutorial>();
+            gate = Make("TutorialPlayerController").AddComponent<TutorialPlayerController>();
+            gate.movementControls = Make("MoveStick", inputs);
+            gate.attackControls = Make("AttackPad", inputs);
+            gate.switchControls = Make("SwitchPad", inputs);
+
+            // the tutorial's dialogs, in order (index 0 is the dummy)
+            triggers = Make("TriggerHandler").AddComponent<TriggerHandler>();
+            intro = Make("IntroCanvas").AddComponent<Canvas>();
+            jumpCanvas = Make("JumpCanvas").AddComponent<Canvas>();
+            triggers.textHandlerAvailable = new[]
+            {
+                Make("Dummy"),
+                TutorialText(intro, "Scientist1: Can you hear me?\nGulgor: Loud and clear.", triggers, hud),
+                TutorialText(jumpCanvas, "Scientist2: Jump over that pipe.", triggers, hud),
+            };
+            triggers.currentTrigger = 1;
+
+            var first = Make("FirstTutorial");
+            first.AddComponent<FirstTutorialTrigger>().cutsceneDialog = intro;
+            AddContext(first, hud, intro.gameObject);
+
+            jump = Make("JumpTutorial");
+            jump.transform.position = new Vector3(5, 0, 0);
+            jump.AddComponent<BoxCollider2D>().isTrigger = true;
+            var jumpTrigger = jump.AddComponent<TutorialTrigger>();
+            jumpTrigger.dialogCanvas = jumpCanvas;
+            jumpTrigger.triggerType = TutorialTrigger.TriggerType.POSITION;
+            jumpTrigger.startDisplayTimer = 0.2f;
+            AddContext(jump, hud, jumpCanvas.gameObject);
+
+            var story = Make("Story").AddComponent<TutorialStoryController>();
+            story.trigHandler = triggers;
+            story.storyGameObjects = new[] { note = Make("LabNote") };
+            story.inviWall = new[] { wall = Make("Wall1"), Make("Wall2"), Make("Wall3") };
+
+            var pad = Make("AttackHighlight", inputs);
+            glow = Make("Glow", pad);
+            glow.AddComponent<Image>();
+            var weapon = pad.AddComponent<TutorialWeapon>();
+            weapon.wPad = new[] { Make("AttackButton", inputs).AddComponent<Image>(), Make("SwitchButton", inputs).AddComponent<Image>() };
+            weapon.concernedTutorials = new[] { jump, Make("SwitchTutorial") };
+            weapon.disappearTimer = 1f;
+
+            // walking on unlocks the movement controls as the next dialog starts
+            var panel = Make("DialogPanel");
+            panel.SetActive(false);
+            cp = MakeProcessor(panel);
+            var move = Make("MoveTutorial");
+            move.transform.position = new Vector3(10, 0, 0);
+            move.AddComponent<BoxCollider2D>().isTrigger = true;
+            var unlock = move.AddComponent<TutorialTriggerController>();
+            unlock.shouldActivateControls = true;
+            unlock.waitTime = 0.2f;
+            unlock.controllersToBeOn = TutorialPlayerController.Controllers.MOVEMENT;
+            var talk = move.AddComponent<LocationBasedDialogTrigger>();
+            talk.player = player;
+            talk.conversationProcessor = cp;
+            talk.dialogSource = new TextAsset("Gulgor: I can walk!");
+            talk.delay = 0.5f;
+            AddContext(move, hud, panel);
+        });
+        Host.RunFrames(2);
+        Assert.False(intro.gameObject.activeSelf);
+        Assert.False(note.activeSelf);
+        Assert.False(gate.movementControls.activeSelf);
+        inputs.SetActive(false);
+        Host.Frame();
+        Assert.True(inputs.activeSelf);
+
+        // One second in, the first tutorial dialog stops play; clicks read it through and hand play back.
+        Host.RunSeconds(1f);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(player.dialogAreOn);
+        Assert.True(intro.gameObject.activeSelf);
+        Assert.False(hud.activeSelf);
+        var introText = triggers.textHandlerAvailable[1];
+        Assert.Equal("Can you hear me?", introText.transform.Find("RightArea").GetComponentInChildren<Text>().text);
+        Click();
+        Assert.Equal("Loud and clear.", introText.transform.Find("LeftArea").GetComponentInChildren<Text>().text);
+        Click();
+        Host.Frame();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(player.dialogAreOn);
+        Assert.False(intro.gameObject.activeSelf);
+        Assert.True(hud.activeSelf);
+        Assert.Equal(2, triggers.currentTrigger);
+        Assert.True(triggers.textHandlerAvailable[2].activeSelf);
+        Assert.True(note.activeSelf);
+        Assert.False(wall.activeSelf);
+
+        // At the pipe the next dialog shows, and the attack pad is highlighted for a while.
+        player.transform.position = new Vector3(5, 0, 0);
+        Assert.True(Host.RunUntil(() => Time.timeScale == 0f, 1f));
+        Assert.True(jumpCanvas.gameObject.activeSelf);
+        Assert.False(jump.activeSelf);
+        Host.Frame();
+        Assert.True(glow.activeSelf);
+        Click();
+        Host.Frame();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(3, triggers.currentTrigger);
+        Host.RunSeconds(1.2f);
+        Assert.False(glow.activeSelf);
+
+        // Further on, the movement controls come on as that dialog opens.
+        player.transform.position = new Vector3(10, 0, 0);
+        Assert.True(Host.RunUntil(() => Time.timeScale == 0f, 1f));
+        Assert.Equal(TutorialPlayerController.Controllers.MOVEMENT, gate.controllers);
+        Assert.True(gate.movementControls.activeSelf);
+        Assert.False(gate.attackControls.activeSelf);
+        Click();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Host.Errors);
+    }
+
+    // ---- J44 ending, credits, post-credits save ----
+
+    static void BuildEnding()
+    {
+        MakeUserData();
+        var music = Make("backgroundMusic").AddComponent<AudioSource>();
+        music.playOnAwake = false;
+        var ending = Make("EndingSequence").AddComponent<EndingSequenceController>();
+        ending.bgmMusic = new AudioClip("ending_theme", 120f);
+        ending.musicDelay = 1f;
+        ending.creditsNumber = 9;
+        ending.faderImage = Make("Fader").AddComponent<Image>();
+        ending.faderImage.color = new Color(0, 0, 0, 0);
+
+        var panel = Make("EndingDialog");
+        var elements = Make("EndingElements").AddComponent<EndingCutsceneElementsBehavior>();
+        elements.conversationProcessor = MakeProcessor(panel);
+        elements.EndingDialogTexts = new[] { new TextAsset("Gulgor: It is over.\nMayor: The city is clean again.") };
+        var toCredits = new UnityEngine.Events.UnityEvent();
+        toCredits.AddListener(ending.StartFadeToCredits);
+        elements.callBacks = new[] { toCredits };
+    }
+
+    static void BuildCredits()
+    {
+        MakeUserData();
+        var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+        camera.transform.position = new Vector3(0, -6, 0);
+        camera.AddComponent<Camera>();
+        camera.AddComponent<Rigidbody2D>().isKinematic = true;
+        var lens = camera.AddComponent<BoxCollider2D>();
+        var roll = camera.AddComponent<CreditsRollCameraBehavior>();
+        roll.audiosSource = camera.AddComponent<AudioSource>();
+        roll.audiosSource.clip = new AudioClip("credits_theme", 120f);
+
+        var staff = Make("StaffText").AddComponent<Text>();
+        var black = Make("BlackFade").AddComponent<Image>();
+        black.color = new Color(0, 0, 0, 0);
+        foreach (var (name, x) in new[] { ("Music by The Sewer Band", 3f), ("Back to the start", 6f) })
+        {
+            var marker = Make(name);
+            marker.transform.position = new Vector3(x, -6, 0);
+            marker.AddComponent<BoxCollider2D>().isTrigger = true;
+            var changer = marker.AddComponent<StaffRollTextChangerBehavior>();
+            changer.targetCollider = lens;
+            changer.text = staff;
+            changer.loadIntro = x > 5;
+            changer.blackFade = black;
+            changer.audioSource = roll.audiosSource;
+        }
+
+        var screen = Make("DisplaySaveScreen");
+        var display = screen.AddComponent<DisplaySaveController>();
+        display.eyeDisplay = Make("SquidEyes", screen);
+        display.eyeDisplay.AddComponent<Animator>().SetStateLength("squid_eyes", 2f);
+        display.eyeDisplay.SetActive(false);
+        display.saveDisplay = Make("SavePanel", screen);
+        display.saveDisplay.SetActive(false);
+        display.waitTime = 0.5f;
+
+        var handlerObject = new GameObject("GameDataHandler") { tag = "GameDataHandler" };
+        handlerObject.AddComponent<GameData>();
+        var handler = handlerObject.AddComponent<GameDataHandler>();
+        handler.endingPart = true;
+        handler.gameSaved = Make("GameSaved", screen).AddComponent<Text>();
+        handler.gameSaved.gameObject.AddComponent<Animator>();
+        var slot = Make("Slot0", display.saveDisplay);
+        slot.AddComponent<Button>();
+        Make("Timestamp", slot).AddComponent<Text>();
+        Make("PlayTime", slot).AddComponent<Text>();
+        slot.AddComponent<DataButton>().dataPath = "";
+
+        Make("Poem").AddComponent<Text>().gameObject.AddComponent<PrimalPurgePoemTextBehavior>();
+    }
+
+    [Fact]
+    public void J44_EndingCreditsAndSave()
+    {
+        WriteSave(d => d.playedMinutes = 42);
+        DisplaySaveController.endingSequence = false;
+        var loaded = Register();
+        Host.AddScene("scene_ending", BuildEnding);
+        Host.SceneLoaded += scene => { if (scene.name == "scene_credits") Host.Build(BuildCredits); };
+
+        // The last boss falls: the level fades out and the ending loads through the loading screen.
+        Host.Build(() => Make("Canvas_InGameUI").AddComponent<CanvasGroup>());
+        var pause = Make("PauseButton").AddComponent<ContextChanger>();
+        pause.toFade = GameObject.Find("Canvas_InGameUI").GetComponent<CanvasGroup>();
+        pause.gameAudioSources = new AudioSource[0];
+        pause.fadeSpeed = 2f;
+        pause.ReturnToMainMenu(true);
+        Assert.True(Host.RunUntil(() => loaded.LastOrDefault() == "scene_ending", 3f));
+
+        // The ending music starts after its delay, at the player's volume; an animation event opens the last dialog.
+        var music = GameObject.Find("backgroundMusic").GetComponent<AudioSource>();
+        Host.RunSeconds(1.2f);
+        Assert.True(music.isPlaying);
+        Assert.Equal("ending_theme", music.clip.name);
+        var elements = Object.FindObjectsOfType<EndingCutsceneElementsBehavior>().Single();
+        elements.DeliverEndingDialog(0);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(" It is over.", elements.conversationProcessor.leftSpeakerText.text);
+        Click();
+        Click();
+        Assert.False(elements.conversationProcessor.gameObject.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+
+        // The closing callbacks fade to black and roll the credits.
+        elements.CallEndCallBacks();
+        Host.RunSeconds(2.5f);
+        Assert.InRange(GameObject.Find("Fader").GetComponent<Image>().color.a, 0.4f, 0.6f);
+        Assert.True(Host.RunUntil(() => loaded.Last() == "scene_credits", 5f));
+        Assert.True(DisplaySaveController.endingSequence);
+
+        // The camera rolls right past the staff names; at the end the screen fades and the save prompt shows.
+        var camera = Camera.main.transform;
+        var poem = Object.FindObjectsOfType<PrimalPurgePoemTextBehavior>().Single();
+        Host.RunSeconds(2.5f);
+        Assert.InRange(camera.position.x, 3.5f, 4f);
+        Assert.InRange(camera.position.y, -6.03f, -5.88f);
+        Assert.Equal("Music by The Sewer Band", GameObject.Find("StaffText").GetComponent<Text>().text);
+        Assert.Equal("Primal Purge", poem.GetComponent<Text>().text);
+        poem.ButtonBack();
+        Assert.StartsWith("poured by his brother Cain", poem.GetComponent<Text>().text);
+        poem.ButtonForward();
+        poem.ButtonForward();
+        Assert.StartsWith("Methuselah was ancient", poem.GetComponent<Text>().text);
+
+        var eyes = GameObject.Find("DisplaySaveScreen").transform.Find("SquidEyes").gameObject;
+        Assert.True(Host.RunUntil(() => eyes.activeSelf, 10f));
+        Assert.False(DisplaySaveController.endingSequence);
+        eyes.GetComponent<Animator>().Play("squid_eyes");
+        var panel = GameObject.Find("DisplaySaveScreen").transform.Find("SavePanel").gameObject;
+        Assert.True(Host.RunUntil(() => panel.activeSelf, 3f));
+        Assert.False(eyes.activeSelf);
+
+        // A save made there is marked completed; then the game returns to the logo.
+        var slot = GameObject.Find("Slot0");
+        slot.GetComponent<DataButton>().Saved();
+        var saved = JsonUtility.FromJson<Data>(FileReader.LoadTextFromPersistentData(Application.persistentDataPath + "/SavedGames/SaveGame1.json"));
+        Assert.True(saved.gameCompleted);
+        Assert.Equal(42, saved.playedMinutes);
+        Assert.Equal("COMPLETED", slot.GetComponentsInChildren<Text>()[1].text);
+        Object.FindObjectsOfType<DisplaySaveController>().Single().StartCoroutineToMain();
+        Assert.True(Host.RunUntil(() => loaded.Last() == Scenes.Logo, 2f));
+        Assert.Empty(Host.Errors);
     }
 }
