@@ -60,8 +60,8 @@ public class TrailerHandler : MonoBehaviour
 
                     gulgorHolderAnimator.Play("g_looktrash");
 
-                    StopCoroutine(UpdateObject());
                     StartCoroutine(MoveTowardsPowerups());
+                    yield break;
                 }
             }
 
@@ -192,8 +192,8 @@ public class TrailerHandler : MonoBehaviour
             {
                 if (trashAnim.GetCurrentAnimatorStateInfo(0).normalizedTime > 0.95f)
                 {
-                    StopCoroutine(MoveTowardsPowerups());
                     StartCoroutine(StartGolemFight());
+                    yield break;
                 }
             }
 

@@ -614,4 +614,185 @@ public class Step11_Story : GameTest
         Assert.True(Host.RunUntil(() => loaded.Last() == Scenes.Logo, 2f));
         Assert.Empty(Host.Errors);
     }
+
+    // ---- J45 endless mode ----
+
+    [Fact]
+    public void J45_EndlessMode()
+    {
+        Random.InitState(45);
+        RandomRamblingsTimelyTrigger.enemiesPresent = 0;
+        RandomEnemySpawner spawner = null;
+        RandomTileGenerator tiles = null;
+        GameObject sewer = null, park = null, arena = null, trivia = null;
+        RatKingBehavior boss = null;
+        Host.Build(() =>
+        {
+            var prefabs = Make("Prefabs");
+            prefabs.SetActive(false);
+            var rat = Make("Rat", prefabs);
+            rat.AddComponent<RandomRamblingsEnemyCounterBehavior>();
+            spawner = Make("Player_Gulgor").AddComponent<RandomEnemySpawner>();
+            spawner.spawnPoints = new[] { Make("SpawnAhead", spawner.gameObject).transform };
+            spawner.spawnPoints[0].localPosition = new Vector3(8, 0, 0);
+            spawner.enemyPrototypes = new[] { rat };
+            spawner.itemPrototypes = new[] { Make("Condom", prefabs) };
+
+            tiles = Make("TileGenerators").AddComponent<RandomTileGenerator>();
+            tiles.tileGeneratorObjects = new[] { sewer = Make("Sewer"), park = Make("Park") };
+            park.SetActive(false);
+            tiles.changeSceneTimeInSeconds = 0.5;
+
+            arena = Make("BossArena");
+            arena.SetActive(false);
+            var follow = arena.AddComponent<FollowObjectXOnEnable>();
+            follow.target = spawner.transform;
+            follow.offset = 6;
+            follow.tileGenerator = tiles;
+            var bossRoom = Make("RatKingRoom");
+            bossRoom.SetActive(false);
+            var ratKing = Make("RatKing", bossRoom);
+            ratKing.AddComponent<Animator>();
+            boss = ratKing.AddComponent<RatKingBehavior>();
+            boss.maxHealth = boss.currentHealth = 100;
+            follow.bosses = new MonoBehaviour[] { boss };
+
+            var triviaText = Make("TriviaText").AddComponent<Text>();
+            var triviaShow = Make("TriviaPanel").AddComponent<RandomTrivia>();
+            triviaShow.source = new TextAsset("Rats can swim for three days.\nSlime is mostly water.");
+            triviaShow.targetText = triviaText;
+            trivia = triviaText.gameObject;
+            triviaShow.targetCanvas = trivia.AddComponent<CanvasRenderer>();
+            trivia.SetActive(false);
+        });
+
+        // Each 10 units run brings an enemy or an item ahead; an enemy counts while it lives.
+        var spawned = new List<GameObject>();
+        Host.Frame();
+        while (RandomRamblingsTimelyTrigger.enemiesPresent == 0)
+        {
+            spawner.transform.position += new Vector3(10.5f, 0, 0);
+            Host.Frame();
+            spawned.Add(Object.FindObjectsOfType<SelfDestructUponThreshold>().Last().gameObject);
+        }
+        var enemy = spawned.Last();
+        Assert.StartsWith("Rat", enemy.name);
+        Assert.Equal(new Vector3(spawner.transform.position.x + 8, -9, 0), enemy.transform.position);
+        Assert.Equal(-10.25f, spawned.Where(o => o.name.StartsWith("Condom")).Select(o => o.transform.position.y).DefaultIfEmpty(-10.25f).First());
+        spawner.transform.position += new Vector3(0, 25, 0);
+        Host.RunFrames(2);
+        Assert.True(enemy == null);
+        Assert.Equal(0, RandomRamblingsTimelyTrigger.enemiesPresent);
+
+        // The scenery switches on its timer.
+        Thread.Sleep(600);
+        Host.Frame();
+        Assert.False(sewer.activeSelf);
+        Assert.True(park.activeSelf);
+
+        // A boss arena follows the runner, pauses spawning and scenery, and opens the first living boss's room.
+        arena.SetActive(true);
+        Assert.Equal(spawner.transform.position.x + 6, arena.transform.position.x);
+        Assert.False(spawner.enabled);
+        Assert.False(tiles.enabled);
+        Assert.True(boss.transform.parent.gameObject.activeSelf);
+        arena.SetActive(false);
+        Assert.True(spawner.enabled && tiles.enabled);
+
+        // Trivia comes up now and then and goes after seven seconds.
+        Assert.True(Host.RunUntil(() => trivia.activeSelf, 200f));
+        Assert.Contains(trivia.GetComponent<Text>().text, new[] { "Rats can swim for three days.", "Slime is mostly water." });
+        Host.RunSeconds(7.2f);
+        Assert.False(trivia.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
+    // ---- J46 trailer cutscene ----
+
+    [Fact]
+    public void J46_Trailer()
+    {
+        TrailerHandler trailer = null;
+        FollowCamera cam = null;
+        Animator holder = null, hero = null, trash = null, golem = null;
+        TrailerTrash bag = null;
+        Host.Build(() =>
+        {
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            cam = camera.AddComponent<FollowCamera>();
+            cam.smooth = 0.1f;
+            (cam.leftEnd = Make("LeftEnd").transform).position = new Vector3(-100, 0, 0);
+            (cam.rightEnd = Make("RightEnd").transform).position = new Vector3(100, 0, 0);
+            trailer = Make("Trailer").AddComponent<TrailerHandler>();
+            holder = trailer.gulgorHolderAnimator = Make("GulgorHolder").AddComponent<Animator>();
+            var gulgor = Make("Gulgor", holder.gameObject);
+            hero = gulgor.AddComponent<Animator>();
+            gulgor.AddComponent<SpriteRenderer>();
+            cam.target = trailer.originalTarget = gulgor.transform;
+            trailer.mainCamTarget = Make("MainCamTarget").transform;
+            trailer.powerupTarget = Make("Powerups").transform;
+            var box = Make("TrashBox");
+            box.transform.position = new Vector3(12, 0, 0);
+            trash = box.AddComponent<Animator>();
+            trash.SetStateLength("trailer_boxShake", 3f);
+            trailer.trashArea = box.transform;
+            trailer.replacementGolem = Make("Golem");
+            golem = trailer.replacementGolem.AddComponent<Animator>();
+            trailer.replacementGolem.SetActive(false);
+            trailer.gulgorAndGolemFight = Make("Fight");
+            trailer.gulgorAndGolemFight.SetActive(false);
+            trailer.fightGulgor = Make("FightGulgor", trailer.gulgorAndGolemFight).transform;
+            trailer.fightGolem = Make("FightGolem", trailer.gulgorAndGolemFight).transform;
+
+            var bagObject = Make("TrashBag", box);
+            bagObject.AddComponent<Animator>();
+            bagObject.AddComponent<SpriteRenderer>();
+            bag = bagObject.AddComponent<TrailerTrash>();
+            (bag.targetPos = Make("BagTarget").transform).position = new Vector3(14, -3, 0);
+            box.AddComponent<TrailerTrashController>().trashControl = new[] { bag };
+        });
+        // The controllers' own transitions are played here, as the engine would: the opening state,
+        // the shake trigger, and the box's states after each clip.
+        holder.Play("g_move_holder");
+        Assert.True(Host.RunUntil(() => Playing(holder, "g_looktrash"), 5f));
+        Assert.True(cam.dramaticCameraPanning);
+        Assert.Same(trailer.powerupTarget, cam.secondaryTarget);
+        Assert.True(Host.RunUntil(() => Playing(hero, "g_walk1_trailer"), 5f));
+        Assert.False(cam.dramaticCameraPanning);
+        Assert.True(Playing(holder, "g_move2_trailer"));
+        Assert.True(Host.RunUntil(() => trash.GetBool("shake"), 5f));
+        Assert.Same(trailer.trashArea, cam.secondaryTarget);
+        trash.Play("trailer_boxShake");
+        Assert.True(Host.RunUntil(() => Playing(holder, "g_move3_trailer"), 2f));
+        Assert.True(Host.RunUntil(() => Playing(trash, "trailer_boxOpen") && trash.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f, 3f));
+        trash.Play("trailer_boxOpened");
+        Assert.True(Host.RunUntil(() => Playing(holder, "g_move4"), 2f));
+        Assert.True(hero.GetComponent<SpriteRenderer>().flipX);
+        Assert.True(Host.RunUntil(() => Playing(trash, "trailer_boxExplode"), 2f));
+        trash.GetComponent<TrailerTrashController>().Disappear(0);
+        Assert.True(Host.RunUntil(() => trash.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f, 2f));
+        Assert.True(trailer.replacementGolem.activeSelf);
+        Assert.True(Playing(hero, "g_porcuspike_begin"));
+        Assert.True(bag.GetComponent<Animator>().GetBool("play"));
+        trash.Play("trailer_boxDisappear");
+
+        // The end of the box starts the golem fight once.
+        int starts = 0;
+        for (int i = 0; i < 360; i++)
+        {
+            Host.Frame();
+            if (golem.GetBool("start")) { starts++; golem.ResetTrigger("start"); }
+        }
+        Assert.Equal(1, starts);
+        Assert.True(Playing(hero, "g_idle_trailer 0"));
+        Assert.True(trailer.gulgorAndGolemFight.activeSelf);
+        Assert.False(holder.gameObject.activeSelf);
+        Assert.False(trailer.powerupTarget.gameObject.activeSelf);
+        Assert.Same(trailer.fightGulgor, cam.target);
+        Assert.Same(trailer.fightGolem, cam.secondaryTarget);
+        Assert.True(bag.GetComponent<SpriteRenderer>().color.a < 0f);
+        Assert.Equal(new Vector3(14, -3, 0), bag.transform.position);
+        Assert.Empty(Host.Errors);
+    }
 }
