@@ -209,14 +209,14 @@ public class ConversationProcessor : MonoBehaviour
     }
 
     /// <summary>
-    /// Every line, including a trailing empty one, must contain ':' or componentDialog[1] throws.
+    /// Every line must contain ':' or componentDialog[1] throws; trailing newlines are dropped first.
     /// Only the text between the first and second colon is kept, and it is not trimmed. The first
     /// line is not displayed here; setting CurrentDisplayedLine does that.
     /// </summary>
     public void Configure(TextAsset conversationSource, AllLinesPassedCallBack allLinesArePassedCallBack)
     {
         dialogs = new List<Dialog>();
-        string[] linedDialog = conversationSource.text.Split(new char[] {'\n'});
+        string[] linedDialog = conversationSource.text.TrimEnd().Split(new char[] {'\n'});
         foreach (string s in linedDialog)
         {
             string[] componentDialog = s.Split(new char[] { ':' });

@@ -51,10 +51,8 @@ public class RandomRamblingsTimelyTrigger : MonoBehaviour
 			lastRamblingOccurence = DateTime.Now;
 
 			conversationProcessor.randomTrivia = true;
-			// The int upper bound is exclusive, so with Length - 1 the last dialog source is never
-			// chosen.
 			conversationProcessor.Configure(dialogSources[ 
-				UnityEngine.Random.Range(0, dialogSources.Length - 1)], LinesDeliveredCallBack);
+				UnityEngine.Random.Range(0, dialogSources.Length)], LinesDeliveredCallBack);
 			
 			GetComponent<ContextChanger>().ShowThisContext();
 			conversationProcessor.CurrentDisplayedLine = 0;

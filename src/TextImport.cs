@@ -39,9 +39,8 @@ public class TextImport : MonoBehaviour
         if (textFile != null)
         {
             done = false;
-            // One entry per newline, so a trailing newline yields an empty last line without a
-            // colon.
-            textString = (textFile.text.Split('\n'));
+            // One entry per newline; trailing newlines are dropped so every line has its colon.
+            textString = (textFile.text.TrimEnd().Split('\n'));
             lastText = textString.Length;
             actorScript = new string[lastText];
 

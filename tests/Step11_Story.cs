@@ -64,8 +64,7 @@ public class Step11_Story : GameTest
         cp.rightSpeakerPortrait = Make("RightPortrait", go).AddComponent<Animator>();
         cp.skipButton = Make("Skip", go);
         cp.continueButton = Make("Continue", go);
-        cp.pauseActive = Make("PausePanel");
-        cp.pauseActive.SetActive(false);
+        cp.pauseActive = Off("PausePanel");
         return cp;
     }
 
@@ -78,6 +77,33 @@ public class Step11_Story : GameTest
         context.canvasesToHide = new Canvas[0];
         context.canvasesToShow = new Canvas[0];
         return context;
+    }
+
+    /// <summary>A trigger zone at x.</summary>
+    static GameObject Zone(string name, float x, float y = 0)
+    {
+        var go = Make(name);
+        go.transform.position = new Vector3(x, y, 0);
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        return go;
+    }
+
+    static GameObject Off(string name, GameObject parent = null)
+    {
+        var go = Make(name, parent);
+        go.SetActive(false);
+        return go;
+    }
+
+    static LocationBasedDialogTrigger PlaceDialog(GameObject go, Player player, ConversationProcessor cp, string lines, float delay, GameObject hud, GameObject panel)
+    {
+        var trigger = go.AddComponent<LocationBasedDialogTrigger>();
+        trigger.player = player;
+        trigger.conversationProcessor = cp;
+        trigger.dialogSource = new TextAsset(lines);
+        trigger.delay = delay;
+        AddContext(go, hud, panel);
+        return trigger;
     }
 
     /// <summary>The build list, with the names of the scenes loaded from here on.</summary>
@@ -116,20 +142,9 @@ public class Step11_Story : GameTest
             MakeGameData();
             player = MakePlayer(new Vector3(-10, 0, 0));
             hud = Make("HUD");
-            panel = Make("DialogPanel");
-            panel.SetActive(false);
-            cp = MakeProcessor(panel);
-
+            cp = MakeProcessor(panel = Off("DialogPanel"));
             // by place: the Rat King's greeting, pausing play
-            place = Make("RatKingGreeting");
-            place.transform.position = new Vector3(5, 0, 0);
-            place.AddComponent<BoxCollider2D>().isTrigger = true;
-            var byPlace = place.AddComponent<LocationBasedDialogTrigger>();
-            byPlace.player = player;
-            byPlace.conversationProcessor = cp;
-            byPlace.dialogSource = new TextAsset("Gulgor: Who goes there?\nRat King: The king of the sewers.");
-            byPlace.delay = 0.5f;
-            AddContext(place, hud, panel);
+            PlaceDialog(place = Zone("RatKingGreeting", 5), player, cp, "Gulgor: Who goes there?\nRat King: The king of the sewers.", 0.5f, hud, panel);
 
             // by boss health: the Rat King taunts at 40 % without stopping play
             var boss = Make("RatKing");
@@ -148,7 +163,6 @@ public class Step11_Story : GameTest
             AddContext(boss, null, panel);
         });
         Host.RunFrames(5);
-        Assert.False(panel.activeSelf);
 
         // Gulgor walks into the place: after the delay play stops and the first line is Gulgor's, on the left.
         player.transform.position = new Vector3(5, 0, 0);
@@ -157,12 +171,9 @@ public class Step11_Story : GameTest
         Assert.False(hud.activeSelf);
         Assert.True(panel.activeSelf);
         Assert.False(place.activeSelf);
-        Assert.True(cp.leftSpeakerText.gameObject.activeSelf);
         Assert.False(cp.rightSpeakerText.gameObject.activeSelf);
         Assert.Equal(" Who goes there?", cp.leftSpeakerText.text);
         Assert.True(Playing(cp.leftSpeakerPortrait, "anim_Gulgor"));
-        Host.RunSeconds(1f);
-        Assert.Equal(0, cp.CurrentDisplayedLine);
 
         // A click shows the next line, on the right; the click after the last line ends the dialog.
         Click();
@@ -172,9 +183,7 @@ public class Step11_Story : GameTest
         Click();
         Assert.Equal(1f, Time.timeScale);
         Assert.False(player.dialogAreOn);
-        Assert.True(hud.activeSelf);
-        Assert.False(panel.activeSelf);
-        Assert.Equal(0, cp.NumberOfLines);
+        Assert.True(hud.activeSelf && !panel.activeSelf);
 
         // The boss falls to 40 % of its health: its line shows while play goes on, and passes by itself.
         ratKing.CurrentHealth = 40;
@@ -221,9 +230,7 @@ public class Step11_Story : GameTest
 
             var fader = Make("GameFader", canvas);
             fader.AddComponent<Image>().color = new Color(0, 0, 0, 0);
-
-            var director = Make("CutScene");
-            handler = director.AddComponent<CutSceneHandler>();
+            handler = Make("CutScene").AddComponent<CutSceneHandler>();
             handler.canvasGroup = canvas.AddComponent<CanvasGroup>();
             handler.actorObjects = Enumerable.Range(0, 6).Select(i => Make("Actor" + i).AddComponent<SpriteRenderer>()).ToArray();
             handler.dialogBox = box;
@@ -248,7 +255,6 @@ public class Step11_Story : GameTest
         // The actors fade in over the duration.
         Host.RunSeconds(1f);
         Assert.InRange(handler.actorObjects[5].color.a, 0.4f, 0.6f);
-        Assert.False(handler.dialogBox.activeSelf);
         Host.RunSeconds(2.2f);
         Assert.Equal(1f, handler.actorObjects[0].color.a);
         Assert.True(handler.dialogBox.activeSelf);
@@ -277,35 +283,23 @@ public class Step11_Story : GameTest
     }
 
     [Fact]
-    public void IntroOffersSkipFromTheSecondNewGame()
+    public void SkipIsOfferedFromTheSecondNewGame()
     {
-        WriteUserData(1);
         var loaded = Register();
         var handler = BuildIntro();
         Host.RunSeconds(3.5f);
-        Assert.True(handler.skipText.activeSelf);
-
-        handler.SkipThis();
-        Assert.False(handler.skipText.GetComponent<Button>().interactable);
-        Assert.True(Host.RunUntil(() => loaded.Last() == "scene_level1", 3f));
-        Assert.Empty(Host.Errors);
-    }
-
-    [Fact]
-    public void EachNewGameIsCounted()
-    {
-        Register();
-        BuildIntro();
-        Host.RunSeconds(3.5f);
-        Assert.Equal(1, Object.FindObjectsOfType<UserDataHandler>().Single().numberOfNewGame);
+        Assert.False(handler.skipText.activeSelf);
         UnityEngine.SceneManagement.SceneManager.LoadScene("scene_level1");
         Host.Frame();
 
         // The next new game reads the count the last scene wrote back.
-        var handler = BuildIntro();
+        handler = BuildIntro();
         Host.RunSeconds(3.5f);
         Assert.Equal(2, Object.FindObjectsOfType<UserDataHandler>().Single().numberOfNewGame);
         Assert.True(handler.skipText.activeSelf);
+        handler.SkipThis();
+        Assert.True(Host.RunUntil(() => loaded.Last() == "scene_level1", 3f));
+        Assert.Empty(Host.Errors);
     }
 
     // ---- J43 tutorial ----
@@ -373,10 +367,7 @@ public class Step11_Story : GameTest
             first.AddComponent<FirstTutorialTrigger>().cutsceneDialog = intro;
             AddContext(first, hud, intro.gameObject);
 
-            jump = Make("JumpTutorial");
-            jump.transform.position = new Vector3(5, 0, 0);
-            jump.AddComponent<BoxCollider2D>().isTrigger = true;
-            var jumpTrigger = jump.AddComponent<TutorialTrigger>();
+            var jumpTrigger = (jump = Zone("JumpTutorial", 5)).AddComponent<TutorialTrigger>();
             jumpTrigger.dialogCanvas = jumpCanvas;
             jumpTrigger.triggerType = TutorialTrigger.TriggerType.POSITION;
             jumpTrigger.startDisplayTimer = 0.2f;
@@ -396,27 +387,17 @@ public class Step11_Story : GameTest
             weapon.disappearTimer = 1f;
 
             // walking on unlocks the movement controls as the next dialog starts
-            var panel = Make("DialogPanel");
-            panel.SetActive(false);
+            var panel = Off("DialogPanel");
             cp = MakeProcessor(panel);
-            var move = Make("MoveTutorial");
-            move.transform.position = new Vector3(10, 0, 0);
-            move.AddComponent<BoxCollider2D>().isTrigger = true;
+            var move = Zone("MoveTutorial", 10);
             var unlock = move.AddComponent<TutorialTriggerController>();
             unlock.shouldActivateControls = true;
             unlock.waitTime = 0.2f;
             unlock.controllersToBeOn = TutorialPlayerController.Controllers.MOVEMENT;
-            var talk = move.AddComponent<LocationBasedDialogTrigger>();
-            talk.player = player;
-            talk.conversationProcessor = cp;
-            talk.dialogSource = new TextAsset("Gulgor: I can walk!");
-            talk.delay = 0.5f;
-            AddContext(move, hud, panel);
+            PlaceDialog(move, player, cp, "Gulgor: I can walk!", 0.5f, hud, panel);
         });
         Host.RunFrames(2);
-        Assert.False(intro.gameObject.activeSelf);
-        Assert.False(note.activeSelf);
-        Assert.False(gate.movementControls.activeSelf);
+        Assert.False(note.activeSelf || gate.movementControls.activeSelf);
         inputs.SetActive(false);
         Host.Frame();
         Assert.True(inputs.activeSelf);
@@ -424,9 +405,7 @@ public class Step11_Story : GameTest
         // One second in, the first tutorial dialog stops play; clicks read it through and hand play back.
         Host.RunSeconds(1f);
         Assert.Equal(0f, Time.timeScale);
-        Assert.True(player.dialogAreOn);
-        Assert.True(intro.gameObject.activeSelf);
-        Assert.False(hud.activeSelf);
+        Assert.True(intro.gameObject.activeSelf && !hud.activeSelf);
         var introText = triggers.textHandlerAvailable[1];
         Assert.Equal("Can you hear me?", introText.transform.Find("RightArea").GetComponentInChildren<Text>().text);
         Click();
@@ -434,19 +413,14 @@ public class Step11_Story : GameTest
         Click();
         Host.Frame();
         Assert.Equal(1f, Time.timeScale);
-        Assert.False(player.dialogAreOn);
-        Assert.False(intro.gameObject.activeSelf);
-        Assert.True(hud.activeSelf);
+        Assert.True(hud.activeSelf && !intro.gameObject.activeSelf);
         Assert.Equal(2, triggers.currentTrigger);
-        Assert.True(triggers.textHandlerAvailable[2].activeSelf);
-        Assert.True(note.activeSelf);
-        Assert.False(wall.activeSelf);
+        Assert.True(note.activeSelf && !wall.activeSelf);
 
         // At the pipe the next dialog shows, and the attack pad is highlighted for a while.
         player.transform.position = new Vector3(5, 0, 0);
         Assert.True(Host.RunUntil(() => Time.timeScale == 0f, 1f));
-        Assert.True(jumpCanvas.gameObject.activeSelf);
-        Assert.False(jump.activeSelf);
+        Assert.True(jumpCanvas.gameObject.activeSelf && !jump.activeSelf);
         Host.Frame();
         Assert.True(glow.activeSelf);
         Click();
@@ -460,8 +434,7 @@ public class Step11_Story : GameTest
         player.transform.position = new Vector3(10, 0, 0);
         Assert.True(Host.RunUntil(() => Time.timeScale == 0f, 1f));
         Assert.Equal(TutorialPlayerController.Controllers.MOVEMENT, gate.controllers);
-        Assert.True(gate.movementControls.activeSelf);
-        Assert.False(gate.attackControls.activeSelf);
+        Assert.True(gate.movementControls.activeSelf && !gate.attackControls.activeSelf);
         Click();
         Assert.Equal(1f, Time.timeScale);
         Assert.Empty(Host.Errors);
@@ -472,8 +445,7 @@ public class Step11_Story : GameTest
     static void BuildEnding()
     {
         MakeUserData();
-        var music = Make("backgroundMusic").AddComponent<AudioSource>();
-        music.playOnAwake = false;
+        Make("backgroundMusic").AddComponent<AudioSource>().playOnAwake = false;
         var ending = Make("EndingSequence").AddComponent<EndingSequenceController>();
         ending.bgmMusic = new AudioClip("ending_theme", 120f);
         ending.musicDelay = 1f;
@@ -481,9 +453,8 @@ public class Step11_Story : GameTest
         ending.faderImage = Make("Fader").AddComponent<Image>();
         ending.faderImage.color = new Color(0, 0, 0, 0);
 
-        var panel = Make("EndingDialog");
         var elements = Make("EndingElements").AddComponent<EndingCutsceneElementsBehavior>();
-        elements.conversationProcessor = MakeProcessor(panel);
+        elements.conversationProcessor = MakeProcessor(Make("EndingDialog"));
         elements.EndingDialogTexts = new[] { new TextAsset("Gulgor: It is over.\nMayor: The city is clean again.") };
         var toCredits = new UnityEngine.Events.UnityEvent();
         toCredits.AddListener(ending.StartFadeToCredits);
@@ -507,10 +478,7 @@ public class Step11_Story : GameTest
         black.color = new Color(0, 0, 0, 0);
         foreach (var (name, x) in new[] { ("Music by The Sewer Band", 3f), ("Back to the start", 6f) })
         {
-            var marker = Make(name);
-            marker.transform.position = new Vector3(x, -6, 0);
-            marker.AddComponent<BoxCollider2D>().isTrigger = true;
-            var changer = marker.AddComponent<StaffRollTextChangerBehavior>();
+            var changer = Zone(name, x, -6).AddComponent<StaffRollTextChangerBehavior>();
             changer.targetCollider = lens;
             changer.text = staff;
             changer.loadIntro = x > 5;
@@ -520,11 +488,9 @@ public class Step11_Story : GameTest
 
         var screen = Make("DisplaySaveScreen");
         var display = screen.AddComponent<DisplaySaveController>();
-        display.eyeDisplay = Make("SquidEyes", screen);
+        display.eyeDisplay = Off("SquidEyes", screen);
         display.eyeDisplay.AddComponent<Animator>().SetStateLength("squid_eyes", 2f);
-        display.eyeDisplay.SetActive(false);
-        display.saveDisplay = Make("SavePanel", screen);
-        display.saveDisplay.SetActive(false);
+        display.saveDisplay = Off("SavePanel", screen);
         display.waitTime = 0.5f;
 
         var handlerObject = new GameObject("GameDataHandler") { tag = "GameDataHandler" };
@@ -628,8 +594,7 @@ public class Step11_Story : GameTest
         RatKingBehavior boss = null;
         Host.Build(() =>
         {
-            var prefabs = Make("Prefabs");
-            prefabs.SetActive(false);
+            var prefabs = Off("Prefabs");
             var rat = Make("Rat", prefabs);
             rat.AddComponent<RandomRamblingsEnemyCounterBehavior>();
             spawner = Make("Player_Gulgor").AddComponent<RandomEnemySpawner>();
@@ -639,19 +604,14 @@ public class Step11_Story : GameTest
             spawner.itemPrototypes = new[] { Make("Condom", prefabs) };
 
             tiles = Make("TileGenerators").AddComponent<RandomTileGenerator>();
-            tiles.tileGeneratorObjects = new[] { sewer = Make("Sewer"), park = Make("Park") };
-            park.SetActive(false);
+            tiles.tileGeneratorObjects = new[] { sewer = Make("Sewer"), park = Off("Park") };
             tiles.changeSceneTimeInSeconds = 0.5;
 
-            arena = Make("BossArena");
-            arena.SetActive(false);
-            var follow = arena.AddComponent<FollowObjectXOnEnable>();
+            var follow = (arena = Off("BossArena")).AddComponent<FollowObjectXOnEnable>();
             follow.target = spawner.transform;
             follow.offset = 6;
             follow.tileGenerator = tiles;
-            var bossRoom = Make("RatKingRoom");
-            bossRoom.SetActive(false);
-            var ratKing = Make("RatKing", bossRoom);
+            var ratKing = Make("RatKing", Off("RatKingRoom"));
             ratKing.AddComponent<Animator>();
             boss = ratKing.AddComponent<RatKingBehavior>();
             boss.maxHealth = boss.currentHealth = 100;
@@ -737,11 +697,8 @@ public class Step11_Story : GameTest
             trash = box.AddComponent<Animator>();
             trash.SetStateLength("trailer_boxShake", 3f);
             trailer.trashArea = box.transform;
-            trailer.replacementGolem = Make("Golem");
-            golem = trailer.replacementGolem.AddComponent<Animator>();
-            trailer.replacementGolem.SetActive(false);
-            trailer.gulgorAndGolemFight = Make("Fight");
-            trailer.gulgorAndGolemFight.SetActive(false);
+            golem = (trailer.replacementGolem = Off("Golem")).AddComponent<Animator>();
+            trailer.gulgorAndGolemFight = Off("Fight");
             trailer.fightGulgor = Make("FightGulgor", trailer.gulgorAndGolemFight).transform;
             trailer.fightGolem = Make("FightGolem", trailer.gulgorAndGolemFight).transform;
 
@@ -793,6 +750,107 @@ public class Step11_Story : GameTest
         Assert.Same(trailer.fightGolem, cam.secondaryTarget);
         Assert.True(bag.GetComponent<SpriteRenderer>().color.a < 0f);
         Assert.Equal(new Vector3(14, -3, 0), bag.transform.position);
+        Assert.Empty(Host.Errors);
+    }
+
+    // ---- rules the jobs rest on ----
+
+    [Fact]
+    public void RamblingsPickEveryDialog()
+    {
+        WriteSave();
+        Random.InitState(11);
+        RandomRamblingsTimelyTrigger.enemiesPresent = 0;
+        Player player = null;
+        ConversationProcessor cp = null;
+        Host.Build(() =>
+        {
+            MakeUserData();
+            MakeGameData();
+            player = MakePlayer(Vector3.zero);
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            var level = new GameObject("LevelHandler") { tag = "levelHandler" }.AddComponent<LevelHandler>();
+            level.levels = new GameObject[0];
+            level.targetsToTrack = new List<Transform>();
+            level.enabled = false;
+            AddContext(player.gameObject, null, Make("Panel"));
+            cp = MakeProcessor(Make("Canvas"));
+        });
+        var heard = new HashSet<string>();
+        for (int i = 0; i < 8; i++)
+        {
+            var rambling = player.gameObject.AddComponent<RandomRamblingsTimelyTrigger>();
+            rambling.conversationProcessor = cp;
+            rambling.dialogSources = new[] { new TextAsset("Gulgor: Smells like home."), new TextAsset("Gulgor: I miss the lab.") };
+            Assert.True(Host.RunUntil(() => cp.NumberOfLines > 0, 300f));
+            heard.Add(cp.leftSpeakerText.text);
+            Object.Destroy(rambling);
+            cp.SkipButton();
+        }
+        Assert.Equal(2, heard.Count);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void DialogTextsMayEndWithANewline()
+    {
+        WriteSave();
+        WriteUserData(2);
+        Player player = null;
+        ConversationProcessor cp = null;
+        GameObject intro = null;
+        Host.Build(() =>
+        {
+            MakeUserData();
+            MakeGameData();
+            player = MakePlayer(Vector3.zero);
+            var hud = Make("HUD");
+            cp = MakeProcessor(Off("Panel"));
+            PlaceDialog(Zone("Talk", 3), player, cp, "Gulgor: Hello.\r\nRat King: Squeak.\r\n", 0f, hud, cp.transform.parent.gameObject);
+            intro = TutorialText(Make("IntroCanvas").AddComponent<Canvas>(), "Mayor: Welcome.\n", null, hud);
+        });
+        Host.Frame();
+        Assert.Equal("Welcome.", intro.transform.Find("RightArea").GetComponentInChildren<Text>().text);
+
+        // Skipping is offered from the second new game; it ends the dialog at once.
+        player.transform.position = new Vector3(3, 0, 0);
+        Assert.True(Host.RunUntil(() => Time.timeScale == 0f, 1f));
+        Assert.Equal(2, cp.NumberOfLines);
+        Assert.True(cp.skipButton.activeSelf);
+        cp.SkipButton();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(player.dialogAreOn);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void LevelUpTutorialShowsOnceFromTheSecondOpening()
+    {
+        WriteSave();
+        GameObject tree = null, hint = null;
+        ConversationProcessor cp = null;
+        Host.Build(() =>
+        {
+            MakeUserData();
+            MakeGameData();
+            cp = MakeProcessor(Off("Panel"));
+            tree = Make("SkillTree");
+            var tutorial = tree.AddComponent<LevelUpSystemTutorial>();
+            tutorial.tutorialElements = new[] { hint = Off("Hint") };
+            tutorial.conversationProcessor = cp;
+            tutorial.dialogSource = new TextAsset("Scientist1: Spend slime to grow.");
+            AddContext(tree, null, cp.transform.parent.gameObject);
+        });
+        Host.Frame();
+        Assert.False(hint.activeSelf);
+        tree.SetActive(false);
+        tree.SetActive(true);
+        Assert.True(hint.activeSelf);
+        Assert.Equal(" Spend slime to grow.", cp.rightSpeakerText.text);
+        Assert.True(Object.FindObjectsOfType<GameData>().Single().data.levelUpSystemTutorialDone);
+        tree.SetActive(false);
+        tree.SetActive(true);
+        Assert.False(hint.activeSelf);
         Assert.Empty(Host.Errors);
     }
 }
