@@ -64,10 +64,10 @@ public class Step11_Story : GameTest
     {
         var go = Make("ConversationProcessor", panel);
         var cp = go.AddComponent<ConversationProcessor>();
-        cp.leftSpeakerText = Make("LeftText", go).AddComponent<Text>();
-        cp.leftSpeakerPortrait = Make("LeftPortrait", go).AddComponent<Animator>();
-        cp.rightSpeakerText = Make("RightText", go).AddComponent<Text>();
-        cp.rightSpeakerPortrait = Make("RightPortrait", go).AddComponent<Animator>();
+        cp.leftSpeakerText = Add<Text>("LeftText", go);
+        cp.leftSpeakerPortrait = Add<Animator>("LeftPortrait", go);
+        cp.rightSpeakerText = Add<Text>("RightText", go);
+        cp.rightSpeakerPortrait = Add<Animator>("RightPortrait", go);
         cp.skipButton = Make("Skip", go); cp.continueButton = Make("Continue", go);
         cp.pauseActive = Off("PausePanel");
         return cp;
@@ -90,6 +90,8 @@ public class Step11_Story : GameTest
         go.AddComponent<BoxCollider2D>().isTrigger = true;
         return go;
     }
+
+    static T Add<T>(string name, GameObject parent = null) where T : Component => Make(name, parent).AddComponent<T>();
 
     static GameObject Off(string name, GameObject parent = null)
     {
@@ -158,7 +160,7 @@ public class Step11_Story : GameTest
             AddContext(remark, hud, panel);
             // by place: an object that shows its note when reached
             var byObject = (thing = Zone("Note", 8)).AddComponent<ObjectTrigger>();
-            byObject.dialogCanvas = note = Make("NoteCanvas").AddComponent<Canvas>();
+            byObject.dialogCanvas = note = Add<Canvas>("NoteCanvas");
             AddContext(thing, hud, note.gameObject);
             // by place: the Rat King's greeting, pausing play
             PlaceDialog(place = Zone("RatKingGreeting", 5), player, cp, "Gulgor: Who goes there?\nRat King: The king of the sewers.", 0.5f, hud, panel);
@@ -238,13 +240,13 @@ public class Step11_Story : GameTest
 
             var fader = Make("GameFader", canvas);
             fader.AddComponent<Image>().color = new Color(0, 0, 0, 0);
-            handler = Make("CutScene").AddComponent<CutSceneHandler>();
+            handler = Add<CutSceneHandler>("CutScene");
             handler.canvasGroup = canvas.AddComponent<CanvasGroup>();
-            handler.actorObjects = Enumerable.Range(0, 6).Select(i => Make("Actor" + i).AddComponent<SpriteRenderer>()).ToArray();
+            handler.actorObjects = Enumerable.Range(0, 6).Select(i => Add<SpriteRenderer>("Actor" + i)).ToArray();
             handler.dialogBox = box;
             handler.skipText = Make("Skip", canvas);
             handler.skipText.AddComponent<Button>();
-            handler.gulgorObject = Make("Gulgor").AddComponent<Animator>();
+            handler.gulgorObject = Add<Animator>("Gulgor");
             handler.duration = handler.fadeSpeed = 2f;
             handler.screenFader = fader.AddComponent<ScreenFader>();
         });
@@ -316,11 +318,11 @@ public class Step11_Story : GameTest
     {
         var import = go.AddComponent<TextImport>();
         import.textFile = new TextAsset(lines);
-        Make("Text", import.leftArea = Make("LeftArea", areas)).AddComponent<Text>();
-        Make("Text", import.rightArea = Make("RightArea", areas)).AddComponent<Text>();
+        Add<Text>("Text", import.leftArea = Make("LeftArea", areas));
+        Add<Text>("Text", import.rightArea = Make("RightArea", areas));
         var speakers = go.AddComponent<SpeakerChooser>();
-        speakers.leftAnim = Make("LeftPortrait", areas).AddComponent<Animator>();
-        speakers.rightAnim = Make("RightPortrait", areas).AddComponent<Animator>();
+        speakers.leftAnim = Add<Animator>("LeftPortrait", areas);
+        speakers.rightAnim = Add<Animator>("RightPortrait", areas);
         return speakers;
     }
 
@@ -329,11 +331,7 @@ public class Step11_Story : GameTest
     {
         var go = Make(canvas.name + "Text", canvas.gameObject);
         Lines(go, go, lines);
-        var context = go.AddComponent<ContextChanger>();
-        context.widgetsToHide = new CanvasRenderer[0];
-        context.canvasesToHide = new[] { canvas };
-        context.widgetsToShow = new[] { hud.GetComponent<CanvasRenderer>() ?? hud.AddComponent<CanvasRenderer>() };
-        context.canvasesToShow = new Canvas[0];
+        AddContext(go, canvas.gameObject, hud);
         go.AddComponent<PostDialogUnpauser>().handler = triggers;
         return go;
     }
@@ -354,16 +352,16 @@ public class Step11_Story : GameTest
             player = MakePlayer(new Vector3(-10, 0, 0));
             hud = Make("HUD");
             inputs = Make("Canvas_PlayerInputs");
-            Make("GameTutorial").AddComponent<GameTutorial>();
-            gate = Make("TutorialPlayerController").AddComponent<TutorialPlayerController>();
+            Add<GameTutorial>("GameTutorial");
+            gate = Add<TutorialPlayerController>("TutorialPlayerController");
             gate.movementControls = Make("MoveStick", inputs);
             gate.attackControls = Make("AttackPad", inputs);
             gate.switchControls = Make("SwitchPad", inputs);
 
             // the tutorial's dialogs, in order (index 0 is the dummy)
-            triggers = Make("TriggerHandler").AddComponent<TriggerHandler>();
-            intro = Make("IntroCanvas").AddComponent<Canvas>();
-            jumpCanvas = Make("JumpCanvas").AddComponent<Canvas>();
+            triggers = Add<TriggerHandler>("TriggerHandler");
+            intro = Add<Canvas>("IntroCanvas");
+            jumpCanvas = Add<Canvas>("JumpCanvas");
             triggers.textHandlerAvailable = new[]
             {
                 Make("Dummy"),
@@ -381,16 +379,15 @@ public class Step11_Story : GameTest
             jumpTrigger.triggerType = TutorialTrigger.TriggerType.POSITION;
             AddContext(jump, hud, jumpCanvas.gameObject);
 
-            var story = Make("Story").AddComponent<TutorialStoryController>();
+            var story = Add<TutorialStoryController>("Story");
             story.trigHandler = triggers;
             story.storyGameObjects = new[] { note = Make("LabNote") };
             story.inviWall = new[] { wall = Make("Wall1"), Make("Wall2"), Make("Wall3") };
 
             var pad = Make("AttackHighlight", inputs);
-            glow = Make("Glow", pad);
-            glow.AddComponent<Image>();
+            glow = Add<Image>("Glow", pad).gameObject;
             var weapon = pad.AddComponent<TutorialWeapon>();
-            weapon.wPad = new[] { Make("AttackButton", inputs).AddComponent<Image>(), Make("SwitchButton", inputs).AddComponent<Image>() };
+            weapon.wPad = new[] { Add<Image>("AttackButton", inputs), Add<Image>("SwitchButton", inputs) };
             weapon.concernedTutorials = new[] { jump, Make("SwitchTutorial") };
             weapon.disappearTimer = 1f;
 
@@ -452,14 +449,14 @@ public class Step11_Story : GameTest
     static void BuildEnding()
     {
         MakeUserData();
-        Make("backgroundMusic").AddComponent<AudioSource>().playOnAwake = false;
-        var ending = Make("EndingSequence").AddComponent<EndingSequenceController>();
+        Add<AudioSource>("backgroundMusic").playOnAwake = false;
+        var ending = Add<EndingSequenceController>("EndingSequence");
         ending.bgmMusic = new AudioClip("ending_theme", 120f);
         ending.musicDelay = 1f; ending.creditsNumber = 9;
-        ending.faderImage = Make("Fader").AddComponent<Image>();
+        ending.faderImage = Add<Image>("Fader");
         ending.faderImage.color = new Color(0, 0, 0, 0);
 
-        var elements = Make("EndingElements").AddComponent<EndingCutsceneElementsBehavior>();
+        var elements = Add<EndingCutsceneElementsBehavior>("EndingElements");
         elements.conversationProcessor = MakeProcessor(Make("EndingDialog"));
         elements.EndingDialogTexts = new[] { new TextAsset("Gulgor: It is over.\nMayor: The city is clean again.") };
         var toCredits = new UnityEngine.Events.UnityEvent();
@@ -479,8 +476,8 @@ public class Step11_Story : GameTest
         roll.audiosSource = camera.AddComponent<AudioSource>();
         roll.audiosSource.clip = new AudioClip("credits_theme", 120f);
 
-        var staff = Make("StaffText").AddComponent<Text>();
-        var black = Make("BlackFade").AddComponent<Image>();
+        var staff = Add<Text>("StaffText");
+        var black = Add<Image>("BlackFade");
         black.color = new Color(0, 0, 0, 0);
         foreach (var (name, x) in new[] { ("Music by The Sewer Band", 3f), ("Back to the start", 6f) })
         {
@@ -500,14 +497,14 @@ public class Step11_Story : GameTest
         handlerObject.AddComponent<GameData>();
         var handler = handlerObject.AddComponent<GameDataHandler>();
         handler.endingPart = true;
-        handler.gameSaved = Make("GameSaved", screen).AddComponent<Text>();
+        handler.gameSaved = Add<Text>("GameSaved", screen);
         handler.gameSaved.gameObject.AddComponent<Animator>();
         var slot = Make("Slot0", display.saveDisplay);
         slot.AddComponent<Button>();
-        foreach (var label in new[] { "Timestamp", "PlayTime" }) Make(label, slot).AddComponent<Text>();
+        foreach (var label in new[] { "Timestamp", "PlayTime" }) Add<Text>(label, slot);
         slot.AddComponent<DataButton>().dataPath = "";
 
-        Make("Poem").AddComponent<Text>().gameObject.AddComponent<PrimalPurgePoemTextBehavior>();
+        Add<Text>("Poem").gameObject.AddComponent<PrimalPurgePoemTextBehavior>();
     }
 
     [Fact]
@@ -520,8 +517,8 @@ public class Step11_Story : GameTest
         Host.SceneLoaded += scene => { if (scene.name == "scene_credits") Host.Build(BuildCredits); };
 
         // The last boss falls: the level fades out and the ending loads through the loading screen.
-        Host.Build(() => Make("Canvas_InGameUI").AddComponent<CanvasGroup>());
-        var pause = Make("PauseButton").AddComponent<ContextChanger>();
+        Host.Build(() => Add<CanvasGroup>("Canvas_InGameUI"));
+        var pause = Add<ContextChanger>("PauseButton");
         pause.toFade = GameObject.Find("Canvas_InGameUI").GetComponent<CanvasGroup>();
         pause.gameAudioSources = new AudioSource[0]; pause.fadeSpeed = 2f;
         pause.ReturnToMainMenu(true);
@@ -592,13 +589,13 @@ public class Step11_Story : GameTest
             var prefabs = Off("Prefabs");
             var rat = Make("Rat", prefabs);
             rat.AddComponent<RandomRamblingsEnemyCounterBehavior>();
-            spawner = Make("Player_Gulgor").AddComponent<RandomEnemySpawner>();
+            spawner = Add<RandomEnemySpawner>("Player_Gulgor");
             spawner.spawnPoints = new[] { Make("SpawnAhead", spawner.gameObject).transform };
             spawner.spawnPoints[0].localPosition = new Vector3(8, 0, 0);
             spawner.enemyPrototypes = new[] { rat };
             spawner.itemPrototypes = new[] { Make("Condom", prefabs) };
 
-            tiles = Make("TileGenerators").AddComponent<RandomTileGenerator>();
+            tiles = Add<RandomTileGenerator>("TileGenerators");
             tiles.tileGeneratorObjects = new[] { sewer = Make("Sewer"), park = Off("Park") };
             tiles.changeSceneTimeInSeconds = 0.5;
 
@@ -610,8 +607,8 @@ public class Step11_Story : GameTest
             boss.maxHealth = boss.currentHealth = 100;
             follow.bosses = new MonoBehaviour[] { boss };
 
-            var triviaText = Make("TriviaText").AddComponent<Text>();
-            var triviaShow = Make("TriviaPanel").AddComponent<RandomTrivia>();
+            var triviaText = Add<Text>("TriviaText");
+            var triviaShow = Add<RandomTrivia>("TriviaPanel");
             triviaShow.source = new TextAsset("Rats can swim for three days.\nSlime is mostly water.");
             triviaShow.targetText = triviaText;
             trivia = triviaText.gameObject;
@@ -672,8 +669,8 @@ public class Step11_Story : GameTest
             cam.smooth = 0.1f;
             (cam.leftEnd = Make("LeftEnd").transform).position = new Vector3(-100, 0, 0);
             (cam.rightEnd = Make("RightEnd").transform).position = new Vector3(100, 0, 0);
-            trailer = Make("Trailer").AddComponent<TrailerHandler>();
-            holder = trailer.gulgorHolderAnimator = Make("GulgorHolder").AddComponent<Animator>();
+            trailer = Add<TrailerHandler>("Trailer");
+            holder = trailer.gulgorHolderAnimator = Add<Animator>("GulgorHolder");
             var gulgor = Make("Gulgor", holder.gameObject);
             hero = gulgor.AddComponent<Animator>();
             gulgor.AddComponent<SpriteRenderer>();
@@ -787,7 +784,7 @@ public class Step11_Story : GameTest
             var hud = Make("HUD");
             cp = MakeProcessor(Off("Panel"));
             PlaceDialog(Zone("Talk", 3), player, cp, "Gulgor: Hello.\r\nRat King: Squeak.\r\n", 0f, hud, cp.transform.parent.gameObject);
-            intro = TutorialText(Make("IntroCanvas").AddComponent<Canvas>(), "Mayor: Welcome.\n", null, hud);
+            intro = TutorialText(Add<Canvas>("IntroCanvas"), "Mayor: Welcome.\n", null, hud);
         });
         Host.Frame();
         Assert.Equal("Welcome.", intro.transform.Find("RightArea").GetComponentInChildren<Text>().text);
