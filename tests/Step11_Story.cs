@@ -571,6 +571,7 @@ public class Step11_Story : GameTest
         Object.FindObjectsOfType<DisplaySaveController>().Single().StartCoroutineToMain();
         Assert.True(Host.RunUntil(() => loaded.Last() == Scenes.Logo, 2f));
         Assert.Empty(Host.Errors);
+        ContextChanger.noTransition = false;
     }
 
     // ---- J45 endless mode ----
@@ -633,9 +634,10 @@ public class Step11_Story : GameTest
         Assert.Equal(0, RandomRamblingsTimelyTrigger.enemiesPresent);
 
         // The scenery switches on its timer.
+        bool wasPark = park.activeSelf;
         Thread.Sleep(600);
         Host.Frame();
-        Assert.True(park.activeSelf && !sewer.activeSelf);
+        Assert.True(park.activeSelf != wasPark && sewer.activeSelf == wasPark);
 
         // A boss arena follows the runner, pauses spawning and scenery, and opens the first living boss's room.
         arena.SetActive(true);
