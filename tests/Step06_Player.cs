@@ -1,0 +1,328 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class Step06_Player : GameTest, IDisposable
+{
+    GameObject gulgor, enemyGo;
+    Player player;
+    PlayerMovement move;
+    PlayerAttacks attacks;
+    GulgorChange change;
+    Animator anim;
+    Rigidbody2D rb;
+    AnalogController stick;
+    RespawnPlayer respawner;
+    ClonePooler[] pools;
+    Enemy enemy;
+
+    public Step06_Player() { ClearSkills(); }
+
+    void IDisposable.Dispose() { ClearSkills(); Dispose(); }
+
+    static void ClearSkills()
+    {
+        UnlockableSkill.everythinglearned = false;
+        foreach (var s in UnlockableSkill.allUnlockableSkills.Values) s.currentPoints = 0;
+    }
+
+    static void Learn(string key)
+    {
+        var s = UnlockableSkill.allUnlockableSkills[key];
+        s.currentPoints = s.requiredPoints;
+    }
+
+    static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
+
+    static BoxCollider2D Box(GameObject go, float w, float h, bool trigger)
+    {
+        var b = go.AddComponent<BoxCollider2D>();
+        b.size = new Vector2(w, h);
+        b.isTrigger = trigger;
+        return b;
+    }
+
+    static Button MakeButton(string name)
+    {
+        var go = Make(name);
+        var b = go.AddComponent<Button>();
+        b.image = go.AddComponent<Image>();
+        Make("Text", go).AddComponent<Text>();
+        return b;
+    }
+
+    /// <summary>A pool whose prefab is an inactive object made by <paramref name="fill"/>.</summary>
+    static ClonePooler Pool(GameObject parent, string name, Action<GameObject> fill, int count = 1)
+    {
+        var prefab = Make(name + "Prefab");
+        Add<PooledClone>(prefab);
+        fill(prefab);
+        prefab.SetActive(false);
+        var pooler = Add<ClonePooler>(Make(name, parent));
+        pooler.original = prefab.GetComponent<PooledClone>();
+        pooler.minimumCloneCount = count;
+        return pooler;
+    }
+
+    static void Bullet(GameObject go)
+    {
+        var rbody = Add<Rigidbody2D>(go);
+        rbody.gravityScale = 0;
+        Box(go, 0.2f, 0.2f, true);
+        var b = Add<BulletBehavior>(go);
+        b.hitBullet = Make("HitEffect");
+        b.wallHitBullet = Make("WallEffect");
+    }
+
+    /// <summary>
+    /// Gulgor on a platform, with the touch stick, the respawn handler, the form buttons, his hit
+    /// boxes and bullet pools, and a rat (Enemy) in reach of his hit boxes.
+    /// </summary>
+    void BuildWorld(Action extra = null)
+    {
+        Host.Build(() =>
+        {
+            var ground = Make("Ground");
+            ground.tag = "platform";
+            ground.transform.position = new Vector3(0, -0.5f, 0);
+            Box(ground, 60, 1, false);
+
+            var dpad = Make("DpadPanel");
+            var stickGo = Make("Stick", dpad);
+            Add<Image>(stickGo);
+            Add<Image>(Make("Knob", stickGo));
+            stick = Add<AnalogController>(stickGo);
+
+            var respawnGo = Make("RespawnHandler");
+            respawner = Add<RespawnPlayer>(respawnGo);
+            respawner.deathPanel = Make("DeathPanel");
+            Add<Animator>(respawner.deathPanel);
+            respawner.adsPanel = Make("AdsPanel");
+            respawner.adsPanel.SetActive(false);
+
+            var chooser = Make("BulletChooser");
+            pools = new[]
+            {
+                Pool(chooser, "Shots", Bullet),
+                Pool(chooser, "Waves", g => { Bullet(g); g.GetComponent<BulletBehavior>().projectileType = BulletBehavior.ProjectileType.PASSINGTHROUGH; }),
+                Pool(chooser, "Missiles", g =>
+                {
+                    Add<Rigidbody2D>(g); Add<Animator>(g); Add<AnimationClass>(g); Add<SpriteRenderer>(g);
+                    Add<CircleCollider2D>(g).radius = 0.1f; Add<CollisionDetection>(g);
+                    var dmg = Make("Damage", g); Box(dmg, 0.2f, 0.2f, true); Add<MissileDamage>(dmg);
+                    Add<MissileBehavior>(g);
+                }, 4),
+            };
+
+            gulgor = Make("Player_Gulgor");
+            gulgor.tag = "Player";
+            gulgor.transform.position = new Vector3(0, 0.5f, 0);
+            rb = Add<Rigidbody2D>(gulgor);
+            Add<CircleCollider2D>(gulgor);
+            anim = Add<Animator>(gulgor);
+            Add<SpriteRenderer>(gulgor);
+            Add<AnimationClass>(gulgor);
+            Box(Make("topCollider", gulgor), 1, 1, true);
+            Make("faceCollider", gulgor);
+            var grounded = Make("AlmostGrounded", gulgor);
+            grounded.transform.localPosition = new Vector3(0, -0.5f, 0);
+            Box(grounded, 0.8f, 0.2f, true);
+            Add<AlmostGroundedDetection>(grounded);
+            var hitBoxes = Make("HitBoxes", gulgor);
+            foreach (var n in new[] { "Spike", "Axe", "Hammer", "Porcuspike" })
+            {
+                var hb = Make(n, hitBoxes);
+                hb.transform.localPosition = new Vector3(1, 0, 0);
+                Box(hb, 1, 1, true);
+                Add<HitBox>(hb);
+            }
+            var warning = Make("WarningAudio", gulgor);
+            Add<AudioSource>(warning);
+            Add<WarningAudio>(warning).warningClips = new[] { new AudioClip("noEnergy") };
+            var loaders = Enumerable.Range(0, 4).Select(i => Make("Loader" + i, gulgor).transform).ToArray();
+            foreach (var l in loaders) l.localPosition = new Vector3(0.8f, 0.2f, 0);
+
+            player = Add<Player>(gulgor);
+            player.moveSpeed = 3; player.jumpPower = 6; player.initJump = 0.1f; player.ladderSpeed = 2;
+            player.transformingTimer = 0.5f; player.shredderTimer = 1; player.finisherTimer = 1;
+            player.normal_attackTimer = 0.3f; player.normal_attackLimit = 3;
+            player.axe_attackTimer = 0.3f; player.hammer_attackTimer = 0.3f;
+            player.MeleeNormalDamage = 10; player.MeleeAxeDamage = 20; player.MeleeHammerDamage = 30; player.MeleePorcuDamage = 15;
+            player.rangeNormalTimer = 0.3f; player.rangeWaveTimer = 0.2f; player.rangeScatterTimer = 0.2f; player.rangeLaserTimer = 0.2f;
+            player.numberOfMissiles = 4;
+            player.switchEffect = Pool(chooser, "SwitchEffect", g => { });
+            player.switchPositions = new[] { loaders[0], loaders[1] };
+            player.numberOfLives = Add<Text>(Make("Lives"));
+            player.gulgorShadow = Make("Shadow", gulgor);
+            move = Add<PlayerMovement>(gulgor);
+            attacks = Add<PlayerAttacks>(gulgor);
+            attacks.bulletChooser = chooser;
+            attacks.bulletLoader = loaders;
+            attacks.hitBoxHolder = hitBoxes;
+            attacks.bulletVelocity = 8;
+            attacks.flyingPlatformForAerialEnergyAttacks = Make("FlyingPlatform");
+            Add<PlayerCombos>(gulgor).hitBoxHolder = hitBoxes;
+            change = Add<GulgorChange>(gulgor);
+            change.changeButton = Enumerable.Range(0, 6).Select(i => MakeButton("Form" + i)).ToArray();
+            change.switchButton = MakeButton("Switch");
+            change.attackButton = MakeButton("Attack");
+            change.imageHolder = Enumerable.Range(0, 6).Select(_ => new Sprite()).ToArray();
+            change.attackImage = Enumerable.Range(0, 4).Select(_ => new Sprite()).ToArray();
+
+            enemyGo = Make("Rat");
+            enemyGo.tag = "hostile";
+            enemyGo.transform.position = new Vector3(1.2f, 0.5f, 0);
+            Box(enemyGo, 0.4f, 1, true);
+            enemy = Add<Enemy>(enemyGo);
+            enemy.health = 100;
+
+            extra?.Invoke();
+        });
+        Host.RunFrames(5);
+    }
+
+    /// <summary>A touch on the stick at an offset from its centre, in stick half-widths (-1..1).</summary>
+    void Touch(float x, float y)
+    {
+        stick.OnPointerDown(new PointerEventData { position = new Vector2((x - 1) * 50, (y + 1) * 50) });
+    }
+
+    [Fact]
+    public void J12_Movement()
+    {
+        BuildWorld();
+        Assert.True(move.isGrounded);
+        Assert.Equal(Player.PlayerStates.IDLE, player.pstate);
+
+        // Keyboard: D walks right.
+        Input.SetKey(KeyCode.D, true);
+        Host.RunSeconds(0.5f);
+        Assert.Equal(Player.PlayerStates.WALKING, player.pstate);
+        Assert.True(anim.GetBool("moving"));
+        Assert.InRange(gulgor.transform.position.x, 1.2f, 1.6f);
+        Input.SetKey(KeyCode.D, false);
+        Host.RunFrames(3);
+        Assert.Equal(Player.PlayerStates.IDLE, player.pstate);
+
+        // W jumps: the jump state plays and the ground is left, then found again.
+        Input.SetKey(KeyCode.W, true);
+        Host.RunFrames(1);
+        Input.SetKey(KeyCode.W, false);
+        Assert.Equal(Player.PlayerStates.JUMPING, player.pstate);
+        Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("gulgor_jump"));
+        Assert.True(Host.RunUntil(() => gulgor.transform.position.y > 1.5f, 1f));
+        Assert.False(move.isGrounded);
+        Assert.True(Host.RunUntil(() => player.pstate == Player.PlayerStates.FALLING, 2f));
+        Assert.True(Host.RunUntil(() => player.pstate == Player.PlayerStates.IDLE, 3f));
+        Assert.True(move.isGrounded);
+
+        // S ducks: the top box is halved.
+        Input.SetKey(KeyCode.S, true);
+        Host.RunFrames(3);
+        Assert.Equal(Player.PlayerStates.DUCKING, player.pstate);
+        Assert.True(anim.GetBool("ducking"));
+        Assert.Equal(0.5f, gulgor.transform.GetChild(0).GetComponent<BoxCollider2D>().size.y);
+        Input.SetKey(KeyCode.S, false);
+        Host.RunFrames(3);
+        Assert.Equal(Player.PlayerStates.IDLE, player.pstate);
+
+        // The touch stick pushed left walks left and turns him round.
+        float x = gulgor.transform.position.x;
+        Touch(-1, 0);
+        Host.RunSeconds(0.5f);
+        Assert.True(gulgor.transform.position.x < x - 1f);
+        Assert.Equal(-1, gulgor.transform.localScale.x);
+        stick.OnPointerUp(new PointerEventData());
+        Host.RunFrames(3);
+        Assert.Equal(0, rb.velocity.x);
+
+        // A ladder (as a ladder trigger sets it): up climbs onto the ladder's x.
+        move.isReadyForTeleport = true;
+        move.goingUp = true;
+        move.ladderPosition = 0.25f;
+        Touch(0, 1);
+        Host.RunSeconds(0.5f);
+        Assert.Equal(Player.PlayerStates.CLIMBING, player.pstate);
+        Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("climb"));
+        Assert.Equal(0.25f, gulgor.transform.position.x, 3);
+        Assert.True(gulgor.transform.position.y > 1f);
+        Assert.Empty(Host.Errors);
+    }
+
+    /// <summary>A boss hurt box (IHealth) at x, passing damage to a snake boss that has started.</summary>
+    SnakeBossBehavior MakeBoss(float x)
+    {
+        var body = Make("SnakeBoss");
+        body.SetActive(false);
+        var boss = Add<SnakeBossBehavior>(body);
+        boss.animator = Add<Animator>(body);
+        boss.animator.SetBool("started", true);
+        var hurt = Make("SnakeHurtBox");
+        hurt.tag = "hostile";
+        hurt.transform.position = new Vector3(x, 0.5f, 0);
+        Box(hurt, 0.5f, 2, true);
+        Add<SnakeBossHurtBox>(hurt).snakeBoss = boss;
+        return boss;
+    }
+
+    /// <summary>Presses attack; the swing's animation event turns the hit box on, as the clip would.</summary>
+    void Swing()
+    {
+        attacks.OnAttackDown();
+        Host.RunFrames(2);
+        attacks.OnAttack();
+        Host.RunFrames(3);
+    }
+
+    [Fact]
+    public void J13_Combat()
+    {
+        Learn("axeChop1");
+        Learn("slimeWave");
+        BuildWorld();
+        SnakeBossBehavior boss = null;
+        Host.Build(() => boss = MakeBoss(4));
+
+        // Melee: the axe form from its button, then a swing that cuts the rat.
+        change.ButtonSwitch1();
+        Host.RunFrames(1);
+        Assert.Equal(Player.WeaponEye.AXE, player.weaponEye);
+        Assert.Equal(Player.PlayerStates.TRANSFORMING, player.pstate);
+        Assert.True(anim.GetBool("axe"));
+        Assert.True(Host.RunUntil(() => player.pstate == Player.PlayerStates.IDLE, 2f));
+        Swing();
+        Assert.Equal(Player.PlayerStates.HACKANDSLASH, player.pstate);
+        Assert.Equal(1, anim.GetInteger("attackNumber"));
+        Assert.Equal(80, enemy.health);
+        Assert.False(change.changeButton[1].interactable);
+
+        // Ranged: switch forms, then a normal shot from the pool spends 5 energy and hits the boss.
+        Host.RunSeconds(1f);
+        enemyGo.SetActive(false);
+        player.ButtonSwitchPressed();
+        Host.RunFrames(2);
+        Assert.Equal(Player.PlayerAttackState.RANGE, player.attackstate);
+        attacks.OnAttackDown();
+        Host.RunFrames(2);
+        Assert.InRange(player.Energy, 95f, 95.2f);
+        Assert.True(Host.RunUntil(() => boss.health < 200, 1f));
+        Assert.Equal(195, boss.health);
+
+        // The wave form from its button: 25 energy, then a passing wave from the wave pool.
+        Host.RunSeconds(0.5f);
+        change.ButtonSwitch2();
+        Host.RunFrames(1);
+        Assert.Equal(Player.EnergyEye.WAVE, player.energyEye);
+        Assert.True(anim.GetBool("wave"));
+        Assert.InRange(player.Energy, 70f, 70.5f);
+        Assert.True(Host.RunUntil(() => boss.health < 195, 1f));
+        Assert.Equal(190, boss.health);
+        Assert.True(Host.RunUntil(() => player.energyEye == Player.EnergyEye.NORMAL, 2f));
+        Assert.False(anim.GetBool("wave"));
+        Assert.Empty(Host.Errors);
+    }
+}
