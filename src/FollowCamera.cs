@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Follows the target along x within the level ends; with a second target it centres between them,
-/// staying within 3 units of the primary.
+/// staying within thresholdDistanceFromPrimaryTarget of the primary.
 /// </summary>
 public class FollowCamera : MonoBehaviour
 {
@@ -75,10 +75,11 @@ public class FollowCamera : MonoBehaviour
                 leftConstraint = leftEnd.position.x + halfWidth;
                 rightConstraint = rightEnd.position.x - halfWidth;
                 var TargetPosX = (target.position.x + secondaryTarget.position.x) / 2;
-                // Target at 0 and secondary at 10 give a midpoint of 5, which is capped to 3.
-                if(Mathf.Abs(target.position.x - TargetPosX) > 3.0f)
+                // Target at 0 and secondary at 10 give a midpoint of 5, which is capped to the
+                // threshold (3 by default).
+                if(Mathf.Abs(target.position.x - TargetPosX) > thresholdDistanceFromPrimaryTarget)
                 {
-                    TargetPosX = target.position.x + 3 * (target.position.x < TargetPosX? 1 : -1);
+                    TargetPosX = target.position.x + thresholdDistanceFromPrimaryTarget * (target.position.x < TargetPosX? 1 : -1);
                 }
                 var cron = Mathf.Min(Mathf.Max(TargetPosX, leftConstraint), rightConstraint);
                 var unsmoothedPositionX = cron;

@@ -325,4 +325,161 @@ public class Step06_Player : GameTest, IDisposable
         Assert.False(anim.GetBool("wave"));
         Assert.Empty(Host.Errors);
     }
+
+    /// <summary>
+    /// A saved game to play from (lives and health as saved), with the level's data handler, the
+    /// inventory and the game-over context that the death path looks up.
+    /// </summary>
+    void SavedGame(int lives)
+    {
+        string saves = Path.Combine(DataPath, "SavedGames");
+        Directory.CreateDirectory(saves);
+        var data = new Data
+        {
+            player_health = 100, player_energy = 100, player_numberOfLives = lives, saveFromLab = true,
+            inventory_path = Path.Combine(saves, "test_item.json"), path = Path.Combine(saves, "test_data.json"),
+        };
+        File.WriteAllBytes(data.inventory_path, Encryption.Encrypt(JsonUtility.ToJson(new ItemData { item_picked_up = new string[0], not_spawnable = new string[0] })));
+        File.WriteAllBytes(data.path, Encryption.Encrypt(JsonUtility.ToJson(data)));
+        PlayerPrefs.SetString("dataPath", data.path);
+    }
+
+    void DataHandlers()
+    {
+        var handler = Make("GameDataHandler");
+        handler.tag = "GameDataHandler";
+        Add<GameData>(handler);
+        Add<GameDataHandler>(handler);
+        Add<ConsumableItemButtonBehavior>(Make("InventoryHandler")).powerUpButtons = new GameObject[0];
+        var context = Add<ContextChanger>(Make("ContextChangerForDeath"));
+        context.widgetsToHide = new CanvasRenderer[0];
+        context.canvasesToHide = new Canvas[0];
+        context.canvasesToShow = new Canvas[0];
+        context.widgetsToShow = new[] { Add<CanvasRenderer>(respawner.deathPanel) };
+        respawner.deathPanel.SetActive(false);
+    }
+
+    /// <summary>A skeleton whose claw (an enemy hit box) overlaps Gulgor; Arm() is its attack.</summary>
+    HitBox Claw()
+    {
+        var skeleton = Make("Skeleton");
+        skeleton.transform.position = new Vector3(0.6f, 0.5f, 0);
+        Add<Enemy>(skeleton).health = 50;
+        var claw = Make("Claw", skeleton);
+        Box(claw, 0.5f, 1, true);
+        var hb = Add<HitBox>(claw);
+        hb.hitBoxType = HitBox.HitBoxType.ENEMY;
+        claw.SetActive(false);
+        return hb;
+    }
+
+    void Arm(HitBox claw)
+    {
+        claw.transform.position = gulgor.transform.position;
+        claw.initiateAttack = true;
+        claw.gameObject.SetActive(true);
+        Host.RunSeconds(0.6f);
+    }
+
+    [Fact]
+    public void J14_HealthDeathRespawnGameOver()
+    {
+        SavedGame(1);
+        HitBox claw = null;
+        BuildWorld(() => { DataHandlers(); claw = Claw(); });
+        Assert.Equal(1, player.lives);
+
+        // A hit takes 10 health and staggers him back.
+        claw.initiateAttack = true;
+        claw.gameObject.SetActive(true);
+        Host.RunFrames(3);
+        Assert.Equal(Player.PlayerStates.DAMAGED, player.pstate);
+        Assert.True(anim.GetBool("damaged"));
+        Assert.InRange(player.Health, 90f, 90.1f);
+        Assert.True(rb.velocity.x < 0);
+        Host.RunSeconds(0.6f);
+        Assert.Equal(Player.PlayerStates.IDLE, player.pstate);
+
+        // Health comes back at 0.3 a second (three skills at 0.1 % of 100 each).
+        float h = player.Health;
+        Host.RunSeconds(1f);
+        Assert.InRange(player.Health - h, 0.28f, 0.32f);
+
+        // At zero a life is lost, he dies, and RespawnPlayer brings him back 2 units higher.
+        for (int i = 0; i < 12 && player.Health > 0; i++) Arm(claw);
+        Assert.True(player.Health <= 0);
+        Assert.Equal(0, player.lives);
+        Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("gulgor_death"));
+        float y = gulgor.transform.position.y;
+        Assert.True(Host.RunUntil(() => player.Health > 0, 2f));
+        Assert.Equal(100, player.Health);
+        Assert.True(gulgor.transform.position.y > y + 1.5f);
+        Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("gulgor_idle_"));
+        Assert.True(Host.RunUntil(() => gulgor.GetComponent<SpriteRenderer>().color.a < 0.5f, 0.5f));
+        Assert.True(Host.RunUntil(() => !player.resurrecting, 4f));
+        Assert.Equal(1f, gulgor.GetComponent<SpriteRenderer>().color.a);
+        Assert.Equal("Player", gulgor.tag);
+
+        // Below zero lives: the game-over panel shows and time stops.
+        for (int i = 0; i < 12 && player.Health > 0; i++) Arm(claw);
+        Assert.True(player.Health <= 0);
+        Assert.True(Host.RunUntil(() => respawner.adsPanel.activeSelf, 3f));
+        Assert.Equal(-1, player.lives);
+        Assert.Equal(0, Time.timeScale);
+        Assert.True(respawner.deathPanel.activeSelf);
+        Assert.True(respawner.deathPanel.GetComponent<Animator>().GetBool("play"));
+        Assert.True(player.Health <= 0);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void J15_Camera()
+    {
+        FollowCamera follow = null;
+        Transform boss = null;
+        BuildWorld(() =>
+        {
+            var camGo = Make("Main Camera");
+            camGo.tag = "MainCamera";
+            Add<Camera>(camGo);
+            var left = Make("LeftEnd"); left.transform.position = new Vector3(-5, 0, 0);
+            var right = Make("RightEnd"); right.transform.position = new Vector3(20, 0, 0);
+            boss = Make("Boss").transform; boss.position = new Vector3(14, 0, 0);
+            follow = Add<FollowCamera>(camGo);
+            follow.target = gulgor.transform;
+            follow.leftEnd = left.transform;
+            follow.rightEnd = right.transform;
+            follow.smooth = 1;
+        });
+        var cam = follow.transform;
+        float half = 5f * 1920 / 1080;
+
+        // Near the left end the camera stops half a view inside it.
+        Assert.Equal(-5 + half, cam.position.x, 3);
+
+        // Past that it follows him as he walks.
+        Input.SetKey(KeyCode.D, true);
+        Host.RunSeconds(1.8f);
+        Input.SetKey(KeyCode.D, false);
+        Host.RunFrames(2);
+        Assert.True(gulgor.transform.position.x > 4.5f);
+        Assert.Equal(gulgor.transform.position.x, cam.position.x, 3);
+
+        // A boss as second target: the camera centres between them, no farther from him than
+        // the scene's threshold.
+        float x = gulgor.transform.position.x;
+        follow.thresholdDistanceFromPrimaryTarget = 2;
+        follow.secondaryTarget = boss;
+        Host.RunFrames(2);
+        Assert.Equal(x + 2, cam.position.x, 3);
+
+        // Dramatic panning back to him runs at 4 units a second.
+        follow.dramaticCameraPanning = true;
+        follow.secondaryTarget = null;
+        Host.RunSeconds(0.25f);
+        Assert.Equal(x + 1, cam.position.x, 1);
+        Host.RunSeconds(0.5f);
+        Assert.Equal(x, cam.position.x, 1);
+        Assert.Empty(Host.Errors);
+    }
 }
