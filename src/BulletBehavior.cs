@@ -120,9 +120,6 @@ public class BulletBehavior : MonoBehaviour
                             if (health.IsEnergyImmune == false)
                             {
                                 health.CurrentHealth -= damage + (UnlockableSkill.allUnlockableSkills[damageUpgradeTag].IsComplete ? damageUpgrade : 0);
-                                this.gameObject.SetActive(false);
-
-                                this.gameObject.GetComponent<PooledClone>().ReturnToPool();
                             }
                             else
                             {

@@ -91,9 +91,8 @@ public class DeathBox : MonoBehaviour
                     player.gameObject.transform.position = respawnPointOnDeath.position;
                     gulgorAnimator.Play("gulgor_idle_");
                     gulgorRigidbody.isKinematic = false;
-                    // The first drown here waits 0.1 seconds. Later ones wait 0.9 seconds, because
-                    // the timer is reset to that value.
-                    deathTimer = 0.9f;
+                    // Every drown here waits 0.1 seconds.
+                    deathTimer = 0.1f;
                     playAnim = false;
                     deathByWater = false;
                 }

@@ -549,9 +549,9 @@ public class GulgorChange : MonoBehaviour
             else if (scatterEnded)
             {
                 scatterEnded = false;
-                ButtonEnabler(4);
-                txtchangeButton[4].text = null;
-                changeButton[4].interactable = true;
+                ButtonEnabler(5);
+                txtchangeButton[5].text = null;
+                changeButton[5].interactable = true;
                 btSelect = ButtonSelected.NONE;
                 skillActivate = false;
             }
@@ -572,9 +572,9 @@ public class GulgorChange : MonoBehaviour
             else if (waveEnded)
             {
                 waveEnded = false;
-                ButtonEnabler(5);
-                txtchangeButton[5].text = null;
-                changeButton[5].interactable = true;
+                ButtonEnabler(4);
+                txtchangeButton[4].text = null;
+                changeButton[4].interactable = true;
                 btSelect = ButtonSelected.NONE;
                 skillActivate = false;
             }

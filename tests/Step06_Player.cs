@@ -482,4 +482,141 @@ public class Step06_Player : GameTest, IDisposable
         Assert.Equal(x, cam.position.x, 1);
         Assert.Empty(Host.Errors);
     }
+
+    Text ButtonText(int i) { return change.changeButton[i].transform.GetChild(0).GetComponent<Text>(); }
+
+    [Fact]
+    public void PorcuspikeHitGetsItsDamageSkill()
+    {
+        Learn("porcuspikeDefense");
+        Learn("porcuspikePlusDamage");
+        BuildWorld();
+        change.ButtonSwitch3();
+        Host.RunSeconds(0.6f);
+        Assert.Equal(Player.WeaponEye.PORCUSPIKE, player.weaponEye);
+        attacks.OnAttack();
+        Host.RunFrames(3);
+        Assert.Equal(100 - 15 - 25, enemy.health);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void ShotThatHitsABossGoesBackToItsPoolOnce()
+    {
+        BuildWorld();
+        enemyGo.SetActive(false);
+        SnakeBossBehavior boss = null;
+        Host.Build(() => boss = MakeBoss(4));
+        player.ButtonSwitchPressed();
+        Host.RunFrames(2);
+        attacks.OnAttackDown();
+        Host.RunSeconds(1f);
+        Assert.Equal(195, boss.health);
+        Assert.Equal(1, pools[0].minimumCloneCount);
+    }
+
+    [Fact]
+    public void EveryDrowningHoldsHimUnderAsLong()
+    {
+        SavedGame(3);
+        Transform point = null;
+        BuildWorld(() =>
+        {
+            DataHandlers();
+            var water = Make("Water");
+            water.transform.position = new Vector3(6, 0.5f, 0);
+            Box(water, 1, 2, true);
+            point = Make("RespawnPoint", water).transform;
+            point.position = new Vector3(-3, 0.5f, 0);
+            Add<DeathBox>(water);
+        });
+        for (int i = 0; i < 2; i++)
+        {
+            gulgor.transform.position = new Vector3(6, 0.5f, 0);
+            Host.RunFrames(2);
+            Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("gulgor_splashOnWater"));
+            Assert.True(Host.RunUntil(() => gulgor.transform.position.x == -3, 0.15f), "drowning " + i);
+            Assert.True(Host.RunUntil(() => player.Health > 0 && !player.resurrecting, 6f));
+        }
+        Assert.Equal(1, player.lives);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void EndedScatterClearsItsOwnButton()
+    {
+        Learn("scatterBomb");
+        BuildWorld();
+        enemyGo.SetActive(false);
+        player.ButtonSwitchPressed();
+        Host.RunFrames(2);
+        // Scatter, and back to melee in the same frame, before the switch button is locked.
+        change.ButtonSwitch3();
+        player.ButtonSwitchPressed();
+        Host.RunFrames(2);
+        Assert.Equal("5", ButtonText(5).text);
+        Assert.Equal(Player.PlayerAttackState.MELEE, player.attackstate);
+        Assert.True(Host.RunUntil(() => player.energyEye == Player.EnergyEye.NORMAL, 2f));
+        Host.RunFrames(2);
+        Assert.Null(ButtonText(5).text);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void RangedAttackNeedsEnergy()
+    {
+        Learn("scatterBomb");
+        Learn("slimeWave");
+        BuildWorld();
+        enemyGo.SetActive(false);
+        player.ButtonSwitchPressed();
+        Host.RunFrames(2);
+        Assert.True(change.changeButton[5].interactable);
+        change.ButtonSwitch3();
+        Assert.Equal(0, player.Energy);
+        Assert.True(Host.RunUntil(() => player.energyEye == Player.EnergyEye.NORMAL, 2f));
+        Host.RunFrames(2);
+        // The forms cost more than is left, so their buttons stay locked.
+        Assert.False(change.changeButton[4].interactable);
+        Assert.False(change.changeButton[5].interactable);
+        // A shot is let through while any energy is left, and takes it below zero...
+        attacks.OnAttackDown();
+        Host.RunSeconds(0.5f);
+        Assert.True(player.Energy < 0);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<BulletBehavior>().Where(b => b.gameObject.activeSelf));
+        // ...which warns; so does the next press, which fires nothing.
+        var warnings = gulgor.GetComponentInChildren<AudioSource>().oneShots;
+        Assert.Single(warnings);
+        float energy = player.Energy;
+        attacks.OnAttackDown();
+        Host.RunSeconds(0.5f);
+        Assert.Equal(2, warnings.Count);
+        Assert.InRange(player.Energy, energy, energy + 0.2f);
+    }
+
+    [Fact]
+    public void SwingCountFollowsThePressWindowAndResetsAfterASecond()
+    {
+        BuildWorld();
+        var counts = new System.Collections.Generic.List<int>();
+        void Press(float wait) { anim.SetInteger("attackNumber", 0); attacks.OnAttackDown(); Host.RunSeconds(wait); counts.Add(anim.GetInteger("attackNumber")); }
+        Press(0.2f);
+        Press(0.4f);  // inside the 0.5 s press window: dropped
+        Press(1.4f);
+        Press(0.2f);  // more than a second after the last swing: back to the first
+        Assert.Equal(new[] { 1, 0, 2, 1 }, counts);
+    }
+
+    [Fact]
+    public void NoDamageWhileInvulnerable()
+    {
+        HitBox claw = null;
+        BuildWorld(() => claw = Claw());
+        move.MakeInvulnerable();
+        Arm(claw);
+        Assert.Equal(100, player.Health);
+        move.MakeVulnerable();
+        Arm(claw);
+        Assert.InRange(player.Health, 90f, 90.5f);
+    }
 }
