@@ -116,7 +116,16 @@ public class Step06_Player : GameTest, IDisposable
                     var dmg = Make("Damage", g); Box(dmg, 0.2f, 0.2f, true); Add<MissileDamage>(dmg);
                     Add<MissileBehavior>(g);
                 }, 4),
+                Pool(chooser, "Lasers", g =>
+                {
+                    Add<SpriteRenderer>(g); Add<AudioSource>(g); Box(g, 1, 1, true);
+                    Add<Rigidbody2D>(g).isKinematic = true;
+                    var laser = Add<LaserBehavior>(g);
+                    laser.speed = 0.5f; laser.length = 8; laser.damage = 10; laser.damageUpgradeTag = "TopMostMainSkill";
+                    laser.deactivationTimer = 0.2f; laser.laserBossHitTime = 0.5f; laser.hitLaser = Make("LaserHit");
+                }),
             };
+            Make("Panel", Make("Canvas_Inventory"));
 
             gulgor = Make("Player_Gulgor");
             gulgor.tag = "Player";
@@ -127,7 +136,10 @@ public class Step06_Player : GameTest, IDisposable
             Add<SpriteRenderer>(gulgor);
             Add<AnimationClass>(gulgor);
             Box(Make("topCollider", gulgor), 1, 1, true);
-            Make("faceCollider", gulgor);
+            var face = Make("faceCollider", gulgor);
+            face.transform.localPosition = Vector3.zero;
+            Add<CircleCollider2D>(face).radius = 0.2f;
+            Add<PlayerFace>(face);
             var grounded = Make("AlmostGrounded", gulgor);
             grounded.transform.localPosition = new Vector3(0, -0.5f, 0);
             Box(grounded, 0.8f, 0.2f, true);
@@ -154,7 +166,7 @@ public class Step06_Player : GameTest, IDisposable
             player.MeleeNormalDamage = 10; player.MeleeAxeDamage = 20; player.MeleeHammerDamage = 30; player.MeleePorcuDamage = 15;
             player.rangeNormalTimer = 0.3f; player.rangeWaveTimer = 0.2f; player.rangeScatterTimer = 0.2f; player.rangeLaserTimer = 0.2f;
             player.numberOfMissiles = 4;
-            player.switchEffect = Pool(chooser, "SwitchEffect", g => { });
+            player.switchEffect = Pool(null, "SwitchEffect", g => { });
             player.switchPositions = new[] { loaders[0], loaders[1] };
             player.numberOfLives = Add<Text>(Make("Lives"));
             player.gulgorShadow = Make("Shadow", gulgor);
@@ -575,6 +587,7 @@ public class Step06_Player : GameTest, IDisposable
         change.ButtonSwitch3();
         Assert.Equal(0, player.Energy);
         Assert.True(Host.RunUntil(() => player.energyEye == Player.EnergyEye.NORMAL, 2f));
+        Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<MissileBehavior>().Count(m => m.gameObject.activeSelf));
         Host.RunFrames(2);
         // The forms cost more than is left, so their buttons stay locked.
         Assert.False(change.changeButton[4].interactable);
@@ -618,5 +631,57 @@ public class Step06_Player : GameTest, IDisposable
         move.MakeVulnerable();
         Arm(claw);
         Assert.InRange(player.Health, 90f, 90.5f);
+    }
+
+    [Fact]
+    public void LaserFormBurnsABossAndGoesBackToItsPool()
+    {
+        Learn("slimeBeam");
+        BuildWorld();
+        enemyGo.SetActive(false);
+        SnakeBossBehavior boss = null;
+        Host.Build(() => boss = MakeBoss(4));
+        player.ButtonSwitchPressed();
+        Host.RunFrames(2);
+        change.ButtonSwitch1();
+        Assert.Equal(82, player.Energy, 1);
+        Assert.True(Host.RunUntil(() => boss.health < 200, 1f));
+        Assert.Equal(190, boss.health);
+        Assert.True(anim.GetBool("laser"));
+        Assert.True(Host.RunUntil(() => player.energyEye == Player.EnergyEye.NORMAL, 3f));
+        Assert.True(Host.RunUntil(() => pools[3].minimumCloneCount == 1, 1f));
+        Assert.False(anim.GetBool("laser"));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void AxeChainThenADirectionSpinsTheShredderAndDownFinishes()
+    {
+        foreach (var k in new[] { "axeChop1", "axeChop2", "axeShredder", "axeGuilottineFinisher" }) Learn(k);
+        BuildWorld();
+        gulgor.GetComponent<PlayerCombos>().finisher_axe = true;
+        change.ButtonSwitch1();
+        Host.RunSeconds(0.6f);
+        attacks.OnAttackDown();
+        Host.RunSeconds(0.6f);
+        Input.SetKey(KeyCode.D, true);
+        attacks.OnAttackDown();
+        Host.RunFrames(4);
+        Assert.Equal(Player.PlayerStates.SPECIALCOMBO, player.pstate);
+        Assert.True(anim.GetBool("special"));
+        Input.SetKey(KeyCode.D, false);
+        Host.RunSeconds(0.2f);
+        Assert.True(rb.velocity.x > 1.5f);
+        Input.SetKey(KeyCode.S, true);
+        Host.RunFrames(3);
+        Input.SetKey(KeyCode.S, false);
+        Assert.True(anim.GetBool("finisher"));
+        enemyGo.transform.position = gulgor.transform.position + new Vector3(1.2f, 0, 0);
+        attacks.OnAttack();
+        Host.RunFrames(3);
+        Assert.Equal(100 - 40, enemy.health);
+        Assert.True(Host.RunUntil(() => player.pstate == Player.PlayerStates.IDLE, 2f));
+        Assert.False(anim.GetBool("finisher"));
+        Assert.Empty(Host.Errors);
     }
 }
