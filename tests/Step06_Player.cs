@@ -27,6 +27,7 @@ public class Step06_Player : GameTest, IDisposable
     static void ClearSkills()
     {
         UnlockableSkill.everythinglearned = false;
+        UnlockableSkill.totalAquiredPoints = UnlockableSkill.RemainingAquiredPoints = 9999;
         foreach (var s in UnlockableSkill.allUnlockableSkills.Values) s.currentPoints = 0;
     }
 
