@@ -176,6 +176,12 @@ namespace UnityEngine
 
         public static void Quit() { QuitRequested = true; }
 
+        /// <summary>Sends a message to the object's scripts, as the engine does for messages it raises itself (OnParticleCollision).</summary>
+        public static void SendMessage(GameObject go, string message, object arg)
+        {
+            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList()) mb.Send(message, arg);
+        }
+
         static List<MonoBehaviour> Behaviours()
         {
             return objects.Where(o => !o.destroyed && o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
