@@ -55,7 +55,7 @@ public class Step07_Progression : GameTest
         var top = p.transform.GetChild(0).gameObject.AddComponent<BoxCollider2D>(); top.isTrigger = true; top.size = new Vector2(0.1f, 0.1f);
         var rb = p.AddComponent<Rigidbody2D>(); rb.isKinematic = true;
         p.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 1f);
-        p.AddComponent<Animator>();
+        p.AddComponent<Animator>(); p.AddComponent<SpriteRenderer>();
         var player = p.AddComponent<Player>();
         player.numberOfLives = Make("Lives").AddComponent<Text>();
         player.gulgorShadow = Make("Shadow", p);
@@ -131,6 +131,24 @@ public class Step07_Progression : GameTest
         holder.SetActive(false);
         return go;
     }
+
+    /// <summary>Registers the level and loads it, so a reload rebuilds it as the game does.</summary>
+    static void Level(System.Action build)
+    {
+        Host.AddScene("level", build);
+        Host.LoadFirstScene();
+    }
+
+    /// <summary>Autosaves (as a save point does), then loads the level again from that save.</summary>
+    static void SaveAndReload()
+    {
+        GameObject.FindGameObjectWithTag("GameDataHandler").GetComponent<GameDataHandler>().AutoSave();
+        PlayerPrefs.SetString("dataPath", Application.persistentDataPath + "/SavedGames/autosave_data.json");
+        SceneManager.LoadScene("level");
+        Host.RunFrames(3);
+    }
+
+    static Player Gulgor => GameObject.Find("Player_Gulgor").GetComponent<Player>();
 
     static GameData Data => GameObject.FindGameObjectWithTag("GameDataHandler").GetComponent<GameData>();
 
@@ -231,6 +249,280 @@ public class Step07_Progression : GameTest
         Host.RunSeconds(1f);
         Assert.All(tokens, t => Assert.False(t.transform.parent.gameObject.activeSelf));
         Assert.Equal(3, pooler.minimumCloneCount);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void J18_SkillTree()
+    {
+        WriteSave(NewData(150));
+        Level(() =>
+        {
+            MakeHandlers();
+            MakePlayer(Vector3.zero);
+            var apparatus = Make("UpgradeApparatus");
+            apparatus.AddComponent<Animator>();
+            var tree = Make("SkillTreeCanvas");
+            tree.AddComponent<Canvas>();
+            tree.AddComponent<LevelUpSystem>().stuffToDragAlong = Make("content", tree);
+            var ctx = apparatus.AddComponent<ContextChanger>();
+            ctx.widgetsToHide = new CanvasRenderer[0]; ctx.widgetsToShow = new CanvasRenderer[0];
+            ctx.canvasesToHide = new Canvas[0]; ctx.canvasesToShow = new[] { tree.GetComponent<Canvas>() };
+            var pad = Make("pad", apparatus);
+            pad.AddComponent<BoxCollider2D>().isTrigger = true;
+            var upgrade = pad.AddComponent<UpgradeApparatusController>();
+            upgrade.gulgorReposition = Make("reposition", apparatus).transform;
+            pad.AddComponent<LaboratoryButtonDisabler>().buttonToBeDisabled.Add(Make("labButton").AddComponent<Button>());
+            var cam = Make("LevelUpCamera"); cam.SetActive(false);
+            Make("handler", tree).AddComponent<SkillTreeHandler>().levelUpSystemCamera = cam.AddComponent<Camera>();
+            MakeFlask("axeChop1", tree);
+            var counter = Make("counter", tree).AddComponent<SlimeTokenCounterBehavior>();
+            counter.collectedSlime = Make("c", tree).AddComponent<Text>();
+            counter.allocatedSlime = Make("a", tree).AddComponent<Text>();
+            counter.balanceSlime = Make("b", tree).AddComponent<Text>();
+        });
+        Host.RunFrames(3);
+        var tree = Object.FindObjectsOfType<ContextChanger>().Single().canvasesToShow[0].gameObject;
+        Assert.False(tree.activeSelf); // the tree loads its flasks, then hides
+        var upgrade = Object.FindObjectsOfType<UpgradeApparatusController>().Single();
+        var animator = upgrade.GetComponentInParent<Animator>();
+
+        // Gulgor stands on the pad and presses down: the apparatus plays its access clip, then opens the tree.
+        Assert.True(upgrade.isInside);
+        Gulgor.GetComponent<PlayerMovement>().currentInput = PlayerMovement.LastInput.DOWN;
+        Host.RunFrames(2);
+        Assert.Equal(Player.PlayerStates.TRANSITIONING, Gulgor.pstate);
+        Assert.True(animator.GetBool("access"));
+        animator.Play("apparatus_access");
+        Host.RunSeconds(1.1f);
+        Assert.True(tree.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+
+        // The flask pours while the game is paused, spending the points on its skill.
+        var flask = tree.GetComponentInChildren<SlimeFilledRoundFlaskBehavior>();
+        Assert.True(flask.pouringSlime.GetBool("isPouring"));
+        flask.pouringSlime.Play("roundFlaskPouringSlime");
+        Host.RunFrames(100);
+        Assert.True(UnlockableSkill.allUnlockableSkills["axeChop1"].IsComplete);
+        Assert.Equal(50f, UnlockableSkill.RemainingAquiredPoints, 2);
+        Assert.False(flask.pouringSlime.GetBool("isPouring"));
+        Assert.Equal("Used: 000100", tree.GetComponentInChildren<SlimeTokenCounterBehavior>().allocatedSlime.text);
+
+        // Closing the tree restores the game and Gulgor.
+        upgrade.DoneWithUpgrade();
+        Host.RunFrames(1);
+        animator.Play("NoTransition");
+        Host.RunFrames(2);
+        Assert.False(tree.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(Player.PlayerStates.DONETRANSITIONING, Gulgor.pstate);
+
+        // The filled flask is saved and the skill restored on load.
+        UnlockableSkill.allUnlockableSkills["axeChop1"].currentPoints = 0;
+        SaveAndReload();
+        Assert.True(UnlockableSkill.allUnlockableSkills["axeChop1"].IsComplete);
+        Assert.Equal(50f, UnlockableSkill.RemainingAquiredPoints, 2);
+        Assert.Empty(Host.Errors);
+    }
+
+    static SlimeFilledRoundFlaskBehavior MakeFlask(string skill, GameObject parent)
+    {
+        var f = Make(skill, parent);
+        var slime = Make("slime", f);
+        Make("slime", Make("wave", slime)).AddComponent<Image>();
+        Make("lowerSlime", slime).AddComponent<Image>();
+        var flask = f.AddComponent<SlimeFilledRoundFlaskBehavior>();
+        flask.slimeImage = slime; flask.glass = Make("glass", f).transform;
+        flask.pouringSlime = Make("pour", f).AddComponent<Animator>();
+        flask.childConnections = new System.Collections.Generic.List<SlimeFilledBehavior>();
+        flask.parentConnections = new System.Collections.Generic.List<SlimeFilledBehavior>();
+        return flask;
+    }
+
+    [Fact]
+    public void J19_InventoryAndPowerUps()
+    {
+        var data = NewData(); data.pickup_nappy = 1;
+        WriteSave(data);
+        Level(() =>
+        {
+            MakeHandlers();
+            MakePlayer(Vector3.zero);
+            var pu = Make("nappy_pickup"); pu.tag = "powerup";
+            pu.AddComponent<ObjectUniqueID>().uniqueID = "lab_nappy_1";
+            pu.AddComponent<Animator>(); pu.AddComponent<AudioSource>(); pu.AddComponent<SpriteRenderer>();
+            pu.AddComponent<BoxCollider2D>().isTrigger = true;
+            var power = pu.AddComponent<PowerUp>();
+            power.powerUpType = PowerUp.PowerUpType.nappy; power.pickupClip = new AudioClip("pick"); power.pickUpEffects = new GameObject[0];
+            pu.transform.position = new Vector3(3, 0, 0);
+            // The inventory: the nappy button, dragged onto Gulgor's portrait to be eaten.
+            var inv = GameObject.Find("InventoryHandler").GetComponent<ConsumableItemButtonBehavior>();
+            var canvas = Make("InventoryCanvas");
+            var cam = Make("UICamera").AddComponent<Camera>(); cam.transform.position = new Vector3(0, 0, -10);
+            canvas.AddComponent<Canvas>().worldCamera = cam; canvas.AddComponent<CanvasGroup>();
+            var button = Make("nappy", canvas);
+            button.AddComponent<RectTransform>(); button.AddComponent<Image>(); button.AddComponent<Button>();
+            Make("icon", button); Make("count", button).AddComponent<Text>();
+            var panel = Make("Panel_nappy", canvas);
+            inv.powerUpButtons = new[] { button }; inv.explanationPanels = new[] { panel };
+            var drag = button.AddComponent<InventoryDraggable>();
+            drag.mainCanvas = canvas.GetComponent<Canvas>(); drag.rectThis = button.GetComponent<RectTransform>();
+            drag.imageHolder = Make("holder", canvas).AddComponent<Image>(); Make("text", drag.imageHolder.gameObject).AddComponent<Text>();
+            drag.effectAnimator = Make("effect", canvas).AddComponent<Animator>();
+            var sound = Make("sound", canvas); sound.AddComponent<AudioSource>();
+            drag.effectButton = sound.AddComponent<ButtonAudio>();
+            drag.selector = Make("selector", button);
+            drag.inventoryHandler = inv;
+            var target = Make("portrait", canvas).AddComponent<RectTransform>(); target.position = new Vector3(3, 2, 0);
+            drag.targetRect = target;
+        });
+        Host.RunFrames(2);
+        var button = GameObject.Find("nappy");
+        Assert.Equal("1", button.transform.GetChild(1).GetComponent<Text>().text);
+
+        // Gulgor walks onto the nappy: it goes into the stock and dissolves into him.
+        Gulgor.transform.position = new Vector3(3, 0, 0);
+        Host.RunFrames(2);
+        Assert.Equal(2, Gulgor.stockedPowerUps["nappy"].stock);
+        Assert.Equal("2", button.transform.GetChild(1).GetComponent<Text>().text);
+        var pickup = GameObject.Find("nappy_pickup");
+        Assert.True(pickup.GetComponent<Animator>().GetBool("Dissolve"));
+        pickup.GetComponent<Animator>().Play("Dissolve");
+        Host.RunSeconds(1.1f);
+        Assert.False(pickup.activeSelf);
+
+        // Dragged onto the portrait, one nappy is eaten: 25 health plus 20 % of 100.
+        Gulgor.Health = 20;
+        var drag = button.GetComponent<InventoryDraggable>();
+        var cam = GameObject.Find("UICamera").GetComponent<Camera>();
+        drag.Select(new PointerEventData());
+        drag.BeginDrag(new PointerEventData());
+        drag.OnDrag(new PointerEventData { position = cam.WorldToScreenPoint(new Vector3(3.2f, 2.1f, 0)) });
+        drag.OnRelease(new PointerEventData());
+        Assert.Equal(65f, Gulgor.Health, 1);
+        Assert.Equal(1, Gulgor.stockedPowerUps["nappy"].stock);
+        Assert.Single(GameObject.Find("sound").GetComponent<AudioSource>().oneShots);
+
+        // After a save and load the nappy stays picked and the stock is kept.
+        Host.RunFrames(1);
+        SaveAndReload();
+        Assert.False(GameObject.FindObjectsOfType<PowerUp>().Any());
+        Assert.Equal(1, Gulgor.stockedPowerUps["nappy"].stock);
+        Assert.Empty(Host.Errors);
+    }
+
+    static void StoryLevel(string itemType)
+    {
+        MakeHandlers();
+        var player = MakePlayer(Vector3.zero);
+        var widget = Make("Widget_" + itemType).AddComponent<Image>(); widget.gameObject.AddComponent<StoryItemWidget>();
+        widget.color = Color.black;
+        typeof(PlayerData).GetField("Widget" + itemType).SetValue(player.GetComponent<PlayerData>(), widget.GetComponent<StoryItemWidget>());
+        var item = Make("StoryItem");
+        Make("visual", item);
+        item.AddComponent<AudioSource>(); item.AddComponent<BoxCollider2D>().isTrigger = true;
+        var story = item.AddComponent<StoryItem>(); story.itemType = itemType; story.pickUpClip = new AudioClip("story");
+        item.transform.position = new Vector3(3, 0, 0);
+    }
+
+    [Fact]
+    public void J20_StoryItems()
+    {
+        WriteSave(NewData());
+        Level(() =>
+        {
+            StoryLevel("AIUnitIO");
+            var dialog = Make("StoryDialog").AddComponent<Canvas>();
+            var trig = Make("DiscoveryTrigger");
+            trig.AddComponent<BoxCollider2D>().isTrigger = true;
+            var ctx = trig.AddComponent<ContextChanger>();
+            ctx.widgetsToHide = new CanvasRenderer[0]; ctx.widgetsToShow = new CanvasRenderer[0];
+            ctx.canvasesToHide = new Canvas[0]; ctx.canvasesToShow = new Canvas[0];
+            trig.AddComponent<StoryItemDiscoveryTrigger>().cutsceneDialog = dialog;
+            trig.transform.position = new Vector3(6, 0, 0);
+        });
+        Host.RunFrames(2);
+        var widget = GameObject.Find("Widget_AIUnitIO").GetComponent<Image>();
+        Assert.Equal(Color.black, widget.color);
+
+        // Gulgor picks up the chip: recorded, its widget lit, the item gone after its sound.
+        Gulgor.transform.position = new Vector3(3, 0, 0);
+        Host.RunFrames(2);
+        Assert.True(Gulgor.GetComponent<PlayerData>().HasCollectedAIUnitIO);
+        Assert.True(Data.data.storyItem_AIChip);
+        Assert.Equal(Color.white, widget.color);
+        Assert.Single(GameObject.Find("StoryItem").GetComponent<AudioSource>().oneShots);
+        Host.RunSeconds(0.6f);
+        Assert.False(GameObject.FindObjectsOfType<StoryItem>().Any());
+
+        // Walking on, he finds the discovery spot: the game pauses on its dialog.
+        Gulgor.transform.position = new Vector3(6, 0, 0);
+        Host.RunFrames(2);
+        Assert.True(GameObject.Find("StoryDialog").activeSelf);
+        Assert.True(Gulgor.dialogAreOn);
+        Assert.Equal(0f, Time.timeScale);
+
+        Time.timeScale = 1;
+        SaveAndReload();
+        Assert.False(GameObject.FindObjectsOfType<StoryItem>().Any());
+        Assert.Equal(Color.white, GameObject.Find("Widget_AIUnitIO").GetComponent<Image>().color);
+        Assert.Empty(Host.Errors);
+    }
+
+    static InGameStoreOption StoreRow(GameObject parent, string item, InGameStoreOption.ConsummableType type, float price)
+    {
+        var row = Make(item + "Row", parent);
+        Make("icon", row); Make("name", row).AddComponent<Text>().text = item;
+        var opt = row.AddComponent<InGameStoreOption>();
+        opt.countSlider = Make("slider", row).AddComponent<Slider>();
+        opt.textCount = Make("count", row).AddComponent<Text>();
+        opt.textSlimePrice = Make("price", row).AddComponent<Text>();
+        opt.consummablePrice = price; opt.consummableType = type;
+        return opt;
+    }
+
+    InGameStoreManager BuildStore(float points)
+    {
+        WriteSave(NewData(points));
+        InGameStoreManager store = null;
+        Host.Build(() =>
+        {
+            MakeHandlers();
+            MakePlayer(Vector3.zero);
+            store = Make("InGameStoreManager").AddComponent<InGameStoreManager>();
+            var panel = Make("StorePanel");
+            StoreRow(panel, "Bones", InGameStoreOption.ConsummableType.BONES, 10);
+            StoreRow(panel, "Cigarette", InGameStoreOption.ConsummableType.CIG, 5);
+        });
+        Host.RunFrames(2);
+        return store;
+    }
+
+    static void SetCount(string item, float count) => GameObject.Find(item + "Row").GetComponent<InGameStoreOption>().countSlider.value = count;
+
+    [Fact]
+    public void J21_InGameSlimeStore()
+    {
+        var store = BuildStore(100);
+        Assert.Equal("10 slime points", GameObject.Find("BonesRow").GetComponent<InGameStoreOption>().textSlimePrice.text);
+
+        // Three bones and two cigarettes: the rows add up the cost against the points held.
+        SetCount("Bones", 3); SetCount("Cigarette", 2);
+        Host.RunFrames(1);
+        Assert.Equal(40f, store.slimeCost);
+        Assert.Equal(60f, store.newSlimePoints);
+        Assert.Equal(3, store.additionalBones);
+
+        store.Buy();
+        Host.RunFrames(2);
+        Assert.Equal(60f, UnlockableSkill.RemainingAquiredPoints);
+        Assert.Equal(60f, UnlockableSkill.totalAquiredPoints);
+        Assert.Equal(3, Gulgor.stockedPowerUps["bones"].stock);
+        Assert.Equal(2, Gulgor.stockedPowerUps["cigarette"].stock);
+        // Every row is reset.
+        Assert.Equal(0f, store.slimeCost);
+        Assert.Equal(0f, GameObject.Find("BonesRow").GetComponent<InGameStoreOption>().countSlider.value);
+        Assert.Equal("0", GameObject.Find("CigaretteRow").GetComponent<InGameStoreOption>().textCount.text);
         Assert.Empty(Host.Errors);
     }
 }
