@@ -86,6 +86,7 @@ public class Data
     public bool storyItem_OverrideConnector;
 
     public bool storyItem_OverrideBattery;
+    public bool storyItem_OverrideMotherBoard;
 
     public bool map2TeleporterUnlocked;
 

@@ -634,7 +634,7 @@ public class EnemyAttack : MonoBehaviour
                     launchState = false;
                 }
             }
-            else
+            else if (initialState)
             {
                 if (currTimer < attackTimer)
                 {

@@ -60,7 +60,7 @@ public class EnemyCounter : MonoBehaviour
 
         // The achievement is checked against the saved lifetime kill count, and it is reported
         // again on every frame once the total is reached.
-        if (gameData.data.player_numberOfKilledEnemies == totalNumberOfEnemies)
+        if (gameData.data.player_numberOfKilledEnemies >= totalNumberOfEnemies)
         {
             if (Social.localUser.authenticated)
             {

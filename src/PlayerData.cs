@@ -77,8 +77,6 @@ public class PlayerData : MonoBehaviour
         {
             gameData = GameObject.FindGameObjectWithTag("GameDataHandler").GetComponent<GameData>();
 
-            // HasCollectedOverrideChipMotherBoard has no counterpart in the saved data, so it is
-            // neither loaded nor written back.
             HasCollectedAIUnitIO = gameData.data.storyItem_AIChip ? true : false;
             HasCollectedAIUnitMemory = gameData.data.storyItem_AIMemory ? true : false;
             HasCollectedAIUnitProcessor = gameData.data.storyItem_AIProcessor ? true : false;
@@ -96,6 +94,7 @@ public class PlayerData : MonoBehaviour
             HasCollectedOverrideChipAntenna = gameData.data.storyItem_OverrideAntenna ? true : false;
             HasCollectedOverrideChipConnectors = gameData.data.storyItem_OverrideConnector ? true : false;
             HasCollectedOverrideChipBattery = gameData.data.storyItem_OverrideBattery ? true : false;
+            HasCollectedOverrideChipMotherBoard = gameData.data.storyItem_OverrideMotherBoard ? true : false;
             
             UpdateWidgets();
         }
@@ -125,6 +124,7 @@ public class PlayerData : MonoBehaviour
             HasCollectedOverrideChipAntenna = gameData.data.storyItem_OverrideAntenna ? true : false;
             HasCollectedOverrideChipConnectors = gameData.data.storyItem_OverrideConnector ? true : false;
             HasCollectedOverrideChipBattery = gameData.data.storyItem_OverrideBattery ? true : false;
+            HasCollectedOverrideChipMotherBoard = gameData.data.storyItem_OverrideMotherBoard ? true : false;
             
             UpdateWidgets();
         }
@@ -154,6 +154,7 @@ public class PlayerData : MonoBehaviour
             gameData.data.storyItem_OverrideAntenna = HasCollectedOverrideChipAntenna ? true : false;
             gameData.data.storyItem_OverrideConnector = HasCollectedOverrideChipConnectors ? true : false;
             gameData.data.storyItem_OverrideBattery = HasCollectedOverrideChipBattery ? true : false;
+            gameData.data.storyItem_OverrideMotherBoard = HasCollectedOverrideChipMotherBoard ? true : false;
         }
         
     }

@@ -130,6 +130,7 @@ public class SlimeTokenPickupBehavior : MonoBehaviour
             {
                 // Water returns the token to the pool straight away, but only if it has not
                 // already been picked up.
+                aliveTimer = 5;
                 transform.parent.gameObject.SetActive(false);
                 pooledCloneBehavior.ReturnToPool();
             }

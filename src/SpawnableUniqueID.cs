@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Save ID of a foe or spider spawner. dead is set in Awake when the ID is in the loaded
-/// not_spawnable list, so EnemyController and SpiderSpawner can skip it from their Start on; the
-/// pickups' ObjectUniqueID does the same with item_picked_up.
+/// not_spawnable list, so EnemyController and SpiderSpawner can skip it from their Start on; a dead
+/// foe is also switched off, as the pickups' ObjectUniqueID does with item_picked_up.
 /// </summary>
 public class SpawnableUniqueID : MonoBehaviour
 {
@@ -24,6 +24,8 @@ public class SpawnableUniqueID : MonoBehaviour
                 if (uniqueID.Trim().Equals(notSpawnable[i].Trim()))
                 {
                     dead = true;
+                    // A spawner stays on: it puts back the spider it already dropped.
+                    if (GetComponent<EnemyController>() != null) gameObject.SetActive(false);
                     break;
                 }
             }

@@ -97,6 +97,19 @@ public class Step07_Progression : GameTest
         return em;
     }
 
+    static ClonePooler MakeTokenPool(int count)
+    {
+        var token = Prefab("SlimeToken");
+        token.AddComponent<PooledClone>(); token.AddComponent<SpriteRenderer>();
+        token.AddComponent<Rigidbody2D>().gravityScale = 0;
+        var pick = Make("pickup", token);
+        pick.AddComponent<CircleCollider2D>().isTrigger = true;
+        pick.AddComponent<SlimeTokenPickupBehavior>().pickupSize = 2;
+        var pooler = Make("SlimeTokenPickupPooler").AddComponent<ClonePooler>();
+        pooler.original = token.GetComponent<PooledClone>(); pooler.minimumCloneCount = count;
+        return pooler;
+    }
+
     static GameObject MakeEnemy(string id, Vector3 at, EnemyAttack.EnemyAttackPattern pattern, GameObject emitter)
     {
         var e = Make("Enemy_" + id); e.tag = "hostile";
@@ -212,14 +225,7 @@ public class Step07_Progression : GameTest
             Make("toggle", slider.gameObject).AddComponent<Toggle>();
             player = MakePlayer(Vector3.zero);
             enemy = MakeEnemy("rat_2", new Vector3(1f, 0, 0), EnemyAttack.EnemyAttackPattern.NORMAL, MakeEmitterPrefab(true));
-            var token = Prefab("SlimeToken");
-            token.AddComponent<PooledClone>(); token.AddComponent<SpriteRenderer>();
-            token.AddComponent<Rigidbody2D>().gravityScale = 0;
-            var pick = Make("pickup", token);
-            pick.AddComponent<CircleCollider2D>().isTrigger = true;
-            pick.AddComponent<SlimeTokenPickupBehavior>().pickupSize = 2;
-            pooler = Make("SlimeTokenPickupPooler").AddComponent<ClonePooler>();
-            pooler.original = token.GetComponent<PooledClone>(); pooler.minimumCloneCount = 3;
+            pooler = MakeTokenPool(3);
         });
         Host.RunFrames(2);
         Assert.Equal(10f, UnlockableSkill.RemainingAquiredPoints);
@@ -523,6 +529,143 @@ public class Step07_Progression : GameTest
         Assert.Equal(0f, store.slimeCost);
         Assert.Equal(0f, GameObject.Find("BonesRow").GetComponent<InGameStoreOption>().countSlider.value);
         Assert.Equal("0", GameObject.Find("CigaretteRow").GetComponent<InGameStoreOption>().textCount.text);
+        Assert.Empty(Host.Errors);
+    }
+
+    // ---------- rules the jobs rest on ----------
+
+    [Fact]
+    public void EnemyCounter_TwoKillsInOneFrameStillReachTheTotal()
+    {
+        WriteSave(NewData());
+        var foes = new Enemy[3];
+        Host.Build(() =>
+        {
+            MakeHandlers();
+            for (int i = 0; i < 3; i++) (foes[i] = Make("foe" + i).AddComponent<Enemy>()).health = 10;
+            Make("EnemyCounter").AddComponent<EnemyCounter>().totalNumberOfEnemies = 1;
+        });
+        Social.SetSignedIn(true);
+        Host.RunFrames(1);
+        foes[0].health = 0; foes[2].health = 0; // two foes fall to one blow
+        Host.RunFrames(2);
+        Assert.Equal(2, Data.data.player_numberOfKilledEnemies);
+        Assert.Equal(100d, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
+    }
+
+    [Fact]
+    public void ChargingEnemy_HoldsItsWindUpThenCharges()
+    {
+        WriteSave(NewData());
+        GameObject foe = null;
+        Host.Build(() =>
+        {
+            MakeHandlers();
+            MakePlayer(Vector3.zero);
+            foe = MakeEnemy("boar_1", new Vector3(2, 0, 0), EnemyAttack.EnemyAttackPattern.CHARGING, MakeEmitterPrefab(false));
+            foe.GetComponent<Enemy>().attackTimer = 0.3f; // cooldown shorter than the 0.5 s wind-up
+        });
+        var en = foe.GetComponent<Enemy>(); var atk = foe.GetComponent<EnemyAttack>();
+        Assert.True(Host.RunUntil(() => en.eState == Enemy.EnemyState.ATTACKING, 3f));
+        float start = Time.time;
+        Assert.True(Host.RunUntil(() => atk.launchState, 2f));
+        Assert.InRange(Time.time - start, 0.45f, 0.6f);
+        Assert.True(foe.GetComponent<Animator>().GetBool("charging"));
+        Assert.True(foe.transform.Find("EnemyHitBox").gameObject.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void SlimeToken_ReturnedFromWaterLivesItsFullTimeWhenReused()
+    {
+        ClonePooler pooler = null;
+        Host.Build(() =>
+        {
+            pooler = MakeTokenPool(1);
+            var water = Make("Water"); water.tag = "Water";
+            water.AddComponent<BoxCollider2D>().isTrigger = true;
+            water.transform.position = new Vector3(10, 0, 0);
+        });
+        Host.RunFrames(1);
+        var token = pooler.AquireFromPool();
+        Host.RunSeconds(3f);
+        token.transform.position = new Vector3(10, 0, 0); // it slides into the water
+        Host.RunFrames(2);
+        Assert.False(token.activeSelf);
+
+        Assert.Same(token, pooler.AquireFromPool());
+        token.transform.position = Vector3.zero;
+        Host.RunSeconds(3f);
+        Assert.True(token.activeSelf);
+        Host.RunSeconds(2.1f);
+        Assert.False(token.activeSelf);
+    }
+
+    [Fact]
+    public void Enemy_RememberedAsDeadAfterReload()
+    {
+        WriteSave(NewData());
+        Level(() =>
+        {
+            MakeHandlers();
+            MakePlayer(Vector3.zero);
+            MakeEnemy("rat_9", new Vector3(1, 0, 0), EnemyAttack.EnemyAttackPattern.NORMAL, MakeEmitterPrefab(false));
+        });
+        Host.RunFrames(2);
+        Swing(Gulgor, 50);
+        Host.RunSeconds(1f);
+        Assert.Contains("rat_9", Data.notSpawnable);
+
+        SaveAndReload();
+        Host.RunSeconds(1f);
+        Assert.False(GameObject.FindObjectsOfType<Enemy>().Any());
+        Assert.Equal(100f, Gulgor.Health, 0);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Theory]
+    [InlineData(99.8f, true)]
+    [InlineData(99.7f, false)]
+    public void SkillTree_FlaskCompletesItsSkillWithinAQuarterPoint(float points, bool complete)
+    {
+        WriteSave(NewData(points));
+        SlimeFilledRoundFlaskBehavior flask = null;
+        Host.Build(() => { MakeHandlers(); MakePlayer(Vector3.zero); flask = MakeFlask("axeChop1", Make("SkillTreeCanvas")); });
+        Host.RunFrames(1);
+        flask.pouringSlime.Play("roundFlaskPouringSlime");
+        Host.RunFrames(120);
+        // The points ran out before the flask was full: it stops pouring.
+        Assert.Equal(0f, UnlockableSkill.RemainingAquiredPoints, 3);
+        Assert.False(flask.IsFull);
+        Assert.False(flask.pouringSlime.GetBool("isPouring"));
+        Assert.Equal(complete, UnlockableSkill.allUnlockableSkills["axeChop1"].IsComplete);
+    }
+
+    [Fact]
+    public void InGameStore_BuysNothingBeyondThePointsHeld()
+    {
+        var store = BuildStore(100);
+        SetCount("Bones", 11);
+        Host.RunFrames(1);
+        Assert.Equal(-10f, store.newSlimePoints);
+        store.Buy();
+        Host.RunFrames(2);
+        Assert.Equal(100f, UnlockableSkill.RemainingAquiredPoints);
+        Assert.Equal(0, Gulgor.stockedPowerUps["bones"].stock);
+        Assert.Equal(110f, store.slimeCost);
+    }
+
+    [Fact]
+    public void StoryItem_MotherBoardKeptAfterReload()
+    {
+        WriteSave(NewData());
+        Level(() => StoryLevel("OverrideChipMotherBoard"));
+        Host.RunFrames(2);
+        Gulgor.transform.position = new Vector3(3, 0, 0);
+        Host.RunSeconds(1f);
+        SaveAndReload();
+        Assert.True(Gulgor.GetComponent<PlayerData>().HasCollectedOverrideChipMotherBoard);
+        Assert.False(GameObject.FindObjectsOfType<StoryItem>().Any());
         Assert.Empty(Host.Errors);
     }
 }
