@@ -668,4 +668,55 @@ public class Step07_Progression : GameTest
         Assert.False(GameObject.FindObjectsOfType<StoryItem>().Any());
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void J16_SpiderDropsOnAThreadAndBites()
+    {
+        WriteSave(NewData());
+        SpiderSpawner nest = null;
+        Host.Build(() =>
+        {
+            MakeHandlers();
+            MakePlayer(Vector3.zero);
+            var spider = Prefab("Spider");
+            var en = spider.AddComponent<Enemy>(); en.eType = Enemy.EnemyType.STATIONARY; en.prevState = Enemy.EnemyState.IDLE; en.rotationTimer = 1; en.deathTimer = 0.5f;
+            var rb = spider.AddComponent<Rigidbody2D>(); rb.isKinematic = true; rb.gravityScale = 0;
+            spider.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+            spider.AddComponent<Animator>(); spider.AddComponent<AnimationClass>(); spider.AddComponent<SpawnableUniqueID>();
+            spider.AddComponent<EnemyController>().enabled = false;
+            spider.AddComponent<SpiderAttack>().attackTimer = 0.5f;
+            spider.AddComponent<LocationRestoreableEnemyBehavior>();
+            var det = Make("Detect", spider); det.AddComponent<CircleCollider2D>().isTrigger = true; det.GetComponent<CircleCollider2D>().radius = 3; det.AddComponent<Detect>();
+            var hb = Make("HitBox", spider); hb.AddComponent<BoxCollider2D>().isTrigger = true; hb.GetComponent<BoxCollider2D>().size = new Vector2(2.5f, 1);
+            hb.AddComponent<HitBox>().hitBoxType = HitBox.HitBoxType.ENEMY;
+            var root = Make("Nest");
+            var n = Make("SpiderNest", root);
+            n.AddComponent<BoxCollider2D>().size = new Vector2(4, 4);
+            n.GetComponent<BoxCollider2D>().isTrigger = true;
+            n.AddComponent<SpawnableUniqueID>().uniqueID = "spider_nest_1";
+            nest = n.AddComponent<SpiderSpawner>();
+            nest.line = Make("thread", n).AddComponent<LineRenderer>();
+            nest.spiderGameObject = spider; nest.fallingSpeed = 3; nest.healthModifier = 20;
+            (nest.startingPos = Make("top", root).transform).position = new Vector3(1, 3, 0);
+            (nest.endPos = Make("bottom", root).transform).position = new Vector3(1, 0, 0);
+        });
+        Host.RunFrames(3);
+        var spiderGo = nest.controller.gameObject;
+        Assert.Equal("spider_nest_1_instantiated", spiderGo.GetComponent<SpawnableUniqueID>().uniqueID);
+        Host.RunSeconds(0.5f);
+        Assert.True(nest.line.positions.Length > 5);
+        Assert.True(spiderGo.transform.position.y < 2);
+
+        // Landed, it plays its spawn clip, then turns hostile where the thread ends.
+        Assert.True(Host.RunUntil(() => spiderGo.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("spider_Spawn_anim"), 1.5f));
+        Assert.True(Host.RunUntil(() => !nest.gameObject.activeSelf, 1.5f));
+        Assert.Equal("hostile", spiderGo.tag);
+        Assert.Equal(new Vector3(1, 0, 0), spiderGo.transform.position);
+        Assert.Contains("spider_nest_1", Data.notSpawnable);
+
+        // It notices Gulgor and bites.
+        Assert.True(Host.RunUntil(() => Gulgor.Health < 95, 2f));
+        Assert.Equal(20f, spiderGo.GetComponent<Enemy>().health);
+        Assert.Empty(Host.Errors);
+    }
 }
