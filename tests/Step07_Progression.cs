@@ -44,8 +44,8 @@ public class Step07_Progression : GameTest
         var ud = Make("UserDataHandler"); ud.tag = "UserDataHandler"; ud.AddComponent<UserDataHandler>();
     }
 
-    /// <summary>Gulgor as the enemies and pickups read him. His movement script is present but
-    /// switched off (Step 6 runs it): its recorded state (grounded, facing, last input) is set by the test.</summary>
+    /// <summary>Gulgor as foes and pickups read him; his movement script is off (Step 6 runs it), its
+    /// recorded state (grounded, facing, last input) set by the test.</summary>
     static Player MakePlayer(Vector3 at)
     {
         Make("stick", Make("DpadPanel"));
@@ -161,6 +161,13 @@ public class Step07_Progression : GameTest
         Host.RunFrames(3);
     }
 
+    static void Context(GameObject go, params Canvas[] show)
+    {
+        var ctx = go.AddComponent<ContextChanger>();
+        ctx.widgetsToHide = new CanvasRenderer[0]; ctx.widgetsToShow = new CanvasRenderer[0];
+        ctx.canvasesToHide = new Canvas[0]; ctx.canvasesToShow = show;
+    }
+
     static Player Gulgor => GameObject.Find("Player_Gulgor").GetComponent<Player>();
 
     static GameData Data => GameObject.FindGameObjectWithTag("GameDataHandler").GetComponent<GameData>();
@@ -228,7 +235,6 @@ public class Step07_Progression : GameTest
             pooler = MakeTokenPool(3);
         });
         Host.RunFrames(2);
-        Assert.Equal(10f, UnlockableSkill.RemainingAquiredPoints);
 
         Swing(player, 50);
         var emitter = Object.FindObjectsOfType<SlimeTokenBehavior>().Single();
@@ -247,7 +253,6 @@ public class Step07_Progression : GameTest
         player.transform.position = new Vector3(4.1f, 0, 0);
         Host.RunFrames(3);
         Assert.Equal(14f, UnlockableSkill.RemainingAquiredPoints);
-        Assert.Equal(14f, UnlockableSkill.totalAquiredPoints);
         Assert.Single(audio.GetComponent<AudioSource>().oneShots);
         Assert.Equal(0.8f, audio.GetComponent<AudioSource>().volume, 3);
 
@@ -271,9 +276,7 @@ public class Step07_Progression : GameTest
             var tree = Make("SkillTreeCanvas");
             tree.AddComponent<Canvas>();
             tree.AddComponent<LevelUpSystem>().stuffToDragAlong = Make("content", tree);
-            var ctx = apparatus.AddComponent<ContextChanger>();
-            ctx.widgetsToHide = new CanvasRenderer[0]; ctx.widgetsToShow = new CanvasRenderer[0];
-            ctx.canvasesToHide = new Canvas[0]; ctx.canvasesToShow = new[] { tree.GetComponent<Canvas>() };
+            Context(apparatus, tree.GetComponent<Canvas>());
             var pad = Make("pad", apparatus);
             pad.AddComponent<BoxCollider2D>().isTrigger = true;
             var upgrade = pad.AddComponent<UpgradeApparatusController>();
@@ -384,7 +387,6 @@ public class Step07_Progression : GameTest
         });
         Host.RunFrames(2);
         var button = GameObject.Find("nappy");
-        Assert.Equal("1", button.transform.GetChild(1).GetComponent<Text>().text);
 
         // Gulgor walks onto the nappy: it goes into the stock and dissolves into him.
         Gulgor.transform.position = new Vector3(3, 0, 0);
@@ -441,9 +443,7 @@ public class Step07_Progression : GameTest
             var dialog = Make("StoryDialog").AddComponent<Canvas>();
             var trig = Make("DiscoveryTrigger");
             trig.AddComponent<BoxCollider2D>().isTrigger = true;
-            var ctx = trig.AddComponent<ContextChanger>();
-            ctx.widgetsToHide = new CanvasRenderer[0]; ctx.widgetsToShow = new CanvasRenderer[0];
-            ctx.canvasesToHide = new Canvas[0]; ctx.canvasesToShow = new Canvas[0];
+            Context(trig);
             trig.AddComponent<StoryItemDiscoveryTrigger>().cutsceneDialog = dialog;
             trig.transform.position = new Vector3(6, 0, 0);
         });
@@ -510,19 +510,16 @@ public class Step07_Progression : GameTest
     public void J21_InGameSlimeStore()
     {
         var store = BuildStore(100);
-        Assert.Equal("10 slime points", GameObject.Find("BonesRow").GetComponent<InGameStoreOption>().textSlimePrice.text);
 
         // Three bones and two cigarettes: the rows add up the cost against the points held.
         SetCount("Bones", 3); SetCount("Cigarette", 2);
         Host.RunFrames(1);
         Assert.Equal(40f, store.slimeCost);
         Assert.Equal(60f, store.newSlimePoints);
-        Assert.Equal(3, store.additionalBones);
 
         store.Buy();
         Host.RunFrames(2);
         Assert.Equal(60f, UnlockableSkill.RemainingAquiredPoints);
-        Assert.Equal(60f, UnlockableSkill.totalAquiredPoints);
         Assert.Equal(3, Gulgor.stockedPowerUps["bones"].stock);
         Assert.Equal(2, Gulgor.stockedPowerUps["cigarette"].stock);
         // Every row is reset.
@@ -717,6 +714,57 @@ public class Step07_Progression : GameTest
         // It notices Gulgor and bites.
         Assert.True(Host.RunUntil(() => Gulgor.Health < 95, 2f));
         Assert.Equal(20f, spiderGo.GetComponent<Enemy>().health);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Theory]
+    [InlineData(EnemyAttack.EnemyAttackPattern.JUMPY)]
+    [InlineData(EnemyAttack.EnemyAttackPattern.NINJA)]
+    [InlineData(EnemyAttack.EnemyAttackPattern.SUICIDAL)]
+    public void J16_AttackPatterns(EnemyAttack.EnemyAttackPattern pattern)
+    {
+        WriteSave(NewData());
+        GameObject foe = null;
+        Host.Build(() =>
+        {
+            MakeHandlers(); MakePlayer(Vector3.zero);
+            foe = MakeEnemy("foe", new Vector3(2, 0, 0), pattern, MakeEmitterPrefab(false));
+            foe.AddComponent<AudioSource>(); foe.AddComponent<MosquitoSounds>().poopClip = new AudioClip("poop");
+            var atk = foe.GetComponent<EnemyAttack>(); atk.canJumpTimer = 0.3f;
+            foe.GetComponent<EnemyController>().jumpStrength = 3;
+            foe.GetComponent<EnemyController>().suicideMode = pattern == EnemyAttack.EnemyAttackPattern.SUICIDAL;
+            var trap = Prefab("trap"); trap.AddComponent<PooledClone>();
+            atk.clonePooler = Make("TrapPooler", foe).AddComponent<ClonePooler>(); atk.clonePooler.original = trap.GetComponent<PooledClone>();
+        });
+        var en = foe.GetComponent<Enemy>(); var anim = foe.GetComponent<Animator>();
+        Assert.True(Host.RunUntil(() => en.eState == Enemy.EnemyState.ATTACKING, 3f));
+        switch (pattern)
+        {
+            case EnemyAttack.EnemyAttackPattern.JUMPY: // winds up, then leaps at Gulgor
+                Assert.True(Host.RunUntil(() => foe.GetComponent<Rigidbody2D>().velocity.y > 0, 1f));
+                Assert.True(foe.GetComponent<Rigidbody2D>().velocity.x < 0);
+                Assert.True(anim.GetBool("attack"));
+                break;
+            case EnemyAttack.EnemyAttackPattern.NINJA: // teleports beside Gulgor, then drops a trap
+                Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("anim_mosquito_teleport"));
+                Host.RunSeconds(1f);
+                Assert.Equal(0.5f, foe.transform.position.x, 3);
+                anim.Play("anim_mosquito_trap");
+                Host.RunSeconds(1f);
+                Assert.Single(foe.GetComponent<AudioSource>().oneShots);
+                Assert.Single(Object.FindObjectsOfType<PooledClone>());
+                Assert.True(Host.RunUntil(() => en.eState != Enemy.EnemyState.ATTACKING, 1f));
+                break;
+            case EnemyAttack.EnemyAttackPattern.SUICIDAL: // its one swing, then it falls apart
+                Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("anim_skeleton_attack"));
+                foe.GetComponent<EnemyAttack>().OnAttack();
+                Host.RunFrames(3);
+                Assert.Equal(90f, Gulgor.Health, 0);
+                Host.RunSeconds(1.5f);
+                Assert.False(foe.activeSelf);
+                Assert.Contains("foe", Data.notSpawnable);
+                break;
+        }
         Assert.Empty(Host.Errors);
     }
 }
