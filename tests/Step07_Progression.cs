@@ -315,7 +315,7 @@ public class Step07_Progression : GameTest
         Assert.True(UnlockableSkill.allUnlockableSkills["axeChop1"].IsComplete);
         Assert.Equal(50f, UnlockableSkill.RemainingAquiredPoints, 2);
         Assert.False(flask.pouringSlime.GetBool("isPouring"));
-        Assert.Equal("Used: 000100", tree.GetComponentInChildren<SlimeTokenCounterBehavior>().allocatedSlime.text);
+        Assert.Equal("Left: 0000050", tree.GetComponentInChildren<SlimeTokenCounterBehavior>().balanceSlime.text);
 
         // Closing the tree restores the game and Gulgor.
         upgrade.DoneWithUpgrade();
