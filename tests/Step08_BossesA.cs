@@ -38,9 +38,16 @@ public class Step08_BossesA : GameTest
         go.transform.position = new Vector3(x, 0, 0);
         go.AddComponent<Rigidbody2D>().isKinematic = true;
         go.AddComponent<BoxCollider2D>();
+        Make("Top", go).AddComponent<BoxCollider2D>();
+        Make("Stick", Make("DpadPanel"));
+        Make("RespawnHandler");
         var p = go.AddComponent<Player>();
         p.enabled = false;
         p.health = 100;
+        go.AddComponent<PlayerMovement>().enabled = false;
+        go.AddComponent<PlayerData>();
+        Make("UserDataHandler").tag = "UserDataHandler";
+        GameObject.Find("UserDataHandler").AddComponent<UserDataHandler>();
         return p;
     }
 
@@ -65,6 +72,11 @@ public class Step08_BossesA : GameTest
         weapon.gameObject.SetActive(false);
     }
 
+    static GameObject[] Clones(string prefab)
+    {
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == prefab + "(Clone)").ToArray();
+    }
+
     static FollowCamera MakeCamera(Transform target)
     {
         var go = Make("Main Camera");
@@ -80,11 +92,11 @@ public class Step08_BossesA : GameTest
         return f;
     }
 
+    /// <summary>A prefab stand-in: a live object the scripts clone; its clones are what the asserts look for.</summary>
     static GameObject Prefab(string name)
     {
         var go = Make(name);
         go.AddComponent<ParticleSystem>();
-        go.SetActive(false);
         return go;
     }
 
@@ -151,12 +163,115 @@ public class Step08_BossesA : GameTest
         rat.ReleaseSlime();
         rat.DisableScene();
         Host.RunSeconds(4f);
-        Assert.Single(UnityEngine.Object.FindObjectsOfType<ParticleSystem>());
+        Assert.Single(Clones("SlimeEmitter"));
         Assert.Null(cam.secondaryTarget);
         Assert.False(team.cantTeleport || cam.dramaticCameraPanning);
         Assert.False(fight.activeSelf);
         var gameData = GameObject.FindWithTag("GameDataHandler").GetComponent<GameData>();
         Assert.Contains("RatKingFight", gameData.data.completedScenes);
+        Assert.Empty(Host.Errors);
+    }
+
+    // ---- J23 Swarm ----
+
+    [Fact]
+    public void J23_Swarm()
+    {
+        Social.SetSignedIn(true);
+        WriteSave();
+        Player player = null; HitBox axe = null; FollowCamera cam = null;
+        SwarmBossHurtBox core = null; GameObject boss = null, rSwarm = null, item = null, emitterPos = null;
+        RatKingEncounterCutsceneScripts encounter = null; UnityEngine.UI.Image meter = null; GameObject bar = null;
+        Host.Build(() =>
+        {
+            MakeGameData();
+            player = MakePlayer(3);
+            axe = MakeWeapon(player, 40);
+            cam = MakeCamera(player.transform);
+            encounter = Make("swarmBossEncounterHandler").AddComponent<RatKingEncounterCutsceneScripts>();
+            encounter.newTarget = Make("SwarmCentre").transform;
+            Make("UpperShade").AddComponent<UnityEngine.UI.Image>();
+            Make("LowerShade").AddComponent<UnityEngine.UI.Image>();
+            var handler = Make("SwarmBossHandler");
+            boss = Make("SwarmBoss", handler);
+            var triadGo = Make("SwarmTriad", boss);
+            triadGo.AddComponent<Animator>();
+            var triad = triadGo.AddComponent<SwarmTriadBehavior>();
+            triad.distanceFromCenter = 3;
+            triad.c = Make("C", triadGo).transform;
+            triad.c.gameObject.AddComponent<SpriteRenderer>();
+            triad.r = Make("R", triadGo).transform; triad.g = Make("G", triadGo).transform; triad.b = Make("B", triadGo).transform;
+            GameObject Swarm(string n)
+            {
+                var sw = Make(n, boss);
+                sw.AddComponent<BoxCollider2D>().isTrigger = true;
+                var e = sw.AddComponent<SwarmBossHealthEnergyEffect>();
+                e.healthEffect = -10; e.energyEffect = -5;
+                return sw;
+            }
+            rSwarm = Swarm("RSwarm");
+            triad.rSwarm = rSwarm.transform; triad.gSwarm = Swarm("GSwarm").transform; triad.bSwarm = Swarm("BSwarm").transform;
+            var coreGo = Make("SwarmCore", triadGo);
+            coreGo.tag = "hostile";
+            coreGo.transform.position = new Vector3(0, 6, 0);
+            coreGo.AddComponent<BoxCollider2D>();
+            coreGo.AddComponent<SpriteRenderer>();
+            item = Make("OverrideChipIO");
+            item.transform.position = new Vector3(0, 4, 0);
+            item.AddComponent<AudioSource>();
+            Make("Visual", item);
+            item.AddComponent<StoryItem>().itemType = "OverrideChipIO";
+            item.SetActive(false);
+            core = coreGo.AddComponent<SwarmBossHurtBox>();
+            core.health = core.maxHealth = 200;
+            core.cImage = Make("CoreImage", boss).AddComponent<SpriteRenderer>();
+            core.rSwarm = rSwarm; core.gSwarm = triad.gSwarm.gameObject; core.bSwarm = triad.bSwarm.gameObject;
+            core.storyItemToDrop = item;
+            core.slimeEmitter = Prefab("SlimeEmitter");
+            core.bossHandler = handler;
+            core.emitterPos = emitterPos = Make("EmitterPos");
+            core.maxSlimeTokenDrop = 25;
+            var meterGo = Make("BossHealthBar");
+            bar = Make("Holder", meterGo);
+            meter = Make("Meter", bar).AddComponent<UnityEngine.UI.Image>();
+            var display = meterGo.AddComponent<BossHealthDisplayMeter>();
+            display.healthBarHolder = bar; display.meter = meter; display.bossesInEndless = new[] { coreGo };
+        });
+        var gameData = GameObject.FindWithTag("GameDataHandler").GetComponent<GameData>();
+
+        // The encounter's events: the camera frames the arena and the core becomes vulnerable.
+        encounter.TransferTargetFromPlayerToCenteringObject();
+        core.SetCanBeDamagedToTrue();
+        Host.RunFrames(2);
+        Assert.Same(encounter.newTarget, cam.secondaryTarget);
+
+        // The AI: the triad circles the swarms round the centre; one reaching Gulgor drains his health and energy.
+        Assert.Equal(3f, rSwarm.transform.position.magnitude, 2);
+        Assert.True(Host.RunUntil(() => player.health < 100, 4f));
+        Assert.Equal(90f, player.health);
+        Assert.True(player.GetComponent<PlayerMovement>().isHit);
+
+        // Gulgor's hits lower the core's health through IHealth; the bar and the save follow.
+        Swing(axe, core.transform.position);
+        Assert.Equal(160f, core.CurrentHealth);
+        Assert.Equal(0.8f, meter.fillAmount, 3);
+        Assert.Equal(160f, gameData.data.boss_swarm_health);
+        for (int i = 0; i < 4; i++) Swing(axe, core.transform.position);
+
+        // Death: the swarms go, slime bursts at the emitter, the story item drops with the sinking core.
+        Assert.Equal(0f, gameData.data.boss_swarm_health);
+        Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
+        Assert.False(rSwarm.activeSelf);
+        var burst = Clones("SlimeEmitter").Single().GetComponent<ParticleSystem>();
+        Assert.Equal(25, burst.maxParticles);
+        Assert.Equal(emitterPos.transform.position, burst.transform.position);
+        Assert.True(item.activeSelf);
+        Assert.True(Host.RunUntil(() => !boss.activeSelf, 10f));
+        Assert.True(item.GetComponent<StoryItem>().showItems);
+        Assert.Equal(4f, item.transform.position.y, 1);
+        Assert.False(bar.activeSelf);
+        Assert.Null(cam.secondaryTarget);
+        Assert.False(cam.dramaticCameraPanning);
         Assert.Empty(Host.Errors);
     }
 }
