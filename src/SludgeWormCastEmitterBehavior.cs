@@ -58,6 +58,7 @@ public class SludgeWormCastEmitterBehavior : MonoBehaviour
             aBoulder.gameObject.SetActive(false);
             aBoulder.ReturnToPool();
         }
+        listOfBoulders.Clear();
 
         // Puts the camera back at its recorded height once the shake ends.
         levelCamera.position = new Vector3(

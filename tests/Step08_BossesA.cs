@@ -27,6 +27,7 @@ public class Step08_BossesA : GameTest
     {
         var go = Make("GameDataHandler");
         go.tag = "GameDataHandler";
+        go.AddComponent<GameDataHandler>();
         return go.AddComponent<GameData>();
     }
 
@@ -77,9 +78,9 @@ public class Step08_BossesA : GameTest
         return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == prefab + "(Clone)").ToArray();
     }
 
-    static FollowCamera MakeCamera(Transform target)
+    static FollowCamera MakeCamera(Transform target, string name = "Main Camera")
     {
-        var go = Make("Main Camera");
+        var go = Make(name);
         go.tag = "MainCamera";
         go.AddComponent<Camera>().orthographicSize = 5;
         var f = go.AddComponent<FollowCamera>();
@@ -90,6 +91,33 @@ public class Step08_BossesA : GameTest
         f.rightEnd = Make("RightEnd").transform;
         f.rightEnd.position = new Vector3(50, 0, 0);
         return f;
+    }
+
+    /// <summary>The level sections LevelHandler reads: each with a stage limit holding LeftEnd and RightEnd; Gulgor stands in <paramref name="at"/>.</summary>
+    static LevelHandler MakeLevels(int count, int at)
+    {
+        var go = Make("LevelHandler");
+        go.tag = "levelHandler";
+        var lh = go.AddComponent<LevelHandler>();
+        lh.targetsToTrack = new System.Collections.Generic.List<Transform>();
+        lh.levels = Enumerable.Range(0, count).Select(i =>
+        {
+            var level = Make("Level" + i, go);
+            var limit = Make("StageLimit", level);
+            float x = i == at ? 0 : 1000 + 200 * i;
+            Make("LeftEnd", limit).transform.position = new Vector3(x - 50, 0, 0);
+            Make("RightEnd", limit).transform.position = new Vector3(x + 50, 0, 0);
+            return level;
+        }).ToArray();
+        return lh;
+    }
+
+    static ContextChanger MakeContext(GameObject go)
+    {
+        var c = go.AddComponent<ContextChanger>();
+        c.widgetsToHide = c.widgetsToShow = new CanvasRenderer[0];
+        c.canvasesToHide = c.canvasesToShow = new Canvas[0];
+        return c;
     }
 
     /// <summary>A prefab stand-in: a live object the scripts clone; its clones are what the asserts look for.</summary>
@@ -272,6 +300,128 @@ public class Step08_BossesA : GameTest
         Assert.False(bar.activeSelf);
         Assert.Null(cam.secondaryTarget);
         Assert.False(cam.dramaticCameraPanning);
+        Assert.Empty(Host.Errors);
+    }
+
+    // ---- J24 Sludge Worm ----
+
+    [Fact]
+    public void J24_SludgeWorm()
+    {
+        Social.SetSignedIn(true);
+        WriteSave();
+        Player player = null; HitBox axe = null; FollowCamera cam = null; SludgeWormBehavior worm = null;
+        SludgeWormHurtBoxBehavior hurt = null; SludgeWormNextLevel next = null; GameObject emitter = null, pipe = null;
+        TrapController traps = null; TrapHandler sting = null;
+        Host.Build(() =>
+        {
+            MakeGameData();
+            player = MakePlayer(0);
+            axe = MakeWeapon(player, 50);
+            cam = MakeCamera(player.transform, "LevelCamera");
+            MakeLevels(14, 13);
+            var nextGo = Make("SludgeWormNextLevel");
+            MakeContext(nextGo);
+            next = nextGo.AddComponent<SludgeWormNextLevel>();
+            next.levelTeleporterArea = Make("Map2Pipe").transform;
+            next.levelTeleporterArea.gameObject.AddComponent<Animator>();
+            next.earthquackSound = Make("Quake", nextGo).AddComponent<AudioSource>();
+            pipe = Make("PipeEntry");
+            pipe.SetActive(false);
+            next.otherItemsToActivate = new[] { pipe };
+            next.cutsceneTimer = 1; next.waitTimer = 0.5f; next.showTimer = 0.5f;
+            var encounter = Make("wormEncounterHandler").AddComponent<RatKingEncounterCutsceneScripts>();
+            encounter.newTarget = Make("WormCentre").transform;
+            var handler = Make("WormHandler");
+            var wormGo = Make("SludgeWorm", handler);
+            wormGo.transform.position = new Vector3(6, 0, 0);
+            wormGo.AddComponent<Animator>();
+            var hurtBoxes = Make("HurtBoxes", wormGo);
+            var hurtGo = Make("HurtBox", hurtBoxes);
+            hurtGo.tag = "hostile";
+            hurtGo.AddComponent<BoxCollider2D>();
+            worm = wormGo.AddComponent<SludgeWormBehavior>();
+            worm.health = worm.maxHealth = 100;
+            worm.hurtBoxes = hurtBoxes;
+            worm.bossHandler = handler;
+            worm.itemsToActivateOnDeath = new[] { Make("WormLoot") };
+            worm.earthquackSound = Make("WormQuake", wormGo);
+            worm.slimeEmitter = Prefab("SlimeEmitter");
+            hurt = hurtGo.AddComponent<SludgeWormHurtBoxBehavior>();
+            hurt.sludgeWormBehavior = worm;
+            // The casts: a pooled boulder and the emitter that drops them.
+            var boulder = Make("Boulder");
+            boulder.AddComponent<Rigidbody2D>();
+            boulder.AddComponent<Animator>();
+            boulder.AddComponent<PooledClone>();
+            boulder.AddComponent<SludgeWormCast>();
+            boulder.SetActive(false);
+            emitter = Make("CastEmitter", wormGo);
+            var pooler = emitter.AddComponent<ClonePooler>();
+            pooler.original = boulder.GetComponent<PooledClone>();
+            pooler.minimumCloneCount = 15;
+            emitter.AddComponent<SludgeWormCastEmitterBehavior>();
+            emitter.SetActive(false);
+            worm.castEmitter = emitter;
+            // A sting trap near Gulgor.
+            traps = Make("Traps").AddComponent<TrapController>();
+            traps.sludgeBehavior = worm;
+            var stingGo = Make("Sting", traps.gameObject);
+            stingGo.transform.position = new Vector3(1, 0, 0);
+            var trapBox = Make("StingHitBox", stingGo);
+            trapBox.AddComponent<BoxCollider2D>().isTrigger = true;
+            trapBox.AddComponent<TrapHitBox>().damage = 15;
+            stingGo.AddComponent<Animator>().Play("Empty");
+            sting = stingGo.AddComponent<TrapHandler>();
+            sting.requiredDistance = 3;
+            traps.sting = new System.Collections.Generic.List<TrapHandler> { sting };
+            traps.activeSting = new System.Collections.Generic.List<TrapHandler>();
+            traps.wormBite = new System.Collections.Generic.List<TrapHandler>();
+        });
+        var gameData = GameObject.FindWithTag("GameDataHandler").GetComponent<GameData>();
+
+        // A sting in range is told to attack; its clip's event arms the hit box, which stings Gulgor.
+        Assert.True(Host.RunUntil(() => traps.stingReleaseCount == 1, 1f));
+        Assert.True(sting.anim.GetBool("attack"));
+        sting.anim.Play("Sling_attack");
+        sting.OnAttack();
+        Host.RunFrames(2);
+        Assert.Equal(85f, player.health);
+
+        // The cast: the emitter drops 15 boulders while shaking the camera, then hands each back to the pool once.
+        float camY = cam.transform.position.y;
+        emitter.SetActive(true);
+        Host.RunSeconds(2f);
+        Assert.NotEqual(camY, cam.transform.position.y);
+        Assert.True(Host.RunUntil(() => !emitter.activeSelf, 8f));
+        Assert.Equal(camY, cam.transform.position.y);
+        Assert.Equal(15, emitter.GetComponent<ClonePooler>().minimumCloneCount);
+
+        // Hits count only after the fight's start event; then Gulgor's axe lowers the worm's health.
+        Swing(axe, hurt.transform.position);
+        Assert.Equal(100f, worm.health);
+        hurt.SetCanBeDamagedToTrue();
+        Swing(axe, hurt.transform.position);
+        Assert.Equal(50f, worm.health);
+        Host.RunFrames(1);
+        Assert.Equal(50f, gameData.data.boss_worm_health);
+        Swing(axe, hurt.transform.position);
+
+        // Death: achievement, slime, the save; four seconds on, the cutscene opens the pipe to map 2.
+        Assert.Equal(0f, gameData.data.boss_worm_health);
+        Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
+        Assert.Single(Clones("SlimeEmitter"));
+        Assert.True(worm.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Worm_Death"));
+        Assert.False(traps.enabled);
+        Assert.True(Host.RunUntil(() => next.startCutscene, 5f));
+        Host.RunSeconds(1.5f);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Same(next.levelTeleporterArea, cam.target);
+        next.levelTeleporterArea.GetComponent<Animator>().Play("anim_pipe_map1tomap2_end", 0, 0.95f);
+        Assert.True(Host.RunUntil(() => !next.gameObject.activeSelf, 3f));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(gameData.data.map2TeleporterUnlocked && pipe.activeSelf);
+        Assert.Same(player.transform, cam.target);
         Assert.Empty(Host.Errors);
     }
 }
