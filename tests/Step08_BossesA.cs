@@ -424,4 +424,102 @@ public class Step08_BossesA : GameTest
         Assert.Same(player.transform, cam.target);
         Assert.Empty(Host.Errors);
     }
+
+    // ---- J25 Spider Queen ----
+
+    [Fact]
+    public void J25_SpiderQueen()
+    {
+        Social.SetSignedIn(true);
+        WriteSave();
+        Player player = null; HitBox axe = null; SpiderQueenBehavior queen = null; SpiderQueenCaptureWebBehavior web = null;
+        GameObject room = null, wall = null, teleporter = null; Animator ladder = null;
+        Host.Build(() =>
+        {
+            MakeGameData();
+            player = MakePlayer(0);
+            axe = MakeWeapon(player, 50);
+            room = Make("SpiderRoom");
+            wall = Make("WebWall", room);
+            wall.AddComponent<Animator>();
+            wall.SetActive(false);
+            var q = Make("SpiderQueen", room);
+            q.tag = "hostile";
+            q.transform.position = new Vector3(4, -4, 0);
+            q.AddComponent<BoxCollider2D>();
+            q.AddComponent<Animator>();
+            queen = q.AddComponent<SpiderQueenBehavior>();
+            queen.health = queen.maxHealth = 100;
+            queen.slimeEmitter = Prefab("SlimeEmitter");
+            queen.normalSpider = Prefab("Spider");
+            queen.itemsToActivateDuringFight = new[] { wall };
+            queen.mainObject = room;
+            web = Make("CaptureWeb", room).AddComponent<SpiderQueenCaptureWebBehavior>();
+            web.transform.position = new Vector3(-3, 2, 0);
+            web.gameObject.AddComponent<Animator>();
+            var capture = Make("CaptureHitBox", room);
+            capture.transform.position = new Vector3(-10, 0, 0);
+            capture.AddComponent<BoxCollider2D>().isTrigger = true;
+            var c = capture.AddComponent<SpiderQueenCapureHitBoxBehavior>();
+            c.spiderQueenWeb = web; c.spiderQueenBehavior = queen; c.spiderQueenAnimator = q.GetComponent<Animator>();
+            var ladderGo = Make("SpiderLadder");
+            Make("Ladder", ladderGo);
+            ladder = ladderGo.AddComponent<Animator>();
+            var lc = ladderGo.AddComponent<SpiderQueenLadderController>();
+            lc.objectToBeActivated = teleporter = Make("LadderTeleporter");
+        });
+        var gameData = GameObject.FindWithTag("GameDataHandler").GetComponent<GameData>();
+        var anim = queen.GetComponent<Animator>();
+        Host.RunFrames(2);
+        Assert.False(teleporter.activeSelf);
+
+        // Hits before the fight starts are ignored; the start events raise the web walls.
+        Swing(axe, queen.transform.position);
+        Assert.Equal(100f, queen.health);
+        queen.StartFight();
+        queen.ActivateObjects();
+        Assert.True(wall.activeSelf);
+
+        // The AI: idle sees Gulgor away and moves; the walk closes in at 3 u/s; the summon drops a spider on him.
+        anim.Play("SpiderQueen_Idle");
+        Host.RunFrames(2);
+        Assert.True(anim.GetBool("moving"));
+        anim.Play("SpiderQueen_Move");
+        Host.RunSeconds(1f);
+        Assert.Equal(1f, queen.transform.position.x, 1);
+        UnityEngine.Random.InitState(1);
+        queen.SummonSpiders();
+        Assert.Equal(player.transform.position, Clones("Spider").Single().transform.position);
+
+        // Gulgor's axe lowers its health; the web capture pins him and drains 80 % of his health into the queen.
+        Swing(axe, queen.transform.position);
+        Assert.Equal(50f, queen.health);
+        Assert.Equal(50f, gameData.data.boss_spider_health);
+        player.transform.position = new Vector3(-10, 0, 0);
+        Host.RunFrames(1);
+        Assert.True(web.GetComponent<Animator>().GetBool("active"));
+        web.GetComponent<Animator>().Play("SpiderQueen_WebCapture");
+        Host.RunSeconds(2.5f);
+        Assert.Equal(20f, player.health, 3);
+        Assert.Equal(100f, queen.health);
+        Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("SpiderQueen_Weave"));
+        Assert.Equal(new Vector3(-3, 1.75f, 0), player.transform.position);
+        web.GetComponent<Animator>().Play("Idle");
+        web.RellocateGulgor();
+        Assert.Equal(-6f, player.transform.position.y);
+
+        // Death: achievement, slime, the save at 0; the walls fall, the room closes, the ladder comes down.
+        Swing(axe, queen.transform.position);
+        Swing(axe, queen.transform.position);
+        Assert.Equal(0f, gameData.data.boss_spider_health);
+        Assert.Equal(100.0, Social.progress["YOUR_ACHIEVEMENT_ID"]);
+        Assert.Single(Clones("SlimeEmitter"));
+        Assert.True(wall.GetComponent<Animator>().GetBool("done") && ladder.GetBool("play"));
+        wall.GetComponent<Animator>().Play("anim_webWall", 0, 0.95f);
+        ladder.Play("anim_ladder_down", 0, 0.95f);
+        Host.RunFrames(3);
+        Assert.False(room.activeSelf);
+        Assert.True(teleporter.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
 }
