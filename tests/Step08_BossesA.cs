@@ -65,7 +65,7 @@ public class Step08_BossesA : GameTest
     }
 
     /// <summary>Swings the weapon at a point: the box turns on there for a few frames, as the attack clip does.</summary>
-    static void Swing(HitBox weapon, Vector3 at)
+    static void Swing(Component weapon, Vector3 at)
     {
         weapon.transform.position = at;
         weapon.gameObject.SetActive(true);
@@ -520,6 +520,103 @@ public class Step08_BossesA : GameTest
         Host.RunFrames(3);
         Assert.False(room.activeSelf);
         Assert.True(teleporter.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
+    // ---- J26 Snake ----
+
+    [Fact]
+    public void J26_Snake()
+    {
+        Social.SetSignedIn(true);
+        WriteSave();
+        Player player = null; HitBox axe = null; SnakeBossBehavior snake = null; SnakeBossHurtBox hurt = null;
+        GameObject main = null, bite = null, ladder = null, floor = null, arena = null, head = null, limits = null, wall = null;
+        Host.Build(() =>
+        {
+            MakeGameData();
+            player = MakePlayer(0);
+            axe = MakeWeapon(player, 100);
+            floor = Make("BreakingFloor");
+            floor.AddComponent<BoxCollider2D>().isTrigger = true;
+            floor.AddComponent<Animator>();
+            floor.AddComponent<AudioSource>();
+            var dp = floor.AddComponent<DestructiblePlatform>();
+            dp.toBeDeactived = Make("WholeFloor");
+            dp.toBeActivated = arena = Make("SnakePit");
+            arena.SetActive(false);
+            main = Make("SnakeBoss");
+            main.AddComponent<Animator>();
+            var body = Make("SnakeBody", main);
+            body.transform.position = new Vector3(5, 0, 0);
+            body.AddComponent<Animator>();
+            Make("venomspray", body).AddComponent<Animator>();
+            snake = body.AddComponent<SnakeBossBehavior>();
+            snake.mainParentObject = main;
+            snake.slimeEmitter = Prefab("SlimeEmitter");
+            var hb = Make("SnakeHurtBox", body);
+            hb.tag = "hostile";
+            hb.AddComponent<BoxCollider2D>();
+            hurt = hb.AddComponent<SnakeBossHurtBox>();
+            hurt.snakeBoss = snake;
+            bite = Make("SnakeBite", body);
+            bite.AddComponent<BoxCollider2D>().isTrigger = true;
+            bite.AddComponent<SnakeBossHitBoxBehavior>();
+            bite.SetActive(false);
+            ladder = Make("LadderUpStarterSnakeStone");
+            head = Make("SnakeHead");
+            head.AddComponent<SpriteRenderer>();
+            var hd = head.AddComponent<SnakeHeadDisplayControl>();
+            hd.toBeDisabled = wall = Make("ArenaLimits");
+            hd.originalLimits = limits = Make("OriginalLimits");
+            limits.SetActive(false);
+        });
+        var gameData = GameObject.FindWithTag("GameDataHandler").GetComponent<GameData>();
+        var anim = snake.GetComponent<Animator>();
+        var moves = main.GetComponent<Animator>();
+
+        // The encounter: Gulgor stands on the floor, it breaks (its clip plays out) and drops him into the pit.
+        Host.RunFrames(2);
+        Assert.Equal(Player.PlayerStates.TRANSITIONING, player.pstate);
+        Assert.True(floor.GetComponent<Animator>().GetBool("play"));
+        floor.GetComponent<Animator>().Play("anim_destructiblePlatform", 0, 0.95f);
+        Host.RunFrames(2);
+        Assert.True(arena.activeSelf && !floor.activeSelf);
+        Assert.Equal(Player.PlayerStates.DONETRANSITIONING, player.pstate);
+        Assert.False(ladder.activeSelf || head.GetComponent<SpriteRenderer>().enabled);
+
+        // Hits before the start event are ignored.
+        Swing(axe, hurt.transform.position);
+        Assert.Equal(200f, snake.health);
+        snake.StartFight();
+
+        // The AI's clip events: a random attack, a lunge for the body, the mist; a bite hurts Gulgor.
+        anim.Play("snake_boss_idle");
+        for (int i = 0; i < 20 && anim.GetCurrentAnimatorStateInfo(0).IsName("snake_boss_idle"); i++) snake.RandomAttack();
+        Assert.False(anim.GetCurrentAnimatorStateInfo(0).IsName("snake_boss_idle"));
+        snake.MovementLungingAttack();
+        Assert.True(moves.GetBool("move") && moves.GetBool("horizontal"));
+        snake.PlayMist();
+        Assert.True(snake.transform.Find("venomspray").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("snake_boss_venom_mist"));
+        Swing(bite.GetComponent<SnakeBossHitBoxBehavior>(), player.transform.position);
+        Assert.Equal(67f, player.health);
+
+        // Gulgor's axe lowers its health; at zero it dies, the save holds 0 and the head shows.
+        Swing(axe, hurt.transform.position);
+        Assert.Equal(100f, snake.health);
+        Assert.Equal(100f, gameData.data.boss_snake_health);
+        Swing(axe, hurt.transform.position);
+        Assert.Equal(0f, gameData.data.boss_snake_health);
+        Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
+        Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("snake_boss_death") && moves.GetBool("dead"));
+        Assert.True(head.GetComponent<SpriteRenderer>().enabled && limits.activeSelf && !wall.activeSelf);
+
+        // The death clip's events: slime, then the ladder out replaces the boss.
+        snake.ReleaseSlime();
+        snake.EnableSnakeLadder();
+        Host.RunFrames(2);
+        Assert.Single(Clones("SlimeEmitter"));
+        Assert.True(ladder.activeSelf && !main.activeSelf);
         Assert.Empty(Host.Errors);
     }
 }
