@@ -32,8 +32,8 @@ public class ElderGolemStateMachineBehavior : StateMachineBehaviour
         {
             // Yaw is 0 when the player is to the left and 180 when to the right, so local -x
             // points at the player.
-            transform.rotation = Quaternion.Euler(transform.rotation.x,
-                gulgorPlayerTransform.position.x < transform.position.x ? 0 : 180, transform.rotation.y);
+            transform.rotation = Quaternion.Euler(transform.eulerAngles.x,
+                gulgorPlayerTransform.position.x < transform.position.x ? 0 : 180, transform.eulerAngles.z);
        
             if (stateInfo.IsName("ElderGolem_Walk"))
             {

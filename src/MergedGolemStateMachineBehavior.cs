@@ -61,7 +61,7 @@ public class MergedGolemStateMachineBehavior : StateMachineBehaviour
         
         if (stateInfo.IsName("MergedGolem_Idle"))
         {
-            transform.rotation = Quaternion.Euler(transform.rotation.x, gulgorPlayerTransform.position.x < transform.position.x ? 0 : 180, transform.rotation.y);
+            transform.rotation = Quaternion.Euler(transform.eulerAngles.x, gulgorPlayerTransform.position.x < transform.position.x ? 0 : 180, transform.eulerAngles.z);
         
             // At exactly 3 units neither branch runs and no attack starts.
             if (distance > 3f)

@@ -42,9 +42,9 @@ public class YoungerGolemStateMachineBehavior : StateMachineBehaviour
             // Yaw 0 faces the golem left and 180 faces it right, so it always turns toward the
             // player's side.
             transform.rotation = Quaternion.Euler(
-                transform.rotation.x,
+                transform.eulerAngles.x,
                 gulgorPlayerTransform.position.x < transform.position.x ? 0 : 180,
-                transform.rotation.y
+                transform.eulerAngles.z
             );
 
             if (stateInfo.IsName("YoungerGolem_Walk"))

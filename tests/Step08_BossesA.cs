@@ -619,4 +619,119 @@ public class Step08_BossesA : GameTest
         Assert.True(ladder.activeSelf && !main.activeSelf);
         Assert.Empty(Host.Errors);
     }
+
+    // ---- J27 Golems: elder, then younger, then merged ----
+
+    [Fact]
+    public void J27_Golems()
+    {
+        Social.SetSignedIn(true);
+        WriteSave();
+        Player player = null; HitBox axe = null; FollowCamera cam = null;
+        ElderGolemBehavior elder = null; YoungerGolemBehavior younger = null; MergedGolemBehavior merged = null;
+        ElderGolemWaveBehavior wave1 = null, wave2 = null; GameObject youngerTrigger = null, mergedTrigger = null;
+        RatKingEncounterCutsceneScripts Handler(string n) { var h = Make(n).AddComponent<RatKingEncounterCutsceneScripts>(); h.newTarget = Make(n + "Centre").transform; return h; }
+        GameObject Golem(string n, float x) { var g = Make(n); g.tag = "hostile"; g.transform.position = new Vector3(x, 0, 0); g.AddComponent<BoxCollider2D>(); g.AddComponent<Animator>(); return g; }
+        Host.Build(() =>
+        {
+            MakeGameData();
+            player = MakePlayer(0);
+            axe = MakeWeapon(player, 50);
+            cam = MakeCamera(player.transform, "LevelCamera");
+            Make("DataHandler").tag = "DataHandler";
+            GameObject.Find("DataHandler").AddComponent<DataHandler>();
+            wave1 = Make("Wave1").AddComponent<ElderGolemWaveBehavior>();
+            wave1.gameObject.AddComponent<Animator>();
+            wave2 = Make("Wave2").AddComponent<ElderGolemWaveBehavior>();
+            wave2.gameObject.AddComponent<Animator>();
+            wave1.nextWave = wave2;
+            elder = Golem("ElderGolem", -6).AddComponent<ElderGolemBehavior>();
+            elder.currentHealth = elder.maxHealth = 100;
+            elder.earthquakeSound = Make("Quake");
+            elder.earthquakeSound.AddComponent<AudioSource>();
+            elder.elderGolemWave = wave1;
+            elder.olderGolemSceneHandler = Handler("ElderEncounter");
+            elder.youngerGolemSceneTrigger = youngerTrigger = Make("YoungerTrigger");
+            elder.gulgorReposition = Make("Reposition");
+            elder.gulgorReposition.AddComponent<EldgerGolemGulgorRepositionBehavior>();
+            elder.gulgorReposition.SetActive(false);
+            younger = Golem("YoungerGolem", -3).AddComponent<YoungerGolemBehavior>();
+            younger.currentHealth = younger.maxHealth = 100;
+            younger.youngerGolemSceneHandler = Handler("YoungerEncounter");
+            younger.mergedGolemSceneTrigger = mergedTrigger = Make("MergedTrigger");
+            merged = Golem("MergedGolem", -20).AddComponent<MergedGolemBehavior>();
+            merged.currentHealth = merged.maxHealth = 100;
+            merged.mergedSceneHandler = Handler("MergedEncounter");
+            merged.slimeEmitter = Prefab("SlimeEmitter");
+            merged.golemTransforms = new[] { elder.transform, younger.transform };
+            younger.mergedGolem = merged.gameObject;
+            youngerTrigger.SetActive(false); mergedTrigger.SetActive(false); merged.gameObject.SetActive(false);
+        });
+        Host.RunFrames(2);
+        var elderAnim = elder.GetComponent<Animator>();
+        elderAnim.AddBehaviour<ElderGolemStateMachineBehavior>();
+
+        // Elder: the encounter frames it; its state machine walks it to Gulgor at 1 u/s, facing him upright.
+        elder.olderGolemSceneHandler.TransferTargetFromPlayerToCenteringObject();
+        Swing(axe, elder.transform.position);
+        Assert.Equal(100f, elder.currentHealth);
+        elder.SetStarted();
+        elderAnim.Play("ElderGolem_Walk");
+        Host.RunSeconds(1f);
+        Assert.Equal(-5f, elder.transform.position.x, 1);
+        Assert.True(elder.transform.eulerAngles == new Vector3(0, 180, 0), elder.transform.eulerAngles.ToString());
+        elder.ActivateGulgorReposition();
+        Host.RunFrames(2);
+        Assert.Equal(elder.gulgorReposition.transform.position, player.transform.position);
+        elder.DeactivateGulgorReposition();
+        player.transform.position = Vector3.zero;
+        elder.ActivateWave();
+        wave1.TriggerNextWave();
+        Assert.True(wave1.GetComponent<Animator>().GetBool("wave") && wave2.GetComponent<Animator>().GetBool("wave"));
+        elderAnim.Play("ElderGolem_Idle");
+        Swing(axe, elder.transform.position);
+        Swing(axe, elder.transform.position);
+        Assert.True(elderAnim.GetCurrentAnimatorStateInfo(0).IsName("ElderGolem_Death"));
+        Assert.True(Host.RunUntil(() => youngerTrigger.activeSelf, 3f));
+        Assert.False(cam.dramaticCameraPanning);
+
+        // Younger: its state machine walks it in at 2 u/s; its death brings the merged golem.
+        var youngerAnim = younger.GetComponent<Animator>();
+        youngerAnim.AddBehaviour<YoungerGolemStateMachineBehavior>();
+        younger.youngerGolemSceneHandler.TransferTargetFromPlayerToCenteringObject();
+        younger.SetStarted();
+        youngerAnim.Play("YoungerGolem_Walk");
+        Host.RunSeconds(1f);
+        Assert.Equal(-1f, younger.transform.position.x, 1);
+        Assert.True(younger.transform.eulerAngles == new Vector3(0, 180, 0), younger.transform.eulerAngles.ToString());
+        youngerAnim.Play("YoungerGolem_Idle");
+        Swing(axe, younger.transform.position);
+        Assert.Equal(50f, younger.CurrentHealth);
+        Swing(axe, younger.transform.position);
+        Assert.True(Host.RunUntil(() => merged.gameObject.activeSelf && mergedTrigger.activeSelf, 3f));
+
+        // Merged: the two walk together and combine, it faces Gulgor, and its death reports the achievement.
+        var mergedAnim = merged.GetComponent<Animator>();
+        mergedAnim.AddBehaviour<MergedGolemStateMachineBehavior>();
+        merged.mergedSceneHandler.TransferTargetFromPlayerToCenteringObject();
+        mergedAnim.Play("MergedGolem_Combining");
+        Assert.True(Host.RunUntil(() => mergedAnim.GetBool("combined"), 3f));
+        Assert.False(elder.gameObject.activeSelf || younger.gameObject.activeSelf);
+        Assert.Equal(elder.transform.position, merged.transform.position);
+        mergedAnim.Play("MergedGolem_Idle");
+        Host.RunFrames(3);
+        Assert.True(merged.transform.eulerAngles == new Vector3(0, 180, 0), merged.transform.eulerAngles.ToString());
+        merged.SetStarted();
+        Swing(axe, merged.transform.position);
+        Swing(axe, merged.transform.position);
+        Assert.True(mergedAnim.GetCurrentAnimatorStateInfo(0).IsName("MergedGolem_Death"));
+        Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
+        merged.ReleaseSlime();
+        merged.DisableFightScene();
+        Host.RunSeconds(2.5f);
+        Assert.Single(Clones("SlimeEmitter"));
+        Assert.False(merged.gameObject.activeSelf || cam.dramaticCameraPanning);
+        Assert.Null(cam.secondaryTarget);
+        Assert.Empty(Host.Errors);
+    }
 }
