@@ -1,13 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class Step08_BossesA : GameTest
 {
-    // ---- helpers: a save, the player, the camera, a swing of Gulgor's weapon ----
-
     /// <summary>Writes an encrypted save slot (and its inventory) and points PlayerPrefs at it, as a loaded slot does.</summary>
     void WriteSave(Action<Data> edit = null)
     {
@@ -23,12 +23,27 @@ public class Step08_BossesA : GameTest
         PlayerPrefs.SetString("dataPath", slot);
     }
 
-    static GameData MakeGameData()
+    GameData gameData;
+    Player player;
+    HitBox axe;
+    FollowCamera cam;
+
+    /// <summary>Signed in, a save loaded, Gulgor at x, and his axe dealing the given damage.</summary>
+    void MakeGulgor(float x, float damage)
+    {
+        Social.SetSignedIn(true);
+        WriteSave();
+        MakeGameData();
+        player = MakePlayer(x);
+        axe = MakeWeapon(player, damage);
+    }
+
+    void MakeGameData()
     {
         var go = Make("GameDataHandler");
         go.tag = "GameDataHandler";
         go.AddComponent<GameDataHandler>();
-        return go.AddComponent<GameData>();
+        gameData = go.AddComponent<GameData>();
     }
 
     /// <summary>Gulgor as the boss scripts look him up: named, tagged, with a Player (its own loop off) and a body.</summary>
@@ -47,8 +62,9 @@ public class Step08_BossesA : GameTest
         p.health = 100;
         go.AddComponent<PlayerMovement>().enabled = false;
         go.AddComponent<PlayerData>();
-        Make("UserDataHandler").tag = "UserDataHandler";
-        GameObject.Find("UserDataHandler").AddComponent<UserDataHandler>();
+        var u = Make("UserDataHandler");
+        u.tag = "UserDataHandler";
+        u.AddComponent<UserDataHandler>();
         return p;
     }
 
@@ -73,6 +89,23 @@ public class Step08_BossesA : GameTest
         weapon.gameObject.SetActive(false);
     }
 
+    /// <summary>A body Gulgor's hit boxes damage: tagged "hostile", with a collider.</summary>
+    static GameObject Hostile(string name, GameObject parent, float x, float y = 0)
+    {
+        var go = Make(name, parent);
+        go.tag = "hostile";
+        go.transform.position = new Vector3(x, y, 0);
+        go.AddComponent<BoxCollider2D>();
+        return go;
+    }
+
+    static RatKingEncounterCutsceneScripts Encounter(string name)
+    {
+        var h = Make(name).AddComponent<RatKingEncounterCutsceneScripts>();
+        h.newTarget = Make(name + "Centre").transform;
+        return h;
+    }
+
     static GameObject[] Clones(string prefab)
     {
         return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == prefab + "(Clone)").ToArray();
@@ -93,13 +126,13 @@ public class Step08_BossesA : GameTest
         return f;
     }
 
-    /// <summary>The level sections LevelHandler reads: each with a stage limit holding LeftEnd and RightEnd; Gulgor stands in <paramref name="at"/>.</summary>
+    /// <summary>LevelHandler's sections, each with a stage limit holding LeftEnd and RightEnd; Gulgor is in section <paramref name="at"/>.</summary>
     static LevelHandler MakeLevels(int count, int at)
     {
         var go = Make("LevelHandler");
         go.tag = "levelHandler";
         var lh = go.AddComponent<LevelHandler>();
-        lh.targetsToTrack = new System.Collections.Generic.List<Transform>();
+        lh.targetsToTrack = new List<Transform>();
         lh.levels = Enumerable.Range(0, count).Select(i =>
         {
             var level = Make("Level" + i, go);
@@ -128,21 +161,14 @@ public class Step08_BossesA : GameTest
         return go;
     }
 
-    // ---- J22 Rat King ----
-
     [Fact]
     public void J22_RatKing()
     {
-        Social.SetSignedIn(true);
-        WriteSave();
-        Player player = null; HitBox axe = null; FollowCamera cam = null;
         RatKingBehavior rat = null; RatKingEncounterCutsceneScripts encounter = null; TeamTeleporterController team = null;
         GameObject fight = null, centre = null;
         Host.Build(() =>
         {
-            MakeGameData();
-            player = MakePlayer(0);
-            axe = MakeWeapon(player, 40);
+            MakeGulgor(0, 40);
             cam = MakeCamera(player.transform);
             team = Make("TeamTeleporter").AddComponent<TeamTeleporterController>();
             fight = Make("RatKingFight");
@@ -151,10 +177,7 @@ public class Step08_BossesA : GameTest
             centre.transform.position = new Vector3(5, 0, 0);
             encounter = Make("RatKingEncounter", fight).AddComponent<RatKingEncounterCutsceneScripts>();
             encounter.newTarget = centre.transform;
-            var ratGo = Make("RatKing", fight);
-            ratGo.tag = "hostile";
-            ratGo.transform.position = new Vector3(8, 0, 0);
-            ratGo.AddComponent<BoxCollider2D>();
+            var ratGo = Hostile("RatKing", fight, 8);
             ratGo.AddComponent<Animator>();
             rat = ratGo.AddComponent<RatKingBehavior>();
             rat.maxHealth = rat.currentHealth = 100;
@@ -195,31 +218,22 @@ public class Step08_BossesA : GameTest
         Assert.Null(cam.secondaryTarget);
         Assert.False(team.cantTeleport || cam.dramaticCameraPanning);
         Assert.False(fight.activeSelf);
-        var gameData = GameObject.FindWithTag("GameDataHandler").GetComponent<GameData>();
         Assert.Contains("RatKingFight", gameData.data.completedScenes);
         Assert.Empty(Host.Errors);
     }
 
-    // ---- J23 Swarm ----
-
     [Fact]
     public void J23_Swarm()
     {
-        Social.SetSignedIn(true);
-        WriteSave();
-        Player player = null; HitBox axe = null; FollowCamera cam = null;
         SwarmBossHurtBox core = null; GameObject boss = null, rSwarm = null, item = null, emitterPos = null;
-        RatKingEncounterCutsceneScripts encounter = null; UnityEngine.UI.Image meter = null; GameObject bar = null;
+        RatKingEncounterCutsceneScripts encounter = null; Image meter = null; GameObject bar = null;
         Host.Build(() =>
         {
-            MakeGameData();
-            player = MakePlayer(3);
-            axe = MakeWeapon(player, 40);
+            MakeGulgor(3, 40);
             cam = MakeCamera(player.transform);
-            encounter = Make("swarmBossEncounterHandler").AddComponent<RatKingEncounterCutsceneScripts>();
-            encounter.newTarget = Make("SwarmCentre").transform;
-            Make("UpperShade").AddComponent<UnityEngine.UI.Image>();
-            Make("LowerShade").AddComponent<UnityEngine.UI.Image>();
+            encounter = Encounter("swarmBossEncounterHandler");
+            Make("UpperShade").AddComponent<Image>();
+            Make("LowerShade").AddComponent<Image>();
             var handler = Make("SwarmBossHandler");
             boss = Make("SwarmBoss", handler);
             var triadGo = Make("SwarmTriad", boss);
@@ -239,10 +253,7 @@ public class Step08_BossesA : GameTest
             }
             rSwarm = Swarm("RSwarm");
             triad.rSwarm = rSwarm.transform; triad.gSwarm = Swarm("GSwarm").transform; triad.bSwarm = Swarm("BSwarm").transform;
-            var coreGo = Make("SwarmCore", triadGo);
-            coreGo.tag = "hostile";
-            coreGo.transform.position = new Vector3(0, 6, 0);
-            coreGo.AddComponent<BoxCollider2D>();
+            var coreGo = Hostile("SwarmCore", triadGo, 0, 6);
             coreGo.AddComponent<SpriteRenderer>();
             item = Make("OverrideChipIO");
             item.transform.position = new Vector3(0, 4, 0);
@@ -261,11 +272,10 @@ public class Step08_BossesA : GameTest
             core.maxSlimeTokenDrop = 25;
             var meterGo = Make("BossHealthBar");
             bar = Make("Holder", meterGo);
-            meter = Make("Meter", bar).AddComponent<UnityEngine.UI.Image>();
+            meter = Make("Meter", bar).AddComponent<Image>();
             var display = meterGo.AddComponent<BossHealthDisplayMeter>();
             display.healthBarHolder = bar; display.meter = meter; display.bossesInEndless = new[] { coreGo };
         });
-        var gameData = GameObject.FindWithTag("GameDataHandler").GetComponent<GameData>();
 
         // The encounter's events: the camera frames the arena and the core becomes vulnerable.
         encounter.TransferTargetFromPlayerToCenteringObject();
@@ -303,21 +313,15 @@ public class Step08_BossesA : GameTest
         Assert.Empty(Host.Errors);
     }
 
-    // ---- J24 Sludge Worm ----
-
     [Fact]
     public void J24_SludgeWorm()
     {
-        Social.SetSignedIn(true);
-        WriteSave();
-        Player player = null; HitBox axe = null; FollowCamera cam = null; SludgeWormBehavior worm = null;
+        SludgeWormBehavior worm = null;
         SludgeWormHurtBoxBehavior hurt = null; SludgeWormNextLevel next = null; GameObject emitter = null, pipe = null;
         TrapController traps = null; TrapHandler sting = null;
         Host.Build(() =>
         {
-            MakeGameData();
-            player = MakePlayer(0);
-            axe = MakeWeapon(player, 50);
+            MakeGulgor(0, 50);
             cam = MakeCamera(player.transform, "LevelCamera");
             MakeLevels(14, 13);
             var nextGo = Make("SludgeWormNextLevel");
@@ -330,16 +334,13 @@ public class Step08_BossesA : GameTest
             pipe.SetActive(false);
             next.otherItemsToActivate = new[] { pipe };
             next.cutsceneTimer = 1; next.waitTimer = 0.5f; next.showTimer = 0.5f;
-            var encounter = Make("wormEncounterHandler").AddComponent<RatKingEncounterCutsceneScripts>();
-            encounter.newTarget = Make("WormCentre").transform;
+            Encounter("wormEncounterHandler");
             var handler = Make("WormHandler");
             var wormGo = Make("SludgeWorm", handler);
             wormGo.transform.position = new Vector3(6, 0, 0);
             wormGo.AddComponent<Animator>();
             var hurtBoxes = Make("HurtBoxes", wormGo);
-            var hurtGo = Make("HurtBox", hurtBoxes);
-            hurtGo.tag = "hostile";
-            hurtGo.AddComponent<BoxCollider2D>();
+            var hurtGo = Hostile("HurtBox", hurtBoxes, 6);
             worm = wormGo.AddComponent<SludgeWormBehavior>();
             worm.health = worm.maxHealth = 100;
             worm.hurtBoxes = hurtBoxes;
@@ -374,11 +375,10 @@ public class Step08_BossesA : GameTest
             stingGo.AddComponent<Animator>().Play("Empty");
             sting = stingGo.AddComponent<TrapHandler>();
             sting.requiredDistance = 3;
-            traps.sting = new System.Collections.Generic.List<TrapHandler> { sting };
-            traps.activeSting = new System.Collections.Generic.List<TrapHandler>();
-            traps.wormBite = new System.Collections.Generic.List<TrapHandler>();
+            traps.sting = new List<TrapHandler> { sting };
+            traps.activeSting = new List<TrapHandler>();
+            traps.wormBite = new List<TrapHandler>();
         });
-        var gameData = GameObject.FindWithTag("GameDataHandler").GetComponent<GameData>();
 
         // A sting in range is told to attack; its clip's event arms the hit box, which stings Gulgor.
         Assert.True(Host.RunUntil(() => traps.stingReleaseCount == 1, 1f));
@@ -425,28 +425,19 @@ public class Step08_BossesA : GameTest
         Assert.Empty(Host.Errors);
     }
 
-    // ---- J25 Spider Queen ----
-
     [Fact]
     public void J25_SpiderQueen()
     {
-        Social.SetSignedIn(true);
-        WriteSave();
-        Player player = null; HitBox axe = null; SpiderQueenBehavior queen = null; SpiderQueenCaptureWebBehavior web = null;
+        SpiderQueenBehavior queen = null; SpiderQueenCaptureWebBehavior web = null;
         GameObject room = null, wall = null, teleporter = null; Animator ladder = null;
         Host.Build(() =>
         {
-            MakeGameData();
-            player = MakePlayer(0);
-            axe = MakeWeapon(player, 50);
+            MakeGulgor(0, 50);
             room = Make("SpiderRoom");
             wall = Make("WebWall", room);
             wall.AddComponent<Animator>();
             wall.SetActive(false);
-            var q = Make("SpiderQueen", room);
-            q.tag = "hostile";
-            q.transform.position = new Vector3(4, -4, 0);
-            q.AddComponent<BoxCollider2D>();
+            var q = Hostile("SpiderQueen", room, 4, -4);
             q.AddComponent<Animator>();
             queen = q.AddComponent<SpiderQueenBehavior>();
             queen.health = queen.maxHealth = 100;
@@ -468,7 +459,6 @@ public class Step08_BossesA : GameTest
             var lc = ladderGo.AddComponent<SpiderQueenLadderController>();
             lc.objectToBeActivated = teleporter = Make("LadderTeleporter");
         });
-        var gameData = GameObject.FindWithTag("GameDataHandler").GetComponent<GameData>();
         var anim = queen.GetComponent<Animator>();
         Host.RunFrames(2);
         Assert.False(teleporter.activeSelf);
@@ -523,20 +513,14 @@ public class Step08_BossesA : GameTest
         Assert.Empty(Host.Errors);
     }
 
-    // ---- J26 Snake ----
-
     [Fact]
     public void J26_Snake()
     {
-        Social.SetSignedIn(true);
-        WriteSave();
-        Player player = null; HitBox axe = null; SnakeBossBehavior snake = null; SnakeBossHurtBox hurt = null;
+        SnakeBossBehavior snake = null; SnakeBossHurtBox hurt = null;
         GameObject main = null, bite = null, ladder = null, floor = null, arena = null, head = null, limits = null, wall = null;
         Host.Build(() =>
         {
-            MakeGameData();
-            player = MakePlayer(0);
-            axe = MakeWeapon(player, 100);
+            MakeGulgor(0, 100);
             floor = Make("BreakingFloor");
             floor.AddComponent<BoxCollider2D>().isTrigger = true;
             floor.AddComponent<Animator>();
@@ -554,9 +538,7 @@ public class Step08_BossesA : GameTest
             snake = body.AddComponent<SnakeBossBehavior>();
             snake.mainParentObject = main;
             snake.slimeEmitter = Prefab("SlimeEmitter");
-            var hb = Make("SnakeHurtBox", body);
-            hb.tag = "hostile";
-            hb.AddComponent<BoxCollider2D>();
+            var hb = Hostile("SnakeHurtBox", body, 5);
             hurt = hb.AddComponent<SnakeBossHurtBox>();
             hurt.snakeBoss = snake;
             bite = Make("SnakeBite", body);
@@ -571,7 +553,6 @@ public class Step08_BossesA : GameTest
             hd.originalLimits = limits = Make("OriginalLimits");
             limits.SetActive(false);
         });
-        var gameData = GameObject.FindWithTag("GameDataHandler").GetComponent<GameData>();
         var anim = snake.GetComponent<Animator>();
         var moves = main.GetComponent<Animator>();
 
@@ -620,26 +601,19 @@ public class Step08_BossesA : GameTest
         Assert.Empty(Host.Errors);
     }
 
-    // ---- J27 Golems: elder, then younger, then merged ----
-
     [Fact]
     public void J27_Golems()
     {
-        Social.SetSignedIn(true);
-        WriteSave();
-        Player player = null; HitBox axe = null; FollowCamera cam = null;
         ElderGolemBehavior elder = null; YoungerGolemBehavior younger = null; MergedGolemBehavior merged = null;
         ElderGolemWaveBehavior wave1 = null, wave2 = null; GameObject youngerTrigger = null, mergedTrigger = null;
-        RatKingEncounterCutsceneScripts Handler(string n) { var h = Make(n).AddComponent<RatKingEncounterCutsceneScripts>(); h.newTarget = Make(n + "Centre").transform; return h; }
-        GameObject Golem(string n, float x) { var g = Make(n); g.tag = "hostile"; g.transform.position = new Vector3(x, 0, 0); g.AddComponent<BoxCollider2D>(); g.AddComponent<Animator>(); return g; }
+        GameObject Golem(string n, float x) { var g = Hostile(n, null, x); g.AddComponent<Animator>(); return g; }
         Host.Build(() =>
         {
-            MakeGameData();
-            player = MakePlayer(0);
-            axe = MakeWeapon(player, 50);
+            MakeGulgor(0, 50);
             cam = MakeCamera(player.transform, "LevelCamera");
-            Make("DataHandler").tag = "DataHandler";
-            GameObject.Find("DataHandler").AddComponent<DataHandler>();
+            var dh = Make("DataHandler");
+            dh.tag = "DataHandler";
+            dh.AddComponent<DataHandler>();
             wave1 = Make("Wave1").AddComponent<ElderGolemWaveBehavior>();
             wave1.gameObject.AddComponent<Animator>();
             wave2 = Make("Wave2").AddComponent<ElderGolemWaveBehavior>();
@@ -650,18 +624,18 @@ public class Step08_BossesA : GameTest
             elder.earthquakeSound = Make("Quake");
             elder.earthquakeSound.AddComponent<AudioSource>();
             elder.elderGolemWave = wave1;
-            elder.olderGolemSceneHandler = Handler("ElderEncounter");
+            elder.olderGolemSceneHandler = Encounter("ElderEncounter");
             elder.youngerGolemSceneTrigger = youngerTrigger = Make("YoungerTrigger");
             elder.gulgorReposition = Make("Reposition");
             elder.gulgorReposition.AddComponent<EldgerGolemGulgorRepositionBehavior>();
             elder.gulgorReposition.SetActive(false);
             younger = Golem("YoungerGolem", -3).AddComponent<YoungerGolemBehavior>();
             younger.currentHealth = younger.maxHealth = 100;
-            younger.youngerGolemSceneHandler = Handler("YoungerEncounter");
+            younger.youngerGolemSceneHandler = Encounter("YoungerEncounter");
             younger.mergedGolemSceneTrigger = mergedTrigger = Make("MergedTrigger");
             merged = Golem("MergedGolem", -20).AddComponent<MergedGolemBehavior>();
             merged.currentHealth = merged.maxHealth = 100;
-            merged.mergedSceneHandler = Handler("MergedEncounter");
+            merged.mergedSceneHandler = Encounter("MergedEncounter");
             merged.slimeEmitter = Prefab("SlimeEmitter");
             merged.golemTransforms = new[] { elder.transform, younger.transform };
             younger.mergedGolem = merged.gameObject;
@@ -732,6 +706,50 @@ public class Step08_BossesA : GameTest
         Assert.Single(Clones("SlimeEmitter"));
         Assert.False(merged.gameObject.activeSelf || cam.dramaticCameraPanning);
         Assert.Null(cam.secondaryTarget);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void BeatenBossesStayBeatenAfterReload()
+    {
+        WriteSave(d => { d.completedScenes = new[] { "RatKingFight" }; d.boss_spider_health = 0; d.boss_snake_health = 0; });
+        GameObject ratFight = null, spiderRoom = null, ladder = null, ladderTp = null, snakeMain = null, floor = null, pit = null, head = null;
+        Host.Build(() =>
+        {
+            MakeGameData();
+            MakePlayer(0);
+            ratFight = Make("RatKingFight");
+            ratFight.AddComponent<SceneCompletionMarker>();
+            spiderRoom = Make("SpiderRoom");
+            var q = Make("SpiderQueen", spiderRoom);
+            q.AddComponent<Animator>();
+            q.AddComponent<SpiderQueenBehavior>().mainObject = spiderRoom;
+            var lgo = Make("SpiderLadder");
+            ladder = Make("Ladder", lgo);
+            lgo.AddComponent<Animator>();
+            var lc = lgo.AddComponent<SpiderQueenLadderController>();
+            lc.objectToBeActivated = ladderTp = Make("LadderTeleporter");
+            lc.endPosition = new Vector3(0, -8, 0);
+            ladderTp.SetActive(false);
+            snakeMain = Make("SnakeBoss");
+            snakeMain.AddComponent<Animator>();
+            Make("SnakeBody", snakeMain).AddComponent<SnakeBossBehavior>().mainParentObject = snakeMain;
+            floor = Make("BreakingFloor");
+            floor.AddComponent<Animator>();
+            var dp = floor.AddComponent<DestructiblePlatform>();
+            dp.toBeDeactived = Make("WholeFloor");
+            dp.toBeActivated = pit = Make("SnakePit");
+            pit.SetActive(false);
+            head = Make("SnakeHead");
+            head.AddComponent<SpriteRenderer>();
+            var hd = head.AddComponent<SnakeHeadDisplayControl>();
+            hd.toBeDisabled = Make("ArenaLimits");
+            hd.originalLimits = Make("OriginalLimits");
+        });
+        Host.RunFrames(2);
+        Assert.False(ratFight.activeSelf || spiderRoom.activeSelf || snakeMain.activeSelf || floor.activeSelf);
+        Assert.True(ladderTp.activeSelf && pit.activeSelf && head.GetComponent<SpriteRenderer>().enabled);
+        Assert.Equal(new Vector3(0, -8, 0), ladder.transform.localPosition);
         Assert.Empty(Host.Errors);
     }
 }
