@@ -240,8 +240,7 @@ public class Step08_BossesA : GameTest
             triadGo.AddComponent<Animator>();
             var triad = triadGo.AddComponent<SwarmTriadBehavior>();
             triad.distanceFromCenter = 3;
-            triad.c = Make("C", triadGo).transform;
-            triad.c.gameObject.AddComponent<SpriteRenderer>();
+            triad.c = Make("C", triadGo).AddComponent<SpriteRenderer>().transform;
             triad.r = Make("R", triadGo).transform; triad.g = Make("G", triadGo).transform; triad.b = Make("B", triadGo).transform;
             GameObject Swarm(string n)
             {
@@ -270,10 +269,9 @@ public class Step08_BossesA : GameTest
             core.bossHandler = handler;
             core.emitterPos = emitterPos = Make("EmitterPos");
             core.maxSlimeTokenDrop = 25;
-            var meterGo = Make("BossHealthBar");
-            bar = Make("Holder", meterGo);
+            var display = Make("BossHealthBar").AddComponent<BossHealthDisplayMeter>();
+            bar = Make("Holder", display.gameObject);
             meter = Make("Meter", bar).AddComponent<Image>();
-            var display = meterGo.AddComponent<BossHealthDisplayMeter>();
             display.healthBarHolder = bar; display.meter = meter; display.bossesInEndless = new[] { coreGo };
         });
 
@@ -307,9 +305,8 @@ public class Step08_BossesA : GameTest
         Assert.True(Host.RunUntil(() => !boss.activeSelf, 10f));
         Assert.True(item.GetComponent<StoryItem>().showItems);
         Assert.Equal(4f, item.transform.position.y, 1);
-        Assert.False(bar.activeSelf);
+        Assert.False(bar.activeSelf || cam.dramaticCameraPanning);
         Assert.Null(cam.secondaryTarget);
-        Assert.False(cam.dramaticCameraPanning);
         Assert.Empty(Host.Errors);
     }
 
@@ -327,8 +324,7 @@ public class Step08_BossesA : GameTest
             var nextGo = Make("SludgeWormNextLevel");
             MakeContext(nextGo);
             next = nextGo.AddComponent<SludgeWormNextLevel>();
-            next.levelTeleporterArea = Make("Map2Pipe").transform;
-            next.levelTeleporterArea.gameObject.AddComponent<Animator>();
+            next.levelTeleporterArea = Make("Map2Pipe").AddComponent<Animator>().transform;
             next.earthquackSound = Make("Quake", nextGo).AddComponent<AudioSource>();
             pipe = Make("PipeEntry");
             pipe.SetActive(false);
@@ -352,10 +348,7 @@ public class Step08_BossesA : GameTest
             hurt.sludgeWormBehavior = worm;
             // The casts: a pooled boulder and the emitter that drops them.
             var boulder = Make("Boulder");
-            boulder.AddComponent<Rigidbody2D>();
-            boulder.AddComponent<Animator>();
-            boulder.AddComponent<PooledClone>();
-            boulder.AddComponent<SludgeWormCast>();
+            foreach (var t in new[] { typeof(Rigidbody2D), typeof(Animator), typeof(PooledClone), typeof(SludgeWormCast) }) boulder.AddComponent(t);
             boulder.SetActive(false);
             emitter = Make("CastEmitter", wormGo);
             var pooler = emitter.AddComponent<ClonePooler>();
@@ -376,13 +369,11 @@ public class Step08_BossesA : GameTest
             sting = stingGo.AddComponent<TrapHandler>();
             sting.requiredDistance = 3;
             traps.sting = new List<TrapHandler> { sting };
-            traps.activeSting = new List<TrapHandler>();
-            traps.wormBite = new List<TrapHandler>();
+            traps.activeSting = new List<TrapHandler>(); traps.wormBite = new List<TrapHandler>();
         });
 
         // A sting in range is told to attack; its clip's event arms the hit box, which stings Gulgor.
-        Assert.True(Host.RunUntil(() => traps.stingReleaseCount == 1, 1f));
-        Assert.True(sting.anim.GetBool("attack"));
+        Assert.True(Host.RunUntil(() => traps.stingReleaseCount == 1 && sting.anim.GetBool("attack"), 1f));
         sting.anim.Play("Sling_attack");
         sting.OnAttack();
         Host.RunFrames(2);
@@ -434,8 +425,7 @@ public class Step08_BossesA : GameTest
         {
             MakeGulgor(0, 50);
             room = Make("SpiderRoom");
-            wall = Make("WebWall", room);
-            wall.AddComponent<Animator>();
+            wall = Make("WebWall", room).AddComponent<Animator>().gameObject;
             wall.SetActive(false);
             var q = Hostile("SpiderQueen", room, 4, -4);
             q.AddComponent<Animator>();
@@ -448,16 +438,14 @@ public class Step08_BossesA : GameTest
             web = Make("CaptureWeb", room).AddComponent<SpiderQueenCaptureWebBehavior>();
             web.transform.position = new Vector3(-3, 2, 0);
             web.gameObject.AddComponent<Animator>();
-            var capture = Make("CaptureHitBox", room);
-            capture.transform.position = new Vector3(-10, 0, 0);
-            capture.AddComponent<BoxCollider2D>().isTrigger = true;
+            var capture = Hostile("CaptureHitBox", room, -10);
+            capture.GetComponent<BoxCollider2D>().isTrigger = true;
             var c = capture.AddComponent<SpiderQueenCapureHitBoxBehavior>();
             c.spiderQueenWeb = web; c.spiderQueenBehavior = queen; c.spiderQueenAnimator = q.GetComponent<Animator>();
             var ladderGo = Make("SpiderLadder");
             Make("Ladder", ladderGo);
             ladder = ladderGo.AddComponent<Animator>();
-            var lc = ladderGo.AddComponent<SpiderQueenLadderController>();
-            lc.objectToBeActivated = teleporter = Make("LadderTeleporter");
+            ladderGo.AddComponent<SpiderQueenLadderController>().objectToBeActivated = teleporter = Make("LadderTeleporter");
         });
         var anim = queen.GetComponent<Animator>();
         Host.RunFrames(2);
@@ -491,8 +479,7 @@ public class Step08_BossesA : GameTest
         web.GetComponent<Animator>().Play("SpiderQueen_WebCapture");
         Host.RunSeconds(2.5f);
         Assert.Equal(20f, player.health, 3);
-        Assert.Equal(100f, queen.health);
-        Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("SpiderQueen_Weave"));
+        Assert.True(queen.health == 100f && anim.GetCurrentAnimatorStateInfo(0).IsName("SpiderQueen_Weave"));
         Assert.Equal(new Vector3(-3, 1.75f, 0), player.transform.position);
         web.GetComponent<Animator>().Play("Idle");
         web.RellocateGulgor();
@@ -508,8 +495,7 @@ public class Step08_BossesA : GameTest
         wall.GetComponent<Animator>().Play("anim_webWall", 0, 0.95f);
         ladder.Play("anim_ladder_down", 0, 0.95f);
         Host.RunFrames(3);
-        Assert.False(room.activeSelf);
-        Assert.True(teleporter.activeSelf);
+        Assert.True(!room.activeSelf && teleporter.activeSelf);
         Assert.Empty(Host.Errors);
     }
 
