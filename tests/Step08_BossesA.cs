@@ -165,7 +165,7 @@ public class Step08_BossesA : GameTest
     public void J22_RatKing()
     {
         RatKingBehavior rat = null; RatKingEncounterCutsceneScripts encounter = null; TeamTeleporterController team = null;
-        GameObject fight = null, centre = null;
+        GameObject fight = null, centre = null; ConversationProcessor talk = null;
         Host.Build(() =>
         {
             MakeGulgor(0, 40);
@@ -173,10 +173,8 @@ public class Step08_BossesA : GameTest
             team = Make("TeamTeleporter").AddComponent<TeamTeleporterController>();
             fight = Make("RatKingFight");
             fight.AddComponent<SceneCompletionMarker>();
-            centre = Make("RatKingCentre", fight);
-            centre.transform.position = new Vector3(5, 0, 0);
-            encounter = Make("RatKingEncounter", fight).AddComponent<RatKingEncounterCutsceneScripts>();
-            encounter.newTarget = centre.transform;
+            encounter = Encounter("RatKingEncounter");
+            centre = encounter.newTarget.gameObject;
             var ratGo = Hostile("RatKing", fight, 8);
             ratGo.AddComponent<Animator>();
             rat = ratGo.AddComponent<RatKingBehavior>();
@@ -184,6 +182,18 @@ public class Step08_BossesA : GameTest
             rat.ratKingEncounterScripts = encounter;
             rat.fightScene = fight;
             rat.slimeEmitter = Prefab("SlimeEmitter");
+            // The mid-fight dialog at 70-50 % health.
+            MakeContext(ratGo);
+            var dialog = ratGo.AddComponent<BossHealthBasedTrigger>();
+            dialog.player = player;
+            dialog.upperHealthPercent = 0.7f; dialog.lowerHealthPercent = 0.5f;
+            dialog.dialogSource = new TextAsset("RatKing: Squeak!");
+            dialog.conversationProcessor = talk = Make("Conversation").AddComponent<ConversationProcessor>();
+            talk.leftSpeakerText = Make("LeftText").AddComponent<Text>(); talk.rightSpeakerText = Make("RightText").AddComponent<Text>();
+            talk.leftSpeakerPortrait = Make("LeftFace").AddComponent<Animator>(); talk.rightSpeakerPortrait = Make("RightFace").AddComponent<Animator>();
+            talk.skipButton = Make("Skip"); talk.continueButton = Make("Continue"); talk.pauseActive = Make("PauseMenu");
+            talk.pauseActive.SetActive(false);
+            talk.timerContinue = 3;
         });
         Host.RunFrames(2);
         var anim = rat.GetComponent<Animator>();
@@ -193,8 +203,7 @@ public class Step08_BossesA : GameTest
         rat.SetStarted();
         Host.RunSeconds(0.3f);
         Assert.Same(centre.transform, cam.secondaryTarget);
-        Assert.True(team.cantTeleport && encounter.encounter);
-        Assert.True(anim.GetBool("started"));
+        Assert.True(team.cantTeleport && encounter.encounter && anim.GetBool("started"));
 
         // The AI walks toward Gulgor (on its left) and faces him.
         anim.Play("RatKingWalk");
@@ -205,6 +214,9 @@ public class Step08_BossesA : GameTest
         // Gulgor's axe lowers its health through IHealth; three hits kill it.
         Swing(axe, rat.transform.position);
         Assert.Equal(60f, rat.CurrentHealth);
+        Host.RunFrames(8);
+        Assert.Equal(" Squeak!", talk.rightSpeakerText.text);
+        Assert.True(talk.rightSpeakerPortrait.GetCurrentAnimatorStateInfo(0).IsName("anim_RatKing"));
         Swing(axe, rat.transform.position);
         Swing(axe, rat.transform.position);
         Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("RatKingDeath"));
