@@ -8,7 +8,7 @@ using Xunit;
 
 public class Step08_BossesA : GameTest
 {
-    /// <summary>Writes an encrypted save slot (and its inventory) and points PlayerPrefs at it, as a loaded slot does.</summary>
+    /// <summary>An encrypted save slot and inventory, selected in PlayerPrefs as a loaded slot is.</summary>
     void WriteSave(Action<Data> edit = null)
     {
         string dir = Path.Combine(DataPath, "SavedGames");
@@ -46,7 +46,7 @@ public class Step08_BossesA : GameTest
         gameData = go.AddComponent<GameData>();
     }
 
-    /// <summary>Gulgor as the boss scripts look him up: named, tagged, with a Player (its own loop off) and a body.</summary>
+    /// <summary>Gulgor as the boss scripts look him up (his Player and PlayerMovement loops off).</summary>
     static Player MakePlayer(float x = 0)
     {
         var go = Make("Player_Gulgor");
@@ -80,7 +80,7 @@ public class Step08_BossesA : GameTest
         return h;
     }
 
-    /// <summary>Swings the weapon at a point: the box turns on there for a few frames, as the attack clip does.</summary>
+    /// <summary>The box turns on at a point for a few frames, as an attack clip does.</summary>
     static void Swing(Component weapon, Vector3 at)
     {
         weapon.transform.position = at;
@@ -106,6 +106,9 @@ public class Step08_BossesA : GameTest
         return h;
     }
 
+    /// <summary>Turned to face +x about y only, upright.</summary>
+    static void FacesRight(Transform t) { Assert.True(t.eulerAngles == new Vector3(0, 180, 0), t.eulerAngles.ToString()); }
+
     static GameObject[] Clones(string prefab)
     {
         return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == prefab + "(Clone)").ToArray();
@@ -126,7 +129,7 @@ public class Step08_BossesA : GameTest
         return f;
     }
 
-    /// <summary>LevelHandler's sections, each with a stage limit holding LeftEnd and RightEnd; Gulgor is in section <paramref name="at"/>.</summary>
+    /// <summary>LevelHandler's sections with their stage limits; Gulgor is in section <paramref name="at"/>.</summary>
     static LevelHandler MakeLevels(int count, int at)
     {
         var go = Make("LevelHandler");
@@ -153,7 +156,7 @@ public class Step08_BossesA : GameTest
         return c;
     }
 
-    /// <summary>A prefab stand-in: a live object the scripts clone; its clones are what the asserts look for.</summary>
+    /// <summary>A prefab stand-in the scripts clone.</summary>
     static GameObject Prefab(string name)
     {
         var go = Make(name);
@@ -198,7 +201,7 @@ public class Step08_BossesA : GameTest
         Host.RunFrames(2);
         var anim = rat.GetComponent<Animator>();
 
-        // The encounter's animation events: the camera frames the arena, teleporting is blocked, the fight starts.
+        // Encounter events: the camera frames the arena, teleporting is blocked, the fight starts.
         encounter.TransferTargetFromPlayerToCenteringObject();
         rat.SetStarted();
         Host.RunSeconds(0.3f);
@@ -222,7 +225,7 @@ public class Step08_BossesA : GameTest
         Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("RatKingDeath"));
         Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_RAT_KING"]);
 
-        // The death clip's events: slime drops, the camera returns, the arena closes and is marked done in the save.
+        // Death clip events: slime, the camera returns, the arena closes and is marked done in the save.
         rat.ReleaseSlime();
         rat.DisableScene();
         Host.RunSeconds(4f);
@@ -293,7 +296,7 @@ public class Step08_BossesA : GameTest
         Host.RunFrames(2);
         Assert.Same(encounter.newTarget, cam.secondaryTarget);
 
-        // The AI: the triad circles the swarms round the centre; one reaching Gulgor drains his health and energy.
+        // AI: the triad circles the swarms; one reaching Gulgor drains him.
         Assert.Equal(3f, rSwarm.transform.position.magnitude, 2);
         Assert.True(Host.RunUntil(() => player.health < 100, 4f));
         Assert.Equal(90f, player.health);
@@ -306,7 +309,7 @@ public class Step08_BossesA : GameTest
         Assert.Equal(160f, gameData.data.boss_swarm_health);
         for (int i = 0; i < 4; i++) Swing(axe, core.transform.position);
 
-        // Death: the swarms go, slime bursts at the emitter, the story item drops with the sinking core.
+        // Death: swarms gone, slime burst, the story item sinks with the core.
         Assert.Equal(0f, gameData.data.boss_swarm_health);
         Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
         Assert.False(rSwarm.activeSelf);
@@ -384,14 +387,14 @@ public class Step08_BossesA : GameTest
             traps.activeSting = new List<TrapHandler>(); traps.wormBite = new List<TrapHandler>();
         });
 
-        // A sting in range is told to attack; its clip's event arms the hit box, which stings Gulgor.
+        // A sting in range attacks; its clip event arms the hit box.
         Assert.True(Host.RunUntil(() => traps.stingReleaseCount == 1 && sting.anim.GetBool("attack"), 1f));
         sting.anim.Play("Sling_attack");
         sting.OnAttack();
         Host.RunFrames(2);
         Assert.Equal(85f, player.health);
 
-        // The cast: the emitter drops 15 boulders while shaking the camera, then hands each back to the pool once.
+        // The cast: 15 boulders and a camera shake, each boulder returned to the pool once.
         float camY = cam.transform.position.y;
         emitter.SetActive(true);
         Host.RunSeconds(2f);
@@ -400,7 +403,7 @@ public class Step08_BossesA : GameTest
         Assert.Equal(camY, cam.transform.position.y);
         Assert.Equal(15, emitter.GetComponent<ClonePooler>().minimumCloneCount);
 
-        // Hits count only after the fight's start event; then Gulgor's axe lowers the worm's health.
+        // Hits count only after the start event.
         Swing(axe, hurt.transform.position);
         Assert.Equal(100f, worm.health);
         hurt.SetCanBeDamagedToTrue();
@@ -410,7 +413,7 @@ public class Step08_BossesA : GameTest
         Assert.Equal(50f, gameData.data.boss_worm_health);
         Swing(axe, hurt.transform.position);
 
-        // Death: achievement, slime, the save; four seconds on, the cutscene opens the pipe to map 2.
+        // Death; four seconds on, the cutscene opens the pipe to map 2.
         Assert.Equal(0f, gameData.data.boss_worm_health);
         Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
         Assert.Single(Clones("SlimeEmitter"));
@@ -470,7 +473,7 @@ public class Step08_BossesA : GameTest
         queen.ActivateObjects();
         Assert.True(wall.activeSelf);
 
-        // The AI: idle sees Gulgor away and moves; the walk closes in at 3 u/s; the summon drops a spider on him.
+        // AI: idle starts moving, the walk closes in at 3 u/s, a summoned spider drops on Gulgor.
         anim.Play("SpiderQueen_Idle");
         Host.RunFrames(2);
         Assert.True(anim.GetBool("moving"));
@@ -481,7 +484,7 @@ public class Step08_BossesA : GameTest
         queen.SummonSpiders();
         Assert.Equal(player.transform.position, Clones("Spider").Single().transform.position);
 
-        // Gulgor's axe lowers its health; the web capture pins him and drains 80 % of his health into the queen.
+        // Hits; the web capture pins Gulgor and drains 80 % of his health into the queen.
         Swing(axe, queen.transform.position);
         Assert.Equal(50f, queen.health);
         Assert.Equal(50f, gameData.data.boss_spider_health);
@@ -497,7 +500,7 @@ public class Step08_BossesA : GameTest
         web.RellocateGulgor();
         Assert.Equal(-6f, player.transform.position.y);
 
-        // Death: achievement, slime, the save at 0; the walls fall, the room closes, the ladder comes down.
+        // Death: the walls fall, the room closes, the ladder comes down.
         Swing(axe, queen.transform.position);
         Swing(axe, queen.transform.position);
         Assert.Equal(0f, gameData.data.boss_spider_health);
@@ -521,14 +524,12 @@ public class Step08_BossesA : GameTest
             MakeGulgor(0, 100);
             floor = Make("BreakingFloor");
             floor.AddComponent<BoxCollider2D>().isTrigger = true;
-            floor.AddComponent<Animator>();
-            floor.AddComponent<AudioSource>();
+            floor.AddComponent<Animator>(); floor.AddComponent<AudioSource>();
             var dp = floor.AddComponent<DestructiblePlatform>();
             dp.toBeDeactived = Make("WholeFloor");
             dp.toBeActivated = arena = Make("SnakePit");
             arena.SetActive(false);
-            main = Make("SnakeBoss");
-            main.AddComponent<Animator>();
+            main = Make("SnakeBoss").AddComponent<Animator>().gameObject;
             var body = Make("SnakeBody", main);
             body.transform.position = new Vector3(5, 0, 0);
             body.AddComponent<Animator>();
@@ -536,17 +537,15 @@ public class Step08_BossesA : GameTest
             snake = body.AddComponent<SnakeBossBehavior>();
             snake.mainParentObject = main;
             snake.slimeEmitter = Prefab("SlimeEmitter");
-            var hb = Hostile("SnakeHurtBox", body, 5);
-            hurt = hb.AddComponent<SnakeBossHurtBox>();
+            hurt = Hostile("SnakeHurtBox", body, 5).AddComponent<SnakeBossHurtBox>();
             hurt.snakeBoss = snake;
             bite = Make("SnakeBite", body);
             bite.AddComponent<BoxCollider2D>().isTrigger = true;
             bite.AddComponent<SnakeBossHitBoxBehavior>();
             bite.SetActive(false);
             ladder = Make("LadderUpStarterSnakeStone");
-            head = Make("SnakeHead");
-            head.AddComponent<SpriteRenderer>();
-            var hd = head.AddComponent<SnakeHeadDisplayControl>();
+            var hd = Make("SnakeHead").AddComponent<SpriteRenderer>().gameObject.AddComponent<SnakeHeadDisplayControl>();
+            head = hd.gameObject;
             hd.toBeDisabled = wall = Make("ArenaLimits");
             hd.originalLimits = limits = Make("OriginalLimits");
             limits.SetActive(false);
@@ -554,7 +553,7 @@ public class Step08_BossesA : GameTest
         var anim = snake.GetComponent<Animator>();
         var moves = main.GetComponent<Animator>();
 
-        // The encounter: Gulgor stands on the floor, it breaks (its clip plays out) and drops him into the pit.
+        // Encounter: the floor under Gulgor breaks into the pit.
         Host.RunFrames(2);
         Assert.Equal(Player.PlayerStates.TRANSITIONING, player.pstate);
         Assert.True(floor.GetComponent<Animator>().GetBool("play"));
@@ -569,7 +568,7 @@ public class Step08_BossesA : GameTest
         Assert.Equal(200f, snake.health);
         snake.StartFight();
 
-        // The AI's clip events: a random attack, a lunge for the body, the mist; a bite hurts Gulgor.
+        // AI clip events: a random attack, a lunge, the mist; a bite hurts Gulgor.
         anim.Play("snake_boss_idle");
         for (int i = 0; i < 20 && anim.GetCurrentAnimatorStateInfo(0).IsName("snake_boss_idle"); i++) snake.RandomAttack();
         Assert.False(anim.GetCurrentAnimatorStateInfo(0).IsName("snake_boss_idle"));
@@ -580,7 +579,7 @@ public class Step08_BossesA : GameTest
         Swing(bite.GetComponent<SnakeBossHitBoxBehavior>(), player.transform.position);
         Assert.Equal(67f, player.health);
 
-        // Gulgor's axe lowers its health; at zero it dies, the save holds 0 and the head shows.
+        // Hits; at zero it dies, the save holds 0 and the head shows.
         Swing(axe, hurt.transform.position);
         Assert.Equal(100f, snake.health);
         Assert.Equal(100f, gameData.data.boss_snake_health);
@@ -612,20 +611,16 @@ public class Step08_BossesA : GameTest
             var dh = Make("DataHandler");
             dh.tag = "DataHandler";
             dh.AddComponent<DataHandler>();
-            wave1 = Make("Wave1").AddComponent<ElderGolemWaveBehavior>();
-            wave1.gameObject.AddComponent<Animator>();
-            wave2 = Make("Wave2").AddComponent<ElderGolemWaveBehavior>();
-            wave2.gameObject.AddComponent<Animator>();
+            wave1 = Make("Wave1").AddComponent<Animator>().gameObject.AddComponent<ElderGolemWaveBehavior>();
+            wave2 = Make("Wave2").AddComponent<Animator>().gameObject.AddComponent<ElderGolemWaveBehavior>();
             wave1.nextWave = wave2;
             elder = Golem("ElderGolem", -6).AddComponent<ElderGolemBehavior>();
             elder.currentHealth = elder.maxHealth = 100;
-            elder.earthquakeSound = Make("Quake");
-            elder.earthquakeSound.AddComponent<AudioSource>();
+            elder.earthquakeSound = Make("Quake").AddComponent<AudioSource>().gameObject;
             elder.elderGolemWave = wave1;
             elder.olderGolemSceneHandler = Encounter("ElderEncounter");
             elder.youngerGolemSceneTrigger = youngerTrigger = Make("YoungerTrigger");
-            elder.gulgorReposition = Make("Reposition");
-            elder.gulgorReposition.AddComponent<EldgerGolemGulgorRepositionBehavior>();
+            elder.gulgorReposition = Make("Reposition").AddComponent<EldgerGolemGulgorRepositionBehavior>().gameObject;
             elder.gulgorReposition.SetActive(false);
             younger = Golem("YoungerGolem", -3).AddComponent<YoungerGolemBehavior>();
             younger.currentHealth = younger.maxHealth = 100;
@@ -643,7 +638,7 @@ public class Step08_BossesA : GameTest
         var elderAnim = elder.GetComponent<Animator>();
         elderAnim.AddBehaviour<ElderGolemStateMachineBehavior>();
 
-        // Elder: the encounter frames it; its state machine walks it to Gulgor at 1 u/s, facing him upright.
+        // Elder: its state machine walks it to Gulgor at 1 u/s, facing him upright.
         elder.olderGolemSceneHandler.TransferTargetFromPlayerToCenteringObject();
         Swing(axe, elder.transform.position);
         Assert.Equal(100f, elder.currentHealth);
@@ -651,7 +646,7 @@ public class Step08_BossesA : GameTest
         elderAnim.Play("ElderGolem_Walk");
         Host.RunSeconds(1f);
         Assert.Equal(-5f, elder.transform.position.x, 1);
-        Assert.True(elder.transform.eulerAngles == new Vector3(0, 180, 0), elder.transform.eulerAngles.ToString());
+        FacesRight(elder.transform);
         elder.ActivateGulgorReposition();
         Host.RunFrames(2);
         Assert.Equal(elder.gulgorReposition.transform.position, player.transform.position);
@@ -675,14 +670,14 @@ public class Step08_BossesA : GameTest
         youngerAnim.Play("YoungerGolem_Walk");
         Host.RunSeconds(1f);
         Assert.Equal(-1f, younger.transform.position.x, 1);
-        Assert.True(younger.transform.eulerAngles == new Vector3(0, 180, 0), younger.transform.eulerAngles.ToString());
+        FacesRight(younger.transform);
         youngerAnim.Play("YoungerGolem_Idle");
         Swing(axe, younger.transform.position);
         Assert.Equal(50f, younger.CurrentHealth);
         Swing(axe, younger.transform.position);
         Assert.True(Host.RunUntil(() => merged.gameObject.activeSelf && mergedTrigger.activeSelf, 3f));
 
-        // Merged: the two walk together and combine, it faces Gulgor, and its death reports the achievement.
+        // Merged: the two combine, it faces Gulgor, its death reports the achievement.
         var mergedAnim = merged.GetComponent<Animator>();
         mergedAnim.AddBehaviour<MergedGolemStateMachineBehavior>();
         merged.mergedSceneHandler.TransferTargetFromPlayerToCenteringObject();
@@ -692,7 +687,7 @@ public class Step08_BossesA : GameTest
         Assert.Equal(elder.transform.position, merged.transform.position);
         mergedAnim.Play("MergedGolem_Idle");
         Host.RunFrames(3);
-        Assert.True(merged.transform.eulerAngles == new Vector3(0, 180, 0), merged.transform.eulerAngles.ToString());
+        FacesRight(merged.transform);
         merged.SetStarted();
         Swing(axe, merged.transform.position);
         Swing(axe, merged.transform.position);
@@ -738,9 +733,8 @@ public class Step08_BossesA : GameTest
             dp.toBeDeactived = Make("WholeFloor");
             dp.toBeActivated = pit = Make("SnakePit");
             pit.SetActive(false);
-            head = Make("SnakeHead");
-            head.AddComponent<SpriteRenderer>();
-            var hd = head.AddComponent<SnakeHeadDisplayControl>();
+            var hd = Make("SnakeHead").AddComponent<SpriteRenderer>().gameObject.AddComponent<SnakeHeadDisplayControl>();
+            head = hd.gameObject;
             hd.toBeDisabled = Make("ArenaLimits");
             hd.originalLimits = Make("OriginalLimits");
         });
