@@ -15,6 +15,7 @@ public class Step12_Online : GameTest, IDisposable
 {
     public Step12_Online()
     {
+        ClearSkills();
         BillingService.TestPurchasesPay = false;
         PlayManager.isAuthenticated = false;
         ContextChanger.noTransition = false;
@@ -25,7 +26,14 @@ public class Step12_Online : GameTest, IDisposable
         BillingService.TestPurchasesPay = false;
         PlayManager.isAuthenticated = false;
         ContextChanger.noTransition = false;
+        ClearSkills();
         Dispose();
+    }
+
+    static void ClearSkills()
+    {
+        foreach (var skill in UnlockableSkill.allUnlockableSkills.Values) skill.currentPoints = 0;
+        UnlockableSkill.everythinglearned = false;
     }
 
     // ---------------------------------------------------------------- J47
@@ -125,13 +133,47 @@ public class Step12_Online : GameTest, IDisposable
         Assert.Equal(0, s.manager.BonesValue);
         Assert.Empty(Host.Errors);
 
-        // The counts are kept for the next launch, where a new game starts with them.
+        // The counts are kept for the next launch, where a new game's Gulgor starts with them in stock.
+        BillingService.TestPurchasesPay = false;
         Object.Destroy(s.user.gameObject);
         Host.Frame();
         Host.Reset(DataPath);
-        var user = Make("UserDataHandler").AddComponent<UserDataHandler>();
-        Assert.Equal(500f, user.bought_slime);
-        Assert.Equal(2, user.bought_bones);
+        var player = NewGame();
+        Assert.Equal(2, player.stockedPowerUps["bones"].stock);
+        Assert.Equal("2", GameObject.Find("bones").transform.GetChild(1).GetComponent<Text>().text);
+        Assert.Equal(0, player.stockedPowerUps["tampon"].stock);
+        Assert.Equal(500f, UnlockableSkill.totalAquiredPoints);
+        Assert.Equal(500f, UnlockableSkill.RemainingAquiredPoints);
+        Assert.Empty(Host.Errors);
+    }
+
+    /// <summary>A new game's level (no save chosen): the handlers, Gulgor, and his bones button.</summary>
+    static Player NewGame(Action<GameObject> more = null)
+    {
+        Player player = null;
+        Host.Build(() =>
+        {
+            var data = Make("GameDataHandler");
+            data.tag = "GameDataHandler";
+            data.AddComponent<GameData>();
+            data.AddComponent<GameDataHandler>();
+            var user = Make("UserDataHandler");
+            user.tag = "UserDataHandler";
+            user.AddComponent<UserDataHandler>();
+            var bones = Make("bones");
+            bones.AddComponent<Button>();
+            Make("Icon", bones);
+            Make("Count", bones).AddComponent<Text>();
+            var inventory = Make("InventoryHandler").AddComponent<ConsumableItemButtonBehavior>();
+            inventory.powerUpButtons = new[] { bones };
+            var gulgor = Make("Player_Gulgor");
+            player = gulgor.AddComponent<Player>();
+            player.numberOfLives = Make("Lives").AddComponent<Text>();
+            player.gulgorShadow = Make("Shadow", gulgor);
+            more?.Invoke(gulgor);
+        });
+        Host.Frame();
+        return player;
     }
 
     [Theory]
@@ -283,6 +325,41 @@ public class Step12_Online : GameTest, IDisposable
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "scene_ending", 5f));
         Assert.Empty(Social.progress);
         Assert.Empty(Social.scores);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void J48_SkillAndNoRecordsAchievements(bool signedIn)
+    {
+        foreach (var name in new[] { "axeChop1", "hammerPound1", "porcuspikeDefense",
+                                     "axeGuilottineFinisher", "axeShredderPlusForwardMomentum", "axePlusShredderDamageOvertime" })
+            UnlockableSkill.allUnlockableSkills[name].currentPoints = UnlockableSkill.allUnlockableSkills[name].requiredPoints;
+        Social.SetSignedIn(signedIn);
+        LocationBasedDialogTrigger trigger = null;
+        NewGame(gulgor =>
+        {
+            gulgor.AddComponent<Rigidbody2D>().isKinematic = true;
+            gulgor.AddComponent<BoxCollider2D>();
+            // The Rat King's hall: its dialog trigger, the unpicked power-up and first story item it checks.
+            var hall = Make("RatKingDialog");
+            hall.AddComponent<BoxCollider2D>().isTrigger = true;
+            var stash = Make("Stash");
+            stash.SetActive(false);
+            trigger = hall.AddComponent<LocationBasedDialogTrigger>();
+            trigger.ratKingEncounterTrigger = true;
+            trigger.PowerUpToPick = new[] { Make("Nappy", stash).AddComponent<PowerUp>() };
+            trigger.firstStory = Make("AIChip", stash).AddComponent<StoryItem>();
+            trigger.conversationProcessor = Make("Dialog", stash).AddComponent<ConversationProcessor>();
+            trigger.dialogSource = new TextAsset("Rat King: Who goes there?");
+            trigger.delay = 60;
+        });
+        Host.Frame();
+        Assert.False(trigger.GetComponent<Collider2D>().enabled);
+        var expected = new[] { "ACHIEVEMENT_ID_ALL_MELEE", "ACHIEVEMENT_ID_AXE_COMPLETE", "NO_RECORDS_ACHIEVEMENT_ID" };
+        Assert.Equal(signedIn ? expected : new string[0], Social.progress.Keys.OrderBy(k => k));
+        Assert.All(Social.progress.Values, v => Assert.Equal(100d, v));
         Assert.Empty(Host.Errors);
     }
 
