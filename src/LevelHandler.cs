@@ -31,6 +31,8 @@ public class LevelHandler : MonoBehaviour
     bool insideLab;
 
     public List<Transform> targetsToTrack;
+    // Levels kept on by ForceActiveLevel whatever the tracked targets' positions.
+    HashSet<int> forcedLevels = new HashSet<int>();
 
 
     // Use this for initialization
@@ -141,25 +143,32 @@ public class LevelHandler : MonoBehaviour
                     }
                 }
             }
-            level.SetActive(act);
+            level.SetActive(act || forcedLevels.Contains(x));
         }
     }
 
     public void ActivateLevel(int count)
     {
-
+        lastactivelevel = activeLevel;
+        activeLevel = count;
+        levels[count].SetActive(true);
     }
 
     public void DeactivateLevel()
     {
-
+        if (lastactivelevel != activeLevel)
+        {
+            levels[lastactivelevel].SetActive(false);
+        }
     }
     public void ForceActiveLevel(int count)
     {
-
+        forcedLevels.Add(count);
+        levels[count].SetActive(true);
     }
     public void ForceDeactivateLevel(int count)
     {
-
+        forcedLevels.Remove(count);
+        levels[count].SetActive(false);
     }
 }

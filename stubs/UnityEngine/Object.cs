@@ -12,7 +12,12 @@ namespace UnityEngine
         string objectName = "";
         internal bool destroyed;
 
-        public string name { get { return objectName; } set { objectName = value; } }
+        // A component's name is its game object's name, as in the engine.
+        public string name
+        {
+            get { return this is Component c && c.owner != null ? c.owner.name : objectName; }
+            set { if (this is Component c && c.owner != null) c.owner.name = value; else objectName = value; }
+        }
 
         public static implicit operator bool(Object o) { return !IsNull(o); }
 

@@ -1,0 +1,154 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class Step10_World : GameTest
+{
+    // ---- the world the jobs' scripts look up ----
+    GameObject playerGo;
+    Player player;
+    PlayerMovement movement;
+    LevelHandler levels;
+    GameData gameData;
+    Image faderImage;
+    SoundEffectHandler sounds;
+    FollowCamera follow;
+
+    /// <summary>A save file at the level given, loaded by GameData through PlayerPrefs "dataPath".</summary>
+    void WriteSave(int level, System.Action<Data> edit = null)
+    {
+        Directory.CreateDirectory(Path.Combine(DataPath, "SavedGames"));
+        Directory.CreateDirectory(Path.Combine(DataPath, "Bulk"));
+        string items = Path.Combine(DataPath, "Bulk", "slot_item.json"), path = Path.Combine(DataPath, "SavedGames", "slot_data.json");
+        var data = new Data { player_currentLevel = level, inventory_path = items, path = path, boss_worm_health = 100 };
+        edit?.Invoke(data);
+        File.WriteAllBytes(items, Encryption.Encrypt(JsonUtility.ToJson(new ItemData { item_picked_up = new string[0], not_spawnable = new string[0] })));
+        File.WriteAllBytes(path, Encryption.Encrypt(JsonUtility.ToJson(data)));
+        PlayerPrefs.SetString("dataPath", path);
+    }
+
+    /// <summary>Level sections side by side, 10 units wide each, with the player, camera, fader and sound handler.</summary>
+    void BuildWorld(int sections = 2, float playerX = 2f, int savedLevel = 0, System.Action<Data> edit = null, System.Action more = null)
+    {
+        WriteSave(savedLevel, edit);
+        Host.Build(() =>
+        {
+            var gdh = Make("GameDataHandler"); gdh.tag = "GameDataHandler";
+            gameData = gdh.AddComponent<GameData>(); gdh.AddComponent<GameDataHandler>();
+
+            playerGo = Make("Player_Gulgor"); playerGo.tag = "Player";
+            playerGo.transform.position = new Vector3(playerX, 0, 0);
+            playerGo.AddComponent<Rigidbody2D>().isKinematic = true;
+            playerGo.AddComponent<BoxCollider2D>();
+            playerGo.AddComponent<SpriteRenderer>();
+            playerGo.AddComponent<Animator>();
+            player = playerGo.AddComponent<Player>(); player.enabled = false;
+            movement = playerGo.AddComponent<PlayerMovement>(); movement.enabled = false;
+            playerGo.AddComponent<AnimationClass>();
+            Make("Top", playerGo).AddComponent<BoxCollider2D>().enabled = false;
+            var stick = Make("Stick", Make("DpadPanel")); Make("Knob", stick);
+            stick.AddComponent<AnalogController>().enabled = false;
+            var respawn = Make("RespawnHandler").AddComponent<RespawnPlayer>();
+            respawn.enabled = false; respawn.deathPanel = Make("DeathPanel");
+
+            var lh = Make("LevelHandler"); lh.tag = "levelHandler";
+            levels = lh.AddComponent<LevelHandler>();
+            levels.targetsToTrack = new List<Transform>();
+            levels.laboratoryLevel = -1;
+            levels.levels = new GameObject[sections];
+            for (int i = 0; i < sections; i++)
+            {
+                var level = levels.levels[i] = Make("Level" + i);
+                var limit = Make("StageLimit", level);
+                Make("LeftEnd", limit).transform.position = new Vector3(i * 10, 0, 0);
+                Make("RightEnd", limit).transform.position = new Vector3(i * 10 + 10, 0, 0);
+            }
+
+            var cam = Make("Main Camera"); cam.tag = "MainCamera"; cam.AddComponent<Camera>();
+            follow = cam.AddComponent<FollowCamera>();
+            follow.target = playerGo.transform;
+            follow.leftEnd = levels.levels[0].transform.GetChild(0).GetChild(0);
+            follow.rightEnd = levels.levels[0].transform.GetChild(0).GetChild(1);
+
+            var fader = Make("GameFader");
+            faderImage = fader.AddComponent<Image>(); faderImage.color = new Color(0, 0, 0, 0);
+            fader.AddComponent<ScreenFader>();
+            var sfx = Make("SoundEffectHandler");
+            sounds = sfx.AddComponent<SoundEffectHandler>();
+            Make("Jump", sfx).AddComponent<AudioSource>();
+            Make("OptionSoundHandler").AddComponent<BackgroundHandler>();
+            more?.Invoke();
+        });
+        player.pstate = Player.PlayerStates.IDLE;
+        player.health = 100;
+    }
+
+    static Checkpoints Point(string name, float x, float y, float x1, float y1)
+    {
+        var go = Make(name);
+        go.transform.position = new Vector3(x, y, 0);
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        var cp = go.AddComponent<Checkpoints>();
+        cp.points = new[] { Make("P0", go).transform, Make("P1", go).transform };
+        cp.points[0].position = new Vector3(x, y, 0);
+        cp.points[1].position = new Vector3(x1, y1, 0);
+        return cp;
+    }
+
+    Teleport Ladder(Teleport.LadderOption option, Checkpoints start, params Checkpoints[] ends)
+    {
+        var go = Make("Ladder");
+        var tp = go.AddComponent<Teleport>();
+        tp.teleportType = Teleport.TeleportType.LADDER;
+        tp.ladderOption = option;
+        tp.startTeleportStance = Teleport.StartTeleportStance.CLIMBING;
+        tp.endTeleportStance = Teleport.EndTeleportStance.IDLE;
+        tp.nextLevelToBeActivated = 1;
+        tp.fadeTimer = 0.5f;
+        tp.ladderSpeed = 2;
+        tp.startPoint = start;
+        tp.endPoint = ends;
+        var manager = Make("Level1Teleporters").AddComponent<TeleportManager>();
+        manager.targetLevel = levels.levels[1];
+        tp.nextLevelTeleportManager = manager;
+        return tp;
+    }
+
+    [Fact]
+    public void J34_MoveBetweenAreas()
+    {
+        Teleport ladder = null;
+        BuildWorld();
+        Host.Build(() => ladder = Ladder(Teleport.LadderOption.UP, Point("LadderBottom", 2, 0, 2, -1), Point("LadderTop", 15, 5, 16, 5)));
+        Host.RunFrames(3);
+        Assert.True(levels.levels[0].activeSelf);
+        Assert.False(levels.levels[1].activeSelf);
+        Assert.True(ladder.startPoint.isInside);
+
+        movement.currentInput = PlayerMovement.LastInput.UP;  // what the W key or the stick gives PlayerMovement
+        Host.RunFrames(2);
+        Assert.Equal(Player.PlayerStates.TRANSITIONING, player.pstate);
+        Assert.Equal("Untagged", playerGo.tag);
+        Assert.True(playerGo.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("climb"));
+        Host.RunFrames(5);
+        Assert.True(sounds.GetComponentInChildren<AudioSource>().mute);
+        Assert.True(faderImage.color.a > 0);
+
+        Assert.True(Host.RunUntil(() => player.pstate == Player.PlayerStates.DONETRANSITIONING, 3f));
+        Assert.Equal(new Vector3(16, 5, 0), playerGo.transform.position);
+        Assert.Equal("Player", playerGo.tag);
+        Assert.True(levels.levels[1].activeSelf);
+        Assert.False(levels.levels[0].activeSelf);
+        Assert.Equal(1, levels.activeLevel);
+        Assert.Same(levels.levels[1].transform.GetChild(0).GetChild(0), follow.leftEnd);
+        Host.RunSeconds(1f);
+        Assert.Equal(0f, faderImage.color.a);
+        Assert.False(sounds.GetComponentInChildren<AudioSource>().mute);
+        var save = JsonUtility.FromJson<Data>(Encryption.Decrypt(File.ReadAllBytes(Path.Combine(DataPath, "SavedGames", "autosave_data.json"))));
+        Assert.Equal(16f, save.player_xPos);
+        Assert.Equal(1, save.player_currentLevel);
+        Assert.Empty(Host.Errors);
+    }
+}
