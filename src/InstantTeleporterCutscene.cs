@@ -47,6 +47,10 @@ public class InstantTeleporterCutscene : MonoBehaviour
             // Untagging the player stops other "Player"-tag checks, including the trigger's own,
             // from firing during the walk.
             player.tag = "Untagged";
+            if (!playCutScene)
+            {
+                waitTime = waitTimeHolder;
+            }
             playCutScene = true;
         }
 

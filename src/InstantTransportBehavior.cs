@@ -51,10 +51,13 @@ public class InstantTransportBehavior : MonoBehaviour {
 
     private void OnTriggerEnter2D(Collider2D collider2D)
     {
-        // Set on every entry. If the state check below fails it stays set, and Update retries each
-        // frame until the player exits.
-        triggered = true;
-        if (collider2D.name.Equals("Player_Gulgor") && player.pstate == requiredState || player.pstate == orState)
+        // Set on the player's entry. If the state check below fails it stays set, and Update
+        // retries each frame until the player exits.
+        if (collider2D.name.Equals("Player_Gulgor"))
+        {
+            triggered = true;
+        }
+        if (collider2D.name.Equals("Player_Gulgor") && (player.pstate == requiredState || player.pstate == orState))
         {
             triggered = false;
             hasEntered = true;

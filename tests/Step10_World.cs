@@ -151,4 +151,151 @@ public class Step10_World : GameTest
         Assert.Equal(1, save.player_currentLevel);
         Assert.Empty(Host.Errors);
     }
+
+    static GameObject Zone(string name, float x, float width = 1f)
+    {
+        var go = Make(name);
+        go.transform.position = new Vector3(x, 0, 0);
+        var box = go.AddComponent<BoxCollider2D>();
+        box.isTrigger = true; box.size = new Vector2(width, 1);
+        return go;
+    }
+
+    static GameObject Body(string name, float x, string tag = "Untagged")
+    {
+        var go = Make(name); go.tag = tag;
+        go.transform.position = new Vector3(x, 0, 0);
+        go.AddComponent<Rigidbody2D>().isKinematic = true;
+        go.AddComponent<BoxCollider2D>();
+        return go;
+    }
+
+    [Fact]
+    public void InstantTransport_MovesOnlyThePlayerInItsState()
+    {
+        BuildWorld(more: () =>
+        {
+            var zone = Zone("Transport", 5);
+            Make("Target", zone).transform.position = new Vector3(15, 0, 0);
+            var transport = zone.AddComponent<InstantTransportBehavior>();
+            transport.requiredState = Player.PlayerStates.WALKING;
+            transport.orState = Player.PlayerStates.JUMPING;
+            transport.shouldbeactivated = 1;
+            Body("Rat", 5);
+        });
+        player.pstate = Player.PlayerStates.JUMPING;
+        Host.RunFrames(3);
+        Assert.Equal(2f, playerGo.transform.position.x);  // a rat in the transport moves no one
+
+        player.pstate = Player.PlayerStates.DUCKING;
+        playerGo.transform.position = new Vector3(5, 0, 0);
+        Host.RunFrames(3);
+        Assert.Equal(5f, playerGo.transform.position.x);
+        player.pstate = Player.PlayerStates.WALKING;  // the retry in Update takes him once he walks
+        Host.RunFrames(2);
+        Assert.Equal(15f, playerGo.transform.position.x);
+        Assert.Equal(1, levels.activeLevel);
+        Assert.True(levels.levels[1].activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void InstantTeleporterCutscene_WaitsOnEveryUse()
+    {
+        InstantTeleporterCutscene cutscene = null;
+        BuildWorld(more: () =>
+        {
+            var trigger = Zone("TeleTrigger", 5).AddComponent<InstantTeleporterTrigger>();
+            cutscene = Make("TeleCutscene").AddComponent<InstantTeleporterCutscene>();
+            cutscene.trigger = trigger;
+            cutscene.targetPos = Make("TeleTarget").transform;
+            cutscene.targetPos.position = new Vector3(8, 0, 0);
+            cutscene.waitTime = 0.5f;
+            cutscene.cutsceneFacing = InstantTeleporterCutscene.CutSceneFacing.RIGHT;
+        });
+        player.moveSpeed = 5;
+        movement.isGrounded = true;
+        for (int use = 0; use < 2; use++)
+        {
+            player.tag = "Player"; player.pstate = Player.PlayerStates.IDLE;  // as the rest of the game leaves him
+            playerGo.transform.position = new Vector3(5, 0, 0);
+            Host.RunSeconds(0.4f);
+            Assert.Equal(5f, playerGo.transform.position.x);
+            Assert.Equal("Untagged", playerGo.tag);
+            Assert.True(Host.RunUntil(() => !cutscene.playCutScene, 2f));
+            Assert.True(playerGo.transform.position.x > 8f);
+            Assert.True(playerGo.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("gulgor_idle_"));
+        }
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void Relocator_WaitsWhileEnemiesAreNear()
+    {
+        GameObject rat = null;
+        BuildWorld(more: () =>
+        {
+            Zone("RelocatePreventerOnEnemyProximity", 5, 8).AddComponent<RelocatePreventerOnEnemyProximity>();
+            var zone = Zone("Hole", 2);
+            var relocator = zone.AddComponent<Relocator>();
+            relocator.requiredInput = PlayerMovement.LastInput.DOWN;
+            relocator.delayBeforeActivationInSeconds = 0;
+            relocator.canMoveUponArrival = true;
+            relocator.targetLocation = Make("Below").transform;
+            relocator.targetLocation.position = new Vector3(12, -3, 0);
+            rat = Body("Rat", 7, "hostile");
+        });
+        Host.RunFrames(3);
+        Assert.Equal(2f, playerGo.transform.position.x);  // no input yet
+
+        movement.currentInput = PlayerMovement.LastInput.DOWN;
+        Host.RunFrames(3);
+        Assert.Equal(2f, playerGo.transform.position.x);  // the rat is near
+        Assert.Equal(PlayerMovement.LastInput.DOWN, movement.currentInput);
+
+        rat.transform.position = new Vector3(30, 0, 0);
+        Host.RunFrames(3);
+        Assert.Equal(new Vector3(12, -3, 0), playerGo.transform.position);
+        Assert.Equal(PlayerMovement.LastInput.NONE, movement.currentInput);
+        Assert.Equal(PlayerMovement.LastInput.DOWN, movement.lastInput);
+        Assert.True(movement.canMove);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void Doors_NeedTheirInput()
+    {
+        SceneTransitionController door = null;
+        Teleport portal = null;
+        BuildWorld(more: () =>
+        {
+            door = Zone("Door", 2).AddComponent<SceneTransitionController>();
+            door.typeOfTransport = SceneTransitionController.TYPEOFTRANSPORT.DOOR;
+            door.desiredLayer = 7;
+            portal = Ladder(Teleport.LadderOption.NONE, Point("DoorIn", 2, 0, 2, 0), Point("DoorOut", 15, 0, 15, 0));
+            portal.teleportType = Teleport.TeleportType.PORTAL;
+            portal.requiredInputForPortal = PlayerMovement.LastInput.UP;
+            portal.startTeleportStance = Teleport.StartTeleportStance.IDLE;
+        });
+        movement.isGrounded = true;
+        movement.currentInput = PlayerMovement.LastInput.UP;
+        Host.RunSeconds(0.5f);
+        Assert.Equal(0f, faderImage.color.a);  // no jump button for the door, the portal is locked
+        Assert.Equal(Player.PlayerStates.IDLE, player.pstate);
+
+        movement.jumpButton = true;
+        Host.RunFrames(2);
+        Assert.Equal(7, playerGo.GetComponent<SpriteRenderer>().sortingOrder);
+        Assert.True(movement.goingThrough);
+
+        portal.doorIsOpenable = true;
+        movement.currentInput = PlayerMovement.LastInput.DOWN;
+        Host.RunFrames(2);
+        Assert.Equal(Player.PlayerStates.IDLE, player.pstate);  // wrong input
+        movement.currentInput = PlayerMovement.LastInput.UP;
+        Host.RunFrames(2);
+        Assert.Equal(Player.PlayerStates.TRANSITIONING, player.pstate);
+        Assert.True(playerGo.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("gulgor_idle_transition"));
+        Assert.Empty(Host.Errors);
+    }
 }
