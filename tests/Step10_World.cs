@@ -298,4 +298,77 @@ public class Step10_World : GameTest
         Assert.True(playerGo.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("gulgor_idle_transition"));
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void J35_TravelToTheNextMap()
+    {
+        SludgeWormNextLevel cutscene = null;
+        Animator pipeAnim = null;
+        NextMapController nextMap = null;
+        var loaded = new List<string>();
+        Scenes.Register();
+        Host.SceneLoaded += scene => loaded.Add(scene.name);
+        BuildWorld(sections: 14, playerX: 132, savedLevel: 13, more: () =>
+        {
+            var pipe = Make("PipeMap1ToMap2");
+            pipeAnim = pipe.AddComponent<Animator>();
+            pipe.AddComponent<PipeChecker>();
+            var pipeMouth = Zone("PipeMouth", 135);
+            pipeMouth.SetActive(false);
+            nextMap = pipeMouth.AddComponent<NextMapController>();
+            nextMap.style = NextMapController.TeleporterStyle.WITH_INPUTS;
+            nextMap.requiredInput = PlayerMovement.LastInput.DOWN;
+            nextMap.waitTime = 0.5f;
+            nextMap.nextLevelBuildIndex = 6;
+            var worm = Make("WormDeathCutscene");
+            var context = worm.AddComponent<ContextChanger>();
+            context.widgetsToHide = context.widgetsToShow = new CanvasRenderer[0];
+            context.canvasesToShow = new Canvas[0];
+            context.canvasesToHide = new[] { Make("HUD").AddComponent<Canvas>() };
+            cutscene = worm.AddComponent<SludgeWormNextLevel>();
+            cutscene.levelTeleporterArea = pipe.transform;
+            cutscene.cutsceneTimer = 1f; cutscene.waitTimer = 0.5f; cutscene.showTimer = 0.5f;
+            cutscene.earthquackSound = Make("Earthquake").AddComponent<AudioSource>();
+            cutscene.earthquackSound.clip = new AudioClip("earthquake", 5f);
+            cutscene.otherItemsToActivate = new[] { pipeMouth };
+        });
+        Host.RunFrames(2);
+        Assert.True(levels.levels[13].activeSelf);
+        Assert.False(levels.levels[9].activeSelf);
+
+        cutscene.startCutscene = true;  // the worm's death
+        Host.RunFrames(10);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.False(GameObject.Find("HUD"));
+        Assert.True(levels.levels[9].activeSelf);  // kept on while the player stands in level 13
+        Assert.True(levels.levels[13].activeSelf);
+        Assert.True(pipeAnim.GetBool("down"));
+        Assert.True(cutscene.earthquackSound.isPlaying);
+        // The animator's transition once "down" is set; its clip runs on unscaled time to its end.
+        pipeAnim.Play("anim_pipe_map1tomap2_end", 0, 0.95f);
+        Assert.True(Host.RunUntil(() => Time.timeScale == 1f, 3f));
+        Host.RunFrames(2);
+        Assert.False(levels.levels[9].activeSelf);
+        Assert.True(Host.RunUntil(() => nextMap.gameObject.activeSelf, 1f));
+        Assert.True(gameData.data.map2TeleporterUnlocked);
+        Assert.False(cutscene.gameObject.activeSelf);
+        Assert.True(GameObject.Find("HUD"));
+
+        playerGo.transform.position = new Vector3(135, 0, 0);
+        movement.isGrounded = true;
+        Host.RunFrames(5);
+        Assert.Equal(Player.PlayerStates.IDLE, player.pstate);  // the pipe wants the down input
+        movement.currentInput = PlayerMovement.LastInput.DOWN;
+        Assert.True(Host.RunUntil(() => loaded.Count > 0, 2f));
+        Assert.Equal(Scenes.Loading, loaded[0]);
+        string autosave = Path.Combine(DataPath, "SavedGames", "autosave_data.json");
+        Assert.Equal(autosave, PlayerPrefs.GetString("dataPath"));
+        Assert.Equal(6, PlayerPrefs.GetInt("SceneToLoad"));
+        var save = JsonUtility.FromJson<Data>(Encryption.Decrypt(File.ReadAllBytes(autosave)));
+        Assert.True(save.map2TeleporterUnlocked);
+        Assert.Equal(0, save.player_currentLevel);
+        Assert.True(Host.RunUntil(() => loaded.Count > 1, 10f));
+        Assert.Equal("scene_level2", loaded[1]);
+        Assert.Empty(Host.Errors);
+    }
 }
