@@ -371,4 +371,73 @@ public class Step10_World : GameTest
         Assert.Equal("scene_level2", loaded[1]);
         Assert.Empty(Host.Errors);
     }
+
+    LaboratoryPad Pad(string name, float x, float endX, int nextLevel)
+    {
+        var pad = Make(name);
+        pad.transform.position = new Vector3(x, 0, 0);
+        var anim = pad.AddComponent<Animator>();
+        var detector = Zone("Detector", x, 4);
+        detector.transform.SetParent(pad.transform);
+        detector.AddComponent<LaboratoryDetector>().animatorOfTeleporter = anim;
+        Make("Light", pad).SetActive(false);
+        var tp = Make("Teleport", pad).AddComponent<Teleport>();
+        tp.teleportType = Teleport.TeleportType.INSTANT;
+        tp.startTeleportStance = Teleport.StartTeleportStance.IDLE;
+        tp.endTeleportStance = Teleport.EndTeleportStance.IDLE;
+        tp.teleportIsTelepad = true;
+        tp.fadeTimer = 0.3f;
+        tp.nextLevelToBeActivated = nextLevel;
+        tp.startPoint = Point(name + "In", x, 0, x, 0);
+        tp.endPoint = new[] { Point(name + "Out", endX, 0, endX, 0) };
+        var manager = Make(name + "Teleporters").AddComponent<TeleportManager>();
+        manager.targetLevel = levels.levels[nextLevel];
+        tp.nextLevelTeleportManager = manager;
+        return pad.AddComponent<LaboratoryPad>();
+    }
+
+    [Fact]
+    public void J36_LaboratoryPads()
+    {
+        LaboratoryPad outside = null, central = null;
+        LaboratoryPadManager manager = null;
+        BuildWorld(more: () =>
+        {
+            levels.laboratoryLevel = 1;
+            var m = Make("LabPadManager"); m.tag = "LaboratoryPadManager";
+            manager = m.AddComponent<LaboratoryPadManager>();
+            outside = Pad("OutsidePad", 5, 16.5f, 1);
+            central = Pad("CentralPad", 15, 6.5f, 0);
+            outside.partneredLabPad = central; central.partneredLabPad = outside;
+            manager.outsideLabPad = new[] { outside };
+            manager.centralLabPad = new[] { central };
+        });
+        int visits = gameData.data.player_numberEnterLaboratory;
+        Host.RunFrames(3);
+        Assert.False(outside.teleport.enabled);
+        Assert.False(outside.startPoint.activeSelf);
+        Assert.False(central.gameObject.activeSelf);
+
+        playerGo.transform.position = new Vector3(5, 0, 0);
+        Host.RunFrames(2);
+        Assert.True(outside.labWorking);
+        Assert.True(outside.teleportPadAnim.GetBool("goUp"));
+        Assert.True(central.gameObject.activeSelf);
+        Assert.True(central.forcedOpen);
+        Assert.False(outside.teleport.enabled);  // not before the pad is up
+        outside.teleportPadAnim.Play("up_teleport", 0, 1f);  // the animator's transitions on goUp
+        central.teleportPadAnim.Play("up_teleport_pt2");
+        Host.RunFrames(2);
+        Assert.True(outside.teleport.enabled);
+        Assert.True(outside.transform.GetChild(1).gameObject.activeSelf);
+        Assert.True(central.teleport.enabled);
+
+        Assert.True(Host.RunUntil(() => player.pstate == Player.PlayerStates.DONETRANSITIONING, 3f));
+        Assert.Equal(16.5f, playerGo.transform.position.x);
+        Assert.True(manager.beginNow);
+        Assert.Equal(1, levels.activeLevel);
+        Assert.Equal(visits + 1, gameData.data.player_numberEnterLaboratory);
+        Assert.False(File.Exists(Path.Combine(DataPath, "SavedGames", "autosave_data.json")));  // telepads do not save
+        Assert.Empty(Host.Errors);
+    }
 }
