@@ -77,6 +77,11 @@ public class DraggableWidgetBehavior : MonoBehaviour, IBeginDragHandler, IDragHa
 					alreadyInsertedBook.transform.position = this.dropPosition;
 					if (previousBookSpot != null) previousBookSpot.insertedBook = alreadyInsertedBook;
 				}
+				else if (previousBookSpot != null)
+				{
+					// A drop on an empty spot leaves the old spot empty.
+					previousBookSpot.insertedBook = null;
+				}
 
 				bookshelfSpotBehavior.insertedBook = this; //so we can acces that book
 				this.bookSpot = bookshelfSpotBehavior; //so we can access that spot

@@ -440,4 +440,125 @@ public class Step10_World : GameTest
         Assert.False(File.Exists(Path.Combine(DataPath, "SavedGames", "autosave_data.json")));  // telepads do not save
         Assert.Empty(Host.Errors);
     }
+
+    BookshelfPuzzleActivator shelf;
+    DraggableWidgetBehavior[] books;
+    BookshelfSpotBehavior[] spots;
+    Text bookText, resultText;
+
+    /// <summary>Spots at x = 100, 200, 300 expecting books A, B, C, and a fourth at 400 meant to stay empty.</summary>
+    void BuildBookshelf(System.Action<Data> edit = null)
+    {
+        BookshelfSpotBehavior.allInstances.Clear();  // static: as a fresh start of the game has it
+        BuildWorld(edit: edit, more: () =>
+        {
+            var puzzle = Make("BookshelfPuzzle");
+            puzzle.AddComponent<RectTransform>();
+            var canvas = puzzle.AddComponent<Canvas>();
+            books = new DraggableWidgetBehavior[3];
+            for (int i = 0; i < 3; i++)
+            {
+                var book = Make("Book" + "ABC"[i], puzzle);
+                book.AddComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
+                book.transform.position = new Vector3(100 + 100 * i, -300, 0);
+                books[i] = book.AddComponent<DraggableWidgetBehavior>();
+                books[i].title = "Title" + "ABC"[i]; books[i].author = "Author" + "ABC"[i];
+                books[i].mainCanvas = canvas;
+            }
+            spots = new BookshelfSpotBehavior[4];
+            for (int i = 0; i < 4; i++)
+            {
+                var spot = Make("Spot" + i, puzzle);
+                spot.AddComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
+                spot.transform.position = new Vector3(100 + 100 * i, 0, 0);
+                spots[i] = spot.AddComponent<BookshelfSpotBehavior>();
+                spots[i].expectedBook = i < 3 ? books[i] : null;
+            }
+            puzzle.SetActive(false);
+            bookText = Make("BookDescriptionTextBox").AddComponent<Text>();
+            resultText = Make("NothingSomethingHappened").AddComponent<Text>();
+            Make("pause"); Make("btnInventory");
+            var zone = Zone("Bookshelf", 5);
+            zone.transform.position = new Vector3(5, -6, 0);
+            zone.GetComponent<BoxCollider2D>().size = new Vector2(1, 14);
+            shelf = zone.AddComponent<BookshelfPuzzleActivator>();
+            shelf.bookshelfPuzzle = puzzle;
+            shelf.doorToUnlock = Make("SecretDoor");
+        });
+    }
+
+    void Drop(int book, int spot)
+    {
+        var e = new UnityEngine.EventSystems.PointerEventData();
+        books[book].OnPointerDown(e);
+        books[book].OnBeginDrag(e);
+        Input.mousePosition = new Vector3(100 + 100 * spot, 5, 0);
+        books[book].OnDrag(e);
+        books[book].OnEndDrag(e);
+    }
+
+    [Fact]
+    public void J37_BookshelfPuzzle()
+    {
+        BuildBookshelf();
+        Host.RunFrames(2);
+        Assert.False(shelf.bookshelfPuzzle.activeSelf);
+        Assert.False(shelf.doorToUnlock.activeSelf);
+        playerGo.transform.position = new Vector3(5, 0, 0);
+        Host.RunFrames(2);
+        Assert.True(shelf.bookshelfPuzzle.activeSelf);
+        Assert.False(GameObject.Find("pause"));
+
+        Drop(0, 3);
+        Assert.Equal("TitleA\nby AuthorA", bookText.text);
+        Assert.Equal(new Vector3(400, 0, 0), books[0].transform.position);
+        Assert.Equal("Nothing happened!", resultText.text);
+        Drop(0, 0);  // from the spot meant to stay empty onto its own spot
+        Drop(1, 1);
+        Assert.Equal("Nothing happened!", resultText.text);
+        Drop(2, 2);
+        Assert.Equal("A door has been unlocked!", resultText.text);
+        Assert.True(gameData.data.BookshelfPuzzleUnlocked);
+        Assert.Null(spots[3].insertedBook);
+
+        Host.RunFrames(30);
+        Assert.False(shelf.doorToUnlock.activeSelf);  // the shelf is still rising
+        Assert.True(Host.RunUntil(() => shelf.doorToUnlock.activeSelf, 3f));
+        Assert.Equal(-4f, shelf.transform.position.y, 1);
+        Assert.False(shelf.enabled);
+        playerGo.transform.position = new Vector3(2, 0, 0);
+        Host.RunFrames(2);
+        Assert.False(shelf.bookshelfPuzzle.activeSelf);
+        Assert.True(GameObject.Find("pause"));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void Bookshelf_WrongOrderKeepsTheDoorShut_ASwapMendsIt()
+    {
+        BuildBookshelf();
+        playerGo.transform.position = new Vector3(5, 0, 0);
+        Host.RunFrames(2);
+        Drop(1, 0); Drop(0, 1); Drop(2, 2);
+        Assert.Equal("Nothing happened!", resultText.text);  // alternates with "Still seems to be out of order!"
+        Assert.False(gameData.data.BookshelfPuzzleUnlocked);
+        Host.RunFrames(5);
+        Assert.False(shelf.doorToUnlock.activeSelf);
+
+        Drop(0, 0);  // A takes B's spot, B goes to A's old one
+        Assert.Same(books[1], spots[1].insertedBook);
+        Assert.Equal(new Vector3(200, 0, 0), books[1].transform.position);
+        Assert.True(gameData.data.BookshelfPuzzleUnlocked);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void Bookshelf_SolvedInTheSaveStaysOpen()
+    {
+        BuildBookshelf(d => d.BookshelfPuzzleUnlocked = true);
+        playerGo.transform.position = new Vector3(5, 0, 0);
+        Assert.True(Host.RunUntil(() => shelf.doorToUnlock.activeSelf, 3f));
+        Assert.False(shelf.bookshelfPuzzle.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
 }
