@@ -104,7 +104,7 @@ public class BoxController : MonoBehaviour {
             effectSpriteSortHolder = effectSprite.sortingOrder;
 
             //place and play splash
-            effectObject.transform.position = new Vector3 (transform.position.x, floaterSplashPos.position.y, transform.position.x);
+            effectObject.transform.position = new Vector3 (transform.position.x, floaterSplashPos.position.y, transform.position.z);
 
             myAudio.OnWaterSound();
 

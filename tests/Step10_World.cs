@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -559,6 +560,105 @@ public class Step10_World : GameTest
         playerGo.transform.position = new Vector3(5, 0, 0);
         Assert.True(Host.RunUntil(() => shelf.doorToUnlock.activeSelf, 3f));
         Assert.False(shelf.bookshelfPuzzle.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
+    AudioClip splashSound = new AudioClip("splash", 0.5f), splashWithPlayer = new AudioClip("splashGulgor", 0.5f);
+
+    /// <summary>A box as its prefab holds it: the root body, the floater, the splash pool and the sorting range.</summary>
+    GameObject Box(string name, float x, float y, GameObject parent = null)
+    {
+        var box = Make(name, parent); box.tag = "InteractiveBox";
+        box.AddComponent<Rigidbody2D>().isKinematic = true;
+        box.AddComponent<BoxCollider2D>();
+        box.AddComponent<SpriteRenderer>().sortingOrder = 5;
+        box.AddComponent<AudioSource>();
+        box.AddComponent<LocationRestoreableInteractiveBoxBehavior>();
+        var floater = Make("Floater", box);
+        floater.transform.localPosition = new Vector3(0, 0.4f, 0);
+        floater.AddComponent<BoxCollider2D>().isTrigger = true;
+        var control = floater.AddComponent<BoxController>();
+        control.effectTimer = 0.5f;
+        floater.AddComponent<ObjectBoxAudio>().boxSound = new[] { splashSound, splashWithPlayer };
+        var splash = Make("Splash");
+        splash.AddComponent<SpriteRenderer>();
+        var pool = Make("SplashPool", box).AddComponent<ClonePooler>();
+        pool.original = splash.AddComponent<PooledClone>();
+        pool.minimumCloneCount = 1;
+        var range = Make("SortRange", box);
+        range.AddComponent<BoxCollider2D>().isTrigger = true;
+        range.GetComponent<BoxCollider2D>().size = new Vector2(2.5f, 1);
+        range.AddComponent<BoxSortingLayerController>();
+        box.transform.position = new Vector3(x, y, 0);
+        return box;
+    }
+
+    [Fact]
+    public void J38_BoxesOnWater()
+    {
+        GameObject left = null, right = null;
+        BuildWorld(more: () =>
+        {
+            var river = Zone("River", 24, 20); river.tag = "Water";
+            river.transform.position = new Vector3(24, -1, 0);
+            Make("SplashLevel", river).transform.position = new Vector3(24, -0.5f, 0);
+            left = Box("BoxLeft", 5, 0);
+            right = Box("BoxRight", 21, -1);
+        });
+        var control = left.GetComponentInChildren<BoxController>();
+        var audio = left.GetComponent<AudioSource>();
+        Host.RunFrames(2);
+        Assert.False(control.onWater);
+        Assert.Empty(audio.oneShots);
+
+        left.transform.position = new Vector3(20, -1, 0);  // pushed into the river
+        Host.RunFrames(2);
+        Assert.True(control.onWater);
+        Assert.Equal(new[] { splashSound }, audio.oneShots);
+        var pool = left.GetComponentInChildren<ClonePooler>();
+        var splash = Object.FindObjectsOfType<PooledClone>().Single(c => c.clonePooler == pool);
+        Assert.Equal(new Vector3(20, -0.5f, 0), splash.transform.position);
+        Assert.True(Host.RunUntil(() => !splash.gameObject.activeSelf, 1f));
+        // side by side on the water the left box draws behind the right one
+        Assert.True(left.GetComponent<SpriteRenderer>().sortingOrder < right.GetComponent<SpriteRenderer>().sortingOrder);
+
+        playerGo.transform.position = new Vector3(20, 0, 0);  // steps onto it
+        Host.RunFrames(2);
+        Assert.Same(left.transform, playerGo.transform.parent);
+        Assert.True(movement.resizePlayer);
+        Assert.Equal(new[] { splashSound, splashWithPlayer }, audio.oneShots);
+        left.transform.position = new Vector3(22, -1, 0);  // the box carries him
+        Assert.Equal(22f, playerGo.transform.position.x, 3);
+        playerGo.transform.SetParent(null);
+        playerGo.transform.position = new Vector3(30, 3, 0);
+        Host.RunFrames(2);
+        Assert.False(movement.resizePlayer);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void Box_KeepsWhereItFloatedWhenItsSectionComesBack()
+    {
+        GameObject floating = null, onLand = null;
+        BuildWorld(more: () =>
+        {
+            var river = Zone("River", 7, 4); river.tag = "Water";
+            Make("SplashLevel", river).transform.position = new Vector3(7, 0.5f, 0);
+            floating = Box("BoxFloating", 3, 3, levels.levels[0]);
+            onLand = Box("BoxOnLand", 1, 3, levels.levels[0]);
+        });
+        Host.RunFrames(2);
+        floating.transform.position = new Vector3(7, 0, 0);  // pushed into the river
+        onLand.transform.position = new Vector3(2, 3, 0);
+        Host.RunFrames(2);
+        playerGo.transform.position = new Vector3(15, 0, 0);
+        Host.RunFrames(2);
+        Assert.False(levels.levels[0].activeSelf);
+        playerGo.transform.position = new Vector3(2, 0, 0);
+        Host.RunFrames(2);
+        Assert.True(levels.levels[0].activeSelf);
+        Assert.Equal(new Vector3(7, 0, 0), floating.transform.position);
+        Assert.Equal(new Vector3(1, 3, 0), onLand.transform.position);
         Assert.Empty(Host.Errors);
     }
 }

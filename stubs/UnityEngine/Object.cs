@@ -153,6 +153,13 @@ namespace UnityEngine
             return GetComponentsInChildren<T>().FirstOrDefault();
         }
 
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            Collect(this, list, includeInactive);
+            return list.FirstOrDefault();
+        }
+
         public T[] GetComponentsInChildren<T>()
         {
             var list = new List<T>();
@@ -160,11 +167,11 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        static void Collect<T>(GameObject go, List<T> list)
+        static void Collect<T>(GameObject go, List<T> list, bool includeInactive = false)
         {
-            if (!go.activeInHierarchy) return;
+            if (!includeInactive && !go.activeInHierarchy) return;
             list.AddRange(go.GetComponents<T>());
-            foreach (Transform child in go.transform) Collect(child.gameObject, list);
+            foreach (Transform child in go.transform) Collect(child.gameObject, list, includeInactive);
         }
 
         public T GetComponentInParent<T>()
@@ -219,6 +226,7 @@ namespace UnityEngine
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
 
