@@ -70,9 +70,8 @@ public class KartGulgor : MonoBehaviour
             case KartState.START:
                 {
                     anim.KartTransform(true);
-                    // Scaled by timeScale rather than deltaTime, so speed depends on frame rate:
-                    // 1/8 unit per frame at normal time.
-                    GetComponent<Transform>().position += Vector3.left * Time.timeScale / 8f;
+                    // 7.5 units per second, 1/8 unit per frame at 60 fps.
+                    GetComponent<Transform>().position += Vector3.left * Time.deltaTime * 60f / 8f;
                     if(pMovement.isGrounded == true)
                     {
                         jump = false;

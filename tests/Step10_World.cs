@@ -661,4 +661,82 @@ public class Step10_World : GameTest
         Assert.Equal(new Vector3(1, 3, 0), onLand.transform.position);
         Assert.Empty(Host.Errors);
     }
+
+    KartGulgorController kartRoad;
+    KartGulgor kart;
+
+    /// <summary>A road to the left: lubricant at x = 12, kart start at 10, kart end at 0, on solid ground.</summary>
+    void BuildKartRoad()
+    {
+        BuildWorld(playerX: 14, more: () =>
+        {
+            kart = playerGo.AddComponent<KartGulgor>();
+            var road = Make("KartControl"); road.tag = "KartControl";
+            var start = Zone("KartStart", 10); start.transform.SetParent(road.transform);
+            start.AddComponent<KartTrigger>();
+            var end = Zone("KartEnd", 0); end.transform.SetParent(road.transform);
+            end.AddComponent<KartTrigger>();
+            kartRoad = road.AddComponent<KartGulgorController>();
+            kartRoad.invisibleWalls = Make("InvisibleWalls");
+            Zone("Lubricant", 12).AddComponent<LubricantBehavior>().kartGulgorController = kartRoad;
+            var ground = Make("Ground");
+            ground.transform.position = new Vector3(0, -1, 0);
+            ground.AddComponent<BoxCollider2D>().size = new Vector2(60, 1);
+        });
+        playerGo.GetComponent<Rigidbody2D>().isKinematic = false;
+        movement.isGrounded = true;
+        player.jumpPower = 5;
+    }
+
+    [Fact]
+    public void J39_KartRide()
+    {
+        BuildKartRoad();
+        playerGo.transform.position = new Vector3(10, 0, 0);  // no lubricant yet: no kart
+        Host.RunFrames(5);
+        Assert.False(kartRoad.transformToKart);
+        Assert.Equal(KartGulgor.KartState.NONE, kart.kartState);
+
+        playerGo.transform.position = new Vector3(12, 0, 0);
+        Host.RunFrames(2);
+        Assert.True(kartRoad.canAccess);
+        playerGo.transform.position = new Vector3(10, 0, 0);
+        Host.RunFrames(3);
+        Assert.True(kartRoad.transformToKart);
+        Assert.False(kartRoad.invisibleWalls.activeSelf);
+        Assert.Equal(Player.PlayerStates.KARTING, player.pstate);
+        Assert.True(playerGo.GetComponent<Animator>().GetBool("kart"));
+        Assert.False(movement.canMove);
+
+        movement.currentInput = PlayerMovement.LastInput.UP;
+        Host.RunFrames(1);
+        Assert.Equal(PlayerMovement.LastInput.NONE, movement.currentInput);
+        Assert.True(kart.jump);
+        Host.RunFrames(10);
+        Assert.True(playerGo.transform.position.y > 0.5f);  // in the air over the road
+
+        Assert.True(Host.RunUntil(() => kart.kartState == KartGulgor.KartState.NONE, 3f));
+        Assert.Equal(Player.PlayerStates.DONETRANSITIONING, player.pstate);
+        Assert.True(movement.canMove);
+        Assert.False(playerGo.GetComponent<Animator>().GetBool("kart"));
+        Assert.True(kartRoad.invisibleWalls.activeSelf);
+        Assert.False(kartRoad.transformToKart);
+        Assert.InRange(playerGo.transform.position.x, 0f, 1f);  // at the end trigger
+        Assert.InRange(playerGo.transform.position.y, -0.01f, 0.01f);  // back on the ground
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void Kart_SpeedDoesNotFollowTheFrameRate()
+    {
+        BuildKartRoad();
+        playerGo.transform.position = new Vector3(12, 0, 0);
+        Host.RunFrames(2);
+        playerGo.transform.position = new Vector3(9.6f, 0, 0);
+        Host.FrameStep = 1f / 30;
+        Assert.True(Host.RunUntil(() => kart.kartState == KartGulgor.KartState.START, 1f));
+        float x = playerGo.transform.position.x;
+        Host.RunSeconds(0.8f);
+        Assert.Equal(6f, x - playerGo.transform.position.x, 1);  // 7.5 units a second, as at 60 fps
+    }
 }

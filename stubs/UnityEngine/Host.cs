@@ -12,7 +12,8 @@ namespace UnityEngine
 
     public static class Host
     {
-        public const float FrameStep = 1f / 60f;
+        /// <summary>The time one frame takes (1/60 s); a test may run the game at another frame rate.</summary>
+        public static float FrameStep = 1f / 60f;
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<(string name, Action build)> buildList = new List<(string, Action)>();
@@ -54,6 +55,7 @@ namespace UnityEngine
             pendingScene = -1;
             pendingAsync = null;
             fixedAccumulator = 0;
+            FrameStep = 1f / 60f;
             frameCount = 0;
             QuitRequested = false;
             activeScene = new Scene(-1, "");
