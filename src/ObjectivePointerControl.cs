@@ -12,7 +12,7 @@ public class ObjectivePointerControl : MonoBehaviour {
     public bool reachApex;
     private void Awake()
     {
-        parentRender = GetComponentInParent<SpriteRenderer>();
+        parentRender = transform.parent.GetComponentInParent<SpriteRenderer>();
         myRender = GetComponent<SpriteRenderer>();
     }
     // Use this for initialization

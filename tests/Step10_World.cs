@@ -739,4 +739,70 @@ public class Step10_World : GameTest
         Host.RunSeconds(0.8f);
         Assert.Equal(6f, x - playerGo.transform.position.x, 1);  // 7.5 units a second, as at 60 fps
     }
+
+    [Fact]
+    public void J40_SceneryAndGimmicks()
+    {
+        ObjectivePointerControl pointer = null; Tiled2Unity.TileAnimator tile = null;
+        MeshRenderer faded = null; PlayerAudio pAudio = null; Animator accent = null;
+        ProximityActivatedRendering nearWater = null, farWater = null;
+        var clips = new[] { new AudioClip("walk", 1), new AudioClip("jump", 1), new AudioClip("land", 1), new AudioClip("fall", 1) };
+        var coinWalk = new AudioClip("coinWalk", 1);
+        BuildWorld(more: () =>
+        {
+            var door = Make("LabDoor"); door.AddComponent<SpriteRenderer>().sortingOrder = 12;
+            var arrow = Make("Arrow", door); arrow.transform.position = new Vector3(0, 3, 0);
+            arrow.AddComponent<SpriteRenderer>();
+            pointer = arrow.AddComponent<ObjectivePointerControl>();
+            pointer.height = 0.5f; pointer.pointSpeed = 1;
+            tile = Make("AnimatedTile").AddComponent<Tiled2Unity.TileAnimator>();
+            tile.gameObject.AddComponent<MeshRenderer>();
+            tile.StartTime = 0.5f; tile.Duration = 0.25f; tile.TotalAnimationTime = 1;
+            var layer = Make("FogLayer");
+            faded = layer.AddComponent<MeshRenderer>();
+            faded.material = new Material(Shader.Find("Tiled2Unity/Default"));
+            layer.AddComponent<Tiled2Unity.TiledInitialShaderProperties>().InitialOpacity = 0.4f;
+            var river = Make("River"); river.AddComponent<WaterStateHandler>();
+            foreach (var x in new[] { 4f, 40f })
+            {
+                var water = Make("Water" + x, river); water.transform.position = new Vector3(x, 0, 0);
+                water.AddComponent<SpriteRenderer>(); water.AddComponent<Animator>();
+                var p = water.AddComponent<ProximityActivatedRendering>();
+                p.minDistance = 5; p.maxDistance = 20;
+                if (x == 4f) nearWater = p; else farWater = p;
+            }
+            playerGo.AddComponent<AudioSource>();
+            pAudio = playerGo.AddComponent<PlayerAudio>(); pAudio.playerClips = (AudioClip[])clips.Clone();
+            var coins = Zone("CoinPile", 8).AddComponent<CoinPlatform>();
+            coins.coinWalk = coinWalk; coins.coinJump = coinWalk; coins.coinFall = coinWalk;
+            accent = Make("Butterflies").AddComponent<Animator>();
+            accent.gameObject.AddComponent<SpriteRenderer>();
+            accent.gameObject.AddComponent<AnimatedAccentsBehavior>().speedBehavior = AnimatedAccentsBehavior.SpeedBehavior.FAST;
+        });
+        nearWater.GetComponent<Animator>().Play("Water", 0, 0.3f);
+        Host.RunFrames(2);
+        Assert.Equal(12, pointer.GetComponent<SpriteRenderer>().sortingOrder);  // drawn on its door's layer
+        Assert.Equal(0.4f, faded.material.GetColor("_Color").a);
+        Assert.Equal(2, accent.GetInteger("choose"));
+        Assert.True(nearWater.GetComponent<SpriteRenderer>().enabled);
+        Assert.False(farWater.GetComponent<SpriteRenderer>().enabled);  // out of the camera's reach
+        Assert.False(farWater.GetComponent<Animator>().enabled);
+        Assert.True(GameObject.Find("River").GetComponent<WaterStateHandler>().currentFloatTime > 0.3f);
+        Assert.False(tile.GetComponent<MeshRenderer>().enabled);
+        Host.RunSeconds(0.5f);
+        Assert.True(tile.GetComponent<MeshRenderer>().enabled);
+        Assert.True(pointer.transform.position.y > 3.4f);
+        Host.RunSeconds(0.3f);
+        Assert.False(tile.GetComponent<MeshRenderer>().enabled);
+        Assert.True(pointer.reachApex);
+
+        playerGo.transform.position = new Vector3(8, 0, 0);
+        Host.RunFrames(3);
+        Assert.Same(coinWalk, pAudio.playerClips[0]);
+        Assert.Same(clips[2], pAudio.playerClips[2]);
+        playerGo.transform.position = new Vector3(2, 0, 0);
+        Host.RunFrames(2);
+        Assert.Equal(clips, pAudio.playerClips);
+        Assert.Empty(Host.Errors);
+    }
 }
