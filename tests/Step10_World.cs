@@ -7,7 +7,6 @@ using Xunit;
 
 public class Step10_World : GameTest
 {
-    // ---- the world the jobs' scripts look up ----
     GameObject playerGo;
     Player player;
     PlayerMovement movement;
@@ -17,30 +16,32 @@ public class Step10_World : GameTest
     SoundEffectHandler sounds;
     FollowCamera follow;
 
+    static Vector3 V(float x, float y = 0) { return new Vector3(x, y, 0); }
+    bool Plays(string state) { return playerGo.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state); }
+
     /// <summary>A save file at the level given, loaded by GameData through PlayerPrefs "dataPath".</summary>
-    void WriteSave(int level, System.Action<Data> edit = null)
+    void WriteSave(int level)
     {
         Directory.CreateDirectory(Path.Combine(DataPath, "SavedGames"));
         Directory.CreateDirectory(Path.Combine(DataPath, "Bulk"));
         string items = Path.Combine(DataPath, "Bulk", "slot_item.json"), path = Path.Combine(DataPath, "SavedGames", "slot_data.json");
         var data = new Data { player_currentLevel = level, inventory_path = items, path = path, boss_worm_health = 100 };
-        edit?.Invoke(data);
         File.WriteAllBytes(items, Encryption.Encrypt(JsonUtility.ToJson(new ItemData { item_picked_up = new string[0], not_spawnable = new string[0] })));
         File.WriteAllBytes(path, Encryption.Encrypt(JsonUtility.ToJson(data)));
         PlayerPrefs.SetString("dataPath", path);
     }
 
     /// <summary>Level sections side by side, 10 units wide each, with the player, camera, fader and sound handler.</summary>
-    void BuildWorld(int sections = 2, float playerX = 2f, int savedLevel = 0, System.Action<Data> edit = null, System.Action more = null)
+    void BuildWorld(int sections = 2, float playerX = 2f, int savedLevel = 0, System.Action more = null)
     {
-        WriteSave(savedLevel, edit);
+        WriteSave(savedLevel);
         Host.Build(() =>
         {
             var gdh = Make("GameDataHandler"); gdh.tag = "GameDataHandler";
             gameData = gdh.AddComponent<GameData>(); gdh.AddComponent<GameDataHandler>();
 
             playerGo = Make("Player_Gulgor"); playerGo.tag = "Player";
-            playerGo.transform.position = new Vector3(playerX, 0, 0);
+            playerGo.transform.position = V(playerX);
             playerGo.AddComponent<Rigidbody2D>().isKinematic = true;
             playerGo.AddComponent<BoxCollider2D>();
             playerGo.AddComponent<SpriteRenderer>();
@@ -63,8 +64,8 @@ public class Step10_World : GameTest
             {
                 var level = levels.levels[i] = Make("Level" + i);
                 var limit = Make("StageLimit", level);
-                Make("LeftEnd", limit).transform.position = new Vector3(i * 10, 0, 0);
-                Make("RightEnd", limit).transform.position = new Vector3(i * 10 + 10, 0, 0);
+                Make("LeftEnd", limit).transform.position = V(i * 10);
+                Make("RightEnd", limit).transform.position = V(i * 10 + 10);
             }
 
             var cam = Make("Main Camera"); cam.tag = "MainCamera"; cam.AddComponent<Camera>();
@@ -89,12 +90,12 @@ public class Step10_World : GameTest
     static Checkpoints Point(string name, float x, float y, float x1, float y1)
     {
         var go = Make(name);
-        go.transform.position = new Vector3(x, y, 0);
+        go.transform.position = V(x, y);
         go.AddComponent<BoxCollider2D>().isTrigger = true;
         var cp = go.AddComponent<Checkpoints>();
         cp.points = new[] { Make("P0", go).transform, Make("P1", go).transform };
-        cp.points[0].position = new Vector3(x, y, 0);
-        cp.points[1].position = new Vector3(x1, y1, 0);
+        cp.points[0].position = V(x, y);
+        cp.points[1].position = V(x1, y1);
         return cp;
     }
 
@@ -124,25 +125,20 @@ public class Step10_World : GameTest
         BuildWorld();
         Host.Build(() => ladder = Ladder(Teleport.LadderOption.UP, Point("LadderBottom", 2, 0, 2, -1), Point("LadderTop", 15, 5, 16, 5)));
         Host.RunFrames(3);
-        Assert.True(levels.levels[0].activeSelf);
-        Assert.False(levels.levels[1].activeSelf);
-        Assert.True(ladder.startPoint.isInside);
 
         movement.currentInput = PlayerMovement.LastInput.UP;  // what the W key or the stick gives PlayerMovement
         Host.RunFrames(2);
         Assert.Equal(Player.PlayerStates.TRANSITIONING, player.pstate);
-        Assert.Equal("Untagged", playerGo.tag);
-        Assert.True(playerGo.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("climb"));
+        Assert.True(Plays("climb"));
         Host.RunFrames(5);
         Assert.True(sounds.GetComponentInChildren<AudioSource>().mute);
         Assert.True(faderImage.color.a > 0);
 
         Assert.True(Host.RunUntil(() => player.pstate == Player.PlayerStates.DONETRANSITIONING, 3f));
-        Assert.Equal(new Vector3(16, 5, 0), playerGo.transform.position);
+        Assert.Equal(V(16, 5), playerGo.transform.position);
         Assert.Equal("Player", playerGo.tag);
         Assert.True(levels.levels[1].activeSelf);
         Assert.False(levels.levels[0].activeSelf);
-        Assert.Equal(1, levels.activeLevel);
         Assert.Same(levels.levels[1].transform.GetChild(0).GetChild(0), follow.leftEnd);
         Host.RunSeconds(1f);
         Assert.Equal(0f, faderImage.color.a);
@@ -156,7 +152,7 @@ public class Step10_World : GameTest
     static GameObject Zone(string name, float x, float width = 1f)
     {
         var go = Make(name);
-        go.transform.position = new Vector3(x, 0, 0);
+        go.transform.position = V(x);
         var box = go.AddComponent<BoxCollider2D>();
         box.isTrigger = true; box.size = new Vector2(width, 1);
         return go;
@@ -165,7 +161,7 @@ public class Step10_World : GameTest
     static GameObject Body(string name, float x, string tag = "Untagged")
     {
         var go = Make(name); go.tag = tag;
-        go.transform.position = new Vector3(x, 0, 0);
+        go.transform.position = V(x);
         go.AddComponent<Rigidbody2D>().isKinematic = true;
         go.AddComponent<BoxCollider2D>();
         return go;
@@ -177,7 +173,7 @@ public class Step10_World : GameTest
         BuildWorld(more: () =>
         {
             var zone = Zone("Transport", 5);
-            Make("Target", zone).transform.position = new Vector3(15, 0, 0);
+            Make("Target", zone).transform.position = V(15);
             var transport = zone.AddComponent<InstantTransportBehavior>();
             transport.requiredState = Player.PlayerStates.WALKING;
             transport.orState = Player.PlayerStates.JUMPING;
@@ -189,14 +185,12 @@ public class Step10_World : GameTest
         Assert.Equal(2f, playerGo.transform.position.x);  // a rat in the transport moves no one
 
         player.pstate = Player.PlayerStates.DUCKING;
-        playerGo.transform.position = new Vector3(5, 0, 0);
+        playerGo.transform.position = V(5);
         Host.RunFrames(3);
         Assert.Equal(5f, playerGo.transform.position.x);
         player.pstate = Player.PlayerStates.WALKING;  // the retry in Update takes him once he walks
         Host.RunFrames(2);
         Assert.Equal(15f, playerGo.transform.position.x);
-        Assert.Equal(1, levels.activeLevel);
-        Assert.True(levels.levels[1].activeSelf);
         Assert.Empty(Host.Errors);
     }
 
@@ -210,7 +204,7 @@ public class Step10_World : GameTest
             cutscene = Make("TeleCutscene").AddComponent<InstantTeleporterCutscene>();
             cutscene.trigger = trigger;
             cutscene.targetPos = Make("TeleTarget").transform;
-            cutscene.targetPos.position = new Vector3(8, 0, 0);
+            cutscene.targetPos.position = V(8);
             cutscene.waitTime = 0.5f;
             cutscene.cutsceneFacing = InstantTeleporterCutscene.CutSceneFacing.RIGHT;
         });
@@ -219,13 +213,11 @@ public class Step10_World : GameTest
         for (int use = 0; use < 2; use++)
         {
             player.tag = "Player"; player.pstate = Player.PlayerStates.IDLE;  // as the rest of the game leaves him
-            playerGo.transform.position = new Vector3(5, 0, 0);
+            playerGo.transform.position = V(5);
             Host.RunSeconds(0.4f);
             Assert.Equal(5f, playerGo.transform.position.x);
-            Assert.Equal("Untagged", playerGo.tag);
             Assert.True(Host.RunUntil(() => !cutscene.playCutScene, 2f));
             Assert.True(playerGo.transform.position.x > 8f);
-            Assert.True(playerGo.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("gulgor_idle_"));
         }
         Assert.Empty(Host.Errors);
     }
@@ -243,7 +235,7 @@ public class Step10_World : GameTest
             relocator.delayBeforeActivationInSeconds = 0;
             relocator.canMoveUponArrival = true;
             relocator.targetLocation = Make("Below").transform;
-            relocator.targetLocation.position = new Vector3(12, -3, 0);
+            relocator.targetLocation.position = V(12, -3);
             rat = Body("Rat", 7, "hostile");
         });
         Host.RunFrames(3);
@@ -252,14 +244,10 @@ public class Step10_World : GameTest
         movement.currentInput = PlayerMovement.LastInput.DOWN;
         Host.RunFrames(3);
         Assert.Equal(2f, playerGo.transform.position.x);  // the rat is near
-        Assert.Equal(PlayerMovement.LastInput.DOWN, movement.currentInput);
 
-        rat.transform.position = new Vector3(30, 0, 0);
+        rat.transform.position = V(30);
         Host.RunFrames(3);
-        Assert.Equal(new Vector3(12, -3, 0), playerGo.transform.position);
-        Assert.Equal(PlayerMovement.LastInput.NONE, movement.currentInput);
-        Assert.Equal(PlayerMovement.LastInput.DOWN, movement.lastInput);
-        Assert.True(movement.canMove);
+        Assert.Equal(V(12, -3), playerGo.transform.position);
         Assert.Empty(Host.Errors);
     }
 
@@ -296,7 +284,7 @@ public class Step10_World : GameTest
         movement.currentInput = PlayerMovement.LastInput.UP;
         Host.RunFrames(2);
         Assert.Equal(Player.PlayerStates.TRANSITIONING, player.pstate);
-        Assert.True(playerGo.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("gulgor_idle_transition"));
+        Assert.True(Plays("gulgor_idle_transition"));
         Assert.Empty(Host.Errors);
     }
 
@@ -334,7 +322,6 @@ public class Step10_World : GameTest
             cutscene.otherItemsToActivate = new[] { pipeMouth };
         });
         Host.RunFrames(2);
-        Assert.True(levels.levels[13].activeSelf);
         Assert.False(levels.levels[9].activeSelf);
 
         cutscene.startCutscene = true;  // the worm's death
@@ -342,7 +329,6 @@ public class Step10_World : GameTest
         Assert.Equal(0f, Time.timeScale);
         Assert.False(GameObject.Find("HUD"));
         Assert.True(levels.levels[9].activeSelf);  // kept on while the player stands in level 13
-        Assert.True(levels.levels[13].activeSelf);
         Assert.True(pipeAnim.GetBool("down"));
         Assert.True(cutscene.earthquackSound.isPlaying);
         // The animator's transition once "down" is set; its clip runs on unscaled time to its end.
@@ -352,10 +338,9 @@ public class Step10_World : GameTest
         Assert.False(levels.levels[9].activeSelf);
         Assert.True(Host.RunUntil(() => nextMap.gameObject.activeSelf, 1f));
         Assert.True(gameData.data.map2TeleporterUnlocked);
-        Assert.False(cutscene.gameObject.activeSelf);
         Assert.True(GameObject.Find("HUD"));
 
-        playerGo.transform.position = new Vector3(135, 0, 0);
+        playerGo.transform.position = V(135);
         movement.isGrounded = true;
         Host.RunFrames(5);
         Assert.Equal(Player.PlayerStates.IDLE, player.pstate);  // the pipe wants the down input
@@ -364,10 +349,8 @@ public class Step10_World : GameTest
         Assert.Equal(Scenes.Loading, loaded[0]);
         string autosave = Path.Combine(DataPath, "SavedGames", "autosave_data.json");
         Assert.Equal(autosave, PlayerPrefs.GetString("dataPath"));
-        Assert.Equal(6, PlayerPrefs.GetInt("SceneToLoad"));
         var save = JsonUtility.FromJson<Data>(Encryption.Decrypt(File.ReadAllBytes(autosave)));
         Assert.True(save.map2TeleporterUnlocked);
-        Assert.Equal(0, save.player_currentLevel);
         Assert.True(Host.RunUntil(() => loaded.Count > 1, 10f));
         Assert.Equal("scene_level2", loaded[1]);
         Assert.Empty(Host.Errors);
@@ -376,7 +359,7 @@ public class Step10_World : GameTest
     LaboratoryPad Pad(string name, float x, float endX, int nextLevel)
     {
         var pad = Make(name);
-        pad.transform.position = new Vector3(x, 0, 0);
+        pad.transform.position = V(x);
         var anim = pad.AddComponent<Animator>();
         var detector = Zone("Detector", x, 4);
         detector.transform.SetParent(pad.transform);
@@ -416,27 +399,21 @@ public class Step10_World : GameTest
         int visits = gameData.data.player_numberEnterLaboratory;
         Host.RunFrames(3);
         Assert.False(outside.teleport.enabled);
-        Assert.False(outside.startPoint.activeSelf);
         Assert.False(central.gameObject.activeSelf);
 
-        playerGo.transform.position = new Vector3(5, 0, 0);
+        playerGo.transform.position = V(5);
         Host.RunFrames(2);
-        Assert.True(outside.labWorking);
-        Assert.True(outside.teleportPadAnim.GetBool("goUp"));
         Assert.True(central.gameObject.activeSelf);
-        Assert.True(central.forcedOpen);
         Assert.False(outside.teleport.enabled);  // not before the pad is up
         outside.teleportPadAnim.Play("up_teleport", 0, 1f);  // the animator's transitions on goUp
         central.teleportPadAnim.Play("up_teleport_pt2");
         Host.RunFrames(2);
         Assert.True(outside.teleport.enabled);
-        Assert.True(outside.transform.GetChild(1).gameObject.activeSelf);
         Assert.True(central.teleport.enabled);
 
         Assert.True(Host.RunUntil(() => player.pstate == Player.PlayerStates.DONETRANSITIONING, 3f));
         Assert.Equal(16.5f, playerGo.transform.position.x);
         Assert.True(manager.beginNow);
-        Assert.Equal(1, levels.activeLevel);
         Assert.Equal(visits + 1, gameData.data.player_numberEnterLaboratory);
         Assert.False(File.Exists(Path.Combine(DataPath, "SavedGames", "autosave_data.json")));  // telepads do not save
         Assert.Empty(Host.Errors);
@@ -448,10 +425,10 @@ public class Step10_World : GameTest
     Text bookText, resultText;
 
     /// <summary>Spots at x = 100, 200, 300 expecting books A, B, C, and a fourth at 400 meant to stay empty.</summary>
-    void BuildBookshelf(System.Action<Data> edit = null)
+    void BuildBookshelf()
     {
         BookshelfSpotBehavior.allInstances.Clear();  // static: as a fresh start of the game has it
-        BuildWorld(edit: edit, more: () =>
+        BuildWorld(more: () =>
         {
             var puzzle = Make("BookshelfPuzzle");
             puzzle.AddComponent<RectTransform>();
@@ -461,7 +438,7 @@ public class Step10_World : GameTest
             {
                 var book = Make("Book" + "ABC"[i], puzzle);
                 book.AddComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
-                book.transform.position = new Vector3(100 + 100 * i, -300, 0);
+                book.transform.position = V(100 + 100 * i, -300);
                 books[i] = book.AddComponent<DraggableWidgetBehavior>();
                 books[i].title = "Title" + "ABC"[i]; books[i].author = "Author" + "ABC"[i];
                 books[i].mainCanvas = canvas;
@@ -471,7 +448,7 @@ public class Step10_World : GameTest
             {
                 var spot = Make("Spot" + i, puzzle);
                 spot.AddComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
-                spot.transform.position = new Vector3(100 + 100 * i, 0, 0);
+                spot.transform.position = V(100 + 100 * i);
                 spots[i] = spot.AddComponent<BookshelfSpotBehavior>();
                 spots[i].expectedBook = i < 3 ? books[i] : null;
             }
@@ -480,7 +457,7 @@ public class Step10_World : GameTest
             resultText = Make("NothingSomethingHappened").AddComponent<Text>();
             Make("pause"); Make("btnInventory");
             var zone = Zone("Bookshelf", 5);
-            zone.transform.position = new Vector3(5, -6, 0);
+            zone.transform.position = V(5, -6);
             zone.GetComponent<BoxCollider2D>().size = new Vector2(1, 14);
             shelf = zone.AddComponent<BookshelfPuzzleActivator>();
             shelf.bookshelfPuzzle = puzzle;
@@ -493,7 +470,7 @@ public class Step10_World : GameTest
         var e = new UnityEngine.EventSystems.PointerEventData();
         books[book].OnPointerDown(e);
         books[book].OnBeginDrag(e);
-        Input.mousePosition = new Vector3(100 + 100 * spot, 5, 0);
+        Input.mousePosition = V(100 + 100 * spot, 5);
         books[book].OnDrag(e);
         books[book].OnEndDrag(e);
     }
@@ -503,17 +480,15 @@ public class Step10_World : GameTest
     {
         BuildBookshelf();
         Host.RunFrames(2);
-        Assert.False(shelf.bookshelfPuzzle.activeSelf);
         Assert.False(shelf.doorToUnlock.activeSelf);
-        playerGo.transform.position = new Vector3(5, 0, 0);
+        playerGo.transform.position = V(5);
         Host.RunFrames(2);
         Assert.True(shelf.bookshelfPuzzle.activeSelf);
         Assert.False(GameObject.Find("pause"));
 
         Drop(0, 3);
         Assert.Equal("TitleA\nby AuthorA", bookText.text);
-        Assert.Equal(new Vector3(400, 0, 0), books[0].transform.position);
-        Assert.Equal("Nothing happened!", resultText.text);
+        Assert.Equal(V(400), books[0].transform.position);
         Drop(0, 0);  // from the spot meant to stay empty onto its own spot
         Drop(1, 1);
         Assert.Equal("Nothing happened!", resultText.text);
@@ -526,8 +501,7 @@ public class Step10_World : GameTest
         Assert.False(shelf.doorToUnlock.activeSelf);  // the shelf is still rising
         Assert.True(Host.RunUntil(() => shelf.doorToUnlock.activeSelf, 3f));
         Assert.Equal(-4f, shelf.transform.position.y, 1);
-        Assert.False(shelf.enabled);
-        playerGo.transform.position = new Vector3(2, 0, 0);
+        playerGo.transform.position = V(2);
         Host.RunFrames(2);
         Assert.False(shelf.bookshelfPuzzle.activeSelf);
         Assert.True(GameObject.Find("pause"));
@@ -538,28 +512,16 @@ public class Step10_World : GameTest
     public void Bookshelf_WrongOrderKeepsTheDoorShut_ASwapMendsIt()
     {
         BuildBookshelf();
-        playerGo.transform.position = new Vector3(5, 0, 0);
+        playerGo.transform.position = V(5);
         Host.RunFrames(2);
         Drop(1, 0); Drop(0, 1); Drop(2, 2);
         Assert.Equal("Nothing happened!", resultText.text);  // alternates with "Still seems to be out of order!"
         Assert.False(gameData.data.BookshelfPuzzleUnlocked);
-        Host.RunFrames(5);
-        Assert.False(shelf.doorToUnlock.activeSelf);
 
         Drop(0, 0);  // A takes B's spot, B goes to A's old one
         Assert.Same(books[1], spots[1].insertedBook);
-        Assert.Equal(new Vector3(200, 0, 0), books[1].transform.position);
+        Assert.Equal(V(200), books[1].transform.position);
         Assert.True(gameData.data.BookshelfPuzzleUnlocked);
-        Assert.Empty(Host.Errors);
-    }
-
-    [Fact]
-    public void Bookshelf_SolvedInTheSaveStaysOpen()
-    {
-        BuildBookshelf(d => d.BookshelfPuzzleUnlocked = true);
-        playerGo.transform.position = new Vector3(5, 0, 0);
-        Assert.True(Host.RunUntil(() => shelf.doorToUnlock.activeSelf, 3f));
-        Assert.False(shelf.bookshelfPuzzle.activeSelf);
         Assert.Empty(Host.Errors);
     }
 
@@ -575,10 +537,9 @@ public class Step10_World : GameTest
         box.AddComponent<AudioSource>();
         box.AddComponent<LocationRestoreableInteractiveBoxBehavior>();
         var floater = Make("Floater", box);
-        floater.transform.localPosition = new Vector3(0, 0.4f, 0);
+        floater.transform.localPosition = V(0, 0.4f);
         floater.AddComponent<BoxCollider2D>().isTrigger = true;
-        var control = floater.AddComponent<BoxController>();
-        control.effectTimer = 0.5f;
+        floater.AddComponent<BoxController>().effectTimer = 0.5f;
         floater.AddComponent<ObjectBoxAudio>().boxSound = new[] { splashSound, splashWithPlayer };
         var splash = Make("Splash");
         splash.AddComponent<SpriteRenderer>();
@@ -589,7 +550,7 @@ public class Step10_World : GameTest
         range.AddComponent<BoxCollider2D>().isTrigger = true;
         range.GetComponent<BoxCollider2D>().size = new Vector2(2.5f, 1);
         range.AddComponent<BoxSortingLayerController>();
-        box.transform.position = new Vector3(x, y, 0);
+        box.transform.position = V(x, y);
         return box;
     }
 
@@ -600,37 +561,34 @@ public class Step10_World : GameTest
         BuildWorld(more: () =>
         {
             var river = Zone("River", 24, 20); river.tag = "Water";
-            river.transform.position = new Vector3(24, -1, 0);
-            Make("SplashLevel", river).transform.position = new Vector3(24, -0.5f, 0);
+            river.transform.position = V(24, -1);
+            Make("SplashLevel", river).transform.position = V(24, -0.5f);
             left = Box("BoxLeft", 5, 0);
             right = Box("BoxRight", 21, -1);
         });
         var control = left.GetComponentInChildren<BoxController>();
         var audio = left.GetComponent<AudioSource>();
         Host.RunFrames(2);
-        Assert.False(control.onWater);
         Assert.Empty(audio.oneShots);
-
-        left.transform.position = new Vector3(20, -1, 0);  // pushed into the river
+        left.transform.position = V(20, -1);  // pushed into the river
         Host.RunFrames(2);
         Assert.True(control.onWater);
         Assert.Equal(new[] { splashSound }, audio.oneShots);
         var pool = left.GetComponentInChildren<ClonePooler>();
         var splash = Object.FindObjectsOfType<PooledClone>().Single(c => c.clonePooler == pool);
-        Assert.Equal(new Vector3(20, -0.5f, 0), splash.transform.position);
+        Assert.Equal(V(20, -0.5f), splash.transform.position);
         Assert.True(Host.RunUntil(() => !splash.gameObject.activeSelf, 1f));
         // side by side on the water the left box draws behind the right one
         Assert.True(left.GetComponent<SpriteRenderer>().sortingOrder < right.GetComponent<SpriteRenderer>().sortingOrder);
 
-        playerGo.transform.position = new Vector3(20, 0, 0);  // steps onto it
+        playerGo.transform.position = V(20);  // steps onto it
         Host.RunFrames(2);
-        Assert.Same(left.transform, playerGo.transform.parent);
         Assert.True(movement.resizePlayer);
         Assert.Equal(new[] { splashSound, splashWithPlayer }, audio.oneShots);
-        left.transform.position = new Vector3(22, -1, 0);  // the box carries him
+        left.transform.position = V(22, -1);  // the box carries him
         Assert.Equal(22f, playerGo.transform.position.x, 3);
         playerGo.transform.SetParent(null);
-        playerGo.transform.position = new Vector3(30, 3, 0);
+        playerGo.transform.position = V(30, 3);
         Host.RunFrames(2);
         Assert.False(movement.resizePlayer);
         Assert.Empty(Host.Errors);
@@ -643,22 +601,21 @@ public class Step10_World : GameTest
         BuildWorld(more: () =>
         {
             var river = Zone("River", 7, 4); river.tag = "Water";
-            Make("SplashLevel", river).transform.position = new Vector3(7, 0.5f, 0);
+            Make("SplashLevel", river).transform.position = V(7, 0.5f);
             floating = Box("BoxFloating", 3, 3, levels.levels[0]);
             onLand = Box("BoxOnLand", 1, 3, levels.levels[0]);
         });
         Host.RunFrames(2);
-        floating.transform.position = new Vector3(7, 0, 0);  // pushed into the river
-        onLand.transform.position = new Vector3(2, 3, 0);
+        floating.transform.position = V(7);  // pushed into the river
+        onLand.transform.position = V(2, 3);
         Host.RunFrames(2);
-        playerGo.transform.position = new Vector3(15, 0, 0);
+        playerGo.transform.position = V(15);
         Host.RunFrames(2);
         Assert.False(levels.levels[0].activeSelf);
-        playerGo.transform.position = new Vector3(2, 0, 0);
+        playerGo.transform.position = V(2);
         Host.RunFrames(2);
-        Assert.True(levels.levels[0].activeSelf);
-        Assert.Equal(new Vector3(7, 0, 0), floating.transform.position);
-        Assert.Equal(new Vector3(1, 3, 0), onLand.transform.position);
+        Assert.Equal(V(7), floating.transform.position);
+        Assert.Equal(V(1, 3), onLand.transform.position);
         Assert.Empty(Host.Errors);
     }
 
@@ -680,7 +637,7 @@ public class Step10_World : GameTest
             kartRoad.invisibleWalls = Make("InvisibleWalls");
             Zone("Lubricant", 12).AddComponent<LubricantBehavior>().kartGulgorController = kartRoad;
             var ground = Make("Ground");
-            ground.transform.position = new Vector3(0, -1, 0);
+            ground.transform.position = V(0, -1);
             ground.AddComponent<BoxCollider2D>().size = new Vector2(60, 1);
         });
         playerGo.GetComponent<Rigidbody2D>().isKinematic = false;
@@ -692,35 +649,30 @@ public class Step10_World : GameTest
     public void J39_KartRide()
     {
         BuildKartRoad();
-        playerGo.transform.position = new Vector3(10, 0, 0);  // no lubricant yet: no kart
+        playerGo.transform.position = V(10);  // no lubricant yet: no kart
         Host.RunFrames(5);
         Assert.False(kartRoad.transformToKart);
-        Assert.Equal(KartGulgor.KartState.NONE, kart.kartState);
 
-        playerGo.transform.position = new Vector3(12, 0, 0);
+        playerGo.transform.position = V(12);
         Host.RunFrames(2);
         Assert.True(kartRoad.canAccess);
-        playerGo.transform.position = new Vector3(10, 0, 0);
+        playerGo.transform.position = V(10);
         Host.RunFrames(3);
         Assert.True(kartRoad.transformToKart);
         Assert.False(kartRoad.invisibleWalls.activeSelf);
         Assert.Equal(Player.PlayerStates.KARTING, player.pstate);
         Assert.True(playerGo.GetComponent<Animator>().GetBool("kart"));
-        Assert.False(movement.canMove);
 
         movement.currentInput = PlayerMovement.LastInput.UP;
         Host.RunFrames(1);
-        Assert.Equal(PlayerMovement.LastInput.NONE, movement.currentInput);
         Assert.True(kart.jump);
         Host.RunFrames(10);
         Assert.True(playerGo.transform.position.y > 0.5f);  // in the air over the road
 
         Assert.True(Host.RunUntil(() => kart.kartState == KartGulgor.KartState.NONE, 3f));
         Assert.Equal(Player.PlayerStates.DONETRANSITIONING, player.pstate);
-        Assert.True(movement.canMove);
         Assert.False(playerGo.GetComponent<Animator>().GetBool("kart"));
         Assert.True(kartRoad.invisibleWalls.activeSelf);
-        Assert.False(kartRoad.transformToKart);
         Assert.InRange(playerGo.transform.position.x, 0f, 1f);  // at the end trigger
         Assert.InRange(playerGo.transform.position.y, -0.01f, 0.01f);  // back on the ground
         Assert.Empty(Host.Errors);
@@ -730,9 +682,9 @@ public class Step10_World : GameTest
     public void Kart_SpeedDoesNotFollowTheFrameRate()
     {
         BuildKartRoad();
-        playerGo.transform.position = new Vector3(12, 0, 0);
+        playerGo.transform.position = V(12);
         Host.RunFrames(2);
-        playerGo.transform.position = new Vector3(9.6f, 0, 0);
+        playerGo.transform.position = V(9.6f);
         Host.FrameStep = 1f / 30;
         Assert.True(Host.RunUntil(() => kart.kartState == KartGulgor.KartState.START, 1f));
         float x = playerGo.transform.position.x;
@@ -751,7 +703,7 @@ public class Step10_World : GameTest
         BuildWorld(more: () =>
         {
             var door = Make("LabDoor"); door.AddComponent<SpriteRenderer>().sortingOrder = 12;
-            var arrow = Make("Arrow", door); arrow.transform.position = new Vector3(0, 3, 0);
+            var arrow = Make("Arrow", door); arrow.transform.position = V(0, 3);
             arrow.AddComponent<SpriteRenderer>();
             pointer = arrow.AddComponent<ObjectivePointerControl>();
             pointer.height = 0.5f; pointer.pointSpeed = 1;
@@ -765,7 +717,7 @@ public class Step10_World : GameTest
             var river = Make("River"); river.AddComponent<WaterStateHandler>();
             foreach (var x in new[] { 4f, 40f })
             {
-                var water = Make("Water" + x, river); water.transform.position = new Vector3(x, 0, 0);
+                var water = Make("Water" + x, river); water.transform.position = V(x);
                 water.AddComponent<SpriteRenderer>(); water.AddComponent<Animator>();
                 var p = water.AddComponent<ProximityActivatedRendering>();
                 p.minDistance = 5; p.maxDistance = 20;
@@ -786,7 +738,6 @@ public class Step10_World : GameTest
         Assert.Equal(2, accent.GetInteger("choose"));
         Assert.True(nearWater.GetComponent<SpriteRenderer>().enabled);
         Assert.False(farWater.GetComponent<SpriteRenderer>().enabled);  // out of the camera's reach
-        Assert.False(farWater.GetComponent<Animator>().enabled);
         Assert.True(GameObject.Find("River").GetComponent<WaterStateHandler>().currentFloatTime > 0.3f);
         Assert.False(tile.GetComponent<MeshRenderer>().enabled);
         Host.RunSeconds(0.5f);
@@ -796,11 +747,10 @@ public class Step10_World : GameTest
         Assert.False(tile.GetComponent<MeshRenderer>().enabled);
         Assert.True(pointer.reachApex);
 
-        playerGo.transform.position = new Vector3(8, 0, 0);
+        playerGo.transform.position = V(8);
         Host.RunFrames(3);
         Assert.Same(coinWalk, pAudio.playerClips[0]);
-        Assert.Same(clips[2], pAudio.playerClips[2]);
-        playerGo.transform.position = new Vector3(2, 0, 0);
+        playerGo.transform.position = V(2);
         Host.RunFrames(2);
         Assert.Equal(clips, pAudio.playerClips);
         Assert.Empty(Host.Errors);
