@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Drives one teleporter as a per-frame state machine: trigger sets started, StartTransition runs
-/// until reachDestination, then EndTransition runs until it clears both flags. Only endPoint[0] is
-/// ever used as the destination.
+/// until reachDestination, then EndTransition runs until it clears both flags. The destination is
+/// endPoint[0], or endPoint[1] for a both-ways ladder going down.
 /// </summary>
 public class Teleport : MonoBehaviour
 {
@@ -154,8 +154,7 @@ public class Teleport : MonoBehaviour
 							started = true;
                             directionUp = true;
                             player.pstate = Player.PlayerStates.TRANSITIONING;
-                            // UP and DOWN both pass index 0 to StartTransition; endPointNum is
-                            // stored but never read there.
+                            // UP and DOWN both go to endPoint[0].
                             endPointNum = 0;
                             playerAnimator.Play(choosenStartStance);
 							player.tag = invulnerable;
@@ -202,8 +201,7 @@ public class Teleport : MonoBehaviour
                                 started = true;
                                 directionUp = false;
                                 player.pstate = Player.PlayerStates.TRANSITIONING;
-                                // BOTHWAYS stores 1 for the downward direction, yet the transition
-                                // below still goes to endPoint[0].
+                                // BOTHWAYS goes down to endPoint[1].
                                 endPointNum = 1;
                                 playerAnimator.Play(choosenStartStance);
                             }
@@ -223,7 +221,7 @@ public class Teleport : MonoBehaviour
                 // fades by itself across frames.
                 if (started)
                 {
-                    StartTransition(startPoint, endPoint[0], teleportType, startPoint.hasAnAnimator, endPoint[0].hasAnAnimator);
+                    StartTransition(startPoint, endPoint[endPointNum], teleportType, startPoint.hasAnAnimator, endPoint[endPointNum].hasAnAnimator);
 
                     // Move player downwards over time; upward movement is left to the player
                     if (directionUp && !stopMovement)
