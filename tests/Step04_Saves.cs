@@ -104,6 +104,57 @@ public class Step04_Saves : GameTest
         return go;
     }
 
+
+    /// <summary>A level as Player, Teleport and NextMapController look it up: the player (his own
+    /// scripts idle unless `acts`), one section from x 0 to 10, camera, fader, sound handlers.</summary>
+    static Player Level(bool acts)
+    {
+        var go = Player(new Vector3(2, 0, 0));
+        Make("Top", go);
+        go.AddComponent<Animator>(); go.AddComponent<SpriteRenderer>(); go.AddComponent<AnimationClass>();
+        go.AddComponent<PlayerMovement>().enabled = false;
+        var player = go.AddComponent<Player>();
+        player.enabled = acts;
+        player.numberOfLives = Make("Lives").AddComponent<Text>();
+        player.gulgorShadow = Make("Shadow", go);
+        Make("Stick", Make("DpadPanel"));
+        Make("RespawnHandler");
+        var user = Make("UserDataHandler");
+        user.tag = "UserDataHandler";
+        user.AddComponent<UserDataHandler>();
+        Make("InventoryHandler").AddComponent<ConsumableItemButtonBehavior>().powerUpButtons = new GameObject[0];
+        var section = Make("Level0");
+        var limit = Make("StageLimit", section);
+        var left = Make("LeftEnd", limit).transform;
+        var right = Make("RightEnd", limit).transform;
+        right.position = new Vector3(10, 0, 0);
+        var levels = Make("LevelHandler");
+        levels.tag = "levelHandler";
+        var handler = levels.AddComponent<LevelHandler>();
+        handler.levels = new[] { section };
+        handler.targetsToTrack = new System.Collections.Generic.List<Transform>();
+        handler.laboratoryLevel = -1;
+        var cam = Make("Main Camera");
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        var follow = cam.AddComponent<FollowCamera>();
+        follow.target = go.transform; follow.leftEnd = left; follow.rightEnd = right;
+        Make("GameFader").AddComponent<Image>().gameObject.AddComponent<ScreenFader>();
+        Make("SoundEffectHandler").AddComponent<SoundEffectHandler>();
+        Make("OptionSoundHandler").AddComponent<BackgroundHandler>();
+        return player;
+    }
+
+    static Checkpoints Point(string name, float x)
+    {
+        var point = TriggerBox(name).AddComponent<Checkpoints>();
+        point.transform.position = new Vector3(x, 0, 0);
+        point.points = new[] { Make("P0", point.gameObject).transform, Make("P1", point.gameObject).transform };
+        point.points[0].position = new Vector3(x, 0, 0);
+        point.points[1].position = new Vector3(x + 1, 0, 0);
+        return point;
+    }
+
     // ---- jobs ----
 
     [Fact]
@@ -210,6 +261,55 @@ public class Step04_Saves : GameTest
         Assert.Empty(ReadItems(data.inventory_path).item_picked_up);
         // An autosave leaves the slot counter alone.
         Assert.Equal(0, PlayerPrefs.GetInt("countOfSaves"));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Theory]
+    [InlineData("Player")]
+    [InlineData("Teleport")]
+    [InlineData("NextMapController")]
+    public void J04_AutoSave_ByPlayerTeleportAndNextMap(string caller)
+    {
+        GameDataHandler handler = null;
+        Player player = null;
+        Host.AddScene("scene_loadingScreen", () => { });
+        Host.Build(() =>
+        {
+            handler = Handler(0);
+            player = Level(caller == "Player");
+            if (caller == "Teleport")
+            {
+                var teleport = Make("Teleport").AddComponent<Teleport>();
+                teleport.teleportType = Teleport.TeleportType.INSTANT;
+                teleport.fadeTimer = 0.2f;
+                teleport.startPoint = Point("In", 5);
+                teleport.endPoint = new[] { Point("Out", 7) };
+                teleport.nextLevelTeleportManager = Make("Teleporters").AddComponent<TeleportManager>();
+                teleport.nextLevelTeleportManager.targetLevel = GameObject.Find("Level0");
+            }
+            if (caller == "NextMapController")
+            {
+                var next = TriggerBox("Pipe").AddComponent<NextMapController>();
+                next.transform.position = new Vector3(5, 0, 0);
+                next.waitTime = 0.2f;
+                next.nextLevelBuildIndex = 5;
+                next.desiredCurrentLevel = 3;
+            }
+        });
+        handler.GetComponent<GameData>().itemToBeProcessed.Add("crate_7");
+        Host.RunFrames(2);
+        Assert.Equal(caller == "Player", File.Exists(Saved("autosave_data.json")));
+        player.transform.position = new Vector3(5, 0, 0);
+        Assert.True(Host.RunUntil(() => File.Exists(Saved("autosave_data.json")), 3f));
+        Host.RunFrames(2);
+
+        var data = ReadData(Saved("autosave_data.json"));
+        Assert.Equal(Bulk("autosave_item.json"), data.inventory_path);
+        Assert.Equal(new[] { "crate_7" }, ReadItems(data.inventory_path).item_picked_up);
+        Assert.Equal(0, data.btnIndex);
+        if (caller == "Player") Assert.Equal(2f, data.player_xPos);  // where he began
+        if (caller == "Teleport") Assert.Equal(8f, data.player_xPos);  // the end point's arrival spot
+        if (caller == "NextMapController") Assert.Equal(3, data.player_currentLevel);
         Assert.Empty(Host.Errors);
     }
 
