@@ -32,7 +32,8 @@ public class Step10_World : GameTest
     }
 
     /// <summary>Level sections side by side, 10 units wide each, with the player, camera, fader and sound handler.</summary>
-    void BuildWorld(int sections = 2, float playerX = 2f, int savedLevel = 0, System.Action more = null)
+    /// <param name="walk">PlayerMovement on, read from the keys, with its ground detector and the ground under both sections.</param>
+    void BuildWorld(int sections = 2, float playerX = 2f, int savedLevel = 0, System.Action more = null, bool walk = false)
     {
         WriteSave(savedLevel);
         Host.Build(() =>
@@ -47,9 +48,22 @@ public class Step10_World : GameTest
             playerGo.AddComponent<SpriteRenderer>();
             playerGo.AddComponent<Animator>();
             player = playerGo.AddComponent<Player>(); player.enabled = false;
-            movement = playerGo.AddComponent<PlayerMovement>(); movement.enabled = false;
+            movement = playerGo.AddComponent<PlayerMovement>(); movement.enabled = walk;
             playerGo.AddComponent<AnimationClass>();
             Make("Top", playerGo).AddComponent<BoxCollider2D>().enabled = false;
+            if (walk)  // as Step06 builds him: the detector under his feet, the combo and form scripts PlayerMovement reads
+            {
+                var feet = Make("AlmostGrounded", playerGo); feet.transform.localPosition = V(0, -0.5f);
+                var box = feet.AddComponent<BoxCollider2D>(); box.isTrigger = true; box.size = new Vector2(0.8f, 0.2f);
+                feet.AddComponent<AlmostGroundedDetection>();
+                var combos = playerGo.AddComponent<PlayerCombos>(); combos.hitBoxHolder = Make("HitBoxes", playerGo); combos.enabled = false;
+                var change = playerGo.AddComponent<GulgorChange>(); change.changeButton = new Button[0]; change.enabled = false;
+                foreach (var y in new[] { -1f, 4f })
+                {
+                    var ground = Make("Ground"); ground.tag = "platform"; ground.transform.position = V(10, y);
+                    ground.AddComponent<BoxCollider2D>().size = new Vector2(20, 1);
+                }
+            }
             var stick = Make("Stick", Make("DpadPanel")); Make("Knob", stick);
             stick.AddComponent<AnalogController>().enabled = false;
             var respawn = Make("RespawnHandler").AddComponent<RespawnPlayer>();
@@ -122,18 +136,23 @@ public class Step10_World : GameTest
     public void J34_MoveBetweenAreas()
     {
         Teleport ladder = null;
-        BuildWorld();
+        BuildWorld(walk: true);
         Host.Build(() => ladder = Ladder(Teleport.LadderOption.UP, Point("LadderBottom", 2, 0, 2, -1), Point("LadderTop", 15, 5, 16, 5)));
         Host.RunFrames(3);
+        Assert.True(movement.isGrounded);
 
-        movement.currentInput = PlayerMovement.LastInput.UP;  // as the W key sets it
-        Host.RunFrames(2);
+        Input.SetKey(KeyCode.W, true);  // a tap: PlayerMovement records UP, the ladder reads it next frame
+        Host.RunFrames(1);
+        Input.SetKey(KeyCode.W, false);
+        Host.RunFrames(1);
         Assert.Equal(Player.PlayerStates.TRANSITIONING, player.pstate);
         Assert.True(Plays("climb"));
         Host.RunFrames(5);
         Assert.True(sounds.GetComponentInChildren<AudioSource>().mute);
 
-        Assert.True(Host.RunUntil(() => player.pstate == Player.PlayerStates.DONETRANSITIONING, 3f));
+        Assert.True(Host.RunUntil(() => !ladder.started, 3f));
+        Host.RunFrames(3);
+        Assert.Equal(Player.PlayerStates.IDLE, player.pstate);
         Assert.Equal(V(16, 5), playerGo.transform.position);
         Assert.Equal("Player", playerGo.tag);
         Assert.True(levels.levels[1].activeSelf);
