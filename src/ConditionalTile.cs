@@ -16,8 +16,7 @@ public class ConditionalTile : MonoBehaviour
         get { return this.GetComponent<SpriteRenderer>().sprite; }
     }
     /// <summary>
-    /// Euler z is read back in the range 0 to 360, so comparisons near 0 and 360 do not match each
-    /// other.
+    /// Euler z is read back in the range 0 to 360; TileGenerator compares it by the shortest angle.
     /// </summary>
     public float Rotation
     {

@@ -90,7 +90,7 @@ public class TileGenerator : MonoBehaviour
 						rt.alternateSprites.Contains(tileAboveSprite)
 					) &&
 
-					Mathf.Abs(rt.Rotation - tileAboveRotation) < 1).ToArray();
+					Mathf.Abs(Mathf.DeltaAngle(rt.Rotation, tileAboveRotation)) < 1).ToArray();
 
 
 			 // Compare with left...
@@ -104,7 +104,7 @@ public class TileGenerator : MonoBehaviour
 						rl.alternateSprites.Contains(tileLeftSprite)
 					) &&
 
-					Mathf.Abs(rl.Rotation - tileLeftRotation) < 1).ToArray();
+					Mathf.Abs(Mathf.DeltaAngle(rl.Rotation, tileLeftRotation)) < 1).ToArray();
 
 
 			 // Compare with right...
@@ -118,7 +118,7 @@ public class TileGenerator : MonoBehaviour
 						rt.alternateSprites.Contains(tileRightSprite)
 					) &&
 
-					Mathf.Abs(rt.Rotation - tileRightRotation) < 1).ToArray();
+					Mathf.Abs(Mathf.DeltaAngle(rt.Rotation, tileRightRotation)) < 1).ToArray();
 
 
 			 // A side counts as satisfied when there is no neighbour there. This lets the top row

@@ -138,8 +138,10 @@ public class Step10_World : GameTest
         Teleport ladder = null;
         BuildWorld(walk: true);
         Host.Build(() => ladder = Ladder(Teleport.LadderOption.UP, Point("LadderBottom", 2, 0, 2, -1), Point("LadderTop", 15, 5, 16, 5)));
+        var telepad = Make("Telepad"); ladder.nextLevelTeleportManager.relatedTeleporters.Add(telepad);
         Host.RunFrames(3);
         Assert.True(movement.isGrounded);
+        Assert.False(telepad.activeSelf);  // its level is off
 
         Input.SetKey(KeyCode.W, true);  // a tap: PlayerMovement records UP, the ladder reads it next frame
         Host.RunFrames(1);
@@ -157,6 +159,7 @@ public class Step10_World : GameTest
         Assert.Equal("Player", playerGo.tag);
         Assert.True(levels.levels[1].activeSelf);
         Assert.False(levels.levels[0].activeSelf);
+        Assert.True(telepad.activeSelf);
         Assert.Same(levels.levels[1].transform.GetChild(0).GetChild(0), follow.leftEnd);
         Host.RunSeconds(1f);
         Assert.Equal(0f, faderImage.color.a);
@@ -279,37 +282,186 @@ public class Step10_World : GameTest
         Assert.Empty(Host.Errors);
     }
 
+    void Tap(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        Host.RunFrames(1);
+        Input.SetKey(key, false);
+        Host.RunFrames(3);
+    }
+
     [Fact]
     public void Doors_NeedTheirInput()
     {
         SceneTransitionController door = null;
         Teleport portal = null;
-        BuildWorld(more: () =>
+        BuildWorld(walk: true, more: () =>
         {
-            door = Zone("Door", 2).AddComponent<SceneTransitionController>();
-            door.typeOfTransport = SceneTransitionController.TYPEOFTRANSPORT.DOOR;
-            door.desiredLayer = 7;
-            portal = Ladder(Teleport.LadderOption.NONE, Point("DoorIn", 2, 0, 2, 0), Point("DoorOut", 15, 0, 15, 0));
+            portal = Ladder(Teleport.LadderOption.NONE, Point("DoorIn", 2, 0, 2, 0), Point("DoorOut", 15, 5, 15, 5));
             portal.teleportType = Teleport.TeleportType.PORTAL;
             portal.requiredInputForPortal = PlayerMovement.LastInput.UP;
             portal.startTeleportStance = Teleport.StartTeleportStance.IDLE;
+            door = Zone("Door", 15).AddComponent<SceneTransitionController>();
+            door.transform.position = V(15, 5);
+            door.typeOfTransport = SceneTransitionController.TYPEOFTRANSPORT.DOOR;
+            door.desiredLayer = 7;
         });
-        movement.isGrounded = true;
-        movement.currentInput = PlayerMovement.LastInput.UP;
-        Host.RunSeconds(0.5f);
-        Assert.Equal(Player.PlayerStates.IDLE, player.pstate);  // no jump button for the door, the portal is locked
-
-        movement.jumpButton = true;
-        Host.RunFrames(2);
-        Assert.Equal(7, playerGo.GetComponent<SpriteRenderer>().sortingOrder);
+        Host.RunFrames(3);
+        Tap(KeyCode.W);
+        Assert.Equal(V(2), playerGo.transform.position);  // the portal is locked
 
         portal.doorIsOpenable = true;
-        movement.currentInput = PlayerMovement.LastInput.DOWN;
-        Host.RunFrames(2);
-        Assert.Equal(Player.PlayerStates.IDLE, player.pstate);  // wrong input
-        movement.currentInput = PlayerMovement.LastInput.UP;
-        Host.RunFrames(2);
+        Tap(KeyCode.S);
+        Assert.Equal(V(2), playerGo.transform.position);  // wrong input
+        Tap(KeyCode.W);
+        Assert.True(Host.RunUntil(() => !portal.started, 3f));
+        Host.RunFrames(3);
+        Assert.Equal(V(15, 5), playerGo.transform.position);
+
+        Tap(KeyCode.S);
+        Assert.Equal(0, playerGo.GetComponent<SpriteRenderer>().sortingOrder);  // the door wants up
+        Tap(KeyCode.W);
+        Assert.Equal(7, playerGo.GetComponent<SpriteRenderer>().sortingOrder);
+        Assert.Equal(Player.PlayerStates.GOINGTHROUGH, player.pstate);
+        Assert.Empty(Host.Errors);
+    }
+
+    static T Executer<T>(GameObject zone, PlayerMovement.LastInput input, bool inTransition = false) where T : CollideExecuter
+    {
+        var ce = zone.AddComponent<T>();
+        ce.requiredInput = input; ce.requiresTransitioningState = inTransition;
+        ce.delayBeforeActivationInSeconds = 0;
+        return ce;
+    }
+
+    [Fact]
+    public void CollideExecuters_TakeThePlayerThroughAHole()
+    {
+        Relocator hole = null; GameObject holeGo = null, below = null;
+        BuildWorld(walk: true, more: () =>
+        {
+            Zone("RelocatePreventerOnEnemyProximity", 0, 40).AddComponent<RelocatePreventerOnEnemyProximity>();
+            holeGo = Zone("Hole", 2); holeGo.AddComponent<Animator>();
+            hole = Executer<Relocator>(holeGo, PlayerMovement.LastInput.DOWN);
+            hole.targetLocation = Make("Outside").transform;
+            below = Make("Below"); below.transform.position = V(12, 5);
+            var changer = Executer<RelocatorTargetChanger>(Zone("HoleSign", 2), PlayerMovement.LastInput.ANY);
+            changer.ownerOfTargetToBeReplaced = hole; changer.newTarget = below.transform;
+            Executer<AnimationChanger>(holeGo, PlayerMovement.LastInput.DOWN).thisAnimation = "open";
+            Executer<AutoMovementTrigger>(holeGo, PlayerMovement.LastInput.DOWN).speed = V(2);
+            Executer<FadeInTrigger>(holeGo, PlayerMovement.LastInput.DOWN);
+            Executer<VisibilityTrigger>(holeGo, PlayerMovement.LastInput.DOWN).makeVisible = false;
+
+            var exit = Zone("HoleExit", 15);
+            exit.transform.position = V(15, 5);
+            var stop = Executer<AnimationChanger>(exit, PlayerMovement.LastInput.DOWN, true);
+            stop.targetState = Player.PlayerStates.DONETRANSITIONING; stop.targetAnimation = "gulgor_idle_";
+            Executer<AutoMovementTrigger>(exit, PlayerMovement.LastInput.DOWN, true).speed = Vector3.zero;
+            Executer<FadeOutTrigger>(exit, PlayerMovement.LastInput.DOWN, true);
+            Executer<VisibilityTrigger>(exit, PlayerMovement.LastInput.DOWN, true);
+        });
+        Host.RunFrames(3);
+        Assert.Same(below.transform, hole.targetLocation);  // the sign fired on entry, with no input
+        Assert.Equal("Below", gameData.data.teleporterOutside);
+        Assert.Equal(V(2), playerGo.transform.position);
+
+        Tap(KeyCode.S);
         Assert.Equal(Player.PlayerStates.TRANSITIONING, player.pstate);
+        Assert.True(Plays("climb"));
+        Assert.True(holeGo.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("open"));
+        Assert.Equal(0f, playerGo.GetComponent<SpriteRenderer>().color.a);
+        Assert.InRange(playerGo.transform.position.x, 12.05f, 13f);  // carried on from Below
+        Assert.True(faderImage.color.a > 0);
+
+        Assert.True(Host.RunUntil(() => player.pstate == Player.PlayerStates.IDLE, 2f));
+        Assert.InRange(playerGo.transform.position.x, 14f, 14.1f);  // stopped where the exit starts
+        Assert.Equal(1f, playerGo.GetComponent<SpriteRenderer>().color.a);
+        Host.RunSeconds(1f);
+        Assert.Equal(0f, faderImage.color.a);
+
+        Relocator reloaded = null;  // the next scene load restores the changed target by name
+        Host.Build(() => { reloaded = Zone("Hole2", 30).AddComponent<Relocator>(); reloaded.gameObject.AddComponent<RelocatorTargetLoader>(); });
+        Host.RunFrames(1);
+        Assert.Same(below.transform, reloaded.targetLocation);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TeleportController_HandsTelepadsToTheirPair()
+    {
+        TeleportController pads = null, next = null;
+        InstantTransportBehavior padIn = null, padOut = null;
+        BuildWorld(more: () =>
+        {
+            InstantTransportBehavior Pad(string name, float x, float to, GameObject parent)
+            {
+                var go = Zone(name, x); go.transform.parent = parent.transform;
+                Make("Target", go).transform.position = V(to);
+                var pad = go.AddComponent<InstantTransportBehavior>();
+                pad.requiredState = pad.orState = Player.PlayerStates.IDLE; pad.shouldbeactivated = 1;
+                return pad;
+            }
+            var a = Make("TelepadsA");
+            padIn = Pad("PadIn", 5, 17, a); padOut = Pad("PadOut", 15, 3, a);
+            pads = a.AddComponent<TeleportController>();
+            pads.stageLimit = levels.levels[1].transform.GetChild(0).gameObject;
+            pads.thisActive = true;
+            var b = Make("TelepadsB"); b.SetActive(false);
+            next = b.AddComponent<TeleportController>();
+            next.stageLimit = levels.levels[0].transform.GetChild(0).gameObject;
+            pads.pairedController = new[] { next }; next.pairedController = new[] { pads };
+            Pad("PadB", 25, 25, b);
+        });
+        Host.RunFrames(2);
+        playerGo.transform.position = V(5);
+        Host.RunFrames(2);
+        Assert.Equal(17f, playerGo.transform.position.x);
+        Assert.Same(levels.levels[1].transform.GetChild(0).GetChild(0), follow.leftEnd);
+        Assert.True(padOut.gameObject.activeSelf);
+        Assert.True(pads.gameObject.activeSelf);
+
+        playerGo.transform.position = V(15);
+        Host.RunFrames(2);
+        Assert.Equal(3f, playerGo.transform.position.x);
+        Assert.False(pads.gameObject.activeSelf);  // handed over
+        Assert.True(next.gameObject.activeSelf && next.thisActive);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TileGenerator_KeepsItsRulesAcrossTheTurnAtZero()
+    {
+        ConditionalTile edge = null, cap = null; TileGenerator tiles = null;
+        BuildWorld(more: () =>
+        {
+            ConditionalTile Tile(string name, float turn)
+            {
+                var go = Make(name); go.transform.rotation = Quaternion.Euler(0, 0, turn);
+                go.AddComponent<SpriteRenderer>().sprite = new Sprite();
+                var t = go.AddComponent<ConditionalTile>();
+                t.requiredTop = t.requiredRight = new ConditionalTile[0]; t.alternateSprites = new Sprite[0];
+                return t;
+            }
+            edge = Tile("EdgeTurnedBack", -0.3f);
+            var edgeAhead = Tile("EdgeTurnedOn", 0.3f);
+            edgeAhead.GetComponent<SpriteRenderer>().sprite = edge.Sprite;  // the same edge, 0.6° apart
+            cap = Tile("Cap", 0);
+            cap.requiredLeft = new[] { edgeAhead }; edge.requiredLeft = new[] { cap };
+            tiles = Make("Backdrop").AddComponent<TileGenerator>();
+            tiles.gulgorTransform = playerGo.transform;
+            tiles.conditionalTiles = new[] { edge, cap }; tiles.emptyConditionalTile = edge;
+            tiles.chanceToStartRuleBasedTiles = 0; tiles.chanceToUseAlternateSprite = 0;
+            tiles.lengthByTileCount = 2; tiles.heightByTileCount = 1; tiles.posIntervals = 1;
+        });
+        Host.RunFrames(2);
+        Assert.Empty(Host.Errors);
+        Sprite At(int i) { return tiles.transform.GetChild(i).GetComponent<SpriteRenderer>().sprite; }
+        Assert.Equal(new[] { edge.Sprite, cap.Sprite }, new[] { At(0), At(1) });
+
+        playerGo.transform.position = V(3);  // one tile on: the columns shift and a new edge follows the cap
+        Host.RunFrames(1);
+        Assert.Equal(new[] { cap.Sprite, edge.Sprite }, new[] { At(0), At(1) });
+        Assert.Equal(359.7f, tiles.transform.GetChild(1).rotation.eulerAngles.z, 2);
         Assert.Empty(Host.Errors);
     }
 

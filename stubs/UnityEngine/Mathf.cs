@@ -51,6 +51,14 @@ namespace UnityEngine
             return length - Math.Abs(t - length);
         }
 
+        /// <summary>Shortest signed difference from current to target, in degrees (-180..180].</summary>
+        public static float DeltaAngle(float current, float target)
+        {
+            float d = target - current;
+            d -= Floor(d / 360f) * 360f;
+            return d > 180f ? d - 360f : d;
+        }
+
         public static bool Approximately(float a, float b) =>
             Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
     }
