@@ -12,7 +12,7 @@ public class TeamTeleporterController : MonoBehaviour
 
     void Awake()
     {
-        teleports = GetComponentsInChildren<Teleport>();
+        teleports = GetComponentsInChildren<Teleport>(true);
     }
 
     void Update()

@@ -705,12 +705,33 @@ public class Step08_BossesA : GameTest
     [Fact]
     public void BeatenBossesStayBeatenAfterReload()
     {
-        WriteSave(d => { d.completedScenes = new[] { "RatKingFight" }; d.boss_spider_health = 0; d.boss_snake_health = 0; });
+        WriteSave(d => { d.completedScenes = new[] { "RatKingFight" }; d.boss_spider_health = 0; d.boss_snake_health = 0; d.boss_swarm_health = 0; d.boss_worm_health = 0; });
+        Social.SetSignedIn(true);
+        SludgeWormBehavior worm = null; GameObject swarm = null, wormCutscene = null;
         GameObject ratFight = null, spiderRoom = null, ladder = null, ladderTp = null, snakeMain = null, floor = null, pit = null, head = null;
         Host.Build(() =>
         {
             MakeGameData();
-            MakePlayer(0);
+            player = MakePlayer(0);
+            player.gameObject.AddComponent<Animator>();
+            player.GetComponent<PlayerMovement>().isGrounded = true;
+            MakeCamera(player.transform);
+            MakeLevels(14, 13);
+            worm = MakeWorm();
+            var intro = Make("WormIntro").AddComponent<SludgeWormIntroCutscene>();
+            intro.sludgeWorm = worm;
+            intro.targetPos = Make("ArenaSpot").transform;
+            intro.targetPos.position = new Vector3(5, 0, 0);
+            wormCutscene = GameObject.Find("SludgeWormNextLevel");
+            // The swarm core two levels under the boss, under its handler.
+            swarm = Make("SwarmBossHandler");
+            Encounter("swarmBossEncounterHandler");
+            Make("UpperShade").AddComponent<Image>(); Make("LowerShade").AddComponent<Image>();
+            var triad = Make("SwarmTriad", Make("SwarmBoss", swarm));
+            triad.AddComponent<Animator>(); triad.AddComponent<SwarmTriadBehavior>();
+            var core = Make("SwarmCore", triad).AddComponent<SwarmBossHurtBox>();
+            core.gameObject.AddComponent<SpriteRenderer>();
+            core.bossHandler = swarm;
             ratFight = Make("RatKingFight");
             ratFight.AddComponent<SceneCompletionMarker>();
             spiderRoom = Make("SpiderRoom");
@@ -742,6 +763,205 @@ public class Step08_BossesA : GameTest
         Assert.False(ratFight.activeSelf || spiderRoom.activeSelf || snakeMain.activeSelf || floor.activeSelf);
         Assert.True(ladderTp.activeSelf && pit.activeSelf && head.GetComponent<SpriteRenderer>().enabled);
         Assert.Equal(new Vector3(0, -8, 0), ladder.transform.localPosition);
+        // Swarm and worm stay hidden and at 0; no death reruns, no intro walk, no pipe cutscene.
+        Host.RunSeconds(1f);
+        Assert.False(swarm.activeSelf || worm.bossHandler.activeSelf || wormCutscene.activeSelf);
+        Assert.True(gameData.data.boss_swarm_health == 0 && gameData.data.boss_worm_health == 0);
+        Assert.Empty(Social.progress);
+        Assert.True(player.transform.position.x == 0 && player.pstate != Player.PlayerStates.TRANSITIONING);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TeamTeleporterIsBlockedDuringTheEncounter()
+    {
+        RatKingEncounterCutsceneScripts encounter = null; Teleport tp = null;
+        Host.Build(() =>
+        {
+            MakeGulgor(0, 40);
+            player.gameObject.AddComponent<Animator>(); player.gameObject.AddComponent<SpriteRenderer>(); player.gameObject.AddComponent<AnimationClass>();
+            MakeCamera(player.transform);
+            var levels = MakeLevels(2, 0);
+            Make("GameFader").AddComponent<Image>().gameObject.AddComponent<ScreenFader>();
+            Make("SoundEffectHandler").AddComponent<SoundEffectHandler>();
+            Make("OptionSoundHandler").AddComponent<BackgroundHandler>();
+            encounter = Encounter("RatKingEncounter");
+            var team = Make("TeamTeleporter").AddComponent<TeamTeleporterController>();
+            Checkpoints Point(string n, float x)
+            {
+                var cp = Make(n).AddComponent<Checkpoints>();
+                cp.transform.position = new Vector3(x, 0, 0);
+                cp.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+                cp.points = new[] { cp.transform, cp.transform };
+                return cp;
+            }
+            tp = Make("Telepad", team.gameObject).AddComponent<Teleport>();
+            tp.teleportType = Teleport.TeleportType.INSTANT;
+            tp.startPoint = Point("PadIn", 10);
+            tp.endPoint = new[] { Point("PadOut", 30) };
+            tp.fadeTimer = 0.2f;
+            tp.nextLevelTeleportManager = Make("Level1Teleporters").AddComponent<TeleportManager>();
+            tp.nextLevelTeleportManager.targetLevel = levels.levels[1];
+            tp.gameObject.SetActive(false);
+        });
+        // The pad is off at load and turned on later, as its room's TeleportManager does.
+        Host.RunFrames(2);
+        tp.gameObject.SetActive(true);
+        Host.RunFrames(2);
+
+        // During the encounter the pad takes Gulgor nowhere; once it ends it does.
+        encounter.TransferTargetFromPlayerToCenteringObject();
+        player.transform.position = new Vector3(10, 0, 0);
+        Host.RunSeconds(1f);
+        Assert.False(tp.started);
+        Assert.Equal(10f, player.transform.position.x);
+        encounter.SuddenTurnOffDramaticPanning();
+        Assert.True(Host.RunUntil(() => player.transform.position.x == 30, 2f));
+        Assert.Empty(Host.Errors);
+    }
+
+    /// <summary>The worm under its handler, with what its Awake looks up (besides camera and levels).</summary>
+    static SludgeWormBehavior MakeWorm()
+    {
+        var nextGo = Make("SludgeWormNextLevel");
+        MakeContext(nextGo);
+        var next = nextGo.AddComponent<SludgeWormNextLevel>();
+        next.levelTeleporterArea = Make("Map2Pipe").AddComponent<Animator>().transform;
+        next.earthquackSound = Make("Quake", nextGo).AddComponent<AudioSource>();
+        Encounter("wormEncounterHandler");
+        var wormGo = Make("SludgeWorm", Make("WormHandler"));
+        wormGo.AddComponent<Animator>();
+        var worm = wormGo.AddComponent<SludgeWormBehavior>();
+        worm.health = worm.maxHealth = 100;
+        worm.bossHandler = wormGo.transform.parent.gameObject;
+        worm.hurtBoxes = Make("HurtBoxes", wormGo);
+        worm.itemsToActivateOnDeath = new[] { Make("WormLoot") };
+        worm.earthquackSound = Make("WormQuake", wormGo);
+        worm.slimeEmitter = Prefab("SlimeEmitter");
+        return worm;
+    }
+
+    [Fact]
+    public void SludgeWormIntroWalksGulgorInAndItsMouthAndVacuumHurtHim()
+    {
+        SludgeWormBehavior worm = null; SludgeWormIntroCutscene intro = null; GameObject vacuum = null;
+        Host.Build(() =>
+        {
+            MakeGulgor(0, 50);
+            player.gameObject.AddComponent<Animator>();
+            player.moveSpeed = 4;
+            MakeCamera(player.transform, "LevelCamera");
+            MakeLevels(14, 13);
+            worm = MakeWorm();
+            intro = Make("WormIntro").AddComponent<SludgeWormIntroCutscene>();
+            intro.sludgeWorm = worm;
+            intro.targetPos = Make("ArenaSpot").transform;
+            intro.targetPos.position = new Vector3(2, 0, 0);
+            intro.waitTime = 0.5f;
+            // The devour attack: a mouth under the smoke pool.
+            var smoke = Make("Smoke");
+            smoke.AddComponent<PooledClone>(); smoke.AddComponent<SpawnedBehavior>();
+            smoke.SetActive(false);
+            var devour = worm.DevourAttackPrototype = Make("DevourAttack");
+            devour.AddComponent<ClonePooler>().original = smoke.GetComponent<PooledClone>();
+            var mouth = Make("Mouth", devour);
+            mouth.AddComponent<BoxCollider2D>().isTrigger = true;
+            mouth.AddComponent<SludgeWormMouthBehavior>();
+            devour.SetActive(false);
+            vacuum = Make("Vacuum");
+            vacuum.transform.position = new Vector3(-10, 0, 0);
+            vacuum.AddComponent<BoxCollider2D>().size = new Vector2(30, 1);
+            vacuum.AddComponent<SludgeWormVacuumBehavior>();
+            vacuum.SetActive(false);
+        });
+        var gulgor = player.GetComponent<Animator>();
+
+        // Intro: once grounded and the wait is over, Gulgor walks to the spot and is given back.
+        player.GetComponent<PlayerMovement>().isGrounded = true;
+        Host.RunSeconds(0.4f);
+        Assert.Equal(0f, player.transform.position.x);
+        Host.RunFrames(8);
+        Assert.Equal(Player.PlayerStates.TRANSITIONING, player.pstate);
+        Assert.True(Host.RunUntil(() => player.pstate == Player.PlayerStates.DONETRANSITIONING, 1f));
+        Assert.InRange(player.transform.position.x, 2f, 2.1f);
+        Assert.True(gulgor.GetCurrentAnimatorStateInfo(0).IsName("gulgor_idle_"));
+
+        // Devour: the mouth rises under Gulgor, bites once and leaves smoke on him for a moment.
+        worm.InstantiateDevourAttack();
+        var clone = Clones("DevourAttack").Single();
+        Assert.Equal(new Vector3(player.transform.position.x, -10.5f, 0), clone.transform.position);
+        Host.RunFrames(2);
+        clone.transform.position = player.transform.position;
+        Host.RunFrames(2);
+        Assert.Equal(71f, player.health);
+        var puff = Clones("Smoke").Single(s => s.activeSelf);
+        Assert.Equal(player.transform.position, puff.transform.position);
+        Host.RunFrames(3);
+        Assert.False(puff.activeSelf);
+        Assert.Equal(1, clone.GetComponent<ClonePooler>().minimumCloneCount);
+
+        // Vacuum: pulls Gulgor toward 4 u right of it at 4 u/s and drains 10 health a second.
+        clone.SetActive(false);
+        vacuum.SetActive(true);
+        Host.RunSeconds(1f);
+        Assert.Equal(-2f, player.transform.position.x, 1);
+        Assert.Equal(61f, player.health, 0);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void BossSoundEventsPlayTheirClips()
+    {
+        // "Script:Method=clip index,...": each animation event on a fresh source.
+        var table = new[] {
+            "SwarmAudio:SwarmIdleSound=0,SwarmMoveSound=0,SwarmAttackSound=1",
+            "WormAudio:StingSound=0,DiveUpSound=1,BiteSound=2,ReadySwirl=3,ActivateSwirl=4,WormBossDiveOrAppear=5,ThrownWormCast=6,WormDrool=7",
+            "SpiderBossSounds:IdleSound=0,MovementSound=1,BitingSound=2,RappelingSound=3,SummonSound=4,WeaveSound=5,DeathSound=6",
+            "SnakeBossSounds:IdleSound=0,TailWhipSound=1,BiteSound=2,SpraySound=3,ChargingSound=4,ChargeSound=5,StabSound=6,WindSound=7,SpitSound=8",
+            "SnakeAudio:WalkingSound=0,TailWhipAttack=1,BiteAttack=2",
+            "GolemSound:TransformingSound=0,WalkingSound=1,DeathSound=2,Idle=3,IsHitSound=4,PunchSound=5,KickSound=6",
+            "BossGolemSounds:IdleSound=0,MoveSound=1,PunchSound=2,KickSound=3,DeathSound=4,hookSound=5,hammerSound=6,ThrowSound=7,CombiningSound=8,EatingSound=9",
+            "BossGolemElementSounds:WaveSound=0" };
+        MakePlayer();
+        var clips = Enumerable.Range(0, 10).Select(i => new AudioClip("clip" + i)).ToArray();
+        foreach (var row in table)
+        {
+            var type = typeof(Player).Assembly.GetType(row.Split(':')[0]);
+            foreach (var ev in row.Split(':')[1].Split(','))
+            {
+                var go = Make(type.Name);
+                var source = go.AddComponent<AudioSource>();
+                go.AddComponent<Enemy>();
+                var attack = go.AddComponent<EnemyAttack>();
+                attack.enabled = false;
+                attack.playHittingSound = true;
+                var script = go.AddComponent(type);
+                type.GetFields().Single(f => f.FieldType == typeof(AudioClip[])).SetValue(script, clips);
+                type.GetMethod(ev.Split('=')[0]).Invoke(script, null);
+                var played = source.oneShots.Count > 0 ? source.oneShots.Single() : source.isPlaying ? source.clip : null;
+                Assert.True(played == clips[int.Parse(ev.Split('=')[1])], row.Split(':')[0] + "." + ev);
+                go.SetActive(false);
+            }
+        }
+
+        // A falling cast plays its landing clip once, on touching the ground.
+        GameObject cast = null;
+        Host.Build(() =>
+        {
+            cast = Make("Boulder");
+            cast.transform.position = new Vector3(20, 5, 0);
+            cast.AddComponent<Animator>(); cast.AddComponent<AudioSource>();
+            var check = Make("GroundCheck", cast);
+            check.AddComponent<BoxCollider2D>().isTrigger = true;
+            check.AddComponent<Rigidbody2D>().isKinematic = true;
+            check.AddComponent<WormCastGroundChecker>();
+            cast.AddComponent<WormCastAudio>().castClip = clips[0];
+            Make("Ground").AddComponent<BoxCollider2D>().transform.position = new Vector3(20, -1, 0);
+        });
+        Host.RunFrames(2);
+        cast.transform.position = new Vector3(20, -0.5f, 0);
+        Host.RunFrames(5);
+        Assert.Equal(new[] { clips[0] }, cast.GetComponent<AudioSource>().oneShots);
         Assert.Empty(Host.Errors);
     }
 }

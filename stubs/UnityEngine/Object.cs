@@ -168,6 +168,13 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            Collect(this, list, includeInactive);
+            return list.ToArray();
+        }
+
         static void Collect<T>(GameObject go, List<T> list, bool includeInactive = false)
         {
             if (!includeInactive && !go.activeInHierarchy) return;
@@ -229,6 +236,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
 
         public override string ToString() { return owner == null ? GetType().Name : owner.name + " (" + GetType().Name + ")"; }
