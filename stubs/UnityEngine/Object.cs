@@ -149,24 +149,11 @@ namespace UnityEngine
             return components.Where(c => !c.destroyed).OfType<T>().ToArray();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentsInChildren<T>().FirstOrDefault();
-        }
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            Collect(this, list, includeInactive);
-            return list.FirstOrDefault();
-        }
+        public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            var list = new List<T>();
-            Collect(this, list);
-            return list.ToArray();
-        }
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -175,7 +162,7 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        static void Collect<T>(GameObject go, List<T> list, bool includeInactive = false)
+        static void Collect<T>(GameObject go, List<T> list, bool includeInactive)
         {
             if (!includeInactive && !go.activeInHierarchy) return;
             list.AddRange(go.GetComponents<T>());
