@@ -9,6 +9,7 @@ public class SludgketonDebrisPlatformBehavior : MonoBehaviour {
     // Start is called before the first frame update
     void Start() {
         levelCamera = GameObject.Find("LevelCamera").transform;
+        originalCameraY = levelCamera.position.y;
     }
 
     // Update is called once per frame

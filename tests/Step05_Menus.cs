@@ -529,6 +529,120 @@ public class Step05_Menus : GameTest, IDisposable
         Assert.Empty(Host.Errors);
     }
 
+    static T Sound<T>() where T : MonoBehaviour
+    {
+        var go = Make(typeof(T).Name);
+        go.AddComponent<AudioSource>();
+        return go.AddComponent<T>();
+    }
+
+    // The creatures' and props' players, each with what it looks up, driven by their animation events.
+    [Fact]
+    public void AnimationEventPlayers_PlayTheirClips()
+    {
+        var c = Enumerable.Range(0, 14).Select(i => new AudioClip("clip" + i)).ToArray();
+        PlayerPrefs.SetFloat("SFXvolume", 0.3f);
+        PlayerPrefs.SetInt("SFXmute", 1);
+        MonoBehaviour[] simple = null;
+        ProjectileSound shot = null;
+        CockroachSounds roach = null;
+        SludgeketonSounds sludge = null;
+        SpiderAudio spider = null;
+        SkeletonMusic skeleton = null;
+        Host.Build(() =>
+        {
+            Make("UserDataHandler").AddComponent<UserDataHandler>().tag = "UserDataHandler";
+            Make("DataHandler").AddComponent<DataHandler>().tag = "DataHandler";
+            Make("Player_Gulgor");
+            var tp = Sound<GulgorTeleportAudio>();
+            tp.tpClip = c[0];
+            var pipe = Sound<PipeAudio>();
+            pipe.pipeClip = c[1];
+            var upgrade = Sound<UpgradeApparatusAudio>();
+            upgrade.upgradeClip = c[2];
+            var drip = Sound<WaterDripAudio>();
+            drip.waterDrip = c[3];
+            var projectile = Make("Projectile");
+            shot = projectile.AddComponent<ProjectileSound>();
+            shot.clip = c[4];
+            projectile.AddComponent<ProjectileSoundController>();
+            simple = new MonoBehaviour[] { tp, pipe, upgrade, drip, shot };
+            (roach = Sound<CockroachSounds>()).cockroachSounds = c;
+            (sludge = Sound<SludgeketonSounds>()).sludgeClip = c;
+            spider = Sound<SpiderAudio>();
+            spider.spiderSound = c;
+            spider.gameObject.AddComponent<EnemyAttack>().enabled = false;
+            (skeleton = Sound<SkeletonMusic>()).skeletonClips = c;
+        });
+        Host.Frame();
+
+        ((GulgorTeleportAudio)simple[0]).GulgorTeleport();
+        ((PipeAudio)simple[1]).PlayPipeSound();
+        ((UpgradeApparatusAudio)simple[2]).EnterAppartus();
+        ((WaterDripAudio)simple[3]).PlayDrip();
+        shot.PlayOneShotSound();
+        for (int i = 0; i < simple.Length; i++)
+            Assert.Equal(new[] { c[i] }, simple[i].GetComponent<AudioSource>().oneShots);
+        var shotSource = shot.GetComponent<AudioSource>();
+        Assert.Equal(0.3f, shotSource.volume);
+        Assert.True(shotSource.mute);
+
+        // Sludgketon: every event but the laser layers its clip; the laser restarts the source,
+        // and idle stays quiet while anything plays.
+        var s = sludge.GetComponent<AudioSource>();
+        foreach (var e in new[] { "IdleSound", "GlowSound", "MediumGlowSound", "PunchSound", "CommandSound", "StompSound",
+            "FastLaserSound", "SpitSound", "SpitTravel", "SpitHit", "SwordSwingSound", "ShutdownSound", "TelekinesisSound" })
+            typeof(SludgeketonSounds).GetMethod(e).Invoke(sludge, null);
+        Assert.Equal(c.Where((_, i) => i != 4), s.oneShots);
+        sludge.LaserSound();
+        Assert.True(s.isPlaying);
+        Assert.Same(c[4], s.clip);
+        sludge.IdleSound();
+        Assert.Equal(13, s.oneShots.Count);
+        Assert.Equal(0.3f, s.volume);
+        Assert.True(s.mute);
+
+        // The spider crawls only into silence; its attack clears the attack's hitting flag.
+        var sp = spider.GetComponent<AudioSource>();
+        var attack = spider.GetComponent<EnemyAttack>();
+        spider.CrawlingSound();
+        spider.WalkingSound();
+        attack.playHittingSound = true;
+        spider.AttackSound();
+        Assert.Equal(new[] { c[0], c[1], c[2] }, sp.oneShots);
+        Assert.False(attack.playHittingSound);
+        sp.clip = c[5];
+        sp.Play();
+        spider.CrawlingSound();
+        Assert.Equal(3, sp.oneShots.Count);
+
+        // The cockroach's flight restarts its clip; idle waits for silence; the bite layers.
+        var r = roach.GetComponent<AudioSource>();
+        roach.FlyingSound();
+        Assert.True(r.isPlaying);
+        Assert.Same(c[1], r.clip);
+        roach.IdleSound();
+        Assert.Empty(r.oneShots);
+        Host.RunSeconds(1.1f);
+        roach.IdleSound();
+        roach.BiteSound();
+        Assert.Equal(new[] { c[0], c[2] }, r.oneShots);
+
+        // The skeleton's idle starts half a second late; running waits for silence.
+        var k = skeleton.GetComponent<AudioSource>();
+        skeleton.IdleSound();
+        Host.RunSeconds(0.6f);
+        Assert.True(k.isPlaying);
+        Assert.Same(c[0], k.clip);
+        skeleton.RunningSound();
+        skeleton.ExplosionSound();
+        Assert.Equal(new[] { c[2] }, k.oneShots);
+        Host.RunSeconds(1.1f);
+        skeleton.RunningSound();
+        Assert.Equal(new[] { c[2], c[1] }, k.oneShots);
+        Assert.Empty(Host.Errors);
+    }
+
     [Fact]
     public void SoundEffectHandler_SilencesWhileTeleportingAndGivesBackEachMute()
     {

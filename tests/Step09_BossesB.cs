@@ -118,6 +118,9 @@ public class Step09_BossesB : GameTest
         VirusPuzzleRecepteeBehavior[] receptees = null;
         GameObject[] receptors = null;
         Transform solved = null;
+        SludgketonInsigniaHurtbox orb = null;
+        SludgketonDebrisPlatformBehavior platform = null;
+        ConversationProcessor talk = null;
         Host.Build(() =>
         {
             Settings();
@@ -141,8 +144,29 @@ public class Step09_BossesB : GameTest
 
             sludg = Sludgketon(70, out boss);
             phage = Puzzle(sludg.GetComponent<Animator>(), out rings, out receptees, out receptors);
+
+            // An insignia orb, a debris platform, and the dialog whose tenth line starts a shake.
+            var insignia = Make("Insignia");
+            insignia.tag = "hostile";
+            insignia.transform.position = new Vector3(80, 5, 0);
+            insignia.AddComponent<BoxCollider2D>();
+            orb = insignia.AddComponent<SludgketonInsigniaHurtbox>();
+            orb.maxHealth = orb.currentHealth = 20;
+            orb.sludgketonAnimator = sludg.GetComponent<Animator>();
+            platform = Make("DebrisPlatform").AddComponent<SludgketonDebrisPlatformBehavior>();
+            platform.transform.position = new Vector3(0, 2, 0);
+            platform.sludgKeton = sludg.transform;
+            boss.debrisPlatforms = new[] { platform.gameObject.AddComponent<Animator>() };
+            talk = Make("AllPurposeInGameDialog").AddComponent<ConversationProcessor>();
+            talk.leftSpeakerText = talk.rightSpeakerText = Make("Line").AddComponent<Text>();
+            talk.leftSpeakerPortrait = talk.rightSpeakerPortrait = Make("Face").AddComponent<Animator>();
+            talk.skipButton = talk.continueButton = Make("Buttons");
+            (talk.pauseActive = Make("PauseMenu")).SetActive(false);
         });
         Host.RunFrames(2);
+        Assert.Equal(new Vector3(64, 2, 0), platform.transform.position);
+        Strike(orb.gameObject, 5);
+        Assert.Equal(20f, orb.CurrentHealth);
 
         // The lead-in: falling out of the pipe mouth, then into the pipes 2, 3, 5, 7, 11.
         foreach (var pipe in pipes)
@@ -171,6 +195,28 @@ public class Step09_BossesB : GameTest
 
         Strike(sludg, 10);
         Assert.Equal(90f, boss.CurrentHealth);
+        Assert.InRange(platform.transform.position.x - sludg.transform.position.x, -6.1f, -5.9f);
+
+        // Once started, the orb takes hits through IHealth and hides at zero.
+        Strike(orb.gameObject, 5);
+        Assert.Equal(15f, orb.CurrentHealth);
+        Strike(orb.gameObject, 15);
+        Assert.False(orb.gameObject.activeSelf);
+
+        // Debris platforms gather and scatter on the boss's events; a shake waits for the tenth
+        // line, then lifts the camera up to 0.2 above where it stood.
+        boss.DebrisPlatformGather();
+        Assert.True(boss.debrisPlatforms[0].GetBool("gathered"));
+        boss.DebrisPlatformScatter();
+        Assert.False(boss.debrisPlatforms[0].GetBool("gathered"));
+        var cam = GameObject.Find("LevelCamera").transform;
+        talk.Configure(new TextAsset(string.Join("\n", Enumerable.Repeat("Sludgketon: Hss", 11))), null);
+        platform.StartCameraShake();
+        Host.RunFrames(5);
+        Assert.Equal(3f, cam.position.y);
+        talk.CurrentDisplayedLine = 10;
+        Host.RunFrames(3);
+        Assert.InRange(cam.position.y, 3f, 3.2f);
 
         // The virus puzzle: receptors dragged onto their receptees and each ring stopped by a drag.
         for (int i = 0; i < 3; i++) receptors[i].transform.position = receptees[i].transform.position;
