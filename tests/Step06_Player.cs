@@ -339,6 +339,97 @@ public class Step06_Player : GameTest, IDisposable
         Assert.Empty(Host.Errors);
     }
 
+    [Fact]
+    public void J13_MissilesExplodeOnFoesAndTheLaserStopsAtAWall()
+    {
+        Learn("scatterBomb");
+        Learn("slimeBeam");
+        GameObject wall = null;
+        BuildWorld(() =>
+        {
+            // The missile's blast (ExplosionHitBox), and the laser's wall effect and wall detector,
+            // as the prefabs carry them.
+            var blast = Make("Blast");
+            blast.transform.position = new Vector3(-100, 100, 0);
+            Box(blast, 2, 4, true);
+            Add<Rigidbody2D>(blast).isKinematic = true;
+            Add<ExplosionHitBox>(blast).damage = 3;
+            var dmg = pools[2].original.transform.GetChild(0).GetComponent<MissileDamage>();
+            dmg.damage = 5;
+            dmg.hitBullet = blast;
+            var laser = pools[3].original.GetComponent<LaserBehavior>();
+            laser.layerToBeHit = 1 << 8;
+            laser.hitLength = 0.5f;
+            laser.wallHit = Make("LaserWallHit");
+            Add<SpriteRenderer>(laser.wallHit); Add<Animator>(laser.wallHit);
+            var fx = Add<LaserHitEffect>(laser.wallHit);
+            fx.wallHit = true;
+            fx.referencedObject = laser.wallHit;
+            var tip = Make("WallDetector", laser.gameObject);
+            tip.transform.localPosition = new Vector3(0.5f, 0, 0);
+            Add<CircleCollider2D>(tip).radius = 0.05f;
+            var det = Add<LaserWallDetector>(tip);
+            det.layerToBeHit = 1 << 8;
+            det.hitLength = 1;
+            wall = Make("Wall");
+            wall.tag = "wall";
+            wall.layer = 8;
+            Box(wall, 1, 4, false);
+            wall.SetActive(false);
+        });
+        // One missile (the stand-in has no layer matrix to keep a volley's missiles apart), sent
+        // left by his turning left, where the boss's hurt box stands in its arc and a flying rat
+        // hovers above its reach, inside the blast.
+        player.numberOfMissiles = 1;
+        Input.SetKey(KeyCode.A, true);
+        Host.RunFrames(4);
+        Input.SetKey(KeyCode.A, false);
+        Host.RunFrames(3);
+        float x = gulgor.transform.position.x - 1.6f;
+        SnakeBossBehavior boss = null;
+        Host.Build(() => boss = MakeBoss(x));
+        var hurt = GameObject.Find("SnakeHurtBox");
+        hurt.transform.position = new Vector3(x, 1.5f, 0);
+        hurt.GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 4);
+        enemyGo.transform.position = new Vector3(x, 3.2f, 0);
+        player.ButtonSwitchPressed();
+        Host.RunFrames(2);
+
+        // Scatter: the missile's hit (5) blasts the boss and the rat (3 each).
+        change.ButtonSwitch3();
+        Assert.True(Host.RunUntil(() => boss.health <= 200 - 5 - 3, 1.5f));
+        Host.RunFrames(2);
+        Assert.Equal(192, boss.health);
+        Assert.Equal(97, enemy.health);
+        Assert.True(enemy.isHit && enemy.canBeHit);
+        Assert.True(Host.RunUntil(() => player.energyEye == Player.EnergyEye.NORMAL, 3f));
+
+        // Laser: the beam stops growing at the wall, the tip's detector sees it, and the wall
+        // effect stays until the beam goes back to its pool.
+        hurt.SetActive(false);
+        enemyGo.SetActive(false);
+        wall.transform.position = new Vector3(x - 2, 2, 0);
+        wall.SetActive(true);
+        Host.RunSeconds(1f);
+        change.ButtonSwitch1();
+        LaserBehavior beam = null;
+        Assert.True(Host.RunUntil(() => (beam = UnityEngine.Object.FindObjectsOfType<LaserBehavior>().SingleOrDefault()) != null, 1f));
+        var detector = beam.GetComponentInChildren<LaserWallDetector>();
+        Assert.True(Host.RunUntil(() => beam.hitWall, 1f));
+        Host.RunFrames(3);
+        Assert.True(detector.hitWall);
+        Assert.False(beam.start);
+        float end = beam.GetComponent<BoxCollider2D>().bounds.min.x;
+        Assert.InRange(end, x - 1.5f, x - 0.5f);
+        var effect = UnityEngine.Object.FindObjectsOfType<LaserHitEffect>().Single(e => e.referencedObject == beam.gameObject);
+        Assert.Equal(end + 0.3f, effect.transform.position.x, 3);
+        Host.RunSeconds(0.5f);
+        Assert.True(effect.gameObject.activeSelf);
+        Assert.True(Host.RunUntil(() => !beam.gameObject.activeSelf, 3f));
+        Assert.True(Host.RunUntil(() => effect == null, 1f));
+        Assert.Empty(Host.Errors);
+    }
+
     /// <summary>
     /// A saved game to play from (lives and health as saved), with the level's data handler, the
     /// inventory and the game-over context that the death path looks up.
