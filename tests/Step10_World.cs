@@ -533,6 +533,37 @@ public class Step10_World : GameTest
         Assert.Empty(Host.Errors);
     }
 
+    [Fact]
+    public void J35_ReopenedPipeIsDownAndPointsTheWay()
+    {
+        GameObject pointer = null; Animator pipeAnim = null;
+        BuildWorld(sections: 14, playerX: 130, savedLevel: 13, more: () =>
+        {
+            // The save written once the worm's cutscene unlocked map 2.
+            string path = PlayerPrefs.GetString("dataPath");
+            var data = JsonUtility.FromJson<Data>(Encryption.Decrypt(File.ReadAllBytes(path)));
+            data.map2TeleporterUnlocked = true;
+            File.WriteAllBytes(path, Encryption.Encrypt(JsonUtility.ToJson(data)));
+            var pipe = Make("PipeMap1ToMap2");
+            pipeAnim = pipe.AddComponent<Animator>();
+            pipe.AddComponent<PipeChecker>();
+            pointer = Make("DownArrow");
+            pointer.SetActive(false);
+            Zone("PipeMouth", 135).AddComponent<PipeTrigger>().pointer = pointer;
+        });
+        Host.RunFrames(2);
+        Assert.True(pipeAnim.GetBool("down"));
+        Assert.True(pipeAnim.GetCurrentAnimatorStateInfo(0).IsName("anim_pipe_map1tomap2_end"));
+        Assert.False(pointer.activeSelf);
+        playerGo.transform.position = V(135);
+        Host.RunFrames(2);
+        Assert.True(pointer.activeSelf);
+        playerGo.transform.position = V(130);
+        Host.RunFrames(2);
+        Assert.False(pointer.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
     LaboratoryPad Pad(string name, float x, float endX, int nextLevel)
     {
         var pad = Make(name);
@@ -928,5 +959,141 @@ public class Step10_World : GameTest
         Host.RunFrames(2);
         Assert.Equal(clips, pAudio.playerClips);
         Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void J40_SmallSceneryScripts()
+    {
+        Transform gear = null, boss = null, centre = null, cloud = null, backdrop = null;
+        Animator crack = null, doorAnim = null, holeAnim = null;
+        SpriteRenderer bush = null;
+        GameObject attackUi = null, hud = null, dialog = null, revealed = null;
+        GameObject[] hidden = null;
+        ObjectRevealerAndHider revealer = null;
+        BuildWorld(more: () =>
+        {
+            gear = Make("Gear").AddComponent<RevolvingBehavior>().transform;
+            crack = Make("NewCrack").AddComponent<Animator>();
+            crack.gameObject.AddComponent<MakingNewCrackBehavior>();
+            bush = Make("Bush").AddComponent<SpriteRenderer>();
+            bush.transform.position = V(20);
+            bush.gameObject.AddComponent<TransformBasedSpriteDeactivator>().referenceTarget = playerGo.transform;
+            cloud = Make("Cloud").transform; cloud.position = V(-5, 3);
+            var keep = cloud.gameObject.AddComponent<MaintainMinimalDistanceWithObjectX>();
+            keep.target = playerGo.transform; keep.maximumDistance = 12; keep.relativeRelocatePointX = 8;
+            backdrop = Make("Backdrop").transform; backdrop.position = V(0, 2);
+            var snap = backdrop.gameObject.AddComponent<FollowObjectX>();
+            snap.target = playerGo.transform; snap.interval = 10;
+            boss = Make("Boss").transform; boss.position = V(12);
+            centre = Make("CameraCentre").transform; centre.position = V(0, 1);
+            var rough = centre.gameObject.AddComponent<RoughCenterBetweenPrimaryAndSecondaryTargets>();
+            rough.primaryTarget = playerGo.transform; rough.secondaryTarget = boss; rough.thresholdDistanceFromPrimaryTarget = 3;
+            revealer = Make("Revealer").AddComponent<ObjectRevealerAndHider>();
+            hidden = revealer.toHide = new[] { Make("Rubble"), Make("Sign") };
+            revealed = revealer.toReveal = Make("Passage"); revealed.SetActive(false);
+            attackUi = Make("AttackButtons");
+            Zone("NoWeapons", 5).AddComponent<WeaponsDisablingArea>().attackInterface = attackUi;
+            var door = Zone("Door", 8);
+            doorAnim = door.AddComponent<Animator>(); door.AddComponent<DoorAnimation>();
+            var toDoor = door.AddComponent<SceneTransitionController>();
+            toDoor.typeOfTransport = SceneTransitionController.TYPEOFTRANSPORT.DOOR;
+            toDoor.doorAnim = door.GetComponent<DoorAnimation>(); toDoor.desiredLayer = 7;
+            var hole = Zone("Hole", 11);
+            holeAnim = hole.AddComponent<Animator>(); hole.AddComponent<HoleController>();
+            var toHole = hole.AddComponent<SceneTransitionController>();
+            toHole.ladderDirection = SceneTransitionController.LADDERDIRECTION.DOWN;
+            toHole.hole = hole.GetComponent<HoleController>();
+            // An invisible wall that stops him with a line of dialog; its end gives play back.
+            hud = Make("HUD"); hud.AddComponent<Canvas>();
+            dialog = Make("WallDialog"); dialog.AddComponent<Canvas>();
+            var wall = Make("InvisibleWall"); wall.transform.position = V(14.8f);
+            wall.AddComponent<BoxCollider2D>();
+            Context(wall, hud, dialog);
+            wall.AddComponent<InviWallController>().dialogCanvas = dialog.GetComponent<Canvas>();
+            var text = Make("WallText", dialog);
+            var import = text.AddComponent<TextImport>();
+            import.textFile = new TextAsset("Gulgor: Not this way.");
+            Make("Text", import.leftArea = Make("LeftArea", text)).AddComponent<Text>();
+            Make("Text", import.rightArea = Make("RightArea", text)).AddComponent<Text>();
+            var speakers = text.AddComponent<SpeakerChooser>();
+            speakers.leftAnim = Make("LeftPortrait", text).AddComponent<Animator>();
+            speakers.rightAnim = Make("RightPortrait", text).AddComponent<Animator>();
+            Context(text, dialog, hud);
+            text.AddComponent<InvisibleWallPause>();
+        });
+        Host.RunFrames(2);
+        Assert.True(crack.GetCurrentAnimatorStateInfo(0).IsName("crack_bloom"));
+        Assert.False(bush.enabled);  // 18 away, past its 11
+        Assert.False(dialog.activeSelf);
+
+        // The gear turns 50° a second clockwise; the camera centre eases from the player toward
+        // the boss at a unit a second, up to 3.
+        float turn = gear.rotation.eulerAngles.z;
+        Host.RunSeconds(1f);
+        Assert.Equal(turn - 50f, gear.rotation.eulerAngles.z, 1);
+        Assert.Equal(3f, centre.position.x, 1);
+        Assert.Equal(1f, centre.position.y);
+        Host.RunSeconds(3.1f);
+        Assert.Equal(5f, centre.position.x, 3);
+        Assert.True(crack.GetCurrentAnimatorStateInfo(0).IsName("cracks"));
+        boss.position = V(4);  // nearer than the allowance: the midpoint
+        Host.RunFrames(1);
+        Assert.Equal(3f, centre.position.x, 3);
+
+        revealer.HideAndReveal();
+        Assert.True(revealed.activeSelf && !hidden[0].activeSelf && !hidden[1].activeSelf);
+
+        playerGo.transform.position = V(5);
+        Host.RunFrames(2);
+        Assert.False(attackUi.activeSelf);
+        playerGo.transform.position = V(8);
+        Host.RunFrames(2);
+        Assert.True(attackUi.activeSelf);
+        movement.jumpButton = true;  // up at the door
+        Host.RunFrames(2);
+        movement.jumpButton = false;
+        Assert.True(doorAnim.GetBool("open"));
+        Assert.Equal(7, playerGo.GetComponent<SpriteRenderer>().sortingOrder);
+
+        playerGo.transform.position = V(11);
+        Host.RunFrames(2);
+        movement.downButton = true;  // down at the hole
+        Host.RunFrames(2);
+        movement.downButton = false;
+        Assert.True(holeAnim.GetBool("goDown"));
+        Assert.False(playerGo.GetComponent<SpriteRenderer>().enabled);
+        Host.RunSeconds(1f);
+        Assert.True(faderImage.canvasRenderer.GetAlpha() > 0.5f);
+
+        playerGo.transform.position = V(14);
+        Host.RunFrames(2);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(player.dialogAreOn);
+        Assert.True(dialog.activeSelf);
+        Assert.False(hud.activeSelf);
+        Host.RunFrames(2);
+        Input.SetKey(KeyCode.Mouse0, true);  // a click past the last line
+        Host.RunFrames(1);
+        Input.SetKey(KeyCode.Mouse0, false);
+        Host.RunFrames(1);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(player.dialogAreOn);
+        Assert.False(dialog.activeSelf);
+        Assert.True(hud.activeSelf);
+
+        // Left 13 behind when he reached the door (8), the cloud came back 8 ahead of him; the
+        // bush is near enough to show; the backdrop keeps to the 10-unit grid.
+        Assert.Equal(16f, cloud.position.x, 3);
+        Assert.True(bush.enabled);
+        Assert.Equal(10f, backdrop.position.x, 3);
+        Assert.Empty(Host.Errors);
+    }
+
+    static void Context(GameObject go, GameObject hide, GameObject show)
+    {
+        var c = go.AddComponent<ContextChanger>();
+        c.widgetsToHide = c.widgetsToShow = new CanvasRenderer[0];
+        c.canvasesToHide = new[] { hide.GetComponent<Canvas>() };
+        c.canvasesToShow = new[] { show.GetComponent<Canvas>() };
     }
 }
