@@ -22,10 +22,10 @@ public class MaintainMinimalDistanceWithObjectX : MonoBehaviour
 	void Update () 
 	{
 		// Once farther than maximumDistance on x, the object jumps to relativeRelocatePointX on
-		// the far side of the target.
+		// its own side of the target.
 		if (Mathf.Abs (transform.position.x - target.position.x) > maximumDistance)
 		{
-			// Example: target at 10, object at -5, max 12, relocate 8: object moves to 10 + 8 = 18.
+			// Example: target at 10, object at -5, max 12, relocate 8: object moves to 10 - 8 = 2.
 			transform.position = new Vector3 (target.position.x 
 				+ relativeRelocatePointX * (transform.position.x  < target.position.x ? 1 : -1), 
 				transform.position.y, transform.position.z);
