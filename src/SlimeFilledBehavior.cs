@@ -144,8 +144,9 @@ public class SlimeFilledBehavior : MonoBehaviour
 
     public void DrainIncludingChildren(bool turnOffIfValve = false)
     {
-        // Resets the shared remaining points to the total on every node of the recursion.
-        UnlockableSkill.RemainingAquiredPoints = UnlockableSkill.totalAquiredPoints;
+        // Hands back the points of the skill drained here, so points spent elsewhere stay spent.
+        if (this is SlimeFilledRoundFlaskBehavior && UnlockableSkill.allUnlockableSkills.ContainsKey(name))
+            UnlockableSkill.RemainingAquiredPoints += UnlockableSkill.allUnlockableSkills[name].CurrentPoints;
 
         Drain(turnOffIfValve);
         if (GetType() == typeof(SlimeFilledValveBehavior) && turnOffIfValve) (this as SlimeFilledValveBehavior).Turn(false);

@@ -350,6 +350,74 @@ public class Step07_Progression : GameTest
     }
 
     [Fact]
+    public void J18_ValveOpensItsBranchAndTheScreenHidesWhileItPours()
+    {
+        WriteSave(NewData(300));
+        Level(() =>
+        {
+            MakeHandlers();
+            MakePlayer(Vector3.zero);
+            var tree = Make("SkillTreeCanvas", Make("UI"));
+            tree.AddComponent<Canvas>();
+            tree.AddComponent<LevelUpSystem>().stuffToDragAlong = Make("content", tree);
+            var cam = Make("LevelUpCamera"); cam.SetActive(false);
+            Make("handler", tree).AddComponent<SkillTreeHandler>().levelUpSystemCamera = cam.AddComponent<Camera>();
+            // axeChop1 -> valve -> axeChop2, each nested under the container above it.
+            var valve = Make("valve1", MakeFlask("axeChop1", tree).gameObject);
+            Make("lever", valve).AddComponent<Animator>();
+            var v = valve.AddComponent<SlimeFilledValveBehavior>();
+            v.childConnections = new System.Collections.Generic.List<SlimeFilledBehavior>();
+            v.parentConnections = new System.Collections.Generic.List<SlimeFilledBehavior>();
+            MakeFlask("axeChop2", valve);
+            Make("showButton", tree).AddComponent<LevelUpSystemShowUnshow>().itemsToShowUnshow = tree.GetComponent<Canvas>();
+        });
+        Host.RunFrames(3);
+        GameObject Tree() => GameObject.Find("UI").transform.Find("SkillTreeCanvas").gameObject;
+        var tree = Tree();
+        SlimeFilledRoundFlaskBehavior Flask(string n) => tree.GetComponentsInChildren<SlimeFilledRoundFlaskBehavior>().Single(f => f.name == n);
+        var skills = UnlockableSkill.allUnlockableSkills;
+
+        // The tree opens: the first flask fills; the one behind the shut valve stays empty.
+        tree.SetActive(true);
+        Flask("axeChop1").pouringSlime.Play("roundFlaskPouringSlime");
+        Flask("axeChop2").pouringSlime.Play("roundFlaskPouringSlime");
+        var valve = tree.GetComponentInChildren<SlimeFilledValveBehavior>();
+        Host.RunFrames(110);
+        Assert.True(skills["axeChop1"].IsComplete);
+        Assert.Equal(0f, skills["axeChop2"].CurrentPoints);
+        Assert.False(Flask("axeChop2").pouringSlime.GetBool("isPouring"));
+
+        // The valve turned on passes the slime on; hiding the screen leaves the flask pouring.
+        valve.Turn();
+        Assert.True(valve.transform.Find("lever").GetComponent<Animator>().GetBool("isTurnedOn"));
+        Host.RunFrames(20);
+        Assert.True(Flask("axeChop2").pouringSlime.GetBool("isPouring"));
+        var show = tree.GetComponentInChildren<LevelUpSystemShowUnshow>();
+        show.ShowUnshow();
+        Assert.False(tree.GetComponent<Canvas>().enabled);
+        Host.RunFrames(100);
+        Assert.True(skills["axeChop2"].IsComplete);
+        Assert.Equal(0f, UnlockableSkill.RemainingAquiredPoints, 2);
+        show.ShowUnshow();
+        Assert.True(tree.GetComponent<Canvas>().enabled);
+
+        // The open valve is saved; draining its branch closes it and hands back only that branch's points.
+        tree.SetActive(false);
+        SaveAndReload();
+        tree = Tree();
+        tree.SetActive(true);
+        valve = tree.GetComponentInChildren<SlimeFilledValveBehavior>();
+        Assert.True(valve.isTurnedOn);
+        valve.DrainIncludingChildren(true);
+        Host.RunFrames(5);
+        Assert.False(valve.isTurnedOn);
+        Assert.Equal(0f, skills["axeChop2"].CurrentPoints);
+        Assert.True(skills["axeChop1"].IsComplete);
+        Assert.Equal(200f, UnlockableSkill.RemainingAquiredPoints, 2);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void J19_InventoryAndPowerUps()
     {
         var data = NewData(); data.pickup_nappy = 1;
@@ -385,6 +453,9 @@ public class Step07_Progression : GameTest
             drag.inventoryHandler = inv;
             var target = Make("portrait", canvas).AddComponent<RectTransform>(); target.position = new Vector3(3, 2, 0);
             drag.targetRect = target;
+            var note = Make("lab_note"); note.AddComponent<BoxCollider2D>().isTrigger = true;
+            note.AddComponent<ObjectUniqueID>().uniqueID = "lab_note_1"; note.AddComponent<GenericPickedUpItem>();
+            note.transform.position = new Vector3(6, 0, 0);
         });
         Host.RunFrames(2);
         var button = GameObject.Find("nappy");
@@ -412,10 +483,15 @@ public class Step07_Progression : GameTest
         Assert.Equal(1, Gulgor.stockedPowerUps["nappy"].stock);
         Assert.Single(GameObject.Find("sound").GetComponent<AudioSource>().oneShots);
 
-        // After a save and load the nappy stays picked and the stock is kept.
-        Host.RunFrames(1);
+        // Walking past the note picks it up (GenericPickedUpItem queues its id).
+        Gulgor.transform.position = new Vector3(6, 0, 0);
+        Host.RunFrames(2);
+        Assert.Contains("lab_note_1", Data.itemToBeProcessed);
+
+        // After a save and load the nappy and the note stay picked and the stock is kept.
         SaveAndReload();
         Assert.False(GameObject.FindObjectsOfType<PowerUp>().Any());
+        Assert.False(GameObject.FindObjectsOfType<GenericPickedUpItem>().Any());
         Assert.Equal(1, Gulgor.stockedPowerUps["nappy"].stock);
         Assert.Empty(Host.Errors);
     }
