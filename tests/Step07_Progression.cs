@@ -768,4 +768,74 @@ public class Step07_Progression : GameTest
         }
         Assert.Empty(Host.Errors);
     }
+
+    // A golem foe's parts that answer its hits: the eyes flash, the melee weapon's spark comes from
+    // its pool, and its glow drains Gulgor until it dies.
+    [Fact]
+    public void J16_HitEffectsEyesAndGlow()
+    {
+        WriteSave(NewData());
+        Player player = null; GameObject enemy = null; Animator eyes = null;
+        Host.Build(() =>
+        {
+            MakeHandlers();
+            player = MakePlayer(Vector3.zero);
+            // The player's ninth child holds his hit boxes (read by index).
+            var box = Make("NormalHitBox", player.transform.GetChild(8).gameObject);
+            box.transform.position = new Vector3(0, 0.4f, 0);
+            box.AddComponent<HitBox>(); box.SetActive(false);
+            enemy = MakeEnemy("golem_1", new Vector3(2.5f, 0, 0), EnemyAttack.EnemyAttackPattern.NORMAL, MakeEmitterPrefab(false));
+            enemy.AddComponent<SpriteRenderer>();
+            eyes = Make("Eyes", enemy).AddComponent<Animator>();
+            eyes.gameObject.AddComponent<SpriteRenderer>(); eyes.gameObject.AddComponent<GolemEyes>();
+            var effects = Make("HitEffects", enemy);
+            for (int i = 0; i < 4; i++)
+            {
+                var spark = Prefab("Spark" + i);
+                spark.AddComponent<PooledClone>(); spark.AddComponent<SpriteRenderer>(); spark.AddComponent<SpawnedBehavior>();
+                var pool = Make("Pool" + i, effects).AddComponent<ClonePooler>();
+                pool.original = spark.GetComponent<PooledClone>(); pool.minimumCloneCount = 1;
+            }
+            effects.AddComponent<EnemyHitEffects>();
+            Make("Glow", enemy).AddComponent<DamaginGlow>().damageRadius = 3;
+        });
+        eyes.Play("Empty");
+        var tint = player.GetComponent<SpriteRenderer>();
+        Host.RunFrames(1);
+        float health = player.Health;
+        Host.RunSeconds(0.5f);
+        Assert.Equal(health - 0.5f * (8 - 0.3f), player.Health, 2); // less his regeneration
+        Assert.True(tint.color.b < 1 && tint.color.g == 1);
+
+        // An axe hit: the eyes flash and the axe's spark shows at the foe, gone after 0.2 s.
+        player.weaponEye = Player.WeaponEye.AXE;
+        float x = enemy.transform.position.x;
+        Swing(player, 20);
+        Assert.True(eyes.GetBool("hit"));
+        var axeSpark = Object.FindObjectsOfType<SpawnedBehavior>().Single();
+        Assert.Equal("Spark1(Clone)", axeSpark.name);
+        Assert.Equal(x, axeSpark.transform.position.x, 0.2f); // the foe moves on after the hit
+        Assert.Equal(0f, axeSpark.transform.position.y);
+        Assert.False(axeSpark.GetComponent<SpriteRenderer>().flipX);
+        Host.RunSeconds(0.3f);
+        Assert.False(axeSpark.gameObject.activeSelf);
+
+        // The killing blow, facing left, with the plain eye: no flash, the spark at the hit box's
+        // height; the glow lets go of Gulgor.
+        eyes.ResetTrigger("hit");
+        player.weaponEye = Player.WeaponEye.NORMAL;
+        player.GetComponent<PlayerMovement>().lastHorizontalPos = -1;
+        Swing(player, 20);
+        Assert.False(eyes.GetBool("hit"));
+        var spark = Object.FindObjectsOfType<SpawnedBehavior>().Single();
+        Assert.Equal("Spark0(Clone)", spark.name);
+        Assert.Equal(0.3f, spark.transform.position.y, 3);
+        Assert.Equal(1f, spark.transform.position.z);
+        Assert.True(spark.GetComponent<SpriteRenderer>().flipX);
+        health = player.Health;
+        Host.RunFrames(5);
+        Assert.True(player.Health > health);
+        Assert.Equal(Color.white, tint.color);
+        Assert.Empty(Host.Errors);
+    }
 }

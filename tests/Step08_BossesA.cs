@@ -536,6 +536,7 @@ public class Step08_BossesA : GameTest
             Make("venomspray", body).AddComponent<Animator>();
             snake = body.AddComponent<SnakeBossBehavior>();
             snake.mainParentObject = main;
+            main.AddComponent<SnakeBossAttackPatternBehavior>().snakeBossBehavior = snake;
             snake.slimeEmitter = Prefab("SlimeEmitter");
             hurt = Hostile("SnakeHurtBox", body, 5).AddComponent<SnakeBossHurtBox>();
             hurt.snakeBoss = snake;
@@ -569,7 +570,8 @@ public class Step08_BossesA : GameTest
         snake.StartFight();
 
         // AI clip events: a random attack, a lunge, the mist; a bite hurts Gulgor.
-        anim.Play("snake_boss_idle");
+        main.GetComponent<SnakeBossAttackPatternBehavior>().PlaySnakeBossAnimation("snake_boss_idle"); // a movement clip's event
+        Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("snake_boss_idle"));
         for (int i = 0; i < 20 && anim.GetCurrentAnimatorStateInfo(0).IsName("snake_boss_idle"); i++) snake.RandomAttack();
         Assert.False(anim.GetCurrentAnimatorStateInfo(0).IsName("snake_boss_idle"));
         snake.MovementLungingAttack();

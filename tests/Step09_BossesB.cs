@@ -235,6 +235,52 @@ public class Step09_BossesB : GameTest
         Assert.Empty(Host.Errors);
     }
 
+    // The virus puzzle shows while Gulgor stands at it, in place of the pause and inventory
+    // buttons; the giant phage spins, and each barrier opens once its whole set of parts is held.
+    [Fact]
+    public void J28_PuzzleDisplayAndPhageBarriers()
+    {
+        GameObject gulgor = null, puzzle = null, pause = null, inventory = null, spot = null;
+        GiantPhageBlockerSpinnerBehavior phage = null;
+        Host.Build(() =>
+        {
+            gulgor = Gulgor(-10);
+            gulgor.AddComponent<PlayerData>();
+            pause = Make("pause");
+            inventory = Make("btnInventory");
+            (puzzle = Make("VirusPuzzle")).SetActive(false);
+            spot = Trigger("PuzzleSpot", 0);
+            spot.AddComponent<PuzzleDisplayTriggerBehavior>().puzzle = puzzle;
+            phage = Make("GiantPhage").AddComponent<GiantPhageBlockerSpinnerBehavior>();
+            phage.blockers = new[] { "AI", "Command", "Override" }.Select(n => Trigger(n + "Barrier", 20).GetComponent<Collider2D>()).ToArray();
+        });
+        Host.RunFrames(1);
+        gulgor.transform.position = Vector3.zero;
+        Host.RunFrames(2);
+        Assert.True(puzzle.activeSelf && !pause.activeSelf && !inventory.activeSelf);
+        gulgor.transform.position = new Vector3(-10, 0, 0);
+        Host.RunFrames(2);
+        Assert.True(!puzzle.activeSelf && pause.activeSelf && inventory.activeSelf);
+        gulgor.transform.position = Vector3.zero;
+        Host.RunFrames(2);
+        spot.SetActive(false);
+        Assert.True(!puzzle.activeSelf && pause.activeSelf && inventory.activeSelf);
+
+        // One radian a second about z; the AI unit's three parts open only the first barrier.
+        phage.transform.rotation = Quaternion.identity;
+        Host.RunSeconds(1f);
+        Assert.Equal(Mathf.Rad2Deg, phage.transform.eulerAngles.z, 0.5f);
+        var data = gulgor.GetComponent<PlayerData>();
+        data.HasCollectedAIUnitIO = data.HasCollectedAIUnitMemory = data.HasCollectedAIUnitProcessor = true;
+        data.HasCollectedCommandUnitAntenna = data.HasCollectedCommandUnitCamera = data.HasCollectedCommandUnitIO = data.HasCollectedCommandUnitMemory = true;
+        Host.RunFrames(1);
+        Assert.Equal(new[] { false, true, true }, phage.blockers.Select(b => b.gameObject.activeSelf));
+        data.HasCollectedCommandUnitProcessor = true;
+        Host.RunFrames(1);
+        Assert.Equal(new[] { false, false, true }, phage.blockers.Select(b => b.gameObject.activeSelf));
+        Assert.Empty(Host.Errors);
+    }
+
     internal static GameObject Squid(float x, out SquidBodyBehavior body)
     {
         var go = Make("SquidBody");

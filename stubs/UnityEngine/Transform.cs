@@ -74,8 +74,8 @@ namespace UnityEngine
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 axis, float angle) { localRot = localRot * Quaternion.AngleAxis(angle, axis); }
 
-        /// <summary>The old two-argument form: turns the rotation about a world axis, position kept.</summary>
-        public void RotateAround(Vector3 axis, float angle) { rotation = Quaternion.AngleAxis(angle, axis) * rotation; }
+        /// <summary>The old two-argument form: turns the rotation about a world axis by an angle in radians, position kept.</summary>
+        public void RotateAround(Vector3 axis, float angle) { rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation; }
 
         public Transform parent
         {
