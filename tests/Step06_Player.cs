@@ -776,4 +776,133 @@ public class Step06_Player : GameTest, IDisposable
         Assert.False(anim.GetBool("finisher"));
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void HudLabelsTheFormFadesItAndFillsTheBars()
+    {
+        Learn("slimeWavePlusEnergy01");
+        Text label = null;
+        Image health = null, energy = null;
+        HitBox claw = null;
+        BuildWorld(() =>
+        {
+            var hud = Make("HUD");
+            label = Add<Text>(Make("WeaponText", hud));
+            Add<SwitchingImage>(hud).weaponText = label;
+            var bar = Add<GulgorStatusBar>(hud);
+            bar.healthContent = health = Add<Image>(Make("HealthContent", hud));
+            bar.energyContent = energy = Add<Image>(Make("EnergyContent", hud));
+            claw = Claw();
+        });
+        Assert.Equal("MELEE", label.text);
+        Assert.Equal(1f, health.fillAmount);
+
+        // A claw hit and a shot: the bars show health over 100 and energy over 250.
+        Arm(claw);
+        claw.gameObject.SetActive(false);
+        enemyGo.SetActive(false);
+        player.ButtonSwitchPressed();
+        Host.RunFrames(2);
+        Assert.Equal("RANGED", label.text);
+        Assert.Equal(Color.white, label.color);
+        float e = player.Energy;
+        attacks.OnAttackDown();
+        Host.RunFrames(2);
+        Assert.InRange(health.fillAmount, 0.90f, 0.905f);
+        Assert.InRange(energy.fillAmount, (e - 5) / 250, (e - 4.8f) / 250);
+
+        // The label holds for a second of real time, then fades by a frame's time each frame.
+        Host.RunSeconds(0.5f);
+        Assert.Equal(1f, label.color.a);
+        System.Threading.Thread.Sleep(1000);
+        Host.RunFrames(30);
+        Assert.Equal(0.5f, label.color.a, 2);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void AerialPodPlatformHitEffectsSkeletonPartsAndTheLaserCharge()
+    {
+        foreach (var k in new[] { "axeChop1", "axeAerialMeleePod", "slimeBeam", "slimeBeamRapidFire", "slimeBeamCharge" }) Learn(k);
+        GameObject platform = null, charge = null, parts = null;
+        BuildWorld(() =>
+        {
+            var effects = Make("HitEffects", gulgor);
+            foreach (var n in new[] { "Spike", "Axe", "Hammer", "Porcuspike" }) Pool(effects, n + "Effect", g => Add<SpriteRenderer>(g));
+            Add<PlayerHitEffect>(gulgor).hitBoxHolder = attacks.hitBoxHolder;
+            charge = attacks.laserChargeHitBox = Make("LaserChargeHitBox", gulgor);
+            charge.SetActive(false);
+            platform = attacks.flyingPlatformForAerialEnergyAttacks;
+            Add<FlyingPlatformForAerialEnergyAttacksBehavior>(platform).gulgorTransform = gulgor.transform;
+            platform.SetActive(false);
+            parts = Make("SkeletonParts");
+            var ps = Add<ParticleSystem>(parts);
+            ps.collisionEvents.Add(new ParticleCollisionEvent());
+            ps.collisionEvents.Add(new ParticleCollisionEvent());
+            Add<SkeletonParts>(parts).skeletonDamage = 4;
+        });
+
+        // The axe form taken in the air leaves the pod 0.75 under him; it follows him on x only.
+        Input.SetKey(KeyCode.W, true);
+        Host.RunFrames(1);
+        Input.SetKey(KeyCode.W, false);
+        Assert.True(Host.RunUntil(() => gulgor.transform.position.y > 1f, 1f));
+        float y = gulgor.transform.position.y;
+        change.ButtonSwitch1();
+        Assert.True(platform.activeSelf);
+        Assert.Equal(y - 0.75f, platform.transform.position.y, 3);
+        Input.SetKey(KeyCode.D, true);
+        Host.RunFrames(10);
+        Input.SetKey(KeyCode.D, false);
+        Assert.Equal(gulgor.transform.position.x, platform.transform.position.x, 3);
+        Assert.Equal(y - 0.75f, platform.transform.position.y, 3);
+
+        // Landed, on the ground: bones do not hurt while the pod is out, which is two real seconds.
+        Assert.True(Host.RunUntil(() => move.isGrounded && player.pstate == Player.PlayerStates.IDLE, 3f));
+        anim.Play("gulgor_idle_");  // the controller's landing transition
+        Host.SendMessage(parts, "OnParticleCollision", gulgor);
+        Assert.Equal(100, player.Health, 1);
+        System.Threading.Thread.Sleep(2000);
+        Host.RunFrames(1);
+        Assert.False(platform.activeSelf);
+        // Then each bone hurts (two in one frame) and staggers him.
+        Host.SendMessage(parts, "OnParticleCollision", gulgor);
+        Host.RunFrames(2);
+        Assert.Equal(100 - 8, player.Health, 1);
+        Assert.Equal(Player.PlayerStates.DAMAGED, player.pstate);
+        Host.RunSeconds(1f);
+
+        // The axe's hit effect (its animation event) appears at the rat's x, at the hit box's y.
+        enemyGo.transform.position = gulgor.transform.position + new Vector3(1.2f, 0, 0);
+        Swing();
+        Assert.Equal(80, enemy.health);
+        Host.SendMessage(gulgor, "EffectLoader", 1);
+        var hit = UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Single(r => r.name.StartsWith("AxeEffect"));
+        var axeBox = attacks.hitBoxHolder.transform.GetChild(1);
+        Assert.Equal(new Vector3(enemyGo.transform.position.x, axeBox.position.y, 1), hit.transform.position);
+        Assert.False(hit.flipX);
+        Host.RunSeconds(1f);
+        Input.SetKey(KeyCode.A, true);
+        Host.RunFrames(2);
+        Input.SetKey(KeyCode.A, false);
+        Host.SendMessage(gulgor, "EffectLoader", 1);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<SpriteRenderer>(), r => r.name.StartsWith("AxeEffect") && r.flipX);
+
+        // The laser state with rapid fire and the charge skill: speed 5 and the charge hit box,
+        // both undone when the state ends.
+        Host.RunSeconds(1f);
+        enemyGo.SetActive(false);
+        player.ButtonSwitchPressed();
+        Host.RunFrames(2);
+        change.ButtonSwitch1();
+        Assert.True(anim.GetBool("laser"));
+        anim.AddBehaviour<GulgorAnimatorLaserStateBehavior>("slimeBeamCharge");
+        anim.Play("slimeBeamCharge");
+        Assert.Equal(5, anim.speed);
+        Assert.True(charge.activeSelf);
+        anim.Play("gulgor_idle_");
+        Assert.Equal(1, anim.speed);
+        Assert.False(charge.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
 }

@@ -14,6 +14,7 @@ namespace UnityEngine
         [NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         [NonSerialized] readonly Dictionary<string, float> lengths = new Dictionary<string, float>();
         [NonSerialized] readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+        [NonSerialized] readonly Dictionary<StateMachineBehaviour, string> behaviourStates = new Dictionary<StateMachineBehaviour, string>();
         [NonSerialized] string state = "";
         [NonSerialized] float stateTime;
         public float speed = 1f;
@@ -34,11 +35,11 @@ namespace UnityEngine
             // Without a time given, playing the current state lets it go on.
             if (stateName == state && float.IsNegativeInfinity(normalizedTime)) return;
             var info = Info();
-            if (state != "") foreach (var b in behaviours.ToArray()) b.OnStateExit(this, info, 0);
+            if (state != "") foreach (var b in behaviours.ToArray()) if (On(b)) b.OnStateExit(this, info, 0);
             state = stateName;
             stateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * Length(stateName);
             info = Info();
-            foreach (var b in behaviours.ToArray()) b.OnStateEnter(this, info, 0);
+            foreach (var b in behaviours.ToArray()) if (On(b)) b.OnStateEnter(this, info, 0);
         }
 
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -57,20 +58,23 @@ namespace UnityEngine
         /// <summary>Host side: the length of a state's clip, and its name for Play by hash.</summary>
         public void SetStateLength(string name, float seconds) { lengths[name] = seconds; knownStates.Add(name); }
 
-        /// <summary>Host side: adds a StateMachineBehaviour, as the controller asset would.</summary>
-        public T AddBehaviour<T>() where T : StateMachineBehaviour, new()
+        /// <summary>Host side: adds a StateMachineBehaviour, as the controller asset would; given a state, only on that state.</summary>
+        public T AddBehaviour<T>(string stateName = null) where T : StateMachineBehaviour, new()
         {
             var b = new T();
             behaviours.Add(b);
+            if (stateName != null) behaviourStates[b] = stateName;
             return b;
         }
+
+        bool On(StateMachineBehaviour b) { return !behaviourStates.TryGetValue(b, out var s) || s == state; }
 
         void ITickable.Tick()
         {
             if (state == "") return;
             stateTime += Time.deltaTime * speed;
             var info = Info();
-            foreach (var b in behaviours.ToArray()) b.OnStateUpdate(this, info, 0);
+            foreach (var b in behaviours.ToArray()) if (On(b)) b.OnStateUpdate(this, info, 0);
         }
     }
 
