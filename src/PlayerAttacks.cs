@@ -86,7 +86,7 @@ public class PlayerAttacks : MonoBehaviour
         hitBox[(int)Player.WeaponEye.NORMAL].damage = () => player.MeleeNormalDamage + ((UnlockableSkill.allUnlockableSkills["spikeAttackPlusDamage"].IsComplete) ? 8 : 0);
         hitBox[(int)Player.WeaponEye.AXE].damage = () => player.MeleeAxeDamage + ((UnlockableSkill.allUnlockableSkills["axePlusDamage"].IsComplete) ? 15 : 0);
         hitBox[(int)Player.WeaponEye.HAMMER].damage = () => player.MeleeHammerDamage + ((UnlockableSkill.allUnlockableSkills["hammerPlusDamage"].IsComplete) ? 20 : 0);
-        hitBox[(int)Player.WeaponEye.PORCUSPIKE].damage = () => player.MeleePorcuDamage + ((UnlockableSkill.allUnlockableSkills["porcuspikePlusDamage"].IsComplete) ? 25 : 0);
+        hitBox[(int)Player.WeaponEye.PORCUSPIKE].damage = () => player.MeleePorcuDamage + ((UnlockableSkill.allUnlockableSkills["spikeAttackPlusDamage"].IsComplete) ? 25 : 0);
 
         // Starts true so the first melee press is accepted before the press timer has ever run.
         canPress = true;

@@ -180,8 +180,6 @@ public class UnlockableSkill
                 "TopMostMainSkill");
             UnlockableSkill spikeDefense =	new UnlockableSkill ("porcuspikeDefense", 350,
                 "TopMostMainSkill");
-            UnlockableSkill porcuspikePlusDamage =	new UnlockableSkill ("porcuspikePlusDamage", 370,
-                "TopMostMainSkill");
             UnlockableSkill hedgieHealth01 =	new UnlockableSkill ("porcuspikePlusHealth01", 100,
                 "TopMostMainSkill");
             UnlockableSkill hedgieHealth02 =	new UnlockableSkill ("porcuspikePlusHealth02", 200,

@@ -593,7 +593,7 @@ public class Step06_Player : GameTest, IDisposable
     public void PorcuspikeHitGetsItsDamageSkill()
     {
         Learn("porcuspikeDefense");
-        Learn("porcuspikePlusDamage");
+        Learn("spikeAttackPlusDamage");
         BuildWorld();
         change.ButtonSwitch3();
         Host.RunSeconds(0.6f);
