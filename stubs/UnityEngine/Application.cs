@@ -68,7 +68,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { if (Host.Verbose) Console.WriteLine(message); }
-        public static void LogWarning(object message) { if (Host.Verbose) Console.WriteLine(message); }
         public static void LogError(object message) { if (Host.Verbose) Console.Error.WriteLine(message); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }

@@ -27,10 +27,5 @@ namespace UnityEngine
                 && a0.z <= b1.z && a1.z >= b0.z;
         }
 
-        public bool Contains(Vector3 p)
-        {
-            Vector3 a0 = min, a1 = max;
-            return p.x >= a0.x && p.x <= a1.x && p.y >= a0.y && p.y <= a1.y && p.z >= a0.z && p.z <= a1.z;
-        }
     }
 }

@@ -102,8 +102,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string t) { return tagName == t; }
-
         public void SetActive(bool value)
         {
             if (activeFlag == value) return;
@@ -202,11 +200,6 @@ namespace UnityEngine
         {
             return Host.LiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Host.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-        }
     }
 
     public class Component : Object
@@ -216,7 +209,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner.transform; } }
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
-        public bool CompareTag(string t) { return owner.tag == t; }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }

@@ -101,7 +101,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public ContactPoint2D[] contacts { get; internal set; }
     }
 
@@ -109,7 +108,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; set; }
-        public float distance { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
@@ -216,7 +214,7 @@ namespace UnityEngine
             var x = self.bounds; var y = other.bounds;
             var point = new Vector2((Mathf.Max(x.min.x, y.min.x) + Mathf.Min(x.max.x, y.max.x)) / 2,
                 (Mathf.Max(x.min.y, y.min.y) + Mathf.Min(x.max.y, y.max.y)) / 2);
-            return new Collision2D { collider = other, otherCollider = self, contacts = new[] { new ContactPoint2D { point = point, collider = other } } };
+            return new Collision2D { collider = other, contacts = new[] { new ContactPoint2D { point = point, collider = other } } };
         }
 
         static void Send(Collider2D receiver, string message, object arg)
@@ -246,7 +244,7 @@ namespace UnityEngine
                 if (!RayBox(origin, dir, b, out float t) || t > bestT) continue;
                 if (best.collider != null && t == bestT) continue;
                 bestT = t;
-                best = new RaycastHit2D { collider = c, point = origin + dir * t, distance = t };
+                best = new RaycastHit2D { collider = c, point = origin + dir * t };
             }
             return best;
         }

@@ -14,8 +14,7 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        public Shader shader { get; }
-        public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
+        public Material(Shader shader) { name = shader == null ? "" : shader.name; }
         public bool HasProperty(string property) { return property == "_Color" || colors.ContainsKey(property); }
         public void SetColor(string property, Color color) { colors[property] = color; }
         public Color GetColor(string property) { return colors.TryGetValue(property, out var c) ? c : Color.white; }
@@ -26,7 +25,6 @@ namespace UnityEngine
         public bool enabled = true;
         public Material material;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
 

@@ -7,7 +7,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile { string userName { get; } }
+    public interface IUserProfile { }
 
     public interface ILocalUser : IUserProfile
     {
@@ -23,7 +23,6 @@ namespace UnityEngine
         sealed class LocalUser : ILocalUser
         {
             internal bool signedIn;
-            public string userName { get { return signedIn ? "player" : ""; } }
             public bool authenticated { get { return signedIn; } }
             public void Authenticate(Action<bool> callback) { callback?.Invoke(signedIn); }
         }
@@ -68,14 +67,8 @@ namespace UnityEngine
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
         {
             this.deviceName = deviceName;
-            this.requestedWidth = requestedWidth;
-            this.requestedHeight = requestedHeight;
-            this.requestedFPS = requestedFPS;
         }
         public string deviceName { get; }
-        public int requestedWidth { get; }
-        public int requestedHeight { get; }
-        public float requestedFPS { get; }
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
