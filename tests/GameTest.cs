@@ -13,12 +13,24 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Host.Reset(DataPath);
+        ResetGameStatics();
     }
 
     public void Dispose()
     {
         Host.Reset();
+        ResetGameStatics();
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
+    }
+
+    /// <summary>The game's static state that a test may leave changed: the skill tree, the purchase switch, sign-in, the intro skip.</summary>
+    static void ResetGameStatics()
+    {
+        foreach (var skill in UnlockableSkill.allUnlockableSkills.Values) skill.currentPoints = 0;
+        UnlockableSkill.everythinglearned = false;
+        Billing.BillingService.TestPurchasesPay = false;
+        PlayManager.isAuthenticated = false;
+        ContextChanger.noTransition = false;
     }
 
     /// <summary>Makes an object under a parent (or at the root), as a scene would hold it.</summary>

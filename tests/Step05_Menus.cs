@@ -7,21 +7,9 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class Step05_Menus : GameTest, IDisposable
+public class Step05_Menus : GameTest
 {
     readonly List<string> loaded = new List<string>();
-
-    public Step05_Menus()
-    {
-        ContextChanger.noTransition = false;
-    }
-
-    void IDisposable.Dispose()
-    {
-        ContextChanger.noTransition = false;
-        Time.timeScale = 1f;
-        Dispose();
-    }
 
     /// <summary>Registers the host's build list and loads one scene by name, as the engine would.</summary>
     void Load(string scene)

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-public class Step06_Player : GameTest, IDisposable
+public class Step06_Player : GameTest
 {
     GameObject gulgor, enemyGo;
     Player player;
@@ -20,16 +20,7 @@ public class Step06_Player : GameTest, IDisposable
     ClonePooler[] pools;
     Enemy enemy;
 
-    public Step06_Player() { ClearSkills(); }
-
-    void IDisposable.Dispose() { ClearSkills(); Dispose(); }
-
-    static void ClearSkills()
-    {
-        UnlockableSkill.everythinglearned = false;
-        UnlockableSkill.totalAquiredPoints = UnlockableSkill.RemainingAquiredPoints = 9999;
-        foreach (var s in UnlockableSkill.allUnlockableSkills.Values) s.currentPoints = 0;
-    }
+    public Step06_Player() { UnlockableSkill.totalAquiredPoints = UnlockableSkill.RemainingAquiredPoints = 9999; }
 
     static void Learn(string key)
     {

@@ -10,9 +10,6 @@ public class Step07_Progression : GameTest
 {
     public Step07_Progression()
     {
-        // The skill tree is static game state: each test starts from a fresh game's tree.
-        foreach (var skill in UnlockableSkill.allUnlockableSkills.Values) skill.currentPoints = 0;
-        UnlockableSkill.everythinglearned = false;
         SlimeFilledBehavior.containersStartingCount = -1;
     }
 

@@ -571,7 +571,6 @@ public class Step11_Story : GameTest
         Object.FindObjectsOfType<DisplaySaveController>().Single().StartCoroutineToMain();
         Assert.True(Host.RunUntil(() => loaded.Last() == Scenes.Logo, 2f));
         Assert.Empty(Host.Errors);
-        ContextChanger.noTransition = false;
     }
 
     // ---- J45 endless mode ----

@@ -11,31 +11,8 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class Step12_Online : GameTest, IDisposable
+public class Step12_Online : GameTest
 {
-    public Step12_Online()
-    {
-        ClearSkills();
-        BillingService.TestPurchasesPay = false;
-        PlayManager.isAuthenticated = false;
-        ContextChanger.noTransition = false;
-    }
-
-    void IDisposable.Dispose()
-    {
-        BillingService.TestPurchasesPay = false;
-        PlayManager.isAuthenticated = false;
-        ContextChanger.noTransition = false;
-        ClearSkills();
-        Dispose();
-    }
-
-    static void ClearSkills()
-    {
-        foreach (var skill in UnlockableSkill.allUnlockableSkills.Values) skill.currentPoints = 0;
-        UnlockableSkill.everythinglearned = false;
-    }
-
     // ---------------------------------------------------------------- J47
 
     class Store
