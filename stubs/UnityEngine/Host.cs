@@ -97,8 +97,6 @@ namespace UnityEngine
             return i;
         }
 
-        internal static int SceneCount { get { return buildList.Count; } }
-
         internal static void RequestScene(int index) { pendingScene = index; }
 
         internal static AsyncOperation RequestSceneAsync(int index)
