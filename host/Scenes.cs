@@ -1,7 +1,7 @@
 // The build list, as the engine's build settings would hold it: each scene's name by index, with the code
 // that creates the objects that scene's scripts look up or are wired to (no level is recreated).
 // Indices agree with the scripts: LogoScript loads index + 2 (the main menu) through the loading screen,
-// GameButtons loads index + 1 (new game), 5 (test), 8 (endless) and 9 (credits).
+// GameButtons loads index + 1 (new game), 5 (test), 8 (endless) and 9 (credits); ContextChanger loads 10 (ending).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -23,6 +23,7 @@ public static class Scenes
         Host.AddScene("scene_level3", () => { });
         Host.AddScene("scene_endless", () => { });
         Host.AddScene("scene_credits", () => { });
+        Host.AddScene("scene_ending", () => { });
     }
 
     static void BuildLogo()

@@ -513,7 +513,7 @@ public class Step11_Story : GameTest
         WriteSave(d => d.playedMinutes = 42);
         DisplaySaveController.endingSequence = false;
         var loaded = Register();
-        Host.AddScene("scene_ending", BuildEnding);
+        Host.SceneLoaded += scene => { if (scene.name == "scene_ending") Host.Build(BuildEnding); };
         Host.SceneLoaded += scene => { if (scene.name == "scene_credits") Host.Build(BuildCredits); };
 
         // The last boss falls: the level fades out and the ending loads through the loading screen.
@@ -523,6 +523,8 @@ public class Step11_Story : GameTest
         pause.gameAudioSources = new AudioSource[0]; pause.fadeSpeed = 2f;
         pause.ReturnToMainMenu(true);
         Assert.True(Host.RunUntil(() => loaded.LastOrDefault() == "scene_ending", 3f));
+        Assert.Equal(new[] { Scenes.Loading, "scene_ending" }, loaded);
+        Assert.Equal(10, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
 
         // The ending music starts after its delay, at the player's volume; an animation event opens the last dialog.
         var music = GameObject.Find("backgroundMusic").GetComponent<AudioSource>();

@@ -251,7 +251,6 @@ public class Step12_Online : GameTest
     public void J48_SignInAchievementsAndLeaderboard()
     {
         Scenes.Register();
-        Host.AddScene("scene_ending", () => { });
         Social.SetSignedIn(true);
         var o = BuildLevel(9);
         Assert.True(PlayManager.isAuthenticated);
@@ -287,7 +286,6 @@ public class Step12_Online : GameTest
     public void SignedOut_ShowsItsPanelAndReportsNothing()
     {
         Scenes.Register();
-        Host.AddScene("scene_ending", () => { });
         var o = BuildLevel(9);
         Assert.False(PlayManager.isAuthenticated);
         Assert.True(o.panel.activeSelf);
