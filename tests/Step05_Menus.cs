@@ -125,8 +125,8 @@ public class Step05_Menus : GameTest
     {
         public DataHandler data;
         public UserDataHandler user;
-        public Slider sfxSlider;
-        public Toggle sfxMute;
+        public Slider sfxSlider, bgmSlider;
+        public Toggle sfxMute, bgmMute;
         public AudioSource shot, music;
     }
 
@@ -148,11 +148,8 @@ public class Step05_Menus : GameTest
             var panel = Make("OptionPanel", ui);
             panel.AddComponent<OptionPanel>();
             var sound = Make("Sound", panel);
-            Make("BGMHolder", sound);
-            var sfx = Make("SFXHolder", sound);
-            s.sfxSlider = Make("SFXSlider", sfx).AddComponent<Slider>();
-            for (int i = 0; i < 3; i++) Make("Part" + i, s.sfxSlider.gameObject);
-            s.sfxMute = Make("Mute", s.sfxSlider.gameObject).AddComponent<Toggle>();
+            s.bgmSlider = VolumeSlider(Make("BGMHolder", sound), out s.bgmMute);
+            s.sfxSlider = VolumeSlider(Make("SFXHolder", sound), out s.sfxMute);
 
             var tokens = Make("SlimeTokens").AddComponent<SlimeTokenBehavior>();
             tokens.enabled = false;
@@ -174,6 +171,15 @@ public class Step05_Menus : GameTest
         return s;
     }
 
+    /// <summary>A holder's slider, with its mute toggle as the slider's child 3.</summary>
+    static Slider VolumeSlider(GameObject holder, out Toggle mute)
+    {
+        var slider = Make("Slider", holder).AddComponent<Slider>();
+        for (int i = 0; i < 3; i++) Make("Part" + i, slider.gameObject);
+        mute = Make("Mute", slider.gameObject).AddComponent<Toggle>();
+        return slider;
+    }
+
     [Fact]
     public void J09_AudioSettings()
     {
@@ -181,16 +187,29 @@ public class Step05_Menus : GameTest
         PlayerPrefs.SetInt("BGMmute", 1);
         var s = BuildSettingsScene();
         Assert.Equal(1f, s.sfxSlider.value);
-        Assert.Equal(0.25f, s.music.volume);
+        Assert.True(s.bgmMute.isOn);
         Assert.True(s.music.mute);
         Assert.False(s.sfxSlider.transform.parent.parent.parent.gameObject.activeSelf);
 
+        // Unmuting gives back the stored music volume; the sliders then set the volumes.
+        s.bgmMute.isOn = false;
+        Host.Frame();
+        Assert.False(s.music.mute);
+        Assert.Equal(0.25f, s.music.volume);
+        s.bgmSlider.value = 0.3f;
         s.sfxSlider.value = 0.4f;
         Host.RunFrames(2);
+        Assert.Equal(0.3f, s.music.volume);
+        Assert.Equal(0.3f, s.user.bgmVolume);
         Assert.Equal(0.4f, s.shot.volume);
         Assert.Equal(0.4f, s.user.sfxVolume);
+        s.bgmMute.isOn = true;
         s.sfxMute.isOn = true;
         Host.RunFrames(3);
+        Assert.True(s.music.mute);
+        Assert.True(s.user.bgmMute);
+        Assert.Equal(0f, s.bgmSlider.value);
+        Assert.False(s.bgmSlider.interactable);
         Assert.True(s.shot.mute);
         Assert.True(s.user.sfxMute);
         Assert.Equal(0f, s.sfxSlider.value);
@@ -207,8 +226,12 @@ public class Step05_Menus : GameTest
         Assert.True(s.sfxMute.isOn);
         Assert.True(s.shot.mute);
         Assert.Equal(0.4f, s.user.sfxVolume);
-        Assert.Equal(0.25f, s.music.volume);
+        Assert.Equal(0.3f, s.data.storedBGMvolume);
+        Assert.True(s.bgmMute.isOn);
         Assert.True(s.music.mute);
+        s.bgmMute.isOn = false;
+        Host.Frame();
+        Assert.Equal(0.3f, s.music.volume);
         Assert.Empty(Host.Errors);
     }
 
