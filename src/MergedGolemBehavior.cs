@@ -135,6 +135,7 @@ public class MergedGolemBehavior : MonoBehaviour, IHealth
         mergedSceneHandler.TransferTargetFromCenteringObjectToPlayer();
         
         gameObject.SetActive(false);
+        fightScene.SetActive(false);
     }
 
     public void ReleaseSlime()

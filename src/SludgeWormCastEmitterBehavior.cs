@@ -53,6 +53,8 @@ public class SludgeWormCastEmitterBehavior : MonoBehaviour
 
         yield return new WaitForSeconds(3f);
 
+        // A boulder that hit Gulgor has already returned itself to the pool.
+        listOfBoulders.RemoveWhere(aBoulder => !aBoulder.gameObject.activeSelf);
         foreach (PooledClone aBoulder in listOfBoulders) {
             aBoulder.GetComponent<Animator>().SetBool("isGrounded", false);
             aBoulder.gameObject.SetActive(false);
@@ -78,6 +80,7 @@ public class SludgeWormCastEmitterBehavior : MonoBehaviour
 
         // Also runs when the emitter is switched off mid-attack, so any debris still out goes back
         // to the pool.
+        listOfBoulders.RemoveWhere(aBoulder => !aBoulder.gameObject.activeSelf);
         foreach (PooledClone aBoulder in listOfBoulders) {
             aBoulder.GetComponent<Animator>().SetBool("isGrounded", false);
             aBoulder.gameObject.SetActive(false);

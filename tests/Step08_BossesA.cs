@@ -363,7 +363,8 @@ public class Step08_BossesA : GameTest
             hurt.sludgeWormBehavior = worm;
             // The casts: a pooled boulder and the emitter that drops them.
             var boulder = Make("Boulder");
-            foreach (var t in new[] { typeof(Rigidbody2D), typeof(Animator), typeof(PooledClone), typeof(SludgeWormCast) }) boulder.AddComponent(t);
+            boulder.transform.position = new Vector3(20, 0, 0);
+            foreach (var t in new[] { typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Animator), typeof(PooledClone), typeof(SludgeWormCast) }) boulder.AddComponent(t);
             boulder.SetActive(false);
             emitter = Make("CastEmitter", wormGo);
             var pooler = emitter.AddComponent<ClonePooler>();
@@ -394,10 +395,17 @@ public class Step08_BossesA : GameTest
         Host.RunFrames(2);
         Assert.Equal(85f, player.health);
 
-        // The cast: 15 boulders and a camera shake, each boulder returned to the pool once.
+        // The cast: 15 boulders and a camera shake; one hits Gulgor and returns itself; each boulder returns to the pool once.
         float camY = cam.transform.position.y;
         emitter.SetActive(true);
-        Host.RunSeconds(2f);
+        Host.RunSeconds(0.3f);
+        var boulderOut = Clones("Boulder").Single(b => b.activeSelf);
+        boulderOut.transform.position = player.transform.position + Vector3.up;
+        boulderOut.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        Host.RunFrames(2);
+        Assert.False(boulderOut.activeSelf);
+        Assert.Equal(75f, player.health);
+        Host.RunSeconds(1.7f);
         Assert.NotEqual(camY, cam.transform.position.y);
         Assert.True(Host.RunUntil(() => !emitter.activeSelf, 8f));
         Assert.Equal(camY, cam.transform.position.y);
@@ -604,12 +612,14 @@ public class Step08_BossesA : GameTest
     public void J27_Golems()
     {
         ElderGolemBehavior elder = null; YoungerGolemBehavior younger = null; MergedGolemBehavior merged = null;
-        ElderGolemWaveBehavior wave1 = null, wave2 = null; GameObject youngerTrigger = null, mergedTrigger = null;
-        GameObject Golem(string n, float x) { var g = Hostile(n, null, x); g.AddComponent<Animator>(); return g; }
+        ElderGolemWaveBehavior wave1 = null, wave2 = null; GameObject youngerTrigger = null, mergedTrigger = null, fight = null;
+        GameObject Golem(string n, float x) { var g = Hostile(n, fight, x); g.AddComponent<Animator>(); return g; }
         Host.Build(() =>
         {
             MakeGulgor(0, 50);
             cam = MakeCamera(player.transform, "LevelCamera");
+            fight = Make("GolemFight");
+            fight.AddComponent<SceneCompletionMarker>();
             var dh = Make("DataHandler");
             dh.tag = "DataHandler";
             dh.AddComponent<DataHandler>();
@@ -633,6 +643,7 @@ public class Step08_BossesA : GameTest
             merged.mergedSceneHandler = Encounter("MergedEncounter");
             merged.slimeEmitter = Prefab("SlimeEmitter");
             merged.golemTransforms = new[] { elder.transform, younger.transform };
+            merged.fightScene = fight;
             younger.mergedGolem = merged.gameObject;
             youngerTrigger.SetActive(false); mergedTrigger.SetActive(false); merged.gameObject.SetActive(false);
         });
@@ -679,7 +690,7 @@ public class Step08_BossesA : GameTest
         Swing(axe, younger.transform.position);
         Assert.True(Host.RunUntil(() => merged.gameObject.activeSelf && mergedTrigger.activeSelf, 3f));
 
-        // Merged: the two combine, it faces Gulgor, its death reports the achievement.
+        // Merged: the two combine, it faces Gulgor, its death reports the achievement and saves the fight as won.
         var mergedAnim = merged.GetComponent<Animator>();
         mergedAnim.AddBehaviour<MergedGolemStateMachineBehavior>();
         merged.mergedSceneHandler.TransferTargetFromPlayerToCenteringObject();
@@ -699,8 +710,9 @@ public class Step08_BossesA : GameTest
         merged.DisableFightScene();
         Host.RunSeconds(2.5f);
         Assert.Single(Clones("SlimeEmitter"));
-        Assert.False(merged.gameObject.activeSelf || cam.dramaticCameraPanning);
+        Assert.False(merged.gameObject.activeSelf || cam.dramaticCameraPanning || fight.activeSelf);
         Assert.Null(cam.secondaryTarget);
+        Assert.Equal(new[] { "GolemFight" }, gameData.data.completedScenes);
         Assert.Empty(Host.Errors);
     }
 
