@@ -6,18 +6,16 @@ using UnityEngine.EventSystems;
 public class BookshelfSpotBehavior : MonoBehaviour
 {
 	/// <summary>
-	/// Shared by every spot. Entries are added in Start and never removed, so a destroyed spot's
-	/// RectTransform stays in the set.
+	/// Shared by every spot. Each spot is in the set while it is enabled, so the set holds only the
+	/// live spots of the open panel.
 	/// </summary>
 	public static HashSet<RectTransform> allInstances = new HashSet<RectTransform>();
 	public DraggableWidgetBehavior insertedBook;
 	public DraggableWidgetBehavior expectedBook;
 
-    // Start is called before the first frame update
-    void Start()
+    void OnEnable()
     {
-    	// Registration happens in Start, so a spot that has never been active is not checked by
-    	// drops or by the win test.
+    	// A spot that is not active is not checked by drops or by the win test.
     	allInstances.Add(this.GetComponent<RectTransform>());
     }
 
@@ -29,6 +27,6 @@ public class BookshelfSpotBehavior : MonoBehaviour
 
 	void OnDisable()
 	{
-
+		allInstances.Remove(this.GetComponent<RectTransform>());
 	}
 }

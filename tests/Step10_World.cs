@@ -635,7 +635,6 @@ public class Step10_World : GameTest
     /// <summary>Spots at x = 100, 200, 300 expecting books A, B, C, and a fourth at 400 meant to stay empty.</summary>
     void BuildBookshelf()
     {
-        BookshelfSpotBehavior.allInstances.Clear();  // static: as a fresh start of the game has it
         BuildWorld(more: () =>
         {
             var puzzle = Make("BookshelfPuzzle");
@@ -729,6 +728,29 @@ public class Step10_World : GameTest
         Assert.Same(books[1], spots[1].insertedBook);
         Assert.Equal(V(200), books[1].transform.position);
         Assert.True(gameData.data.BookshelfPuzzleUnlocked);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void Bookshelf_WorksWhenItsMapLoadsAgainAndItsPanelReopens()
+    {
+        BuildBookshelf();
+        playerGo.transform.position = V(5);
+        Host.RunFrames(2);
+        Drop(1, 0);
+
+        // The map loads again in the same run (Continue, Restart): the open panel's spots go with the old scene.
+        Host.AddScene("scene_level1", BuildBookshelf);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+        Host.Frame();
+        foreach (float x in new[] { 5f, 2f, 5f })
+        {
+            playerGo.transform.position = V(x);
+            Host.RunFrames(2);
+        }
+        Assert.True(shelf.bookshelfPuzzle.activeSelf);
+        Drop(0, 0); Drop(1, 1); Drop(2, 2);
+        Assert.Equal("A door has been unlocked!", resultText.text);
         Assert.Empty(Host.Errors);
     }
 

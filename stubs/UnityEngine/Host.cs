@@ -42,9 +42,10 @@ namespace UnityEngine
         internal static void Register(GameObject go) { objects.Add(go); }
         internal static IEnumerable<GameObject> LiveObjects() { return objects.Where(o => !o.destroyed).ToList(); }
 
-        /// <summary>Empties the world, the build list, time and input; points persistent data at a folder.</summary>
+        /// <summary>Empties the world (its scripts get OnDisable and OnDestroy, as at a quit), the build list, time and input; points persistent data at a folder.</summary>
         public static void Reset(string persistentDataPath = null)
         {
+            foreach (var go in LiveObjects().Where(g => g.transform.parent == null)) DestroyNow(go);
             foreach (var o in objects) o.destroyed = true;
             objects.Clear();
             buildList.Clear();
@@ -243,7 +244,8 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 foreach (Transform child in go.transform) DestroyNow(child.gameObject);
-                foreach (var c in go.components.ToList()) DestroyComponent(c);
+                // The scripts' OnDisable and OnDestroy run while the object's other components are still there.
+                foreach (var c in go.components.OrderBy(c => c is MonoBehaviour ? 0 : 1).ToList()) DestroyComponent(c);
                 go.transform.SetParentLocal(null);
                 go.destroyed = true;
             }
