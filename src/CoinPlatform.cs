@@ -49,11 +49,13 @@ public class CoinPlatform : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D col)
     {
-        // This runs for any collider that leaves, not just the player, and puts back whatever was
-        // saved.
-        acquired = false;
-        pAudio.playerClips[0] = prevClip[0];
-        pAudio.playerClips[1] = prevClip[1];
-        pAudio.playerClips[3] = prevClip[2];
+        // Only the player leaving puts back what was saved.
+        if(col.name.Equals("Player_Gulgor"))
+        {
+            acquired = false;
+            pAudio.playerClips[0] = prevClip[0];
+            pAudio.playerClips[1] = prevClip[1];
+            pAudio.playerClips[3] = prevClip[2];
+        }
     }
 }

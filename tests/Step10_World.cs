@@ -924,7 +924,7 @@ public class Step10_World : GameTest
     public void J40_SceneryAndGimmicks()
     {
         ObjectivePointerControl pointer = null; Tiled2Unity.TileAnimator tile = null;
-        MeshRenderer faded = null; PlayerAudio pAudio = null; Animator accent = null;
+        MeshRenderer faded = null; PlayerAudio pAudio = null; Animator accent = null; GameObject rat = null;
         ProximityActivatedRendering nearWater = null, farWater = null;
         var clips = new[] { new AudioClip("walk", 1), new AudioClip("jump", 1), new AudioClip("land", 1), new AudioClip("fall", 1) };
         var coinWalk = new AudioClip("coinWalk", 1);
@@ -955,6 +955,8 @@ public class Step10_World : GameTest
             pAudio = playerGo.AddComponent<PlayerAudio>(); pAudio.playerClips = (AudioClip[])clips.Clone();
             var coins = Zone("CoinPile", 8).AddComponent<CoinPlatform>();
             coins.coinWalk = coinWalk; coins.coinJump = coinWalk; coins.coinFall = coinWalk;
+            rat = Make("Rat"); rat.transform.position = V(20);
+            rat.AddComponent<Rigidbody2D>().isKinematic = true; rat.AddComponent<BoxCollider2D>();
             accent = Make("Butterflies").AddComponent<Animator>();
             accent.gameObject.AddComponent<SpriteRenderer>();
             accent.gameObject.AddComponent<AnimatedAccentsBehavior>().speedBehavior = AnimatedAccentsBehavior.SpeedBehavior.FAST;
@@ -974,6 +976,13 @@ public class Step10_World : GameTest
         Assert.False(tile.GetComponent<MeshRenderer>().enabled);
         Assert.True(pointer.reachApex);
 
+        // A rat crossing the coin floor leaves Gulgor's sounds alone; Gulgor on it gets the coin sounds.
+        foreach (float x in new[] { 8f, 20f })
+        {
+            rat.transform.position = V(x);
+            Host.RunFrames(2);
+        }
+        Assert.Equal(clips, pAudio.playerClips);
         playerGo.transform.position = V(8);
         Host.RunFrames(3);
         Assert.Same(coinWalk, pAudio.playerClips[0]);
