@@ -216,9 +216,6 @@ public class Step05_Menus : GameTest
         Assert.Empty(Host.Errors);
 
         // Quit: the scene's objects are destroyed; the next launch starts from what was stored.
-        Object.Destroy(s.data.gameObject);
-        Object.Destroy(s.user.gameObject);
-        Host.Frame();
         Host.Reset(DataPath);
         s = BuildSettingsScene();
         Assert.Equal(0.4f, s.data.storedSFXvolume);

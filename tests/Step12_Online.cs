@@ -112,8 +112,6 @@ public class Step12_Online : GameTest
 
         // The counts are kept for the next launch, where a new game's Gulgor starts with them in stock.
         BillingService.TestPurchasesPay = false;
-        Object.Destroy(s.user.gameObject);
-        Host.Frame();
         Host.Reset(DataPath);
         var player = NewGame();
         Assert.Equal(2, player.stockedPowerUps["bones"].stock);
