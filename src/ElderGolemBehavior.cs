@@ -76,6 +76,7 @@ public class ElderGolemBehavior : MonoBehaviour, IHealth
         animator = GetComponent<Animator>();
         playerGulgorTransform = playerGulgor.transform;
         levelCamera = GameObject.Find("LevelCamera").transform;
+        originalCameraY = levelCamera.position.y;
         earthquakeAudioSource = earthquakeSound.GetComponent<AudioSource>();
         dataHandler = GameObject.FindGameObjectWithTag("DataHandler").GetComponent<DataHandler>();
         
@@ -84,7 +85,7 @@ public class ElderGolemBehavior : MonoBehaviour, IHealth
     void OnEnable()
     {
         // OnEnable runs before Start on the first activation, so the camera baseline is only taken
-        // here on later activations.
+        // here on later activations; Start takes the first one.
         if (levelCamera != null)
         {
             originalCameraY = levelCamera.position.y;

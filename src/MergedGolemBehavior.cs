@@ -64,8 +64,8 @@ public class MergedGolemBehavior : MonoBehaviour, IHealth
 
     void OnEnable()
     {
-        // As in the other golems, the baseline is only captured on activations after Start has
-        // found the camera.
+        // As in the other golems, the baseline is only captured here on activations after Start
+        // has found the camera; Start captures the first one.
         if (levelCamera != null)
         {
             originalCameraY = levelCamera.position.y;
@@ -78,6 +78,7 @@ public class MergedGolemBehavior : MonoBehaviour, IHealth
     {
         animator = GetComponent<Animator>();
         levelCamera = GameObject.Find("LevelCamera").transform;
+        originalCameraY = levelCamera.position.y;
     }
     
     void Update()

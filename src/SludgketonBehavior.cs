@@ -69,6 +69,7 @@ public class SludgketonBehavior : MonoBehaviour, IHealth {
         col = GetComponent<Collider2D>();
         animator = GetComponent<Animator>();
         levelCamera = GameObject.Find("LevelCamera").transform;
+        originalCameraY = levelCamera.position.y;
         earthquakeAudioSource = earthquakeSound.GetComponent<AudioSource>();
         dataHandler = GameObject.FindGameObjectWithTag("DataHandler").GetComponent<DataHandler>();
     }
@@ -122,7 +123,7 @@ public class SludgketonBehavior : MonoBehaviour, IHealth {
 
     /// <summary>
     /// Baseline Y that the shake offsets from and restores. It is taken only when the camera
-    /// reference is already set.
+    /// reference is already set; Start takes the first one.
     /// </summary>
     private void OnEnable() {
         if (levelCamera != null) {

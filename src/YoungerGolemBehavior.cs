@@ -64,12 +64,13 @@ public class YoungerGolemBehavior : MonoBehaviour, IHealth
         animator = GetComponent<Animator>();
         playerGulgorTransform = playerGulgor.transform;
         levelCamera = GameObject.Find("LevelCamera").transform;
+        originalCameraY = levelCamera.position.y;
     }
     
     void OnEnable()
     {
         // OnEnable runs before Start on the first activation, so this baseline is only taken on
-        // later activations.
+        // later activations; Start takes the first one.
         if (levelCamera != null)
         {
             originalCameraY = levelCamera.position.y;

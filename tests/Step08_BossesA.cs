@@ -618,6 +618,7 @@ public class Step08_BossesA : GameTest
         {
             MakeGulgor(0, 50);
             cam = MakeCamera(player.transform, "LevelCamera");
+            cam.transform.position = new Vector3(0, 3, -10);
             fight = Make("GolemFight");
             fight.AddComponent<SceneCompletionMarker>();
             var dh = Make("DataHandler");
@@ -656,6 +657,9 @@ public class Step08_BossesA : GameTest
         Swing(axe, elder.transform.position);
         Assert.Equal(100f, elder.currentHealth);
         elder.SetStarted();
+        // Each golem's shake lifts the camera from its own height, also on the golem's first enable.
+        elder.StartCameraShake();
+        Assert.InRange(cam.transform.position.y, 3f, 3.2f);
         elderAnim.Play("ElderGolem_Walk");
         Host.RunSeconds(1f);
         Assert.Equal(-5f, elder.transform.position.x, 1);
@@ -680,6 +684,8 @@ public class Step08_BossesA : GameTest
         youngerAnim.AddBehaviour<YoungerGolemStateMachineBehavior>();
         younger.youngerGolemSceneHandler.TransferTargetFromPlayerToCenteringObject();
         younger.SetStarted();
+        younger.StartCameraShake();
+        Assert.InRange(cam.transform.position.y, 3f, 3.2f);
         youngerAnim.Play("YoungerGolem_Walk");
         Host.RunSeconds(1f);
         Assert.Equal(-1f, younger.transform.position.x, 1);
@@ -701,6 +707,8 @@ public class Step08_BossesA : GameTest
         mergedAnim.Play("MergedGolem_Idle");
         Host.RunFrames(3);
         FacesRight(merged.transform);
+        merged.StartCameraShake(0);
+        Assert.InRange(cam.transform.position.y, 3f, 3.2f);
         merged.SetStarted();
         Swing(axe, merged.transform.position);
         Swing(axe, merged.transform.position);

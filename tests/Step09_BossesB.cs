@@ -217,6 +217,8 @@ public class Step09_BossesB : GameTest
         talk.CurrentDisplayedLine = 10;
         Host.RunFrames(3);
         Assert.InRange(cam.position.y, 3f, 3.2f);
+        boss.StartCameraShake();
+        Assert.InRange(cam.position.y, 3f, 3.2f);
 
         // The virus puzzle: receptors dragged onto their receptees and each ring stopped by a drag.
         for (int i = 0; i < 3; i++) receptors[i].transform.position = receptees[i].transform.position;
