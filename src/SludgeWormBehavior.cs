@@ -70,7 +70,11 @@ public class SludgeWormBehavior : MonoBehaviour
             StartCoroutine(DeathRoutine());
         }
 
-        itemsToActivateOnDeath[0].SetActive(false);
+        // The death items stay hidden while the worm lives and show once it is dead.
+        foreach (GameObject item in itemsToActivateOnDeath)
+        {
+            item.SetActive(health <= 0);
+        }
     }
 
     IEnumerator DeathRoutine()

@@ -419,6 +419,7 @@ public class Step08_BossesA : GameTest
         Assert.Equal(50f, worm.health);
         Host.RunFrames(1);
         Assert.Equal(50f, gameData.data.boss_worm_health);
+        Assert.False(worm.itemsToActivateOnDeath[0].activeSelf);
         Swing(axe, hurt.transform.position);
 
         // Death; four seconds on, the cutscene opens the pipe to map 2.
@@ -426,6 +427,7 @@ public class Step08_BossesA : GameTest
         Assert.Equal(100.0, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
         Assert.Single(Clones("SlimeEmitter"));
         Assert.True(worm.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Worm_Death"));
+        Assert.True(worm.itemsToActivateOnDeath[0].activeSelf);
         Assert.False(traps.enabled);
         Assert.True(Host.RunUntil(() => next.startCutscene, 5f));
         Host.RunSeconds(1.5f);
