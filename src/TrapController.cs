@@ -133,9 +133,9 @@ public class TrapController : MonoBehaviour
             //When sting count equals 10, activates closest undersea worm
             if (stingReleaseCount.Equals(10) && !wormFound)
             {
-                // Relies on tempCount still being a valid index; with no active stings this lookup
-                // throws.
-                if (activeSting[tempCount].anim.GetCurrentAnimatorStateInfo(0).IsName("Sling_attack"))
+                // Waits for the sting at tempCount to finish; once that sting has left the list (the
+                // player moved out of range), the search below runs at once.
+                if (tempCount < activeSting.Count && activeSting[tempCount].anim.GetCurrentAnimatorStateInfo(0).IsName("Sling_attack"))
                 {
                     if (activeSting[tempCount].anim.GetCurrentAnimatorStateInfo(0).normalizedTime > 0.9f)
                     {
@@ -163,9 +163,9 @@ public class TrapController : MonoBehaviour
                     }
                 }
 
-                if (activeSting[tempCount].anim.GetCurrentAnimatorStateInfo(0).IsName("Empty"))
+                if (tempCount >= activeSting.Count || activeSting[tempCount].anim.GetCurrentAnimatorStateInfo(0).IsName("Empty"))
                 {
-                    // Same search as above for the case where the last sting is already idle.
+                    // Same search as above for the case where the last sting is already idle or gone.
                     for (int i = 0; i < wormBite.Count; i++)
                     {
                         if (i == 0)

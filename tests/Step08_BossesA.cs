@@ -384,8 +384,18 @@ public class Step08_BossesA : GameTest
             stingGo.AddComponent<Animator>().Play("Empty");
             sting = stingGo.AddComponent<TrapHandler>();
             sting.requiredDistance = 3;
-            traps.sting = new List<TrapHandler> { sting };
-            traps.activeSting = new List<TrapHandler>(); traps.wormBite = new List<TrapHandler>();
+            var sting2 = Make("Sting2", traps.gameObject);
+            sting2.transform.position = new Vector3(3, 0, 0);
+            Make("Sting2HitBox", sting2);
+            sting2.AddComponent<Animator>().Play("Empty");
+            var second = sting2.AddComponent<TrapHandler>();
+            second.requiredDistance = 3;
+            traps.sting = new List<TrapHandler> { sting, second };
+            traps.activeSting = new List<TrapHandler>();
+            var bite = Make("WormBite", traps.gameObject);
+            Make("BiteHitBox", bite);
+            bite.AddComponent<Animator>().Play("Empty");
+            traps.wormBite = new List<TrapHandler> { bite.AddComponent<TrapHandler>() };
         });
 
         // A sting in range attacks; its clip event arms the hit box.
@@ -394,6 +404,17 @@ public class Step08_BossesA : GameTest
         sting.OnAttack();
         Host.RunFrames(2);
         Assert.Equal(85f, player.health);
+
+        // Two stings take turns; once the second is out of range the first goes on alone, and
+        // after ten releases the worm bite ambushes.
+        player.transform.position = new Vector3(2, 0, 0);
+        Assert.True(Host.RunUntil(() => traps.tempCount == 1, 2f));
+        player.transform.position = new Vector3(-1, 0, 0);
+        Host.RunFrames(2);
+        sting.anim.Play("Empty");
+        Assert.True(Host.RunUntil(() => traps.wormBite[0].anim.GetBool("attack"), 1f));
+        Assert.Equal(10, traps.stingReleaseCount);
+        player.transform.position = Vector3.zero;
 
         // The cast: 15 boulders and a camera shake; one hits Gulgor and returns itself; each boulder returns to the pool once.
         float camY = cam.transform.position.y;
