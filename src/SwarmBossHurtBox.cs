@@ -102,8 +102,9 @@ public class SwarmBossHurtBox : MonoBehaviour, IHealth {
             if (!isNowPanningBackToPlayerAfterDeath)
             {
                 isNowPanningBackToPlayerAfterDeath = true;
-                // Records the item's starting height. The core sinks to this height below.
-                storyItemLastYposition = storyItem.gameObject.transform.position.y;
+                // Records the item's starting height (the core's own without an item). The core
+                // sinks to this height below.
+                storyItemLastYposition = storyItem != null ? storyItem.gameObject.transform.position.y : transform.position.y;
                 
                 // how to spawn clones
                 GameObject go = Instantiate(slimeEmitter);
@@ -144,11 +145,11 @@ public class SwarmBossHurtBox : MonoBehaviour, IHealth {
 
             // Ends once scale x passes 60 (from scale 1 that takes about 7.4 seconds) or as soon
             // as the item is picked up.
-            if (cImage.transform.localScale.x > 60 || storyItem.pickedUp)
+            if (cImage.transform.localScale.x > 60 || (storyItem != null && storyItem.pickedUp))
             {
                 // The item is shown only if the player has not already taken it during the
                 // sequence.
-                if (!storyItem.pickedUp)
+                if (storyItem != null && !storyItem.pickedUp)
                     storyItem.showItems = true;
 
 

@@ -237,8 +237,10 @@ public class Step08_BossesA : GameTest
         Assert.Empty(Host.Errors);
     }
 
-    [Fact]
-    public void J23_Swarm()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)] // no story item to drop
+    public void J23_Swarm(bool withItem)
     {
         SwarmBossHurtBox core = null; GameObject boss = null, rSwarm = null, item = null, emitterPos = null;
         RatKingEncounterCutsceneScripts encounter = null; Image meter = null; GameObject bar = null;
@@ -279,7 +281,7 @@ public class Step08_BossesA : GameTest
             core.health = core.maxHealth = 200;
             core.cImage = Make("CoreImage", boss).AddComponent<SpriteRenderer>();
             core.rSwarm = rSwarm; core.gSwarm = triad.gSwarm.gameObject; core.bSwarm = triad.bSwarm.gameObject;
-            core.storyItemToDrop = item;
+            if (withItem) core.storyItemToDrop = item;
             core.slimeEmitter = Prefab("SlimeEmitter");
             core.bossHandler = handler;
             core.emitterPos = emitterPos = Make("EmitterPos");
@@ -316,10 +318,10 @@ public class Step08_BossesA : GameTest
         var burst = Clones("SlimeEmitter").Single().GetComponent<ParticleSystem>();
         Assert.Equal(25, burst.maxParticles);
         Assert.Equal(emitterPos.transform.position, burst.transform.position);
-        Assert.True(item.activeSelf);
+        Assert.Equal(withItem, item.activeSelf);
         Assert.True(Host.RunUntil(() => !boss.activeSelf, 10f));
-        Assert.True(item.GetComponent<StoryItem>().showItems);
-        Assert.Equal(4f, item.transform.position.y, 1);
+        Assert.Equal(withItem, item.GetComponent<StoryItem>().showItems);
+        Assert.Equal(withItem ? 4f : 6f, core.transform.position.y, 1);
         Assert.False(bar.activeSelf || cam.dramaticCameraPanning);
         Assert.Null(cam.secondaryTarget);
         Assert.Empty(Host.Errors);
