@@ -38,7 +38,8 @@ public class MergedGolemBehavior : MonoBehaviour, IHealth
         get => currentHealth;
         set
         {
-            if (animator.GetBool("started"))
+            // Hits after death leave health untouched, so the death is not replayed.
+            if (animator.GetBool("started") && currentHealth > 0)
             {
                 currentHealth = value;
                 if (currentHealth <= 0)

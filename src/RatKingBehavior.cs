@@ -24,14 +24,15 @@ public class RatKingBehavior : MonoBehaviour, IHealth
 		set
 		{
 			// Damage is ignored until PlayStarted sets the animator's "started" flag.
+			bool wasAlive = currentHealth > 0;
 			if (animator.GetBool("started"))
 			{
 				currentHealth = value;
 			}
 
-			// This check runs on every set, so each set at or below zero replays the death clip
-			// and reports again.
-			if (currentHealth <= 0)
+			// Only the set that takes health to zero or below plays the death clip and reports,
+			// so later hits on the dead boss do not replay it.
+			if (wasAlive && currentHealth <= 0)
 			{
 				if (UnityEngine.Social.localUser.authenticated)
 				{

@@ -36,13 +36,14 @@ public class SludgketonBehavior : MonoBehaviour, IHealth {
         get {
             return currentHealth;
         }
-        // Writes apply only after SetStart. The death check runs on every set, even an ignored
-        // one, so a boss already at 0 or below replays its death.
+        // Writes apply only after SetStart. Only the set that takes health to 0 or below plays
+        // the death, so later hits on the dead boss do not replay it.
         set {
+            bool wasAlive = currentHealth > 0;
             if (animator.GetBool("started")) {
                 currentHealth = value;
             }
-            if (currentHealth <= 0) {
+            if (wasAlive && currentHealth <= 0) {
                 // Reported only for an authenticated local user. The callback ignores the result.
                 if (Social.localUser.authenticated)
                 {

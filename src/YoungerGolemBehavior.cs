@@ -26,8 +26,8 @@ public class YoungerGolemBehavior : MonoBehaviour, IHealth
         get => currentHealth;
         set
         {
-            // Hits that land before the intro finishes leave health untouched.
-            if (animator.GetBool("started"))
+            // Hits that land before the intro finishes, or after death, leave health untouched.
+            if (animator.GetBool("started") && currentHealth > 0)
             {
                 currentHealth = value;
                 if (currentHealth <= 0)
