@@ -23,7 +23,7 @@ public class GolemSound : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (enemy.health >= 0)
+        if (enemy.health > 0)
         {
             // The play latch gives one hit sound per stretch of isHit being true. It resets once
             // isHit clears.

@@ -19,9 +19,9 @@ public class SpiderBossSounds : MonoBehaviour
         // replaces the clip, so the next IdleSound call can start it again.
         if (audioSource.clip != spiderClips[0])
         {
-            audioSource.clip = spiderClips[0];
             if (!audioSource.isPlaying)
             {
+                audioSource.clip = spiderClips[0];
                 audioSource.Play();
             }
         }

@@ -59,13 +59,13 @@ public class SquidBodyBehavior : MonoBehaviour, IHealth
         //capping movements
         if (transform.position.x < leftlimit.transform.position.x)
         {
-            // This snaps the whole position to the limit, y and z as well, not just x.
-            transform.position = leftlimit.transform.position;
+            // Only x is clamped to the limit; y and z stay.
+            transform.position = new Vector3(leftlimit.transform.position.x, transform.position.y, transform.position.z);
         }
 
         if (transform.position.x > rightLimit.transform.position.x)
         {
-            transform.position = rightLimit.transform.position;
+            transform.position = new Vector3(rightLimit.transform.position.x, transform.position.y, transform.position.z);
         }
 
         DateTime now = DateTime.Now;
