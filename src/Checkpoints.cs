@@ -59,11 +59,12 @@ public class Checkpoints : MonoBehaviour {
     }
 
     /// <summary>
-    /// Any collider leaving clears the flag, not only the hero, so another object exiting also
-    /// reports the hero as outside.
+    /// Only the hero leaving clears the flag, so another object exiting leaves him inside.
     /// </summary>
     private void OnTriggerExit2D(Collider2D col) {
-        isInside = false;
+        if (col.name == "Player_Gulgor") {
+            isInside = false;
+        }
     }
 
     private void Update() {

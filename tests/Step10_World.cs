@@ -173,7 +173,11 @@ public class Step10_World : GameTest
     [Fact]
     public void Ladder_BothWaysDownGoesToTheLowerEnd()
     {
-        BuildWorld(more: () => Ladder(Teleport.LadderOption.BOTHWAYS, Point("Hole", 2, 0, 2, 1), Point("Top", 15, 5, 15, 5), Point("Bottom", 15, -5, 16, -5)));
+        GameObject rat = null;
+        BuildWorld(more: () => { Ladder(Teleport.LadderOption.BOTHWAYS, Point("Hole", 2, 0, 2, 1), Point("Top", 15, 5, 15, 5), Point("Bottom", 15, -5, 16, -5)); rat = Body("Rat", 2); });
+        Host.RunFrames(2);
+        rat.transform.position = V(30);  // a rat leaving the hole leaves him in it
+        Host.RunFrames(2);
         movement.currentInput = PlayerMovement.LastInput.DOWN;
         Assert.True(Host.RunUntil(() => player.pstate == Player.PlayerStates.DONETRANSITIONING, 3f));
         Assert.Equal(16f, playerGo.transform.position.x);
