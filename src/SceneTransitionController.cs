@@ -112,6 +112,7 @@ public class SceneTransitionController : MonoBehaviour
                     break;
                 case TYPEOFTRANSPORT.PORTAL:
                     // Portals need no input, so they fade as soon as the player is inside.
+                    activated = true;
                     fadeThis = true;
                     break;
             }
@@ -158,9 +159,9 @@ public class SceneTransitionController : MonoBehaviour
                     activated = true;
                 }
                 break;
-            // NONE fades at once without setting activated, so it fires again on every stay event
-            // while the player is inside.
+            // NONE needs no input, so it fades at once.
             case LADDERDIRECTION.NONE:
+                activated = true;
                 fadeThis = true;
                 break;
         }

@@ -327,6 +327,15 @@ public class Step10_World : GameTest
         Tap(KeyCode.W);
         Assert.Equal(7, playerGo.GetComponent<SpriteRenderer>().sortingOrder);
         Assert.Equal(Player.PlayerStates.GOINGTHROUGH, player.pstate);
+
+        var gate = Zone("Portal", 18).AddComponent<SceneTransitionController>();  // needs no input and fades once
+        gate.typeOfTransport = SceneTransitionController.TYPEOFTRANSPORT.PORTAL;
+        gate.transform.position = playerGo.transform.position = V(18, 5);
+        Host.RunSeconds(1f);
+        Assert.Equal(1f, faderImage.color.a);
+        gate.fade.FadeOUT();  // as his arrival does, while he still stands in it
+        Host.RunSeconds(1f);
+        Assert.Equal(0f, faderImage.color.a);
         Assert.Empty(Host.Errors);
     }
 
