@@ -36,7 +36,7 @@ public class TeleportController : MonoBehaviour
 
     private void Awake()
     {
-        teleporters = GetComponentsInChildren<InstantTransportBehavior>();
+        teleporters = GetComponentsInChildren<InstantTransportBehavior>(true);
         fader = GameObject.Find("GameFader").GetComponent<ScreenFader>();
 
         followCam = Camera.main.GetComponent<FollowCamera>();

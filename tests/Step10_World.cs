@@ -416,6 +416,7 @@ public class Step10_World : GameTest
             }
             var a = Make("TelepadsA");
             padIn = Pad("PadIn", 5, 17, a); padOut = Pad("PadOut", 15, 3, a);
+            padOut.gameObject.SetActive(false);  // the exit shows once the entry is used
             pads = a.AddComponent<TeleportController>();
             pads.stageLimit = levels.levels[1].transform.GetChild(0).gameObject;
             pads.thisActive = true;
