@@ -101,6 +101,9 @@ public class InstantTeleporterCutscene : MonoBehaviour
                             }
                             else if (player.transform.position.x > targetPos.position.x)
                             {
+                                // Past the target: the tag and control go back to the player.
+                                player.tag = "Player";
+                                player.pstate = Player.PlayerStates.DONETRANSITIONING;
                                 playerAnimator.Play("gulgor_idle_");
                                 goToTargetPosition = false;
                                 playCutScene = false;
@@ -141,6 +144,8 @@ public class InstantTeleporterCutscene : MonoBehaviour
                             }
                             else if (player.transform.position.x < targetPos.position.x)
                             {
+                                player.tag = "Player";
+                                player.pstate = Player.PlayerStates.DONETRANSITIONING;
                                 playerAnimator.Play("gulgor_idle_");
                                 goToTargetPosition = false;
                                 playCutScene = false;

@@ -247,12 +247,13 @@ public class Step10_World : GameTest
         movement.isGrounded = true;
         for (int use = 0; use < 2; use++)
         {
-            player.tag = "Player"; player.pstate = Player.PlayerStates.IDLE;  // as the rest of the game leaves him
             playerGo.transform.position = V(5);
             Host.RunSeconds(0.4f);
             Assert.Equal(5f, playerGo.transform.position.x);
             Assert.True(Host.RunUntil(() => !cutscene.playCutScene, 2f));
             Assert.True(playerGo.transform.position.x > 8f);
+            Assert.Equal("Player", playerGo.tag);  // walked past the target: control goes back to him
+            Assert.Equal(Player.PlayerStates.DONETRANSITIONING, player.pstate);
         }
         Assert.Empty(Host.Errors);
     }
