@@ -97,7 +97,13 @@ public class BoxController : MonoBehaviour {
         if (initializeEffect)
         {
             // Takes one splash from the pool per trigger and returns it after effectTimer runs
-            // out.
+            // out. A splash still running goes back first.
+            if (run)
+            {
+                effectTimer = effectTimerHolder;
+                effectClone.ReturnToPool();
+                effectClone.gameObject.SetActive(false);
+            }
             effectObject = effectPooler.AquireFromPool();
             effectClone = effectObject.GetComponent<PooledClone>();
             effectSprite = effectObject.GetComponent<SpriteRenderer>();

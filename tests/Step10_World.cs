@@ -834,6 +834,14 @@ public class Step10_World : GameTest
         playerGo.transform.position = V(30, 3);
         Host.RunFrames(2);
         Assert.False(movement.resizePlayer);
+
+        foreach (var x in new[] { 22f, 30f, 22f })  // on, off and on again while the splash runs
+        {
+            playerGo.transform.position = V(x);
+            Host.RunFrames(2);
+        }
+        Host.RunSeconds(1f);
+        Assert.DoesNotContain(Object.FindObjectsOfType<PooledClone>(), c => c.clonePooler == pool);
         Assert.Empty(Host.Errors);
     }
 
