@@ -19,7 +19,9 @@ public class KartTrigger : MonoBehaviour
 	}
 	private void OnTriggerExit2D(Collider2D col)
 	{
-		// Any collider leaving clears the flag, not only the player.
-		hasEntered = false;
+		// Only the player leaving clears the flag.
+		if (col.name.Equals ("Player_Gulgor")) {
+			hasEntered = false;
+		}
 	}
 }

@@ -147,9 +147,11 @@ public class NextMapController : MonoBehaviour
         }
     }
     /// <summary>
-    /// Any collider leaving clears isInside, not only the hero.
+    /// Only the hero leaving clears isInside.
     /// </summary>
     private void OnTriggerExit2D(Collider2D col) {
-        isInside = false;
+        if(col.name.Equals("Player_Gulgor")) {
+            isInside = false;
+        }
     }
 }

@@ -33,8 +33,10 @@ public class UpgradeApparatusController : MonoBehaviour
 
 	void OnTriggerExit2D(Collider2D col){
 		
-		// Any collider leaving clears isInside, not only the player.
-		isInside = false;
+		// Only the player leaving clears isInside.
+		if (col.name.Equals ("Player_Gulgor")) {
+			isInside = false;
+		}
 	}
 
 	void Update(){
