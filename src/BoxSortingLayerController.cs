@@ -101,7 +101,7 @@ public class BoxSortingLayerController : MonoBehaviour
 						}
 					} else if (transform.position.x > boxInRange [x].transform.position.x) {
 
-						if (spriteRender.sortingOrder >= boxInRangeSprite [x].sortingOrder) {
+						if (spriteRender.sortingOrder <= boxInRangeSprite [x].sortingOrder) {
 							spriteRender.sortingOrder = boxInRangeSprite [x].sortingOrder + 1;
 						}
 					}
@@ -109,7 +109,7 @@ public class BoxSortingLayerController : MonoBehaviour
 			}
 				// Sorting runs once per new entry; later frames only take the non-sorting branch.
 				sort = false;
-		} else if(!sort){
+		} else if(!sort && boxInRange.Count > 0){
 			for (int x = 0; x < boxInRange.Count; x++) {
 				if (boxControl.onWater) {
 					if (!boxInRangeControl [x].onWater) {
@@ -130,7 +130,7 @@ public class BoxSortingLayerController : MonoBehaviour
 								spriteRender.sortingOrder = boxInRangeSprite [x].sortingOrder - 1;
 							}
 						} else if (transform.position.x > boxInRange [x].transform.position.x) {
-							if (spriteRender.sortingOrder >= boxInRangeSprite [x].sortingOrder) {
+							if (spriteRender.sortingOrder <= boxInRangeSprite [x].sortingOrder) {
 								spriteRender.sortingOrder = boxInRangeSprite [x].sortingOrder + 1;
 							}
 						}
