@@ -185,8 +185,8 @@ public class GameDataHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Acts on the button stored by SaveButton; the old pair is deleted and a new pair written
-    /// under a fresh number.
+    /// Acts on the button stored by SaveButton; a new pair is written under a fresh number and the
+    /// old pair then deleted.
     /// </summary>
     public void OverwriteButton()
     {
@@ -197,11 +197,6 @@ public class GameDataHandler : MonoBehaviour
 
         string currentPath = dataButton.dataPath;
         string currentInvPath = dataButton.invPath;
-
-        // The old files are gone before the new ones are written, so a failure here leaves the
-        // slot with no save.
-        File.Delete(currentPath);
-        File.Delete(currentInvPath);
 
         dataButton.dataPath = string.Empty;
         dataButton.invPath = string.Empty;
@@ -278,6 +273,11 @@ public class GameDataHandler : MonoBehaviour
         File.WriteAllBytes(dataPath, Encryption.Encrypt(jsonContents));
 
         File.WriteAllBytes(inventoryPath, Encryption.Encrypt(inventoryJsonContents));
+
+        // The old files go only once the new ones are written, so a failed write keeps the slot's
+        // save.
+        File.Delete(currentPath);
+        File.Delete(currentInvPath);
 
         gameSavedAnimator.SetTrigger("play");
 
