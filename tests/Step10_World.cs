@@ -173,7 +173,11 @@ public class Step10_World : GameTest
     [Fact]
     public void Ladder_BothWaysDownGoesToTheLowerEnd()
     {
-        BuildWorld(more: () => Ladder(Teleport.LadderOption.BOTHWAYS, Point("Hole", 2, 0, 2, 1), Point("Top", 15, 5, 15, 5), Point("Bottom", 15, -5, 16, -5)));
+        GameObject rat = null;
+        BuildWorld(more: () => { Ladder(Teleport.LadderOption.BOTHWAYS, Point("Hole", 2, 0, 2, 1), Point("Top", 15, 5, 15, 5), Point("Bottom", 15, -5, 16, -5)); rat = Body("Rat", 2); });
+        Host.RunFrames(2);
+        rat.transform.position = V(30);  // a rat leaving the hole leaves him in it
+        Host.RunFrames(2);
         movement.currentInput = PlayerMovement.LastInput.DOWN;
         Assert.True(Host.RunUntil(() => player.pstate == Player.PlayerStates.DONETRANSITIONING, 3f));
         Assert.Equal(16f, playerGo.transform.position.x);
@@ -243,12 +247,13 @@ public class Step10_World : GameTest
         movement.isGrounded = true;
         for (int use = 0; use < 2; use++)
         {
-            player.tag = "Player"; player.pstate = Player.PlayerStates.IDLE;  // as the rest of the game leaves him
             playerGo.transform.position = V(5);
             Host.RunSeconds(0.4f);
             Assert.Equal(5f, playerGo.transform.position.x);
             Assert.True(Host.RunUntil(() => !cutscene.playCutScene, 2f));
             Assert.True(playerGo.transform.position.x > 8f);
+            Assert.Equal("Player", playerGo.tag);  // walked past the target: control goes back to him
+            Assert.Equal(Player.PlayerStates.DONETRANSITIONING, player.pstate);
         }
         Assert.Empty(Host.Errors);
     }
@@ -323,6 +328,15 @@ public class Step10_World : GameTest
         Tap(KeyCode.W);
         Assert.Equal(7, playerGo.GetComponent<SpriteRenderer>().sortingOrder);
         Assert.Equal(Player.PlayerStates.GOINGTHROUGH, player.pstate);
+
+        var gate = Zone("Portal", 18).AddComponent<SceneTransitionController>();  // needs no input and fades once
+        gate.typeOfTransport = SceneTransitionController.TYPEOFTRANSPORT.PORTAL;
+        gate.transform.position = playerGo.transform.position = V(18, 5);
+        Host.RunSeconds(1f);
+        Assert.Equal(1f, faderImage.color.a);
+        gate.fade.FadeOUT();  // as his arrival does, while he still stands in it
+        Host.RunSeconds(1f);
+        Assert.Equal(0f, faderImage.color.a);
         Assert.Empty(Host.Errors);
     }
 
@@ -403,6 +417,7 @@ public class Step10_World : GameTest
             }
             var a = Make("TelepadsA");
             padIn = Pad("PadIn", 5, 17, a); padOut = Pad("PadOut", 15, 3, a);
+            padOut.gameObject.SetActive(false);  // the exit shows once the entry is used
             pads = a.AddComponent<TeleportController>();
             pads.stageLimit = levels.levels[1].transform.GetChild(0).gameObject;
             pads.thisActive = true;
@@ -819,6 +834,14 @@ public class Step10_World : GameTest
         playerGo.transform.position = V(30, 3);
         Host.RunFrames(2);
         Assert.False(movement.resizePlayer);
+
+        foreach (var x in new[] { 22f, 30f, 22f })  // on, off and on again while the splash runs
+        {
+            playerGo.transform.position = V(x);
+            Host.RunFrames(2);
+        }
+        Host.RunSeconds(1f);
+        Assert.DoesNotContain(Object.FindObjectsOfType<PooledClone>(), c => c.clonePooler == pool);
         Assert.Empty(Host.Errors);
     }
 
