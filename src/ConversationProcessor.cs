@@ -209,7 +209,7 @@ public class ConversationProcessor : MonoBehaviour
     }
 
     /// <summary>
-    /// Every line must contain ':' or componentDialog[1] throws; trailing newlines are dropped first.
+    /// Lines without ':', such as blank ones, are skipped; trailing newlines are dropped first.
     /// Only the text between the first and second colon is kept, and it is not trimmed. The first
     /// line is not displayed here; setting CurrentDisplayedLine does that.
     /// </summary>
@@ -220,6 +220,7 @@ public class ConversationProcessor : MonoBehaviour
         foreach (string s in linedDialog)
         {
             string[] componentDialog = s.Split(new char[] { ':' });
+            if (componentDialog.Length < 2) { continue; }
             string speaker = componentDialog[0].Trim();
             string line = componentDialog[1];
             dialogs.Add(new Dialog(speaker, line));

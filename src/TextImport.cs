@@ -39,8 +39,8 @@ public class TextImport : MonoBehaviour
         if (textFile != null)
         {
             done = false;
-            // One entry per newline; trailing newlines are dropped so every line has its colon.
-            textString = (textFile.text.TrimEnd().Split('\n'));
+            // One entry per line; lines without a colon, such as blank ones, are dropped.
+            textString = System.Array.FindAll(textFile.text.TrimEnd().Split('\n'), line => line.Contains(":"));
             lastText = textString.Length;
             actorScript = new string[lastText];
 

@@ -786,11 +786,13 @@ public class Step11_Story : GameTest
             player = MakePlayer(Vector3.zero);
             var hud = Make("HUD");
             cp = MakeProcessor(Off("Panel"));
-            PlaceDialog(Zone("Talk", 3), player, cp, "Gulgor: Hello.\r\nRat King: Squeak.\r\n", 0f, hud, cp.transform.parent.gameObject);
-            intro = TutorialText(Add<Canvas>("IntroCanvas"), "Mayor: Welcome.\n", null, hud);
+            PlaceDialog(Zone("Talk", 3), player, cp, "Gulgor: Hello.\r\n\r\nRat King: Squeak.\r\n", 0f, hud, cp.transform.parent.gameObject);
+            intro = TutorialText(Add<Canvas>("IntroCanvas"), "Mayor: Welcome.\n\nGulgor: Hi.\n", null, hud);
         });
         Host.Frame();
         Assert.Equal("Welcome.", intro.transform.Find("RightArea").GetComponentInChildren<Text>().text);
+        // A blank line between two lines is skipped.
+        Assert.Equal(2, intro.GetComponent<TextImport>().lastText);
 
         // Skipping is offered from the second new game; it ends the dialog at once.
         player.transform.position = new Vector3(3, 0, 0);
