@@ -578,11 +578,13 @@ public class Player : MonoBehaviour {
 			yield return null;
 		}
 		// Reached only after Health drops to zero or below. Reaching zero ends the loop, counts a
-		// death, reports the first-death achievement and takes one life.
+		// death and reports the first-death achievement when there is game data, and takes one life.
 		if(Health <= 0){
-			gameData.data.player_numberOfDeath++;
-			if(gameData.data.player_numberOfDeath.Equals(1) && Social.localUser.authenticated){
-				Social.ReportProgress("ACHIEVEMENT_ID_FIRST_DEATH", 100, (bool success) => {});
+			if(gameData != null){
+				gameData.data.player_numberOfDeath++;
+				if(gameData.data.player_numberOfDeath.Equals(1) && Social.localUser.authenticated){
+					Social.ReportProgress("ACHIEVEMENT_ID_FIRST_DEATH", 100, (bool success) => {});
+				}
 			}
 			lives--;
 			StopCoroutine(StateUpdate());

@@ -236,7 +236,10 @@ public class RespawnPlayer : MonoBehaviour
                     Debug.Log("should be dead forever");
                     // Runs every frame until the death animation is past 90%. Then time is frozen
                     // and the game over and ad panels are shown.
-                    contextForDeath.ChangeToThisContext();
+                    if(contextForDeath != null)
+                    {
+                        contextForDeath.ChangeToThisContext();
+                    }
                     if(playerAnimator.GetCurrentAnimatorStateInfo(0).IsName("gulgor_death"))
                     {
                         if(playerAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime > .9)

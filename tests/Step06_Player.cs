@@ -528,6 +528,19 @@ public class Step06_Player : GameTest
     }
 
     [Fact]
+    public void LastLifeLostWithoutGameDataOrDeathContextStillEndsTheGame()
+    {
+        HitBox claw = null;
+        BuildWorld(() => claw = Claw());
+        player.lives = 0;
+        for (int i = 0; i < 12 && player.Health > 0; i++) Arm(claw);
+        Assert.True(Host.RunUntil(() => respawner.adsPanel.activeSelf, 3f));
+        Assert.Equal(-1, player.lives);
+        Assert.Equal(0, Time.timeScale);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void J15_Camera()
     {
         FollowCamera follow = null;
