@@ -211,9 +211,9 @@ public class PlayerAttacks : MonoBehaviour
                     }
                     else
                     {
-                        // Only reports no energy; a MELEE state never reaches this branch because
-                        // MELEE is caught above.
-                        if(player.Energy <= 0)
+                        // Only reports no energy, and not for a shot whose timer still runs; a
+                        // MELEE state never reaches this branch because MELEE is caught above.
+                        if(player.Energy <= 0 && !specialAttack)
                         {
                             player.attack = false;
                             wAudio.InsufficientEnergy();

@@ -693,14 +693,19 @@ public class Step06_Player : GameTest
         Host.RunSeconds(0.5f);
         Assert.True(player.Energy < 0);
         Assert.Single(UnityEngine.Object.FindObjectsOfType<BulletBehavior>().Where(b => b.gameObject.activeSelf));
-        // ...which warns; so does the next press, which fires nothing.
+        // ...with no warning; the next press warns and fires nothing.
         var warnings = gulgor.GetComponentInChildren<AudioSource>().oneShots;
-        Assert.Single(warnings);
+        Assert.Empty(warnings);
         float energy = player.Energy;
         attacks.OnAttackDown();
         Host.RunSeconds(0.5f);
-        Assert.Equal(2, warnings.Count);
+        Assert.Single(warnings);
         Assert.InRange(player.Energy, energy, energy + 0.2f);
+        // With energy again, a press fires.
+        player.Energy = 10;
+        attacks.OnAttackDown();
+        Host.RunSeconds(0.5f);
+        Assert.InRange(player.Energy, 5f, 5.2f);
     }
 
     [Fact]
