@@ -44,7 +44,7 @@ public class RandomRamblingsTimelyTrigger : MonoBehaviour
 	{
 		// Banter needs at least 20 s since the last one, then a 1-in-1000 chance per frame, no
 		// enemies and unpaused time.
-		if (conversationProcessor != null && !returningToMain && !statesToIgnore.Contains(player.pstate) && !levelsToIgnore.Contains(level.activeLevel) &&
+		if (conversationProcessor != null && !returningToMain && !statesToIgnore.Contains(player.pstate) && (level == null || !levelsToIgnore.Contains(level.activeLevel)) &&
 			DateTime.Now - lastRamblingOccurence > TimeSpan.FromSeconds( 20 ) &&
 			UnityEngine.Random.Range( 0, 1000 ) == 1 && enemiesPresent <= 0 && Time.timeScale != 0)
 		{

@@ -760,6 +760,8 @@ public class Step11_Story : GameTest
         var heard = new HashSet<string>();
         for (int i = 0; i < 8; i++)
         {
+            // The last four ramble in a scene without a level handler.
+            if (i == 4) { Object.Destroy(GameObject.FindWithTag("levelHandler")); Host.Frame(); }
             var rambling = player.gameObject.AddComponent<RandomRamblingsTimelyTrigger>();
             rambling.conversationProcessor = cp;
             rambling.dialogSources = new[] { new TextAsset("Gulgor: Smells like home."), new TextAsset("Gulgor: I miss the lab.") };
