@@ -19,9 +19,11 @@ public class PlayerFace : MonoBehaviour {
 
     void OnCollisionExit2D(Collision2D col)
     {
-        // Cleared on leaving any collider, not only walls, so touching something else while at a
-        // wall can clear the flag early.
-        hitFace = false;
+        // Cleared only on leaving a wall, so another collider leaving keeps the flag.
+        if(col.transform.tag.Equals("wall"))
+        {
+            hitFace = false;
+        }
     }
 
 
