@@ -145,10 +145,12 @@ public class PlayerMovement : MonoBehaviour
         while (player.Health > 0)
         {
             // The speed is re-read from Player every frame, so changes made elsewhere take effect
-            // at once, and any reduced speed set by a state (such as ducking) lasts only for the
-            // rest of this frame.
-            moveSpeed = player.moveSpeed;
-            moveSpeedHolder = moveSpeed;
+            // at once, except while ducking, which keeps the slow speed its state sets.
+            if (player.pstate != Player.PlayerStates.DUCKING)
+            {
+                moveSpeed = player.moveSpeed;
+                moveSpeedHolder = moveSpeed;
+            }
 
             // The child collider copies the root tag each frame, so setting the root to "Untagged"
             // also untags the top collider one frame later.
@@ -370,8 +372,7 @@ public class PlayerMovement : MonoBehaviour
                     break;
 
                 case Player.PlayerStates.DUCKING:
-                    // Ducking uses a fixed slow speed. The next frame restores the normal speed
-                    // from Player.
+                    // Ducking uses a fixed slow speed until the state is left.
                     moveSpeed = 1.5f;
 
                     if (isReadyForTeleport && goingDown)
