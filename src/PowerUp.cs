@@ -152,7 +152,7 @@ public class PowerUp : MonoBehaviour {
         // Chooses the path once per pickup from the hero's state at that moment.
         if (isDesolving)
         {
-            if (player.pstate != Player.PlayerStates.DUCKING)
+            if (player.pstate != Player.PlayerStates.DUCKING && player.pstate != Player.PlayerStates.TRANSITIONING)
             {
                 isDesolving = false;
                 startUpType = StartUpType.Normal;
