@@ -56,12 +56,18 @@ public class TimeBasedDialogTrigger : MonoBehaviour
         {
             gameObject.SetActive(false);
         }
-        else
+        else if (!startDialog)
         {
-            // A new coroutine starts on every frame the object stays active. Each one turns the
-            // object off when its delay ends.
+            // One coroutine per activation; it turns the object off when its delay ends.
+            startDialog = true;
             StartCoroutine(TriggerDialog());
         }
+    }
+
+    void OnDisable()
+    {
+        // Disabling stops the coroutine, so the next activation starts a new one.
+        startDialog = false;
     }
 
     void LinesDeliveredCallBack()
