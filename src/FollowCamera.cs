@@ -37,13 +37,13 @@ public class FollowCamera : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        StartCoroutine(CameraUpdate());
-
         // Half of the view width in world units: at size 5 on 1920x1080 that is 5*1920/1080 ≈
         // 8.89, so the centre stays that far inside each end.
         halfWidth = cam.orthographicSize * Screen.width / Screen.height;
         leftConstraint = leftEnd.position.x + halfWidth;
         rightConstraint = rightEnd.position.x - halfWidth;
+
+        StartCoroutine(CameraUpdate());
     }
 
     IEnumerator CameraUpdate()
