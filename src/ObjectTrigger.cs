@@ -62,7 +62,10 @@ public class ObjectTrigger : MonoBehaviour
         // Pauses with timeScale 0. Nothing here restores it.
         Time.timeScale = 0;
         dialogCanvas.gameObject.SetActive(true);
-        context.ChangeToThisContext();
+        if (context != null)
+        {
+            context.ChangeToThisContext();
+        }
 
         // POSITION turns off the whole object. OBJECT turns off only the collider, so the object
         // stays visible but cannot fire again.
