@@ -49,7 +49,10 @@ public class EnemyCounter : MonoBehaviour
                 {
                     numberOfKilled += 1;
 
-                    gameData.data.player_numberOfKilledEnemies += 1;
+                    if (gameData != null)
+                    {
+                        gameData.data.player_numberOfKilledEnemies += 1;
+                    }
 
                     // Removing inside the index loop skips the next element this frame. That enemy
                     // is picked up on a later frame instead.
@@ -60,7 +63,7 @@ public class EnemyCounter : MonoBehaviour
 
         // The achievement is checked against the saved lifetime kill count, and it is reported
         // again on every frame once the total is reached.
-        if (gameData.data.player_numberOfKilledEnemies >= totalNumberOfEnemies)
+        if (gameData != null && gameData.data.player_numberOfKilledEnemies >= totalNumberOfEnemies)
         {
             if (Social.localUser.authenticated)
             {

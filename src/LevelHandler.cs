@@ -97,9 +97,10 @@ public class LevelHandler : MonoBehaviour
             levels[activeLevel].SetActive(true);
         }
 
-        if (transitionToAnotherMap == false)
+        if (transitionToAnotherMap == false && gameData != null)
         {
-            // The level is saved every frame, except while a map transition is under way.
+            // The level is saved every frame, except while a map transition is under way or when
+            // the scene has no game data.
             gameData.data.player_currentLevel = activeLevel;
         }
 
@@ -107,7 +108,7 @@ public class LevelHandler : MonoBehaviour
         {
             // A laboratory visit is counted once per entry and reset on leaving, so staying inside
             // does not raise the count.
-            if (insideLab == false)
+            if (insideLab == false && gameData != null)
             {
                 insideLab = true;
                 gameData.data.player_numberEnterLaboratory += 1;

@@ -56,31 +56,34 @@ public class SlimeFilledBehavior : MonoBehaviour
         Drain();
 
         var gameDataGO = GameObject.FindGameObjectWithTag("GameDataHandler");
-        gameData = gameDataGO.GetComponent<GameData>();
-
-        if (gameData.data.unlockableSkillAllocationKeys == null && gameDataGO != null)
+        if (gameDataGO != null)
         {
-            gameData.data.unlockableSkillAllocationKeys = new string[0];
-            gameData.data.unlockableSkillAllocationValues = new float[0];
-        }
+            gameData = gameDataGO.GetComponent<GameData>();
 
-        // Save entries are keyed by GameObject name, so containers with the same name share one
-        // slot.
-        int index = System.Array.IndexOf(gameData.data.unlockableSkillAllocationKeys, gameObject.name);
+            if (gameData.data.unlockableSkillAllocationKeys == null)
+            {
+                gameData.data.unlockableSkillAllocationKeys = new string[0];
+                gameData.data.unlockableSkillAllocationValues = new float[0];
+            }
 
-        if (index > -1)
-            SlimeLength = gameData.data.unlockableSkillAllocationValues[index];
-        else
-        {
-            // A new container gets a matching zero entry, which keeps the key and value arrays the
-            // same length.
-            var temp1 = new List<string>(gameData.data.unlockableSkillAllocationKeys);
-            temp1.Add(gameObject.name);
-            gameData.data.unlockableSkillAllocationKeys = temp1.ToArray();
+            // Save entries are keyed by GameObject name, so containers with the same name share one
+            // slot.
+            int index = System.Array.IndexOf(gameData.data.unlockableSkillAllocationKeys, gameObject.name);
 
-            var temp2 = new List<float>(gameData.data.unlockableSkillAllocationValues);
-            temp2.Add(0);
-            gameData.data.unlockableSkillAllocationValues = temp2.ToArray();
+            if (index > -1)
+                SlimeLength = gameData.data.unlockableSkillAllocationValues[index];
+            else
+            {
+                // A new container gets a matching zero entry, which keeps the key and value arrays the
+                // same length.
+                var temp1 = new List<string>(gameData.data.unlockableSkillAllocationKeys);
+                temp1.Add(gameObject.name);
+                gameData.data.unlockableSkillAllocationKeys = temp1.ToArray();
+
+                var temp2 = new List<float>(gameData.data.unlockableSkillAllocationValues);
+                temp2.Add(0);
+                gameData.data.unlockableSkillAllocationValues = temp2.ToArray();
+            }
         }
 
         containersStartingCount--;

@@ -624,6 +624,47 @@ public class Step07_Progression : GameTest
         Assert.Equal(100d, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
     }
 
+    // A level without the game data handler still counts kills, tracks its sections and hides the tree.
+    [Fact]
+    public void Level_WithoutGameData_CountsKillsTracksSectionsAndHidesTheTree()
+    {
+        Enemy foe = null; EnemyCounter counter = null; LevelHandler levels = null; GameObject tree = null;
+        Host.Build(() =>
+        {
+            var gulgor = Make("Player_Gulgor");
+            (foe = Make("foe").AddComponent<Enemy>()).health = 10;
+            (counter = Make("EnemyCounter").AddComponent<EnemyCounter>()).totalNumberOfEnemies = 1;
+            var lh = Make("LevelHandler");
+            levels = lh.AddComponent<LevelHandler>();
+            levels.targetsToTrack = new System.Collections.Generic.List<Transform>();
+            levels.levels = new[] { 0, 20 }.Select(x =>
+            {
+                var limit = Make("StageLimit", Make("Level" + x, lh));
+                Make("LeftEnd", limit).transform.position = new Vector3(x - 10, 0, 0);
+                Make("RightEnd", limit).transform.position = new Vector3(x + 10, 0, 0);
+                return limit.transform.parent.gameObject;
+            }).ToArray();
+            var cam = Make("Main Camera"); cam.tag = "MainCamera"; cam.AddComponent<Camera>();
+            var follow = cam.AddComponent<FollowCamera>();
+            follow.target = gulgor.transform; follow.leftEnd = follow.rightEnd = gulgor.transform;
+            tree = Make("SkillTreeCanvas");
+            var treeCam = Make("LevelUpCamera"); treeCam.SetActive(false);
+            Make("handler", tree).AddComponent<SkillTreeHandler>().levelUpSystemCamera = treeCam.AddComponent<Camera>();
+            var tube = Make("tube", tree).AddComponent<SlimeFilledBehavior>();
+            tube.slimeImage = Make("slime", tube.gameObject); tube.glass = Make("glass", tube.gameObject).transform;
+            tube.childConnections = new System.Collections.Generic.List<SlimeFilledBehavior>();
+            tube.parentConnections = new System.Collections.Generic.List<SlimeFilledBehavior>();
+        });
+        Host.RunFrames(2);
+        foe.health = 0;
+        GameObject.Find("Player_Gulgor").transform.position = new Vector3(20, 0, 0);
+        Host.RunFrames(3);
+        Assert.Equal(1, counter.numberOfKilled);
+        Assert.Equal(1, levels.activeLevel);
+        Assert.False(tree.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
     [Fact]
     public void ChargingEnemy_HoldsItsWindUpThenCharges()
     {
