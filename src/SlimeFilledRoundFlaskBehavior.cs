@@ -84,7 +84,7 @@ public class SlimeFilledRoundFlaskBehavior : SlimeFilledBehavior {
 		containersStartingCount--;
 	}
 
-	public virtual bool IsFull {
+	public override bool IsFull {
 		get { return SlimeLength >= slimeImageMaxLength; }
 	}
 
