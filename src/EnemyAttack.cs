@@ -142,6 +142,7 @@ public class EnemyAttack : MonoBehaviour
                 // DAMAGED state.
                 if (isHit)
                 {
+                    getPreviousPosition = false;
                     enemy.eState = Enemy.EnemyState.DAMAGED;
                 }
 
@@ -419,7 +420,7 @@ public class EnemyAttack : MonoBehaviour
             
                 anim.MeleeAttack1(attackCounter);
                 // getPreviousPosition stops the animation from restarting while the clips play. It
-                // is cleared only when the cooldown finishes.
+                // is cleared when the cooldown finishes or a hit cancels the attack.
                 getPreviousPosition = true;
             }
             

@@ -869,6 +869,13 @@ public class Step07_Progression : GameTest
                 Assert.Single(foe.GetComponent<AudioSource>().oneShots);
                 Assert.Single(Object.FindObjectsOfType<PooledClone>());
                 Assert.True(Host.RunUntil(() => en.eState != Enemy.EnemyState.ATTACKING, 1f));
+                // A shredder blow stuns it in its next teleport; afterwards it teleports again.
+                Assert.True(Host.RunUntil(() => en.eState == Enemy.EnemyState.ATTACKING, 2f));
+                Gulgor.transform.Find("MeleeHitBox").GetComponent<HitBox>().effect = HitBox.HitBoxEffect.DRAG;
+                Swing(Gulgor, 5);
+                Assert.Equal(Enemy.EnemyStatus.STUNNED, en.eStatus);
+                anim.Play("anim_mosquito_damaged");
+                Assert.True(Host.RunUntil(() => anim.GetCurrentAnimatorStateInfo(0).IsName("anim_mosquito_teleport"), 2f));
                 break;
             case EnemyAttack.EnemyAttackPattern.SUICIDAL: // its one swing, then it falls apart
                 Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("anim_skeleton_attack"));
