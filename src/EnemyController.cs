@@ -326,8 +326,9 @@ public class EnemyController : MonoBehaviour
                                     damaged = false;
                                     // Setting chooseAttack makes EnemyAttack treat the next
                                     // ATTACKING phase as already chosen. That phase then goes to
-                                    // its cooldown or reset branch first.
-                                    enemyAttack.chooseAttack = true;
+                                    // its cooldown or reset branch first. A foe that attacks
+                                    // through its own script, as the spider does, has none.
+                                    if (enemyAttack != null) enemyAttack.chooseAttack = true;
                                     enemy.eState = Enemy.EnemyState.CHASING;
                                 }
                                 break;

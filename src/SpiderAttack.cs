@@ -29,14 +29,14 @@ public class SpiderAttack : MonoBehaviour
 
     /// <summary>
     /// Runs while health is above 0. While chasing, one pass starts an attack and shows the hitbox.
-    /// The next pass waits attackTimer seconds, then hides it, so each hit window lasts
-    /// attackTimer.
+    /// The next pass, chasing or not, waits attackTimer seconds, then hides it, so each hit window
+    /// lasts attackTimer.
     /// </summary>
     IEnumerator AttackUpdate()
     {
         while (enemy.health > 0)
         {
-            if (enemy.eState == Enemy.EnemyState.CHASING)
+            if (enemy.eState == Enemy.EnemyState.CHASING || chooseAttack)
             {
                 if (!chooseAttack)
                 {

@@ -791,7 +791,7 @@ public class Step07_Progression : GameTest
             MakeHandlers();
             MakePlayer(Vector3.zero);
             var spider = Prefab("Spider");
-            var en = spider.AddComponent<Enemy>(); en.eType = Enemy.EnemyType.STATIONARY; en.prevState = Enemy.EnemyState.IDLE; en.rotationTimer = 1; en.deathTimer = 0.5f;
+            var en = spider.AddComponent<Enemy>(); en.eType = Enemy.EnemyType.STATIONARY; en.prevState = Enemy.EnemyState.IDLE; en.rotationTimer = 1; en.deathTimer = 0.5f; en.hitDurationTimer = 1;
             var rb = spider.AddComponent<Rigidbody2D>(); rb.isKinematic = true; rb.gravityScale = 0;
             spider.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
             spider.AddComponent<Animator>(); spider.AddComponent<AnimationClass>(); spider.AddComponent<SpawnableUniqueID>();
@@ -829,6 +829,22 @@ public class Step07_Progression : GameTest
         // It notices Gulgor and bites.
         Assert.True(Host.RunUntil(() => Gulgor.Health < 95, 2f));
         Assert.Equal(20f, spiderGo.GetComponent<Enemy>().health);
+
+        // Out of its reach, Gulgor's blow lands as its next bite comes out: the stunned spider
+        // draws the bite back after attackTimer, then chases again.
+        Gulgor.transform.position = new Vector3(-0.6f, 0, 0);
+        var bite = spiderGo.transform.Find("HitBox").gameObject;
+        var blow = Gulgor.transform.Find("MeleeHitBox").GetComponent<HitBox>();
+        blow.damage = () => 5;
+        blow.gameObject.SetActive(true);
+        Assert.True(Host.RunUntil(() => bite.activeSelf, 1f));
+        blow.initiateAttack = true;
+        Host.RunFrames(2);
+        blow.gameObject.SetActive(false);
+        Assert.Equal(Enemy.EnemyState.DAMAGED, spiderGo.GetComponent<Enemy>().eState);
+        Host.RunSeconds(0.6f);
+        Assert.False(bite.activeSelf);
+        Assert.True(Host.RunUntil(() => spiderGo.GetComponent<Enemy>().eState == Enemy.EnemyState.CHASING, 1f));
         Assert.Empty(Host.Errors);
     }
 
