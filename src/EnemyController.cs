@@ -732,7 +732,7 @@ public class EnemyController : MonoBehaviour
             rb.AddForce(new Vector2(jumpStrength, 2f), ForceMode2D.Impulse);
         }
 
-        else
+        else if (shouldJump)
         {
             shouldJump = false;
 
