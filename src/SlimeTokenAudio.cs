@@ -99,7 +99,10 @@ public class SlimeTokenAudio : MonoBehaviour
 #endregion
 
 #region falcon
-        SFXController(audioSource, slider, toggle);
+        if (slider != null && toggle != null)
+        {
+            SFXController(audioSource, slider, toggle);
+        }
         AliveChecker();
 
         // Several pickups in the same frame still play only one sound, and no sound starts while

@@ -211,8 +211,10 @@ public class Step07_Progression : GameTest
         Assert.Empty(Host.Errors);
     }
 
-    [Fact]
-    public void J17_SlimeTokens()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)] // a scene without the in-game UI: the pickup sound keeps its own volume
+    public void J17_SlimeTokens(bool inGameUI)
     {
         WriteSave(NewData(10));
         PlayerPrefs.SetFloat("SFXvolume", 0.8f);
@@ -228,6 +230,7 @@ public class Step07_Progression : GameTest
             var slider = Make("slider", sfx).AddComponent<Slider>();
             for (int i = 0; i < 3; i++) Make("s" + i, slider.gameObject);
             Make("toggle", slider.gameObject).AddComponent<Toggle>();
+            ui.SetActive(inGameUI);
             player = MakePlayer(Vector3.zero);
             enemy = MakeEnemy("rat_2", new Vector3(1f, 0, 0), EnemyAttack.EnemyAttackPattern.NORMAL, MakeEmitterPrefab(true));
             pooler = MakeTokenPool(3);
@@ -252,7 +255,7 @@ public class Step07_Progression : GameTest
         Host.RunFrames(3);
         Assert.Equal(14f, UnlockableSkill.RemainingAquiredPoints);
         Assert.Single(audio.GetComponent<AudioSource>().oneShots);
-        Assert.Equal(0.8f, audio.GetComponent<AudioSource>().volume, 3);
+        Assert.Equal(inGameUI ? 0.8f : 1f, audio.GetComponent<AudioSource>().volume, 3);
 
         // The picked tokens go back to the pool.
         Host.RunSeconds(1f);
