@@ -117,9 +117,8 @@ public class StoreOptions : MonoBehaviour
         costDefaultHolder = costDefault;
         slimeValueHolder = slimeValue;
 
-        // manager is dereferenced here, so a StoreManager named object must exist by Start or this
-        // throws.
-        if (manager.removeAds && itemType == ItemType.UTILITY)
+        // Without a StoreManager yet, Update locks the ad removal button once it is found.
+        if (manager != null && manager.removeAds && itemType == ItemType.UTILITY)
         {
             btnPurchase.interactable = false;
         }
@@ -143,13 +142,13 @@ public class StoreOptions : MonoBehaviour
             manager = GameObject.Find("StoreManager").GetComponent<StoreManager>();
         }
 
-        // int.Parse throws on empty or non-numeric text, so the field must always hold a whole
-        // number.
+        // Empty or non-numeric text leaves the buttons as they are.
         if (inputField.text.Equals("1"))
         {
+            btnAdd.interactable = true;
             btnSub.interactable = false;
         }
-        else if (int.Parse(inputField.text) > 1 && int.Parse(inputField.text) < 99)
+        else if (int.TryParse(inputField.text, out int pieces) && pieces > 1 && pieces < 99)
         {
             btnAdd.interactable = true;
             btnSub.interactable = true;
@@ -157,6 +156,12 @@ public class StoreOptions : MonoBehaviour
         else if (inputField.text.Equals("99"))
         {
             btnAdd.interactable = false;
+        }
+
+        // The ad lock and the prices wait until a StoreManager is found.
+        if (manager == null)
+        {
+            return;
         }
 
         // Repeated every frame so the ad removal button locks as soon as removeAds turns on after

@@ -86,10 +86,15 @@ public class Step12_Online : GameTest
         Assert.False(slime.btnSub.interactable);
 
         // Bought the way a player buys: the billing stand-in answers unpaid and nothing is granted.
+        // A purchase from 99 puts the quantity back to 1, where Add works again.
+        for (int i = 0; i < 98; i++) slime.IncrementPieces();
+        Host.Frame();
         slime.PurchaseProduct();
         bones.PurchaseProduct();
         noAds.PurchaseProduct();
         Host.Frame();
+        Assert.True(slime.btnAdd.interactable);
+        Assert.False(slime.btnSub.interactable);
         Assert.Equal("Item2 was not purchased.", s.manager.purchaseResultText.text);
         Assert.Equal(0f, s.user.bought_slime);
         Assert.Equal(0, s.user.bought_bones);
@@ -177,6 +182,21 @@ public class Step12_Online : GameTest
         Assert.True(s.manager.removeAds);
         Assert.Equal(100f, s.user.bought_slime);
         Assert.False(PurchaseButton(s.rows[0]).interactable);
+    }
+
+    [Fact]
+    public void StoreRow_StartedBeforeItsManagerShowsAndBuysOnceItIsThere()
+    {
+        var s = BuildStore(o => { o.itemType = StoreOptions.ItemType.SLIME; o.slimeType = StoreOptions.SlimeType.CAN; GameObject.Find("StoreManager").SetActive(false); });
+        Host.Frame();
+        s.manager.gameObject.SetActive(true);
+        Host.Frame();
+        Assert.Equal("USD", s.rows[0].itemCurrency.text);
+        s.rows[0].PurchaseProduct();
+        Host.Frame();
+        Assert.Equal("Item0 was not purchased.", s.manager.purchaseResultText.text);
+        Assert.NotNull(s.manager.purchaseResultImage.sprite);
+        Assert.Empty(Host.Errors);
     }
 
     // ---------------------------------------------------------------- J48
