@@ -31,8 +31,8 @@ public class GameErrorChecker : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         // The connection is checked before sign-in, so with neither one the no-internet text is
-        // shown.
-        if (!playManager.hasInternetConnection)
+        // shown. Without a PlayManager no answer can come, as with no connection.
+        if (playManager == null || !playManager.hasInternetConnection)
         {
             errorObject.SetActive(true);
             btnAchievement.interactable = false;

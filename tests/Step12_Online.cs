@@ -225,7 +225,7 @@ public class Step12_Online : GameTest
         public RatKingBehavior ratKing;
     }
 
-    Online BuildLevel(int kills, bool platformAnswers = true)
+    Online BuildLevel(int kills, bool platformAnswers = true, bool playManager = true)
     {
         WriteSave(kills);
         var o = new Online();
@@ -235,6 +235,7 @@ public class Step12_Online : GameTest
             play.tag = "PlayManager";
             o.play = play.AddComponent<PlayManager>();
             o.play.enabled = platformAnswers;
+            play.SetActive(playManager);
             var errors = Make("GameErrorChecker");
             o.panel = Make("WarningPanel", errors);
             o.text = Make("WarningText", o.panel).AddComponent<Text>();
@@ -356,14 +357,17 @@ public class Step12_Online : GameTest
         Assert.Empty(Host.Errors);
     }
 
-    [Fact]
-    public void NoAnswerFromThePlatform_ShowsNoInternet()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)] // a scene without a PlayManager
+    public void NoAnswerFromThePlatform_ShowsNoInternet(bool playManager)
     {
         Social.SetSignedIn(true);
-        var o = BuildLevel(0, false);
+        var o = BuildLevel(0, false, playManager);
         Assert.True(o.panel.activeSelf);
         Assert.Equal("No internet", o.text.text);
         Assert.False(o.achievements.interactable);
+        Assert.Empty(Host.Errors);
     }
 
     // ---------------------------------------------------------------- J49
