@@ -22,6 +22,8 @@ public static class Utils
 			// Copies in chunks no larger than buffer, until numBytes bytes are written.
 			int bytesToRead = System.Math.Min(buffer.Length, numBytes);
 			int bytesRead = src.Read(buffer, 0, bytesToRead);
+			// A source that ends early cannot supply the rest.
+			if (bytesRead == 0) throw new EndOfStreamException();
 			dst.Write(buffer, 0, bytesRead);
 			numBytes -= bytesRead;
 		}

@@ -390,6 +390,9 @@ public class Step12_Online : GameTest
         Assert.Equal("Front camera", reader.ReadCustomString());
         Assert.Equal(640, reader.ReadInt32());
         Assert.True(reader.ReadBoolean());
+        // A source that ends before the count is reached stops the copy instead of hanging it.
+        var copy = System.Threading.Tasks.Task.Run(() => Utils.CopyToStream(new MemoryStream(new byte[3]), new MemoryStream(), new byte[2], 5));
+        Assert.IsType<EndOfStreamException>(Assert.Throws<AggregateException>(() => copy.Wait(2000)).InnerException);
 
         WebCamTexture.devices = new[] { new WebCamDevice("Front camera"), new WebCamDevice("Back camera") };
         var streamer = new WebCamStreamer();
