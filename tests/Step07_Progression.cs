@@ -211,8 +211,10 @@ public class Step07_Progression : GameTest
         Assert.Empty(Host.Errors);
     }
 
-    [Fact]
-    public void J17_SlimeTokens()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)] // a scene without the in-game UI: the pickup sound keeps its own volume
+    public void J17_SlimeTokens(bool inGameUI)
     {
         WriteSave(NewData(10));
         PlayerPrefs.SetFloat("SFXvolume", 0.8f);
@@ -228,6 +230,7 @@ public class Step07_Progression : GameTest
             var slider = Make("slider", sfx).AddComponent<Slider>();
             for (int i = 0; i < 3; i++) Make("s" + i, slider.gameObject);
             Make("toggle", slider.gameObject).AddComponent<Toggle>();
+            ui.SetActive(inGameUI);
             player = MakePlayer(Vector3.zero);
             enemy = MakeEnemy("rat_2", new Vector3(1f, 0, 0), EnemyAttack.EnemyAttackPattern.NORMAL, MakeEmitterPrefab(true));
             pooler = MakeTokenPool(3);
@@ -252,7 +255,7 @@ public class Step07_Progression : GameTest
         Host.RunFrames(3);
         Assert.Equal(14f, UnlockableSkill.RemainingAquiredPoints);
         Assert.Single(audio.GetComponent<AudioSource>().oneShots);
-        Assert.Equal(0.8f, audio.GetComponent<AudioSource>().volume, 3);
+        Assert.Equal(inGameUI ? 0.8f : 1f, audio.GetComponent<AudioSource>().volume, 3);
 
         // The picked tokens go back to the pool.
         Host.RunSeconds(1f);
@@ -624,6 +627,47 @@ public class Step07_Progression : GameTest
         Assert.Equal(100d, Social.progress["ACHIEVEMENT_ID_PLACEHOLDER"]);
     }
 
+    // A level without the game data handler still counts kills, tracks its sections and hides the tree.
+    [Fact]
+    public void Level_WithoutGameData_CountsKillsTracksSectionsAndHidesTheTree()
+    {
+        Enemy foe = null; EnemyCounter counter = null; LevelHandler levels = null; GameObject tree = null;
+        Host.Build(() =>
+        {
+            var gulgor = Make("Player_Gulgor");
+            (foe = Make("foe").AddComponent<Enemy>()).health = 10;
+            (counter = Make("EnemyCounter").AddComponent<EnemyCounter>()).totalNumberOfEnemies = 1;
+            var lh = Make("LevelHandler");
+            levels = lh.AddComponent<LevelHandler>();
+            levels.targetsToTrack = new System.Collections.Generic.List<Transform>();
+            levels.levels = new[] { 0, 20 }.Select(x =>
+            {
+                var limit = Make("StageLimit", Make("Level" + x, lh));
+                Make("LeftEnd", limit).transform.position = new Vector3(x - 10, 0, 0);
+                Make("RightEnd", limit).transform.position = new Vector3(x + 10, 0, 0);
+                return limit.transform.parent.gameObject;
+            }).ToArray();
+            var cam = Make("Main Camera"); cam.tag = "MainCamera"; cam.AddComponent<Camera>();
+            var follow = cam.AddComponent<FollowCamera>();
+            follow.target = gulgor.transform; follow.leftEnd = follow.rightEnd = gulgor.transform;
+            tree = Make("SkillTreeCanvas");
+            var treeCam = Make("LevelUpCamera"); treeCam.SetActive(false);
+            Make("handler", tree).AddComponent<SkillTreeHandler>().levelUpSystemCamera = treeCam.AddComponent<Camera>();
+            var tube = Make("tube", tree).AddComponent<SlimeFilledBehavior>();
+            tube.slimeImage = Make("slime", tube.gameObject); tube.glass = Make("glass", tube.gameObject).transform;
+            tube.childConnections = new System.Collections.Generic.List<SlimeFilledBehavior>();
+            tube.parentConnections = new System.Collections.Generic.List<SlimeFilledBehavior>();
+        });
+        Host.RunFrames(2);
+        foe.health = 0;
+        GameObject.Find("Player_Gulgor").transform.position = new Vector3(20, 0, 0);
+        Host.RunFrames(3);
+        Assert.Equal(1, counter.numberOfKilled);
+        Assert.Equal(1, levels.activeLevel);
+        Assert.False(tree.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
     [Fact]
     public void ChargingEnemy_HoldsItsWindUpThenCharges()
     {
@@ -750,7 +794,7 @@ public class Step07_Progression : GameTest
             MakeHandlers();
             MakePlayer(Vector3.zero);
             var spider = Prefab("Spider");
-            var en = spider.AddComponent<Enemy>(); en.eType = Enemy.EnemyType.STATIONARY; en.prevState = Enemy.EnemyState.IDLE; en.rotationTimer = 1; en.deathTimer = 0.5f;
+            var en = spider.AddComponent<Enemy>(); en.eType = Enemy.EnemyType.STATIONARY; en.prevState = Enemy.EnemyState.IDLE; en.rotationTimer = 1; en.deathTimer = 0.5f; en.hitDurationTimer = 1;
             var rb = spider.AddComponent<Rigidbody2D>(); rb.isKinematic = true; rb.gravityScale = 0;
             spider.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
             spider.AddComponent<Animator>(); spider.AddComponent<AnimationClass>(); spider.AddComponent<SpawnableUniqueID>();
@@ -788,6 +832,22 @@ public class Step07_Progression : GameTest
         // It notices Gulgor and bites.
         Assert.True(Host.RunUntil(() => Gulgor.Health < 95, 2f));
         Assert.Equal(20f, spiderGo.GetComponent<Enemy>().health);
+
+        // Out of its reach, Gulgor's blow lands as its next bite comes out: the stunned spider
+        // draws the bite back after attackTimer, then chases again.
+        Gulgor.transform.position = new Vector3(-0.6f, 0, 0);
+        var bite = spiderGo.transform.Find("HitBox").gameObject;
+        var blow = Gulgor.transform.Find("MeleeHitBox").GetComponent<HitBox>();
+        blow.damage = () => 5;
+        blow.gameObject.SetActive(true);
+        Assert.True(Host.RunUntil(() => bite.activeSelf, 1f));
+        blow.initiateAttack = true;
+        Host.RunFrames(2);
+        blow.gameObject.SetActive(false);
+        Assert.Equal(Enemy.EnemyState.DAMAGED, spiderGo.GetComponent<Enemy>().eState);
+        Host.RunSeconds(0.6f);
+        Assert.False(bite.activeSelf);
+        Assert.True(Host.RunUntil(() => spiderGo.GetComponent<Enemy>().eState == Enemy.EnemyState.CHASING, 1f));
         Assert.Empty(Host.Errors);
     }
 
@@ -828,6 +888,13 @@ public class Step07_Progression : GameTest
                 Assert.Single(foe.GetComponent<AudioSource>().oneShots);
                 Assert.Single(Object.FindObjectsOfType<PooledClone>());
                 Assert.True(Host.RunUntil(() => en.eState != Enemy.EnemyState.ATTACKING, 1f));
+                // A shredder blow stuns it in its next teleport; afterwards it teleports again.
+                Assert.True(Host.RunUntil(() => en.eState == Enemy.EnemyState.ATTACKING, 2f));
+                Gulgor.transform.Find("MeleeHitBox").GetComponent<HitBox>().effect = HitBox.HitBoxEffect.DRAG;
+                Swing(Gulgor, 5);
+                Assert.Equal(Enemy.EnemyStatus.STUNNED, en.eStatus);
+                anim.Play("anim_mosquito_damaged");
+                Assert.True(Host.RunUntil(() => anim.GetCurrentAnimatorStateInfo(0).IsName("anim_mosquito_teleport"), 2f));
                 break;
             case EnemyAttack.EnemyAttackPattern.SUICIDAL: // its one swing, then it falls apart
                 Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("anim_skeleton_attack"));

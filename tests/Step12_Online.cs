@@ -86,10 +86,15 @@ public class Step12_Online : GameTest
         Assert.False(slime.btnSub.interactable);
 
         // Bought the way a player buys: the billing stand-in answers unpaid and nothing is granted.
+        // A purchase from 99 puts the quantity back to 1, where Add works again.
+        for (int i = 0; i < 98; i++) slime.IncrementPieces();
+        Host.Frame();
         slime.PurchaseProduct();
         bones.PurchaseProduct();
         noAds.PurchaseProduct();
         Host.Frame();
+        Assert.True(slime.btnAdd.interactable);
+        Assert.False(slime.btnSub.interactable);
         Assert.Equal("Item2 was not purchased.", s.manager.purchaseResultText.text);
         Assert.Equal(0f, s.user.bought_slime);
         Assert.Equal(0, s.user.bought_bones);
@@ -179,6 +184,21 @@ public class Step12_Online : GameTest
         Assert.False(PurchaseButton(s.rows[0]).interactable);
     }
 
+    [Fact]
+    public void StoreRow_StartedBeforeItsManagerShowsAndBuysOnceItIsThere()
+    {
+        var s = BuildStore(o => { o.itemType = StoreOptions.ItemType.SLIME; o.slimeType = StoreOptions.SlimeType.CAN; GameObject.Find("StoreManager").SetActive(false); });
+        Host.Frame();
+        s.manager.gameObject.SetActive(true);
+        Host.Frame();
+        Assert.Equal("USD", s.rows[0].itemCurrency.text);
+        s.rows[0].PurchaseProduct();
+        Host.Frame();
+        Assert.Equal("Item0 was not purchased.", s.manager.purchaseResultText.text);
+        Assert.NotNull(s.manager.purchaseResultImage.sprite);
+        Assert.Empty(Host.Errors);
+    }
+
     // ---------------------------------------------------------------- J48
 
     /// <summary>A save whose kill count and play time the level starts from, chosen as the loaded save.</summary>
@@ -205,7 +225,7 @@ public class Step12_Online : GameTest
         public RatKingBehavior ratKing;
     }
 
-    Online BuildLevel(int kills, bool platformAnswers = true)
+    Online BuildLevel(int kills, bool platformAnswers = true, bool playManager = true)
     {
         WriteSave(kills);
         var o = new Online();
@@ -215,6 +235,7 @@ public class Step12_Online : GameTest
             play.tag = "PlayManager";
             o.play = play.AddComponent<PlayManager>();
             o.play.enabled = platformAnswers;
+            play.SetActive(playManager);
             var errors = Make("GameErrorChecker");
             o.panel = Make("WarningPanel", errors);
             o.text = Make("WarningText", o.panel).AddComponent<Text>();
@@ -336,14 +357,17 @@ public class Step12_Online : GameTest
         Assert.Empty(Host.Errors);
     }
 
-    [Fact]
-    public void NoAnswerFromThePlatform_ShowsNoInternet()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)] // a scene without a PlayManager
+    public void NoAnswerFromThePlatform_ShowsNoInternet(bool playManager)
     {
         Social.SetSignedIn(true);
-        var o = BuildLevel(0, false);
+        var o = BuildLevel(0, false, playManager);
         Assert.True(o.panel.activeSelf);
         Assert.Equal("No internet", o.text.text);
         Assert.False(o.achievements.interactable);
+        Assert.Empty(Host.Errors);
     }
 
     // ---------------------------------------------------------------- J49
@@ -366,6 +390,9 @@ public class Step12_Online : GameTest
         Assert.Equal("Front camera", reader.ReadCustomString());
         Assert.Equal(640, reader.ReadInt32());
         Assert.True(reader.ReadBoolean());
+        // A source that ends before the count is reached stops the copy instead of hanging it.
+        var copy = System.Threading.Tasks.Task.Run(() => Utils.CopyToStream(new MemoryStream(new byte[3]), new MemoryStream(), new byte[2], 5));
+        Assert.IsType<EndOfStreamException>(Assert.Throws<AggregateException>(() => copy.Wait(2000)).InnerException);
 
         WebCamTexture.devices = new[] { new WebCamDevice("Front camera"), new WebCamDevice("Back camera") };
         var streamer = new WebCamStreamer();
