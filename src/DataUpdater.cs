@@ -46,17 +46,16 @@ public class DataUpdater : MonoBehaviour
                 {
                     data = JsonUtility.FromJson<Data>( FileReader.LoadTextFromPersistentData( info.FullName ) );
 
-                    string pathToBeProcessed = data.path;
                     // Turns the stored full path into a bare name, e.g.
                     // ".../SavedGames/SaveGame3.json" becomes "SaveGame3".
-                    string trimPath = pathToBeProcessed.Replace( savePath, string.Empty ).Trim( );
-                    string extensionTrim = trimPath.Replace( ".json", string.Empty ).Trim( );
+                    string trimPath = data.path.Replace( savePath, string.Empty ).Trim( );
+                    string fileName = trimPath.Replace( ".json", string.Empty ).Trim( );
 
-                    Debug.Log( "FileName: " + extensionTrim );
+                    Debug.Log( "FileName: " + fileName );
 
                     // The migrated name, e.g. "Bulk/SaveGame3_Objects.json", differs from the
                     // "SaveGame_Objects3.json" pattern new saves use.
-                    string itemPath = bulkPath + "/" + extensionTrim + "_Objects.json";
+                    string itemPath = bulkPath + "/" + fileName + "_Objects.json";
                     string serializedDataContent = string.Empty;
                     string serializedItemContent = string.Empty;
                     Debug.Log( "item edit path:" + itemPath );
@@ -93,10 +92,7 @@ public class DataUpdater : MonoBehaviour
 
     public static void DeleteFile( string path )
     {
-        string temp = path;
-
-
-        File.Delete( temp );
+        File.Delete( path );
     }
 
     /// <summary>

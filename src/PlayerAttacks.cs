@@ -482,8 +482,7 @@ public class PlayerAttacks : MonoBehaviour
                 }
             }
             
-            AnimationClass clipAnim = clone.GetComponent<AnimationClass>();
-            clipAnim.Scatter();
+            clone.GetComponent<AnimationClass>().Scatter();
         }
     }
 

@@ -148,7 +148,7 @@ public class SnakeBossBehavior : MonoBehaviour
     public void ReleaseSlime()
     {
         GameObject emitter;
-        emitter = Instantiate(slimeEmitter) as GameObject;
+        emitter = Instantiate(slimeEmitter);
         // The emitter is placed 2 units above the boss.
         emitter.transform.position = transform.position + Vector3.up * 2;
         emitter.SetActive(true);

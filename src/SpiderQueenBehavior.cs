@@ -289,7 +289,7 @@ public class SpiderQueenBehavior : MonoBehaviour, IHealth
         {
             lastSummonTime = DateTime.Now;
 
-            GameObject Spider = Instantiate(normalSpider) as GameObject;
+            GameObject Spider = Instantiate(normalSpider);
             // The spider appears at the player's position, not at the boss.
             Spider.transform.position = gulgorTransform.position;
             Spider.SetActive(true);
