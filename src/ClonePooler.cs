@@ -23,12 +23,12 @@ public class ClonePooler : MonoBehaviour
     {
         for (int i = 0; i < minimumCloneCount; ++i)
         {
-            var go = Instantiate(original.gameObject);
-            go.SetActive(false);
+            var clone = Instantiate(original.gameObject);
+            clone.SetActive(false);
 
-            go.GetComponent<PooledClone>().clonePooler = this;
-            instances.Add(go);
-            availableInstances.Enqueue(go);
+            clone.GetComponent<PooledClone>().clonePooler = this;
+            instances.Add(clone);
+            availableInstances.Enqueue(clone);
         }
         // From here on, minimumCloneCount holds the number of idle instances, not the configured
         // minimum.
@@ -37,29 +37,29 @@ public class ClonePooler : MonoBehaviour
 
     public GameObject AquireFromPool()  //acquires instances from instance list and displays them
     {
-        GameObject instanceQueue = null;
+        GameObject instance = null;
         if (availableInstances.Count > 0)
         {
-            instanceQueue = availableInstances.Dequeue();
+            instance = availableInstances.Dequeue();
         }
 
         else
         {
             // An empty queue grows the pool. Instances are never destroyed, so the pool never
             // shrinks.
-            var go = Instantiate(original.gameObject);
+            var clone = Instantiate(original.gameObject);
 
-            go.GetComponent<PooledClone>().clonePooler = this;
-            instances.Add(go);
-            instanceQueue = go;
+            clone.GetComponent<PooledClone>().clonePooler = this;
+            instances.Add(clone);
+            instance = clone;
         }
-        if (instanceQueue != null)
+        if (instance != null)
         {
-            instanceQueue.SetActive(true);
+            instance.SetActive(true);
         }
 
         minimumCloneCount = availableInstances.Count;
-        return instanceQueue;
+        return instance;
 
     }
 

@@ -77,16 +77,16 @@ public class GiantAlligatorBehavior : MonoBehaviour, IHealth
 
     public IEnumerator EmitCoinBullets()
     {
-        int coinCount = 0;
+        int burstCount = 0;
         // Three bursts of four coins, 12 in total, about 0.01 seconds apart.
-        while (coinCount < 3)
+        while (burstCount < 3)
         {
             yield return new WaitForSeconds(0.01f);
             coinPooler.AquireFromPool().GetComponent<PooledClone>();
             coinPooler.AquireFromPool().GetComponent<PooledClone>();
             coinPooler.AquireFromPool().GetComponent<PooledClone>();
             coinPooler.AquireFromPool().GetComponent<PooledClone>();
-            coinCount++;
+            burstCount++;
         }
 
         yield return null;
@@ -101,9 +101,9 @@ public class GiantAlligatorBehavior : MonoBehaviour, IHealth
             });
         }
 
-        GameObject obj = Instantiate(slimeEmitter);
+        GameObject emitter = Instantiate(slimeEmitter);
         // Spawns one unit above the boss.
-        obj.transform.position = transform.position + Vector3.up * 1f;
-        obj.SetActive(true);
+        emitter.transform.position = transform.position + Vector3.up * 1f;
+        emitter.SetActive(true);
     }
 }

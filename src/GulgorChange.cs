@@ -623,29 +623,29 @@ public class GulgorChange : MonoBehaviour
             }
             for (int j = 0; j < changeButton.Length - 3; ++j)
             {
-                bool isComplete = false;
+                bool isInteractable = false;
                 switch (j)
                 {
                     case 0:
                         if (UnlockableSkill.allUnlockableSkills["axeChop1"].IsComplete && !porcuspikeStarted && !hammerStarted && !axeStarted)
                         {
-                            isComplete = !axeEnded;
+                            isInteractable = !axeEnded;
                         }
-                        changeButton[j].interactable = isComplete;
+                        changeButton[j].interactable = isInteractable;
                         break;
                     case 1:
                         if (UnlockableSkill.allUnlockableSkills["hammerPound1"].IsComplete && !porcuspikeStarted && !hammerStarted && !axeStarted)
                         {
-                            isComplete = !hammerEnded;
+                            isInteractable = !hammerEnded;
                         }
-                        changeButton[j].interactable = isComplete;
+                        changeButton[j].interactable = isInteractable;
                         break;
                     case 2:
                         if (UnlockableSkill.allUnlockableSkills["porcuspikeDefense"].IsComplete && !porcuspikeStarted && !hammerStarted && !axeStarted)
                         {
-                            isComplete = !porcuspikeEnded;
+                            isInteractable = !porcuspikeEnded;
                         }
-                        changeButton[j].interactable = isComplete;
+                        changeButton[j].interactable = isInteractable;
                         break;
                 }
                 changeButton[j].gameObject.SetActive(true);
@@ -655,29 +655,29 @@ public class GulgorChange : MonoBehaviour
         {
             for (int k = 3; k < changeButton.Length; ++k)
             {
-                bool isComplete = false;
+                bool isInteractable = false;
                 switch (k)
                 {
                     case 3:
                         if (UnlockableSkill.allUnlockableSkills["slimeBeam"].IsComplete && !laserStarted && !waveStarted && !scatterStarted)
                         {
-                            isComplete = CanCastSpell(laserConsumption, player.Energy) ? true : false;
+                            isInteractable = CanCastSpell(laserConsumption, player.Energy) ? true : false;
                         }
-                        changeButton[k].interactable = isComplete;
+                        changeButton[k].interactable = isInteractable;
                         break;
                     case 4:
                         if (UnlockableSkill.allUnlockableSkills["slimeWave"].IsComplete && !laserStarted && !waveStarted && !scatterStarted)
                         {
-                            isComplete = CanCastSpell(waveConsumption, player.Energy) ? true : false;
+                            isInteractable = CanCastSpell(waveConsumption, player.Energy) ? true : false;
                         }
-                        changeButton[k].interactable = isComplete;
+                        changeButton[k].interactable = isInteractable;
                         break;
                     case 5:
                         if (UnlockableSkill.allUnlockableSkills["scatterBomb"].IsComplete && !laserStarted && !waveStarted && !scatterStarted)
                         {
-                            isComplete = CanCastSpell(scatterConsumption, player.Energy) ? true : false;
+                            isInteractable = CanCastSpell(scatterConsumption, player.Energy) ? true : false;
                         }
-                        changeButton[k].interactable = isComplete;
+                        changeButton[k].interactable = isInteractable;
                         break;
                 }
                 changeButton[k].gameObject.SetActive(true);

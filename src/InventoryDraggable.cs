@@ -115,15 +115,15 @@ public class InventoryDraggable : MonoBehaviour {
         // shown while the selector is active and hidden otherwise.
         if(selector.activeInHierarchy)
         {
-            GameObject currentObject = inventoryHandler.explanationPanels.Where(
+            GameObject explanationPanel = inventoryHandler.explanationPanels.Where(
                 eP => eP.name == "Panel_" + this.gameObject.name).FirstOrDefault();
-            currentObject.SetActive(true);
+            explanationPanel.SetActive(true);
         }
         else
         {
-            GameObject currentObject = inventoryHandler.explanationPanels.Where(
+            GameObject explanationPanel = inventoryHandler.explanationPanels.Where(
                 eP => eP.name == "Panel_" + this.gameObject.name).FirstOrDefault();
-            currentObject.SetActive(false);
+            explanationPanel.SetActive(false);
         }
     }
 
@@ -131,8 +131,8 @@ public class InventoryDraggable : MonoBehaviour {
     {
         // Disabling also clears the selector and hides the panel.
         selector.SetActive(false);
-        GameObject currentObject = inventoryHandler.explanationPanels.Where(
+        GameObject explanationPanel = inventoryHandler.explanationPanels.Where(
                 eP => eP.name == "Panel_" + this.gameObject.name).FirstOrDefault();
-        currentObject.SetActive(false);
+        explanationPanel.SetActive(false);
     }
 }

@@ -55,7 +55,7 @@ public class LaserBehavior : MonoBehaviour {
 	public LayerMask layerToBeHit;
 	PlayerFace pFace;
 	CircleCollider2D circleCol;
-	float explosionTimer, number;
+	float explosionTimer, hitEffectScale;
 	bool playMusic;
 	Color transparent, opaque;
 	AudioSource audioSource;
@@ -157,11 +157,11 @@ public class LaserBehavior : MonoBehaviour {
 				endPos=Vector3.zero;
 			}
 			//cast the line
-			RaycastHit2D r=Physics2D.Linecast(originPos,endPos,layerToBeHit);
+			RaycastHit2D hit=Physics2D.Linecast(originPos,endPos,layerToBeHit);
 			//is there any target hit?
-			if (r.collider!=null) {
+			if (hit.collider!=null) {
 				//if the tag of the object that's hit is a wall, then it discounts
-				if (r.collider.tag=="wall") {
+				if (hit.collider.tag=="wall") {
 					hitWall=true;
 				} else {
 					hitWall=false;
@@ -179,11 +179,11 @@ public class LaserBehavior : MonoBehaviour {
 				Debug.DrawLine(originPos,endPos,Color.magenta);
 			}
 			//cast the line
-			RaycastHit2D r=Physics2D.Linecast(originPos,endPos,layerToBeHit);
+			RaycastHit2D hit=Physics2D.Linecast(originPos,endPos,layerToBeHit);
 			//is there any target hit?
-			if (r.collider!=null) {
+			if (hit.collider!=null) {
 				//if the tag of the object that's hit is a wall, then it discounts
-				if (r.collider.tag=="wall") {
+				if (hit.collider.tag=="wall") {
 					hitWall=true;
 				} else {
 					hitWall=false;
@@ -229,11 +229,11 @@ public class LaserBehavior : MonoBehaviour {
 				//variation to the position based on the size of the bullet
 				if (assignedWidth==smallWidth) {
 					// Exact float compares are fine here because assignedWidth is only ever set
-					// from these two fields; number then scales the hit effect to the beam's
+					// from these two fields; hitEffectScale then scales the hit effect to the beam's
 					// thickness.
-					number=0.5f;
+					hitEffectScale=0.5f;
 				} else if (assignedWidth==bigWidth) {
-					number=1;
+					hitEffectScale=1;
 				}
 				//is there still time left before the hit particle is shooted?
 				if (explosionTimer>0) {
@@ -256,11 +256,11 @@ public class LaserBehavior : MonoBehaviour {
 					and direction
 					 */
 						InitiateHitEffect(new Vector3(boxCol.bounds.max.x-0.3f,transform.position.y,1)
-						,number,number,true);
+						,hitEffectScale,hitEffectScale,true);
 					}else if (!directionRight && !instantiateWallHitEffect) {
 						instantiateWallHitEffect=true;
 						InitiateHitEffect(new Vector3(boxCol.bounds.min.x+0.3f,transform.position.y,1)
-						,number,number,true);
+						,hitEffectScale,hitEffectScale,true);
 					}
 				}
 			}
@@ -279,9 +279,9 @@ public class LaserBehavior : MonoBehaviour {
 			if (!returningToPool) {
 				//variation to the position based on the size of the bullet
 				if (assignedWidth==smallWidth) {
-					number=0.5f;
+					hitEffectScale=0.5f;
 				} else if (assignedWidth==bigWidth) {
-					number=1;
+					hitEffectScale=1;
 				}
 				//is there still time left before the hit particle is shooted?
 				if (explosionTimer>0) {
@@ -301,11 +301,11 @@ public class LaserBehavior : MonoBehaviour {
 					and direction
 					 */
 						InitiateHitEffect(new Vector3(circleCol.bounds.max.x,transform.position.y,1)
-						,number,number,true);
+						,hitEffectScale,hitEffectScale,true);
 					}else if (!directionRight && !instantiateWallHitEffect) {
 						instantiateWallHitEffect=true;
 						InitiateHitEffect(new Vector3(circleCol.bounds.min.x,transform.position.y,1)
-						,number,number,true);
+						,hitEffectScale,hitEffectScale,true);
 					}
 				}
 			}
@@ -321,9 +321,9 @@ public class LaserBehavior : MonoBehaviour {
 			if (!returningToPool) {
 				//variation to the position based on the size of the bullet
 				if (assignedWidth==smallWidth) {
-					number=0.5f;
+					hitEffectScale=0.5f;
 				} else if (assignedWidth==bigWidth) {
-					number=1;
+					hitEffectScale=1;
 				}
 				//is there still time left before the hit particle is shooted?
 				if (explosionTimer>0) {
@@ -345,12 +345,12 @@ public class LaserBehavior : MonoBehaviour {
 							and direction
 							 */
 							InitiateHitEffect(new Vector3(boxCol.bounds.max.x-0.3f,transform.position.y,1)
-							,number,number,true);
+							,hitEffectScale,hitEffectScale,true);
 						}
 					}else if (!directionRight && !instantiateWallHitEffect) {
 						instantiateWallHitEffect=true;
 						InitiateHitEffect(new Vector3(boxCol.bounds.min.x+0.3f,transform.position.y,1)
-						,number,number,true);
+						,hitEffectScale,hitEffectScale,true);
 					}
 				}
 				//if the instantiateWallHitEffect is true
@@ -384,7 +384,7 @@ public class LaserBehavior : MonoBehaviour {
 			// A zero-length cast at the origin stops detection for the rest of the fade-out.
 			originPos=Vector2.zero;
 			endPos=Vector2.zero;
-			RaycastHit2D  r=Physics2D.Linecast(originPos,endPos,layerToBeHit);
+			RaycastHit2D  hit=Physics2D.Linecast(originPos,endPos,layerToBeHit);
 			Debug.DrawLine(originPos,endPos,Color.magenta);
 			//is the disappear effect false?
 			if (!disappearEffect) {
@@ -485,9 +485,9 @@ public class LaserBehavior : MonoBehaviour {
 						IsComplete?
 						damageUpgrade:0));
 						//initialize the enemy's position
-						Vector3 hitObj = enemy.transform.position;
+						Vector3 hitPosition = enemy.transform.position;
 						//create an explosion with respect to the enemy's position
-						InitiateHitEffect(hitObj,1,1,false);
+						InitiateHitEffect(hitPosition,1,1,false);
 					}
 				} else {
 					//mark this laser as deflected
@@ -511,9 +511,9 @@ public class LaserBehavior : MonoBehaviour {
 							IsComplete?
 							damageUpgrade:0));
 							//initialize the enemy's position
-							Vector3 hitObj = col.GetComponent<Transform>().position;
+							Vector3 hitPosition = col.GetComponent<Transform>().position;
 							//create an explosion with respect to the enemy's position
-							InitiateHitEffect(hitObj,1,1,false);
+							InitiateHitEffect(hitPosition,1,1,false);
 						}
 					} else {
 						// Energy-immune targets deflect the beam instead of taking damage.

@@ -22,7 +22,7 @@ public class LevelHandler : MonoBehaviour
 
     GameData gameData;
 
-    bool notyetImplemented;
+    bool levelsInitialized;
     FollowCamera follow;
     private Transform leftEnd;
     private Transform rightEnd;
@@ -81,9 +81,9 @@ public class LevelHandler : MonoBehaviour
     {
         // Runs once on the first Update. It shows only the stored level and sets the camera to its
         // bounds.
-        if (notyetImplemented == false)
+        if (levelsInitialized == false)
         {
-            notyetImplemented = true;
+            levelsInitialized = true;
             foreach (GameObject go in levels)
             {
                 go.SetActive(false);
@@ -148,11 +148,11 @@ public class LevelHandler : MonoBehaviour
         }
     }
 
-    public void ActivateLevel(int count)
+    public void ActivateLevel(int levelIndex)
     {
         lastactivelevel = activeLevel;
-        activeLevel = count;
-        levels[count].SetActive(true);
+        activeLevel = levelIndex;
+        levels[levelIndex].SetActive(true);
     }
 
     public void DeactivateLevel()
@@ -162,14 +162,14 @@ public class LevelHandler : MonoBehaviour
             levels[lastactivelevel].SetActive(false);
         }
     }
-    public void ForceActiveLevel(int count)
+    public void ForceActiveLevel(int levelIndex)
     {
-        forcedLevels.Add(count);
-        levels[count].SetActive(true);
+        forcedLevels.Add(levelIndex);
+        levels[levelIndex].SetActive(true);
     }
-    public void ForceDeactivateLevel(int count)
+    public void ForceDeactivateLevel(int levelIndex)
     {
-        forcedLevels.Remove(count);
-        levels[count].SetActive(false);
+        forcedLevels.Remove(levelIndex);
+        levels[levelIndex].SetActive(false);
     }
 }

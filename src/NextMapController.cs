@@ -25,7 +25,7 @@ public class NextMapController : MonoBehaviour
     public enum TeleporterStyle { INSTANT, WITH_INPUTS };
     public TeleporterStyle style;
 
-    bool notYetStarted;
+    bool transitionStarted;
     bool startTimer;
     public float waitTime;
 
@@ -58,7 +58,7 @@ public class NextMapController : MonoBehaviour
 
     void Update() {
         if (!done) {
-            if (isInside && !notYetStarted) {
+            if (isInside && !transitionStarted) {
                 levelHandler.transitionToAnotherMap = true;
                 // The grounded position is captured once and reused to snap the hero's height for
                 // the input style.
@@ -70,7 +70,7 @@ public class NextMapController : MonoBehaviour
                     case TeleporterStyle.INSTANT:
                         // INSTANT begins on entry; WITH_INPUTS waits until the hero is grounded
                         // and giving requiredInput.
-                        notYetStarted = true;
+                        transitionStarted = true;
                         pMovement.canMove = false;
                         // Clearing the tag keeps other scripts that look up the hero by tag from
                         // acting on him during the transition.
@@ -82,7 +82,7 @@ public class NextMapController : MonoBehaviour
                         if (pMovement.isGrounded && pMovement.currentInput == requiredInput) {
                             player.transform.position = new Vector3(player.transform.position.x, initPos.y, player.transform.position.z);
                             playerAnimator.Play("gulgor_idle_transition");
-                            notYetStarted = true;
+                            transitionStarted = true;
                             pMovement.canMove = false;
                             player.tag = "Untagged";
                             player.pstate = Player.PlayerStates.TRANSITIONING;
@@ -94,7 +94,7 @@ public class NextMapController : MonoBehaviour
             }
 
             // The startFade guard makes the fade start only once even if this block runs again.
-            if (notYetStarted && !startTimer) {
+            if (transitionStarted && !startTimer) {
                 // With inputs, the timer waits until the hero is grounded again.
                 if (pMovement.isGrounded && style == TeleporterStyle.WITH_INPUTS) {
                     if (!startFade) {
@@ -113,7 +113,7 @@ public class NextMapController : MonoBehaviour
                 }
             }
 
-            if (notYetStarted && startTimer) {
+            if (transitionStarted && startTimer) {
                 // waitTime is spent in place, so this object only runs the transition once.
                 if (waitTime > 0f) {
                     waitTime -= Time.deltaTime;
@@ -133,7 +133,7 @@ public class NextMapController : MonoBehaviour
                     SceneManager.LoadScene("scene_loadingScreen");
                     // done stops all further Update work even if the hero stays in the trigger.
                     done = true;
-                    notYetStarted = false;
+                    transitionStarted = false;
                     startTimer = false;
                 }
             }

@@ -90,18 +90,18 @@ public class Player : MonoBehaviour {
 	/// </summary>
 	public float MaxHealth{
 		get {
-			float temp = 100;
+			float maxHealth = 100;
 
-			temp += UnlockableSkill.allUnlockableSkills ["axePlusHealth1"].IsComplete ? 100 : 0;
-			temp += UnlockableSkill.allUnlockableSkills ["axePlusHealth2"].IsComplete ? 50 : 0;
+			maxHealth += UnlockableSkill.allUnlockableSkills ["axePlusHealth1"].IsComplete ? 100 : 0;
+			maxHealth += UnlockableSkill.allUnlockableSkills ["axePlusHealth2"].IsComplete ? 50 : 0;
 
-			temp += UnlockableSkill.allUnlockableSkills ["hammerPlusHealth01"].IsComplete ? 100 : 0;
-			temp += UnlockableSkill.allUnlockableSkills ["hammerPlusHealth02"].IsComplete ? 100 : 0;
+			maxHealth += UnlockableSkill.allUnlockableSkills ["hammerPlusHealth01"].IsComplete ? 100 : 0;
+			maxHealth += UnlockableSkill.allUnlockableSkills ["hammerPlusHealth02"].IsComplete ? 100 : 0;
 
-			temp += UnlockableSkill.allUnlockableSkills ["porcuspikePlusHealth01"].IsComplete ? 75 : 0;
-			temp += UnlockableSkill.allUnlockableSkills ["porcuspikePlusHealth02"].IsComplete ? 75 : 0;
+			maxHealth += UnlockableSkill.allUnlockableSkills ["porcuspikePlusHealth01"].IsComplete ? 75 : 0;
+			maxHealth += UnlockableSkill.allUnlockableSkills ["porcuspikePlusHealth02"].IsComplete ? 75 : 0;
 
-			return temp;
+			return maxHealth;
 		}
 	}
 	/// <summary>
@@ -109,17 +109,17 @@ public class Player : MonoBehaviour {
 	/// </summary>
 	public float MaxEnergy{
 		get {
-			float temp = 100;
+			float maxEnergy = 100;
 
-			temp += UnlockableSkill.allUnlockableSkills ["scatterBombPlusEnergy01"].IsComplete ? 100 : 0;
-			temp += UnlockableSkill.allUnlockableSkills ["scatterBombPlusEnergy02"].IsComplete ? 25 : 0;
+			maxEnergy += UnlockableSkill.allUnlockableSkills ["scatterBombPlusEnergy01"].IsComplete ? 100 : 0;
+			maxEnergy += UnlockableSkill.allUnlockableSkills ["scatterBombPlusEnergy02"].IsComplete ? 25 : 0;
 
-			temp += UnlockableSkill.allUnlockableSkills ["slimeBeamPlusEnergy01"].IsComplete ? 75 : 0;
-			temp += UnlockableSkill.allUnlockableSkills ["slimeBeamPlusEnergy02"].IsComplete ? 50 : 0;
+			maxEnergy += UnlockableSkill.allUnlockableSkills ["slimeBeamPlusEnergy01"].IsComplete ? 75 : 0;
+			maxEnergy += UnlockableSkill.allUnlockableSkills ["slimeBeamPlusEnergy02"].IsComplete ? 50 : 0;
 
-			temp += UnlockableSkill.allUnlockableSkills ["slimeWavePlusEnergy01"].IsComplete ? 150 : 0;
+			maxEnergy += UnlockableSkill.allUnlockableSkills ["slimeWavePlusEnergy01"].IsComplete ? 150 : 0;
 
-			return temp;
+			return maxEnergy;
 		}
 	}
 
@@ -245,7 +245,7 @@ public class Player : MonoBehaviour {
 	};
 
 	LevelHandler level;
-	bool notYetSaved;
+	bool autoSaveDone;
 
 	/// <summary>
 	/// Every lookup is optional. Start and StateUpdate still dereference gameData, level and
@@ -295,8 +295,8 @@ public class Player : MonoBehaviour {
 			// six children.
 			if (gameDataHandler.currentMapNumber != gameData.data.currentMapNumber) {
 				startingPosition = level.stageLimits [gameData.data.player_currentLevel].transform.GetChild (5).transform;
-				Vector3 tempPos = new Vector3 (startingPosition.position.x,startingPosition.position.y,0);
-				transform.position = new Vector3 (tempPos.x, tempPos.y, 0);
+				Vector3 startPos = new Vector3 (startingPosition.position.x,startingPosition.position.y,0);
+				transform.position = new Vector3 (startPos.x, startPos.y, 0);
 			} else if (gameDataHandler.currentMapNumber == gameData.data.currentMapNumber && !gameData.data.player_xPos.Equals(0) && !gameData.data.player_yPos.Equals(0)) {
 				this.transform.position = new Vector3 (gameData.data.player_xPos, gameData.data.player_yPos,0);
 			}
@@ -391,8 +391,8 @@ public class Player : MonoBehaviour {
 			StartCoroutine (StateUpdate ());
 			// Auto-save runs at most once per instance. It is skipped when there is no data
 			// handler or when the saveFromLab flag is set.
-			if (!notYetSaved) {
-				notYetSaved = true;
+			if (!autoSaveDone) {
+				autoSaveDone = true;
 				if (gameDataHandler != null && !gameData.data.saveFromLab) {
 					gameDataHandler.AutoSave ();
 				}

@@ -64,8 +64,8 @@ public class SlimeFilledValveBehavior : SlimeFilledBehavior {
 	/// </summary>
 	public override bool IsConnectedToSource(){
 		if(parentConnections.Count > 0 && isTurnedOn){
-			foreach(SlimeFilledBehavior spawner in parentConnections){
-				if(spawner.IsFull && spawner.IsConnectedToSource()){
+			foreach(SlimeFilledBehavior parentConnection in parentConnections){
+				if(parentConnection.IsFull && parentConnection.IsConnectedToSource()){
 					return true;
 				}
 			}

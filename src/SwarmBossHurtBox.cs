@@ -107,10 +107,10 @@ public class SwarmBossHurtBox : MonoBehaviour, IHealth {
                 storyItemLastYposition = storyItem != null ? storyItem.gameObject.transform.position.y : transform.position.y;
                 
                 // how to spawn clones
-                GameObject go = Instantiate(slimeEmitter);
-                go.transform.position = emitterPos.transform.position;
+                GameObject emitter = Instantiate(slimeEmitter);
+                emitter.transform.position = emitterPos.transform.position;
                 // The slime token burst is capped at maxSlimeTokenDrop particles.
-                go.GetComponent<ParticleSystem>().maxParticles = maxSlimeTokenDrop;
+                emitter.GetComponent<ParticleSystem>().maxParticles = maxSlimeTokenDrop;
                 
                 cutsceneController.TransferTargetFromCenteringObjectToPlayer();
             }
@@ -159,14 +159,14 @@ public class SwarmBossHurtBox : MonoBehaviour, IHealth {
         }
     }
 
-    public void OnCollisionEnter2D(Collision2D collider2D)
+    public void OnCollisionEnter2D(Collision2D collision)
     {
-        HitBox h = collider2D.gameObject.GetComponent<HitBox>();
-        if (h != null)
+        HitBox hitBox = collision.gameObject.GetComponent<HitBox>();
+        if (hitBox != null)
         {
             // Only player hit boxes deal damage, and only after damage has been enabled.
-            if (h.hitBoxType == HitBox.HitBoxType.PLAYER)
-                CurrentHealth -= h.damage();
+            if (hitBox.hitBoxType == HitBox.HitBoxType.PLAYER)
+                CurrentHealth -= hitBox.damage();
         }
     }
 

@@ -120,9 +120,9 @@ public class UnlockableSkill
             // slimebeam
             UnlockableSkill beam01 = 	new UnlockableSkill ("slimeBeam", 100,
                 "TopMostMainSkill");
-            UnlockableSkill beamPlusEnergy02 = 	new UnlockableSkill ("slimeBeamPlusEnergy01", 370,
+            UnlockableSkill beamPlusEnergy01 = 	new UnlockableSkill ("slimeBeamPlusEnergy01", 370,
                 "TopMostMainSkill");
-            UnlockableSkill beamPlusEnergy01 = 	new UnlockableSkill ("slimeBeamPlusEnergy02", 120,
+            UnlockableSkill beamPlusEnergy02 = 	new UnlockableSkill ("slimeBeamPlusEnergy02", 120,
                 "TopMostMainSkill");
             UnlockableSkill beamBoost =		new UnlockableSkill ("slimeBeamBoost", 620,
                 "TopMostMainSkill");
