@@ -80,7 +80,7 @@ public class SlimeTokenAudio : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-#region cakewalk
+#region Token cache
         // Runs only once, after the instantiator marks itself for destruction, because no more
         // tokens can be added after that. It caches the pickup component of each dropped token.
         if ( instantiator.destroy && notSet == false)
@@ -98,7 +98,7 @@ public class SlimeTokenAudio : MonoBehaviour
         }
 #endregion
 
-#region falcon
+#region Pickup sound
         if (slider != null && toggle != null)
         {
             SFXController(audioSource, slider, toggle);
