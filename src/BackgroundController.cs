@@ -118,8 +118,8 @@ public class BackgroundController : MonoBehaviour
                 }
 
                 if (bossStageNumber.Contains (levelHander.activeLevel)) {
-                    GameObject obj = levelHander.levels [levelHander.activeLevel];
-                    IHealth[] bossList = obj.GetComponentsInChildren<IHealth> ();
+                    GameObject bossLevel = levelHander.levels [levelHander.activeLevel];
+                    IHealth[] bossList = bossLevel.GetComponentsInChildren<IHealth> ();
 
                     // bossStageNumber and bossFightClips are matched by index.
                     int bossClipIndex = bossStageNumber.IndexOf (levelHander.activeLevel);

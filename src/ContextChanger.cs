@@ -189,10 +189,10 @@ public class ContextChanger : MonoBehaviour
                 if (Social.localUser.authenticated)
                 {
                     Social.ReportScore((long)gameData.data.playedTotalMilliseconds, "LEADERBOARD_ID_PLACEHOLDER", (bool success) => {});
-                    Social.ReportProgress("ACHIEVEMENT_ID_PLACEHOLDER_1", 100.0f, (adjustMent) => { });
+                    Social.ReportProgress("ACHIEVEMENT_ID_PLACEHOLDER_1", 100.0f, (success) => { });
                     if (gameData.data.player_numberEnterLaboratory == 0)
                     {
-                        Social.ReportProgress("ACHIEVEMENT_ID_PLACEHOLDER_2", 100.0f, (adjustMent) => { });
+                        Social.ReportProgress("ACHIEVEMENT_ID_PLACEHOLDER_2", 100.0f, (success) => { });
                     }
                 }
                 DisplaySaveController.endingSequence = true;

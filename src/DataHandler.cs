@@ -75,17 +75,17 @@ public class DataHandler : MonoBehaviour
     /// Reads a stored volume, or stores and returns 1 (full volume) when the key is absent; the
     /// volume argument is ignored on entry.
     /// </summary>
-    private float VolumeChecker(string prefs, float volume)
+    private float VolumeChecker(string key, float volume)
     {
-        if (PlayerPrefs.HasKey(prefs))
+        if (PlayerPrefs.HasKey(key))
         {
-            volume = PlayerPrefs.GetFloat(prefs);
+            volume = PlayerPrefs.GetFloat(key);
         }
-        else if (!PlayerPrefs.HasKey(prefs))
+        else if (!PlayerPrefs.HasKey(key))
         {
             Debug.Log("in here");
             volume = 1;
-            PlayerPrefs.SetFloat(prefs, volume);
+            PlayerPrefs.SetFloat(key, volume);
         }
 
         return volume;
@@ -94,16 +94,16 @@ public class DataHandler : MonoBehaviour
     /// <summary>
     /// Mute is stored as an int, with 0 meaning off, and defaults to 0 the first time.
     /// </summary>
-    private int MuteChecker(string prefs, int muteIsOn)
+    private int MuteChecker(string key, int muteIsOn)
     {
-        if (PlayerPrefs.HasKey(prefs))
+        if (PlayerPrefs.HasKey(key))
         {
-            muteIsOn = PlayerPrefs.GetInt(prefs);
+            muteIsOn = PlayerPrefs.GetInt(key);
         }
-        else if (!PlayerPrefs.HasKey(prefs))
+        else if (!PlayerPrefs.HasKey(key))
         {
             muteIsOn = 0;
-            PlayerPrefs.SetInt(prefs, muteIsOn);
+            PlayerPrefs.SetInt(key, muteIsOn);
         }
 
         return muteIsOn;

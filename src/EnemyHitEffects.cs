@@ -96,9 +96,9 @@ public class EnemyHitEffects : MonoBehaviour
 
     }
 
-    void EffectHandler(int num, float deactivationTimer)
+    void EffectHandler(int weaponIndex, float deactivationTimer)
     {
-        EffectLoader(num);
+        EffectLoader(weaponIndex);
         // The pooled instance turns itself off after the given timer, which is 0.2 for every hit
         // here.
         spawn = meleeInstance.GetComponent<SpawnedBehavior>();
@@ -106,13 +106,13 @@ public class EnemyHitEffects : MonoBehaviour
         spawn.deactivationTimer = deactivationTimer;
     }
 
-    void EffectLoader(int num)
+    void EffectLoader(int weaponIndex)
     {
         // Index 0 is placed at the enemy's x but at the height of the player's first hitbox,
         // lowered by 0.1; every other index is placed at the enemy sprite's centre.
-        meleeInstance = clonePooler[num].AquireFromPool();
+        meleeInstance = clonePooler[weaponIndex].AquireFromPool();
 
-        if (num.Equals(0))
+        if (weaponIndex.Equals(0))
         {
             meleeInstance.transform.position = new Vector3(enemy.transform.position.x, hitbox[0].transform.position.y - .1f, 1);
         }
@@ -121,7 +121,7 @@ public class EnemyHitEffects : MonoBehaviour
 
         // Index 3 faces by the enemy's facing, while every other index faces by the player's last
         // horizontal direction.
-        if (!num.Equals(3))
+        if (!weaponIndex.Equals(3))
         {
             if (pmovement.lastHorizontalPos >= 0)
             {

@@ -26,21 +26,21 @@ public class ExplosionHitBox : MonoBehaviour {
             // no Enemy.
             if (col.GetComponent<Enemy>() != null)
             {
-                var temp = col.GetComponent<Enemy>();
+                var enemy = col.GetComponent<Enemy>();
 
                 // Both hit flags are set before health drops, so the enemy treats this as a valid
                 // hit.
-                temp.canBeHit = true;
-                hitPosition = temp.transform.position;
-                temp.isHit = true;
+                enemy.canBeHit = true;
+                hitPosition = enemy.transform.position;
+                enemy.isHit = true;
 
-                temp.health -= damage;
+                enemy.health -= damage;
             }
             else if (col.GetComponent<IHealth>() != null)
             {
-                var temp = col.GetComponent<IHealth>();
+                var health = col.GetComponent<IHealth>();
 
-                temp.CurrentHealth -= damage;
+                health.CurrentHealth -= damage;
             }
         }
     }

@@ -19,7 +19,7 @@ public class FollowCamera : MonoBehaviour
     float halfWidth;
     public float thresholdDistanceFromPrimaryTarget = 3.0f;
     float currentThresholdDistanceFromPrimaryTarget;
-    Vector3 tempHolder;
+    Vector3 desiredPosition;
     public bool dramaticCameraPanning = false;
     public bool playerIsNotTarget;
 
@@ -28,10 +28,10 @@ public class FollowCamera : MonoBehaviour
     void Awake()
     {
         cam = GetComponent<Camera>();
-        tempHolder = new Vector3(target.position.x, transform.position.y, transform.position.z);
+        desiredPosition = new Vector3(target.position.x, transform.position.y, transform.position.z);
         // Snaps partway toward the target at load so the first frame does not start far from the
         // player.
-        transform.position = Vector3.Lerp(transform.position, tempHolder, smooth);
+        transform.position = Vector3.Lerp(transform.position, desiredPosition, smooth);
     }
 
     // Use this for initialization
@@ -67,8 +67,8 @@ public class FollowCamera : MonoBehaviour
 
                     }
                 }
-                tempHolder = new Vector3(unsmoothedPositionX, transform.position.y, transform.position.z);
-                transform.position = Vector3.Lerp(transform.position, tempHolder, smooth);
+                desiredPosition = new Vector3(unsmoothedPositionX, transform.position.y, transform.position.z);
+                transform.position = Vector3.Lerp(transform.position, desiredPosition, smooth);
             }
             else
             {
@@ -81,26 +81,26 @@ public class FollowCamera : MonoBehaviour
                 {
                     TargetPosX = target.position.x + thresholdDistanceFromPrimaryTarget * (target.position.x < TargetPosX? 1 : -1);
                 }
-                var cron = Mathf.Min(Mathf.Max(TargetPosX, leftConstraint), rightConstraint);
-                var unsmoothedPositionX = cron;
+                var clampedPosX = Mathf.Min(Mathf.Max(TargetPosX, leftConstraint), rightConstraint);
+                var unsmoothedPositionX = clampedPosX;
                 if(dramaticCameraPanning)
                 {
-                    if (Mathf.Abs(transform.position.x - cron) > 0.1f)
+                    if (Mathf.Abs(transform.position.x - clampedPosX) > 0.1f)
                     {
                         // Here the pan speed grows with distance: 2.5 times the gap per second, so
                         // it slows near the goal.
-                        unsmoothedPositionX = transform.position.x + Time.unscaledDeltaTime * (transform.position.x < cron ? 2.5f : -2.5f) * Mathf.Abs(transform.position.x - cron);
+                        unsmoothedPositionX = transform.position.x + Time.unscaledDeltaTime * (transform.position.x < clampedPosX ? 2.5f : -2.5f) * Mathf.Abs(transform.position.x - clampedPosX);
                     }
                 }
-                tempHolder = new Vector3(unsmoothedPositionX, transform.position.y, transform.position.z);
-                transform.position = Vector3.Lerp(transform.position, tempHolder, smooth);
+                desiredPosition = new Vector3(unsmoothedPositionX, transform.position.y, transform.position.z);
+                transform.position = Vector3.Lerp(transform.position, desiredPosition, smooth);
             }
             if(followVertical)
             {
                 // The vertical pass runs after the horizontal one, using the x already moved this
                 // frame.
-                Vector3 tempHolder = new Vector3(transform.position.x, ((secondaryTarget == null) ? target.position.y : (target.position.y + secondaryTarget.position.y) / 2), transform.position.z);
-                transform.position = Vector3.Lerp(transform.position, tempHolder, smooth);
+                Vector3 desiredPosition = new Vector3(transform.position.x, ((secondaryTarget == null) ? target.position.y : (target.position.y + secondaryTarget.position.y) / 2), transform.position.z);
+                transform.position = Vector3.Lerp(transform.position, desiredPosition, smooth);
             }
             yield return null;
         }

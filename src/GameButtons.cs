@@ -38,7 +38,7 @@ public class GameButtons : MonoBehaviour
     private bool gulgornewpos;
     private bool goToTest;
 
-    private float currentTime, currentTime1;
+    private float currentTime, mainTitleTime;
 
     private Animator mainPanelAnim;
 
@@ -51,7 +51,7 @@ public class GameButtons : MonoBehaviour
     void Start()
     {
         currentTime = 0;
-        currentTime1 = 0;
+        mainTitleTime = 0;
         DisplaySaveController.endingSequence = false;
     }
 
@@ -89,9 +89,9 @@ public class GameButtons : MonoBehaviour
                 else
                 {
 
-                    currentTime1 += Time.deltaTime;
-                    mainTitle[0].color = Shower(mainTitle[0].color, currentTime1);
-                    mainTitle[1].color = Shower(mainTitle[1].color, currentTime1);
+                    mainTitleTime += Time.deltaTime;
+                    mainTitle[0].color = Shower(mainTitle[0].color, mainTitleTime);
+                    mainTitle[1].color = Shower(mainTitle[1].color, mainTitleTime);
                 }
             }
         }
@@ -125,24 +125,24 @@ public class GameButtons : MonoBehaviour
         }
     }
 
-    private Color Fader(Color obj, float speed)
+    private Color Fader(Color color, float elapsedTime)
     {
         // Alpha falls by one per second: 0.25 s gives 0.75 and past 1 s it goes negative, which
         // ends the fade.
-        var temp = 1 - speed / 1;
-        obj = new Color(1f, 1f, 1f, temp);
+        var alpha = 1 - elapsedTime / 1;
+        color = new Color(1f, 1f, 1f, alpha);
 
-        return obj;
+        return color;
     }
 
-    private Color Shower(Color obj, float speed)
+    private Color Shower(Color color, float elapsedTime)
     {
-        var temp = speed / 1;
+        var alpha = elapsedTime / 1;
         // Clamped so the title fades in over one second and then stays fully opaque.
-        obj = new Color(1f, 1f, 1f, Mathf.Clamp(temp, 0f, 1f));
+        color = new Color(1f, 1f, 1f, Mathf.Clamp(alpha, 0f, 1f));
 
 
-        return obj;
+        return color;
     }
     public void NewGame()
     {
@@ -251,9 +251,9 @@ public class GameButtons : MonoBehaviour
 
     IEnumerator Fade()
     {
-        foreach (Button a in mainbuttons)
+        foreach (Button button in mainbuttons)
         {
-            a.interactable = false;
+            button.interactable = false;
         }
         // Buttons are locked first so a second press cannot start another fade while this one
         // runs.
@@ -270,9 +270,9 @@ public class GameButtons : MonoBehaviour
 
     IEnumerator FadeIntoEndless()
     {
-        foreach (Button a in mainbuttons)
+        foreach (Button button in mainbuttons)
         {
-            a.interactable = false;
+            button.interactable = false;
         }
         while (currentCanvas.alpha > 0)
         {
@@ -287,9 +287,9 @@ public class GameButtons : MonoBehaviour
 
     IEnumerator FadeIntoCredits()
     {
-        foreach (Button a in mainbuttons)
+        foreach (Button button in mainbuttons)
         {
-            a.interactable = false;
+            button.interactable = false;
         }
         while (currentCanvas.alpha > 0)
         {
@@ -318,9 +318,9 @@ public class GameButtons : MonoBehaviour
 
     IEnumerator ContinueFade()
     {
-        foreach (Button a in mainbuttons)
+        foreach (Button button in mainbuttons)
         {
-            a.interactable = false;
+            button.interactable = false;
         }
         while (currentCanvas.alpha > 0)
         {

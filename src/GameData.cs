@@ -50,17 +50,17 @@ public class GameData : MonoBehaviour
             else
             {
             
-                string load = PlayerPrefs.GetString( "dataPath" );
+                string savePath = PlayerPrefs.GetString( "dataPath" );
             
-                if ( File.Exists( load ) )
+                if ( File.Exists( savePath ) )
                 {
-                    json = FileReader.LoadTextFromPersistentData( load );
+                    json = FileReader.LoadTextFromPersistentData( savePath );
 
                     loadInResource = false;
 
 
                 }
-                else if ( !File.Exists( load ) )
+                else if ( !File.Exists( savePath ) )
                 {
                     PlayerPrefs.SetString( "dataPath", string.Empty );
 

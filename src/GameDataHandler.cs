@@ -28,7 +28,7 @@ public class GameDataHandler : MonoBehaviour
     public int currentMapNumber;
 
 
-    private Button temp;
+    private Button buttonToOverwrite;
 
 
     public static DateTime sessionStart;
@@ -174,7 +174,7 @@ public class GameDataHandler : MonoBehaviour
         }
         else if (dataButton.dataPath != string.Empty)
         {
-            temp = button;
+            buttonToOverwrite = button;
 
             if ( overwriteConfirmation != null )
             {
@@ -190,10 +190,10 @@ public class GameDataHandler : MonoBehaviour
     /// </summary>
     public void OverwriteButton()
     {
-        DataButton dataButton = temp.GetComponent<DataButton>();
+        DataButton dataButton = buttonToOverwrite.GetComponent<DataButton>();
 
-        Text buttonText = temp.GetComponentsInChildren<Text>()[0];
-        Text playedTime = temp.GetComponentsInChildren<Text>()[1];
+        Text buttonText = buttonToOverwrite.GetComponentsInChildren<Text>()[0];
+        Text playedTime = buttonToOverwrite.GetComponentsInChildren<Text>()[1];
 
         string currentPath = dataButton.dataPath;
         string currentInvPath = dataButton.invPath;

@@ -154,19 +154,19 @@ public class HitBox : MonoBehaviour
 	void InitiateHitEffect(GameObject hitEffect, Vector3 hitPos, GameObject objectHit){
 		// flipX follows the sign of the grandparent's x scale, so the box needs a parent and a
 		// grandparent.
-		Transform currentTransform = this.transform.parent;
+		Transform parentTransform = this.transform.parent;
 		if (objectHit.GetComponent<SpriteRenderer> () != null) {
 			SpriteRenderer spriteRenderer = objectHit.GetComponent<SpriteRenderer> ();
 			// Spawns at the sprite's bounds centre when the hit object has one. Otherwise it uses
 			// hitPos x with this box's y and z.
 			GameObject hitEffectObject = Instantiate (hitEffect, spriteRenderer.bounds.center, Quaternion.identity);
-			SpriteRenderer spriteRenderer1 = hitEffectObject.GetComponent<SpriteRenderer> ();
-			spriteRenderer1.flipX = currentTransform.parent.localScale.x < 0 ? true : false;
+			SpriteRenderer effectRenderer = hitEffectObject.GetComponent<SpriteRenderer> ();
+			effectRenderer.flipX = parentTransform.parent.localScale.x < 0 ? true : false;
 			Destroy (hitEffectObject, 0.5f);//Particle effect lasts for only half a second
 		} else {
 			GameObject hitEffectObject = Instantiate (hitEffect, new Vector3(hitPos.x, transform.position.y, transform.position.z), Quaternion.identity);
-			SpriteRenderer spriteRenderer1 = hitEffectObject.GetComponent<SpriteRenderer> ();
-			spriteRenderer1.flipX = currentTransform.parent.localScale.x < 0 ? true : false;
+			SpriteRenderer effectRenderer = hitEffectObject.GetComponent<SpriteRenderer> ();
+			effectRenderer.flipX = parentTransform.parent.localScale.x < 0 ? true : false;
 			Destroy (hitEffectObject, 0.5f);//Particle effect lasts for only half a second
 		}
 	}

@@ -23,8 +23,8 @@ public class LyngLyngStateMachineBehavior : StateMachineBehaviour {
         {
             lyngLyngFlightPath.speed = 0.25f;
             // A roll of 0 in 0 to 499 gives a 1-in-500 chance per frame of triggering "eyes".
-            int randomThing = Random.Range(0, 500);
-            if (randomThing == 0)
+            int roll = Random.Range(0, 500);
+            if (roll == 0)
                 animator.SetTrigger("eyes");
         }
         else if (animStateInfo.IsName("LyngLyng_Erratic"))

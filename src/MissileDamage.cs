@@ -48,10 +48,10 @@ public class MissileDamage : MonoBehaviour {
 	}
 	void InitiateHitEffect(Vector3 hitPos) {
 		//instantiate the hit bullet
-		GameObject hitEpic = Instantiate(hitBullet,
+		GameObject hitEffect = Instantiate(hitBullet,
 			                     new Vector3(hitPos.x,hitPos.y,transform.position.z), 
 			                     Quaternion.identity);
 		//destroy it within 0.5 seceonds
-		Destroy(hitEpic, 0.5f);
+		Destroy(hitEffect, 0.5f);
 	}
 }

@@ -60,9 +60,9 @@ public class PlantBossBehavior : MonoBehaviour, IHealth
 		{
 			UnityEngine.Social.ReportProgress("ACHIEVEMENT_ID_PLANT_BOSS", 100.0, (bool success) => {});
 		}
-		GameObject g = Instantiate (slimeEmitter);
-		g.transform.position = transform.position + Vector3.up * 2;
-		g.SetActive (true);
+		GameObject slime = Instantiate (slimeEmitter);
+		slime.transform.position = transform.position + Vector3.up * 2;
+		slime.SetActive (true);
 		// Deactivated last, after the achievement and slime.
 		gameObject.SetActive (false);
 	}

@@ -46,7 +46,7 @@ public class PowerUp : MonoBehaviour {
 
     Transform powerUpPos;
 
-    Vector3 tempHolder2;
+    Vector3 stepTowardsStomach;
 
     public bool isDesolving;
     bool startTransition;
@@ -114,11 +114,11 @@ public class PowerUp : MonoBehaviour {
             isDesolving = true;
             // Disabling the collider stops a second entry from counting the same pickup twice.
             powerUpcol.enabled = false;
-            foreach(GameObject obj in pickUpEffects)
+            foreach(GameObject effect in pickUpEffects)
             {
-                if (obj.activeSelf)
+                if (effect.activeSelf)
                 {
-                    obj.SetActive(false);
+                    effect.SetActive(false);
                 }
             }
             if (gameObject.tag.Equals("powerup"))
@@ -174,8 +174,8 @@ public class PowerUp : MonoBehaviour {
                 yPos_pickUp = powerUpPos.position.y;
                 yPos_stomach = player.transform.position.y;
 
-                Vector3 temp = new Vector3(player.transform.position.x, yPos_pickUp, transform.position.z);
-                Vector3 temp2 = new Vector3(player.transform.position.x, yPos_stomach, transform.position.z);
+                Vector3 pickUpPosition = new Vector3(player.transform.position.x, yPos_pickUp, transform.position.z);
+                Vector3 stomachPosition = new Vector3(player.transform.position.x, yPos_stomach, transform.position.z);
 
                 if (!startAnimating)
                 {
@@ -184,7 +184,7 @@ public class PowerUp : MonoBehaviour {
                     {
                         if (!ground)
                         {
-                            transform.position = temp;
+                            transform.position = pickUpPosition;
                             transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
                             ground = true;
                             toStomach = true;
@@ -201,8 +201,8 @@ public class PowerUp : MonoBehaviour {
                             if (round_curr_posY < curr_posY)
                             {
                                 // Rises at one unit per second, keeping x locked to the hero.
-                                tempHolder2 = Vector3.MoveTowards(transform.position, temp2, 1 * Time.deltaTime);
-                                transform.position = new Vector3(player.transform.position.x, tempHolder2.y, transform.position.z);
+                                stepTowardsStomach = Vector3.MoveTowards(transform.position, stomachPosition, 1 * Time.deltaTime);
+                                transform.position = new Vector3(player.transform.position.x, stepTowardsStomach.y, transform.position.z);
                             }
 
                             if (round_curr_posY >= curr_posY)
@@ -223,7 +223,7 @@ public class PowerUp : MonoBehaviour {
                 }
                 else if (startAnimating)
                 {
-                    transform.position = temp2;
+                    transform.position = stomachPosition;
 
                     // Set again every frame until the object is disabled.
                     anim.SetTrigger("Dissolve");
@@ -248,10 +248,10 @@ public class PowerUp : MonoBehaviour {
             case StartUpType.Ducking:
                 // yPos_stomach holds the value from the last Normal frame, or zero if Normal never
                 // ran.
-                Vector3 temp3 = new Vector3(player.transform.position.x, yPos_stomach, transform.position.z);
+                Vector3 duckingPosition = new Vector3(player.transform.position.x, yPos_stomach, transform.position.z);
 
                 transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
-                transform.position = temp3;
+                transform.position = duckingPosition;
 
                 // Alpha zero hides the sprite while it dissolves, so nothing shows while ducking.
                 spriteRenderer.color = new Color(spriteRenderer.color.r, spriteRenderer.color.g, spriteRenderer.color.b, 0f);

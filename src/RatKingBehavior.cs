@@ -118,8 +118,8 @@ public class RatKingBehavior : MonoBehaviour, IHealth
 
 	public void ReleaseSlime()
 	{
-		GameObject g = Instantiate (slimeEmitter);
-		g.transform.position = transform.position + Vector3.up * 1;
-		g.SetActive (true);
+		GameObject emitter = Instantiate (slimeEmitter);
+		emitter.transform.position = transform.position + Vector3.up * 1;
+		emitter.SetActive (true);
 	}
 }

@@ -17,8 +17,8 @@ public class RatKingEncounterCutsceneScripts : MonoBehaviour
 	void Awake()
 	{
 		followCam = Camera.main.GetComponent<FollowCamera> ();
-		GameObject tGO = GameObject.Find ("TeamTeleporter");
-		if (tGO != null) { teamController = tGO.GetComponent<TeamTeleporterController> (); }
+		GameObject teamTeleporter = GameObject.Find ("TeamTeleporter");
+		if (teamTeleporter != null) { teamController = teamTeleporter.GetComponent<TeamTeleporterController> (); }
 	}
 
 	public void TransferTargetFromPlayerToCenteringObject()

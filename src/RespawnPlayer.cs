@@ -283,19 +283,19 @@ public class RespawnPlayer : MonoBehaviour
         done = true;
     }
 
-    private Color Fader(Color obj, float speed)
+    private Color Fader(Color color, float elapsedTime)
     {
         // Alpha goes from 1 down to 0 as the timer runs from 0 to 1. It is not clamped, so a
         // negative alpha ends the fade.
-        float alpha = 1f - speed / 1f;
-        obj = new Color(1f, 1f, 1f, alpha);
-        return obj;
+        float alpha = 1f - elapsedTime / 1f;
+        color = new Color(1f, 1f, 1f, alpha);
+        return color;
     }
 
-    private Color Shower(Color obj, float speed)
+    private Color Shower(Color color, float elapsedTime)
     {
-        float alpha = speed / 1f;
-        obj = new Color(1f, 1f, 1f, Mathf.Clamp(alpha, 0, 1));
-        return obj;
+        float alpha = elapsedTime / 1f;
+        color = new Color(1f, 1f, 1f, Mathf.Clamp(alpha, 0, 1));
+        return color;
     }
 }

@@ -76,13 +76,13 @@ public class SlimeFilledBehavior : MonoBehaviour
             {
                 // A new container gets a matching zero entry, which keeps the key and value arrays the
                 // same length.
-                var temp1 = new List<string>(gameData.data.unlockableSkillAllocationKeys);
-                temp1.Add(gameObject.name);
-                gameData.data.unlockableSkillAllocationKeys = temp1.ToArray();
+                var skillKeys = new List<string>(gameData.data.unlockableSkillAllocationKeys);
+                skillKeys.Add(gameObject.name);
+                gameData.data.unlockableSkillAllocationKeys = skillKeys.ToArray();
 
-                var temp2 = new List<float>(gameData.data.unlockableSkillAllocationValues);
-                temp2.Add(0);
-                gameData.data.unlockableSkillAllocationValues = temp2.ToArray();
+                var skillValues = new List<float>(gameData.data.unlockableSkillAllocationValues);
+                skillValues.Add(0);
+                gameData.data.unlockableSkillAllocationValues = skillValues.ToArray();
             }
         }
 

@@ -90,9 +90,9 @@ public class SlimeFilledRoundFlaskBehavior : SlimeFilledBehavior {
 
 	void Update () {
 		if(IsFull){
-			Color tmp = Color.Lerp(originalColor, Color.green, Mathf.PingPong(Time.unscaledTime, 1));
-			slimeWavingUIImage.color = tmp;
-			slimeWavingUIImageBelow.color = tmp;
+			Color pulseColor = Color.Lerp(originalColor, Color.green, Mathf.PingPong(Time.unscaledTime, 1));
+			slimeWavingUIImage.color = pulseColor;
+			slimeWavingUIImageBelow.color = pulseColor;
 		} else {
 			slimeWavingUIImage.color = originalColor;
 			slimeWavingUIImageBelow.color = originalColor;

@@ -27,7 +27,7 @@ public class SpiderSpawner : MonoBehaviour
     private SpawnableUniqueID myID, spiderID;
     public List<Vector3> pointsList;
     private LocationRestoreableEnemyBehavior restorePoint;
-    private GameObject go;
+    private GameObject spider;
     private GameData gameData;
     private bool doAnimation;
     private bool createCopy;
@@ -101,20 +101,20 @@ public class SpiderSpawner : MonoBehaviour
                     createCopy = true;
                     // This respawn skips the fall. The spider is placed at endPos and made active
                     // right away.
-                    go = Instantiate(spiderGameObject,startingPos.position,Quaternion.identity) as GameObject;
-                    go.transform.parent = transform.parent;
-                    go.transform.position = endPos.position;
+                    spider = Instantiate(spiderGameObject,startingPos.position,Quaternion.identity);
+                    spider.transform.parent = transform.parent;
+                    spider.transform.position = endPos.position;
                     // The tag stays "Untagged" while the components are set up, and becomes
                     // "hostile" only once the spider is ready.
-                    go.tag = "Untagged";
-                    GetGameObjectComponent(go);
+                    spider.tag = "Untagged";
+                    GetGameObjectComponent(spider);
                     enemy.health = healthModifier;
                     spiderID.uniqueID = myID.uniqueID + "_instantiated";
                     spiderAnim.Play("spider_idle_anim");
                     rb.isKinematic = false;
                     controller.enabled = true;
                     restorePoint.RecallRestorePoint(endPos);
-                    go.tag = "hostile";
+                    spider.tag = "hostile";
                     gameObject.SetActive(false);
                 }
                 else if (createCopy)
@@ -144,13 +144,13 @@ public class SpiderSpawner : MonoBehaviour
             {
                 //create the copy
                 createCopy = true;
-                go = Instantiate(spiderGameObject,startingPos.position,Quaternion.identity) as GameObject;
+                spider = Instantiate(spiderGameObject,startingPos.position,Quaternion.identity);
                 if (dataCanBeSaved)
                 {
-                    go.transform.parent = transform.parent;
+                    spider.transform.parent = transform.parent;
                 }
-                go.tag = "Untagged";
-                GetGameObjectComponent(go);
+                spider.tag = "Untagged";
+                GetGameObjectComponent(spider);
                 enemy.health = healthModifier;
                 if (dataCanBeSaved)
                 {
@@ -166,10 +166,10 @@ public class SpiderSpawner : MonoBehaviour
                 // Each frame the spider falls by fallingSpeed * deltaTime. A new line vertex is
                 // added only at positions not already in the list, so the silk trail grows as it
                 // falls.
-                if (go.transform.position.y >= endPos.position.y)
+                if (spider.transform.position.y >= endPos.position.y)
                 {
-                    Vector3 target = new Vector3(go.transform.position.x, go.transform.position.y, 0);
-                    go.transform.Translate(new Vector3(0, -fallingSpeed * Time.deltaTime, 0));
+                    Vector3 target = new Vector3(spider.transform.position.x, spider.transform.position.y, 0);
+                    spider.transform.Translate(new Vector3(0, -fallingSpeed * Time.deltaTime, 0));
                     // Contains scans the whole list, so each frame costs time in proportion to how
                     // many points have been laid.
                     if (!pointsList.Contains(target))
@@ -206,7 +206,7 @@ public class SpiderSpawner : MonoBehaviour
                         rb.isKinematic = false;
                         controller.enabled = true;
                         restorePoint.RecallRestorePoint(endPos);
-                        go.tag = "hostile";
+                        spider.tag = "hostile";
                         /*its safe to save and data handler is already present*/
                         if (dataCanBeSaved && GameObject.FindGameObjectWithTag("GameDataHandler") != null)
                         {
@@ -221,14 +221,14 @@ public class SpiderSpawner : MonoBehaviour
         }
     }
 
-    private void GetGameObjectComponent(GameObject go)
+    private void GetGameObjectComponent(GameObject spider)
     {
-        enemy = go.GetComponent<Enemy>();
-        restorePoint = go.GetComponent<LocationRestoreableEnemyBehavior>();
-        controller = go.GetComponent<EnemyController>();
-        spiderAnim = go.GetComponent<Animator>();
-        animationClass = go.GetComponent<AnimationClass>();
-        rb = go.GetComponent<Rigidbody2D>();
-        spiderID = go.GetComponent<SpawnableUniqueID>();
+        enemy = spider.GetComponent<Enemy>();
+        restorePoint = spider.GetComponent<LocationRestoreableEnemyBehavior>();
+        controller = spider.GetComponent<EnemyController>();
+        spiderAnim = spider.GetComponent<Animator>();
+        animationClass = spider.GetComponent<AnimationClass>();
+        rb = spider.GetComponent<Rigidbody2D>();
+        spiderID = spider.GetComponent<SpawnableUniqueID>();
     }
 }

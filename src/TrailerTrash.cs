@@ -10,7 +10,7 @@ public class TrailerTrash : MonoBehaviour
     public bool startFading;
     bool goToTarget;
     bool stopFading;
-    Vector3 tempPos, targetposition;
+    Vector3 easedPos, targetposition;
 
     void Awake()
     {
@@ -35,9 +35,9 @@ public class TrailerTrash : MonoBehaviour
 
         if (goToTarget)
         {
-            tempPos = Vector3.MoveTowards(transform.position, targetposition, 1.0f * Time.deltaTime);
+            easedPos = Vector3.MoveTowards(transform.position, targetposition, 1.0f * Time.deltaTime);
             // X snaps to the target, y eases toward it at 1 unit per second, and z is kept.
-            transform.position = new Vector3(targetPos.position.x, tempPos.y, transform.position.z);
+            transform.position = new Vector3(targetPos.position.x, easedPos.y, transform.position.z);
         }
 	}
 

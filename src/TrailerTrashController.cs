@@ -7,11 +7,11 @@ public class TrailerTrashController : MonoBehaviour
 
 
 	/// <summary>
-	/// num must be a valid index into trashControl.
+	/// index must be a valid index into trashControl.
 	/// </summary>
-	public void Disappear(int num)
+	public void Disappear(int index)
     {
-        trashControl[num].startFading = true;
+        trashControl[index].startFading = true;
     }
 
 }

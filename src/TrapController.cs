@@ -39,34 +39,34 @@ public class TrapController : MonoBehaviour
         {
 
             //checks for sting that are in a certain range using TrapHandler
-            foreach (TrapHandler i in sting)
+            foreach (TrapHandler stingTrap in sting)
             {
                 // shouldPlay comes from each trap's range check against the player.
-                if (i.shouldPlay)
+                if (stingTrap.shouldPlay)
                 {
                     //will add to list if not included
-                    if (!activeSting.Contains(i))
+                    if (!activeSting.Contains(stingTrap))
                     {
-                        activeSting.Add(i);
+                        activeSting.Add(stingTrap);
                     }
                 }
-                else if (activeSting.Contains(i)) //will remove to list if included
+                else if (activeSting.Contains(stingTrap)) //will remove to list if included
                 {
                     // A sting that leaves range stays active until its attack is nearly over or it
                     // is back in Empty, so an attack is never cut short.
-                    if (i.anim.GetCurrentAnimatorStateInfo(0).IsName("Sling_attack"))
+                    if (stingTrap.anim.GetCurrentAnimatorStateInfo(0).IsName("Sling_attack"))
                     {
-                        if (i.anim.GetCurrentAnimatorStateInfo(0).normalizedTime > 0.9f)
+                        if (stingTrap.anim.GetCurrentAnimatorStateInfo(0).normalizedTime > 0.9f)
                         {
-                            activeSting.Remove(i);
+                            activeSting.Remove(stingTrap);
                             // Skips the Empty check for a sting already removed.
                             continue;
                         }
                     }
 
-                    if (i.anim.GetCurrentAnimatorStateInfo(0).IsName("Empty"))
+                    if (stingTrap.anim.GetCurrentAnimatorStateInfo(0).IsName("Empty"))
                     {
-                        activeSting.Remove(i);
+                        activeSting.Remove(stingTrap);
                     }
 
                 }
