@@ -75,17 +75,17 @@ public class DataHandler : MonoBehaviour
     /// Reads a stored volume, or stores and returns 1 (full volume) when the key is absent; the
     /// volume argument is ignored on entry.
     /// </summary>
-    private float VolumeChecker(string key, float volume)
+    private float VolumeChecker(string prefs, float volume)
     {
-        if (PlayerPrefs.HasKey(key))
+        if (PlayerPrefs.HasKey(prefs))
         {
-            volume = PlayerPrefs.GetFloat(key);
+            volume = PlayerPrefs.GetFloat(prefs);
         }
-        else if (!PlayerPrefs.HasKey(key))
+        else if (!PlayerPrefs.HasKey(prefs))
         {
             Debug.Log("in here");
             volume = 1;
-            PlayerPrefs.SetFloat(key, volume);
+            PlayerPrefs.SetFloat(prefs, volume);
         }
 
         return volume;
@@ -94,16 +94,16 @@ public class DataHandler : MonoBehaviour
     /// <summary>
     /// Mute is stored as an int, with 0 meaning off, and defaults to 0 the first time.
     /// </summary>
-    private int MuteChecker(string key, int muteIsOn)
+    private int MuteChecker(string prefs, int muteIsOn)
     {
-        if (PlayerPrefs.HasKey(key))
+        if (PlayerPrefs.HasKey(prefs))
         {
-            muteIsOn = PlayerPrefs.GetInt(key);
+            muteIsOn = PlayerPrefs.GetInt(prefs);
         }
-        else if (!PlayerPrefs.HasKey(key))
+        else if (!PlayerPrefs.HasKey(prefs))
         {
             muteIsOn = 0;
-            PlayerPrefs.SetInt(key, muteIsOn);
+            PlayerPrefs.SetInt(prefs, muteIsOn);
         }
 
         return muteIsOn;

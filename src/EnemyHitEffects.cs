@@ -96,9 +96,9 @@ public class EnemyHitEffects : MonoBehaviour
 
     }
 
-    void EffectHandler(int weaponIndex, float deactivationTimer)
+    void EffectHandler(int num, float deactivationTimer)
     {
-        EffectLoader(weaponIndex);
+        EffectLoader(num);
         // The pooled instance turns itself off after the given timer, which is 0.2 for every hit
         // here.
         spawn = meleeInstance.GetComponent<SpawnedBehavior>();
@@ -106,13 +106,13 @@ public class EnemyHitEffects : MonoBehaviour
         spawn.deactivationTimer = deactivationTimer;
     }
 
-    void EffectLoader(int weaponIndex)
+    void EffectLoader(int num)
     {
         // Index 0 is placed at the enemy's x but at the height of the player's first hitbox,
         // lowered by 0.1; every other index is placed at the enemy sprite's centre.
-        meleeInstance = clonePooler[weaponIndex].AquireFromPool();
+        meleeInstance = clonePooler[num].AquireFromPool();
 
-        if (weaponIndex.Equals(0))
+        if (num.Equals(0))
         {
             meleeInstance.transform.position = new Vector3(enemy.transform.position.x, hitbox[0].transform.position.y - .1f, 1);
         }
@@ -121,7 +121,7 @@ public class EnemyHitEffects : MonoBehaviour
 
         // Index 3 faces by the enemy's facing, while every other index faces by the player's last
         // horizontal direction.
-        if (!weaponIndex.Equals(3))
+        if (!num.Equals(3))
         {
             if (pmovement.lastHorizontalPos >= 0)
             {

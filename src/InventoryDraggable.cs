@@ -115,15 +115,15 @@ public class InventoryDraggable : MonoBehaviour {
         // shown while the selector is active and hidden otherwise.
         if(selector.activeInHierarchy)
         {
-            GameObject explanationPanel = inventoryHandler.explanationPanels.Where(
+            GameObject currentObject = inventoryHandler.explanationPanels.Where(
                 eP => eP.name == "Panel_" + this.gameObject.name).FirstOrDefault();
-            explanationPanel.SetActive(true);
+            currentObject.SetActive(true);
         }
         else
         {
-            GameObject explanationPanel = inventoryHandler.explanationPanels.Where(
+            GameObject currentObject = inventoryHandler.explanationPanels.Where(
                 eP => eP.name == "Panel_" + this.gameObject.name).FirstOrDefault();
-            explanationPanel.SetActive(false);
+            currentObject.SetActive(false);
         }
     }
 
@@ -131,8 +131,8 @@ public class InventoryDraggable : MonoBehaviour {
     {
         // Disabling also clears the selector and hides the panel.
         selector.SetActive(false);
-        GameObject explanationPanel = inventoryHandler.explanationPanels.Where(
+        GameObject currentObject = inventoryHandler.explanationPanels.Where(
                 eP => eP.name == "Panel_" + this.gameObject.name).FirstOrDefault();
-        explanationPanel.SetActive(false);
+        currentObject.SetActive(false);
     }
 }

@@ -7,11 +7,11 @@ public class TrailerTrashController : MonoBehaviour
 
 
 	/// <summary>
-	/// index must be a valid index into trashControl.
+	/// num must be a valid index into trashControl.
 	/// </summary>
-	public void Disappear(int index)
+	public void Disappear(int num)
     {
-        trashControl[index].startFading = true;
+        trashControl[num].startFading = true;
     }
 
 }
